@@ -1,0 +1,14 @@
+/// <summary>
+// Indicates what should be done with the affected object when the conditions are met
+/// </summary>
+namespace AnimationOrTween
+{
+	public enum EnableCondition
+	{
+		/// <summary>
+		/// Zero is the default, so an unset field does nothing.
+		/// </summary>
+		DoNothing = 0,
+		EnableThenPlay = 1
+	}
+}

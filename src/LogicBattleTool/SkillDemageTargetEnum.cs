@@ -1,0 +1,34 @@
+namespace LogicBattleTool
+{
+	public enum SkillDemageTargetEnum
+	{
+		/// <summary>
+		/// Targets are banded: enemies 1 to 12, friends from 21, self and special cases from 41.
+		/// Add new values inside the matching band.
+		/// </summary>
+		NONE,
+		NEAREST_ENEMY,
+		HP_LOWEST_ENEMY,
+		RANDOM_ENEMY,
+		ENERGY_HIGHEST_ENEMY,
+		STRENGTH_HIGHEST_ENEMY,
+		AGILITY_HIGHEST_ENEMY,
+		INTELLIGENCE_HIGHEST_ENEMY,
+		FAREST_ENEMY,
+		RANGE_RANDOM_ENEMY,
+		RANDOM_FRONT_ENEMY,
+		RANDOM_MIDDLE_ENEMY,
+		RANDOM_FAR_ENEMY,
+		NEAREST_FRIEND = 21,
+		HP_LOWEST_FRIEND,
+		RANDOM_FRIEND,
+		HP_LOWEST_FRIEND_WITHOUT_SUMMON,
+		RANDOM_FRONT_FRIEND,
+		RANDOM_MIDDLE_FRIEND,
+		RANDOM_FAR_FRIEND,
+		SELF = 41,
+		SELF_ENEMY,
+		FIRST,
+		RANDOM_ENEMY_WITHOUT_SUMMON
+	}
+}

@@ -1,0 +1,12 @@
+namespace Cymevel.Mercenary2.Data
+{
+    /// <summary>
+    /// An empty base type for this table group. It adds nothing to LJDtConfig.
+    /// </summary>
+    public abstract class LJDtArenaRewardCfg : LJDtConfig
+    {
+        protected LJDtArenaRewardCfg()
+        {
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Cymevel.Mercenary2.Effect
+{
+	/// <summary>
+	/// Raised once an effect has loaded.
+	/// </summary>
+	public delegate void EffectLoadedHandler();
+}

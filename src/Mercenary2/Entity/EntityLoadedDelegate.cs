@@ -1,0 +1,7 @@
+namespace Cymevel.Mercenary2.Entity
+{
+	/// <summary>
+	/// Raised once an entity has loaded.
+	/// </summary>
+	public delegate void EntityLoadedHandler();
+}

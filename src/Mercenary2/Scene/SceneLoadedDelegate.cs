@@ -1,0 +1,7 @@
+namespace Cymevel.Mercenary2.Scene
+{
+	/// <summary>
+	/// Raised once a scene has loaded.
+	/// </summary>
+	public delegate void SceneLoadedHandler();
+}

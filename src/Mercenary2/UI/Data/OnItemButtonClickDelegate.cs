@@ -1,0 +1,7 @@
+namespace Cymevel.Mercenary2.UI.Data
+{
+	/// <summary>
+	/// Receives the index of the item button that was clicked.
+	/// </summary>
+	public delegate void OnItemButtonClick(int index);
+}

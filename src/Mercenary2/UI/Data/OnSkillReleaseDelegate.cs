@@ -1,0 +1,7 @@
+namespace Cymevel.Mercenary2.UI.Data
+{
+	/// <summary>
+	/// Release of the skill at the given index.
+	/// </summary>
+	public delegate void OnSkillRelease(int index);
+}

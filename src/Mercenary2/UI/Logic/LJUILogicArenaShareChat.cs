@@ -1,0 +1,103 @@
+/// <summary>
+/// 竞技场聊天分享界面
+/// </summary>
+
+using Cymevel.Mercenary2.UI.Show.Panel;
+using System;
+
+namespace Cymevel.Mercenary2.UI.Logic
+{
+    /// <summary>
+    /// Routes panel messages for the arena chat share screen; every branch is empty, so no message
+    /// causes any action.
+    /// </summary>
+    public class LJUILogicArenaShareChat : LJUILogic
+    {
+        #region 构造函数
+
+        /// <summary>
+        /// 构造函数
+        /// </summary>
+        /// <param name="id">自己在字典中的ID</param>
+        /// <param name="panel">界面管理类对象句柄</param>
+        public LJUILogicArenaShareChat(byte id, LJUIPanel panel)
+            : base(id, panel)
+        {
+
+        }
+        #endregion
+
+        #region 方法
+        /// <summary>
+        /// 初始化
+        /// </summary>
+        /// <returns></returns>
+        protected override bool Initial()
+        {
+            // The handler is registered only when base initialisation succeeds; otherwise no
+            // messages arrive.
+            if (base.Initial())
+            {
+                Panel.AddMsgHandler(OnPanelMsgHandler);
+                return true;
+            }
+
+            return false;
+        }
+
+        /// <summary>
+        /// 接收消息处理
+        /// </summary>
+        /// <param name="obj">消息服务体</param>
+        private void OnPanelMsgHandler(System.Object obj)
+        {
+            // Lifecycle enums and string events are both accepted; other types and null are
+            // ignored.
+            if (obj is LJUIDefine.PanelBaseMessage)
+            {
+                ProcessPanelBaseMessage((LJUIDefine.PanelBaseMessage)obj);
+            }
+            else if (obj is string)
+            {
+                string stringMessage = (string)obj;
+                ProcessPanelMessage(stringMessage);
+            }
+        }
+
+        /// <summary>
+        /// 底板消息处理
+        /// </summary>
+        /// <param name="message">消息内容</param>
+        private void ProcessPanelBaseMessage(LJUIDefine.PanelBaseMessage message)
+        {
+            switch (message)
+            {
+                case LJUIDefine.PanelBaseMessage.PanelShow:
+                    {
+                        break;
+                    }
+
+                case LJUIDefine.PanelBaseMessage.PanelHide:
+                    {
+                        break;
+                    }
+
+                // Unlike the other arena sub-screens, auto-hide does not close this panel.
+                case LJUIDefine.PanelBaseMessage.PanelAutoHide:
+                    {
+                        break;
+                    }
+            }
+        }
+
+        /// <summary>
+        /// 一般消息处理
+        /// </summary>
+        /// <param name="message">消息内容</param>
+        private void ProcessPanelMessage(string message)
+        {
+
+        }
+        #endregion
+    }
+}

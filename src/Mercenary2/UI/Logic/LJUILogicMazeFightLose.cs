@@ -1,0 +1,68 @@
+using System;
+
+using Cymevel.Mercenary2.UI;
+
+using Cymevel.Mercenary2.Data;
+
+using Cymevel.Mercenary2.UI.Show;
+using Cymevel.Mercenary2.UI.Show.Panel;
+using Cymevel.Mercenary2.UI.Show.Widget;
+using Cymevel.Mercenary2.Message;
+using Cymevel.Mercenary2.UI.Data;
+using Cymevel.Mercenary2.UI.Utils;
+using Cymevel.Mercenary2.Sound;
+using Cymevel.Mercenary2.Logic.Battle;
+
+namespace Cymevel.Mercenary2.UI.Logic
+{
+	/// <summary>
+	/// Lose screen logic with only the message routing in place; both handlers are empty.
+	/// </summary>
+	public class LJUILogicMazeFightLose : LJUILogic
+	{
+		public LJUILogicMazeFightLose(byte id, LJUIPanel panel) : base(id,panel)
+		{
+		}
+		
+		#region override base function
+		
+		/// <summary>
+		/// Registration depends on base.Initial(); false is returned without attaching a listener.
+		/// </summary>
+		protected override bool Initial ()
+		{
+			if(base.Initial()){
+				Panel.AddMsgHandler(new LJUIEventWidget.MessageListener(OnPanelMsgHandler));
+				return true;
+			}
+			return false;
+		}
+		
+		#endregion
+
+		#region base function
+		
+		/// <summary>
+		/// Enum messages go to the lifecycle handler, strings to the event handler, all else is
+		/// dropped.
+		/// </summary>
+		private void OnPanelMsgHandler(Object obj)
+		{
+			if(obj is LJUIDefine.PanelBaseMessage){
+				ProcessPanelBaseMessage((LJUIDefine.PanelBaseMessage)obj);
+			}else if(obj is string){
+				String message=(string)obj;
+				ProcessPanelMessage(message);
+			}
+		}
+		private void ProcessPanelBaseMessage(LJUIDefine.PanelBaseMessage message)
+		{
+		}
+		
+		private void ProcessPanelMessage(string message)
+		{
+		}
+		
+		#endregion
+	}
+}

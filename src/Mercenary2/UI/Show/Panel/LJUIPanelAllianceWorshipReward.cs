@@ -1,0 +1,48 @@
+using Cymevel.Mercenary2.Data;
+using Cymevel.Mercenary2.Message;
+using Cymevel.Mercenary2.UI.Data;
+using Cymevel.Mercenary2.UI.Show.Widget;
+using Cymevel.Mercenary2.UI.Utils;
+using UnityEngine;
+using Spine;
+
+namespace Cymevel.Mercenary2.UI.Show.Panel
+{
+    /// <summary>
+    /// Worship reward screen with no content yet; it only runs the base show step and does not use
+    /// _btnManager or its event name.
+    /// </summary>
+    public class LJUIPanelAllianceWorshipReward : LJUIPanel
+    {
+        public const string BtnManagerEvent = "BtnManagerEvent";
+
+        public LJUIButton _btnManager;
+
+        public LJUIPanelAllianceWorshipReward(int id)
+            : base(id)
+        {
+
+        }
+
+        public override void IntialValues()
+        {
+		}
+
+        public override bool Show(LJMsgUIShow.MsgArg arg)
+        {
+			if (base.Show(arg) == false)
+			{
+				return false;
+			}
+			return true;
+		}
+
+                private void OnDataQuery(LJData data)
+		{
+        }
+
+		private void FillData()
+		{
+		}
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// Portrait is 0 and the default.
+/// </summary>
+public enum UniWebViewOrientation
+{
+    Portrait,
+    LandScape,
+}
