@@ -8,21 +8,8 @@ using Cymevel.Mercenary2.Message;
 using Cymevel.Mercenary2.UI;
 using UnityEngine;
 using Cymevel.Mercenary2.UI.Utils;
-using Cymevel.Al;
-using Cymevel.Game;
-using Cymevel.Graphics;
 using Cymevel.Mercenary2.Behaviour;
-using Cymevel.Mercenary2.Data.Dummy;
-using Cymevel.Mercenary2.Entity.Character.Render;
-using Cymevel.Mercenary2.Entity.Object;
-using Cymevel.Mercenary2.Entity.Object.Render;
-using Cymevel.Mercenary2.Entity.Warrior;
-using Cymevel.Mercenary2.Message.Command;
-using Cymevel.Mercenary2.Message.Common;
-using Cymevel.Mercenary2.UI.Config.Loader;
-using Cymevel.Mercenary2.UI.Process;
 using Cymevel.Mercenary2.Sound;
-using LJBhvUIBattle = Cymevel.Mercenary2.Behaviour.LJBhvUIBattle;
 /// <summary>
 /// Drives the city's running heroes and the speech bubbles of the running and standing heroes. It
 /// is a plain class, so its owner must call Update and OnDestroy itself.

@@ -6,22 +6,8 @@ using Cymevel.Mercenary2.Message;
 using Cymevel.Mercenary2.UI;
 using UnityEngine;
 using Cymevel.Mercenary2.UI.Utils;
-using Cymevel.Al;
-using Cymevel.Game;
-using Cymevel.Graphics;
 using Cymevel.Mercenary2.Behaviour;
-using Cymevel.Mercenary2.Data.Dummy;
-using Cymevel.Mercenary2.DevTools;
-using Cymevel.Mercenary2.Entity.Character.Render;
-using Cymevel.Mercenary2.Entity.Object;
-using Cymevel.Mercenary2.Entity.Object.Render;
-using Cymevel.Mercenary2.Entity.Warrior;
-using Cymevel.Mercenary2.Message.Command;
-using Cymevel.Mercenary2.Message.Common;
-using Cymevel.Mercenary2.UI.Config.Loader;
-using Cymevel.Mercenary2.UI.Process;
 using Cymevel.Mercenary2.Sound;
-using LJBhvUIBattle = Cymevel.Mercenary2.Behaviour.LJBhvUIBattle;
 using Cymevel.MercenarySoldier2.Protocols;
 
 /// <summary>

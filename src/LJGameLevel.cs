@@ -1,10 +1,7 @@
 using Cymevel.Mercenary2.Main.Internal;
 using Cymevel.MercenarySoldier2.Protocols;
-using Cymevel.MercenarySoldier2.Utilities;
-using Cymevel.Mercenary2.Common.Config;
 using Cymevel.Mercenary2.Resource.Internal;
 using UnityEngine;
-using Cymevel.Sound;
 
 /// <summary>
 /// Holds the maze generation settings and exposes the last created instance through Instance.

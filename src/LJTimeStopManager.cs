@@ -1,10 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Cymevel.Mercenary2.Datas;
-using Cymevel.Mercenary2.Logic.Player;
 using Cymevel.Mercenary2.Logic.Battle;
-using Cymevel.Mercenary2.Cameras;
 
 /// <summary>
 /// Darkens the view with a camera-attached quad for a timed pause. Alpha ramps 0 to 0.7 over

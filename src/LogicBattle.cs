@@ -857,7 +857,7 @@ public  class LogicBattle
                     {
                         // Targets go by HP fraction, not raw HP. For example, 300 of 1200 (0.25)
                         // is chosen over 100 of 200 (0.5).
-                        float per = left[i].Hp / left[i].AttributeFinal[(int)UnitProperty.HP];
+                        float per = left[i].Hp / left[i].AttributeFinal[(int)FighterAttribute.MaxHp];
 
                         if (per < hpPer)
                         {
@@ -874,7 +874,7 @@ public  class LogicBattle
                 {
                     for (int i = 0; i < right.Count; i++)
                     {
-                        float per = right[i].Hp / right[i].AttributeFinal[(int)UnitProperty.HP];
+                        float per = right[i].Hp / right[i].AttributeFinal[(int)FighterAttribute.MaxHp];
 
                         if (per < hpPer)
                         {
@@ -933,10 +933,10 @@ public  class LogicBattle
                 {
                     for (int i = 0; i < left.Count; i++)
                     {
-                        if (left[i].AttributeFinal[(int)UnitProperty.STRENGTH] > strongestValue)
+                        if (left[i].AttributeFinal[(int)FighterAttribute.Strength] > strongestValue)
                         {
                             strongestIndex = i;
-                            strongestValue = left[i].AttributeFinal[(int)UnitProperty.STRENGTH];
+                            strongestValue = left[i].AttributeFinal[(int)FighterAttribute.Strength];
                         }
                     }
                     if (strongestIndex > -1)
@@ -948,10 +948,10 @@ public  class LogicBattle
                 {
                     for (int i = 0; i < right.Count; i++)
                     {
-                        if (right[i].AttributeFinal[(int)UnitProperty.STRENGTH] > strongestValue)
+                        if (right[i].AttributeFinal[(int)FighterAttribute.Strength] > strongestValue)
                         {
                             strongestIndex = i;
-                            strongestValue = right[i].AttributeFinal[(int)UnitProperty.STRENGTH];
+                            strongestValue = right[i].AttributeFinal[(int)FighterAttribute.Strength];
                         }
                     }
                     if (strongestIndex > -1)
@@ -968,10 +968,10 @@ public  class LogicBattle
                 {
                     for (int i = 0; i < left.Count; i++)
                     {
-                        if (left[i].AttributeFinal[(int)UnitProperty.AGILITY] > agilestValue)
+                        if (left[i].AttributeFinal[(int)FighterAttribute.Agility] > agilestValue)
                         {
                             agilestIndex = i;
-                            agilestValue = left[i].AttributeFinal[(int)UnitProperty.AGILITY];
+                            agilestValue = left[i].AttributeFinal[(int)FighterAttribute.Agility];
                         }
                     }
                     if (agilestIndex > -1)
@@ -983,10 +983,10 @@ public  class LogicBattle
                 {
                     for (int i = 0; i < right.Count; i++)
                     {
-                        if (right[i].AttributeFinal[(int)UnitProperty.AGILITY] > agilestValue)
+                        if (right[i].AttributeFinal[(int)FighterAttribute.Agility] > agilestValue)
                         {
                             agilestIndex = i;
-                            agilestValue = right[i].AttributeFinal[(int)UnitProperty.AGILITY];
+                            agilestValue = right[i].AttributeFinal[(int)FighterAttribute.Agility];
                         }
                     }
                     if (agilestIndex > -1)
@@ -1003,10 +1003,10 @@ public  class LogicBattle
                 {
                     for (int i = 0; i < left.Count; i++)
                     {
-                        if (left[i].AttributeFinal[(int)UnitProperty.INTELLIGENCE] > intelValue)
+                        if (left[i].AttributeFinal[(int)FighterAttribute.Intelligence] > intelValue)
                         {
                             intelIndex = i;
-                            intelValue = left[i].AttributeFinal[(int)UnitProperty.INTELLIGENCE];
+                            intelValue = left[i].AttributeFinal[(int)FighterAttribute.Intelligence];
                         }
                     }
                     if (intelIndex > -1)
@@ -1018,10 +1018,10 @@ public  class LogicBattle
                 {
                     for (int i = 0; i < right.Count; i++)
                     {
-                        if (right[i].AttributeFinal[(int)UnitProperty.INTELLIGENCE] > intelValue)
+                        if (right[i].AttributeFinal[(int)FighterAttribute.Intelligence] > intelValue)
                         {
                             intelIndex = i;
-                            intelValue = right[i].AttributeFinal[(int)UnitProperty.INTELLIGENCE];
+                            intelValue = right[i].AttributeFinal[(int)FighterAttribute.Intelligence];
                         }
                     }
                     if (intelIndex > -1)
@@ -1222,7 +1222,7 @@ public  class LogicBattle
                 {
                     for (int i = 0; i < left.Count; i++)
                     {
-                        float per = left[i].Hp / left[i].AttributeFinal[(int)UnitProperty.HP];
+                        float per = left[i].Hp / left[i].AttributeFinal[(int)FighterAttribute.MaxHp];
 
                         // Summons are skipped, so a team of only summons gives null.
                         if (per < hpPer4 && left[i].SummonMaster == null)
@@ -1240,7 +1240,7 @@ public  class LogicBattle
                 {
                     for (int i = 0; i < right.Count; i++)
                     {
-                        float per = right[i].Hp / right[i].AttributeFinal[(int)UnitProperty.HP];
+                        float per = right[i].Hp / right[i].AttributeFinal[(int)FighterAttribute.MaxHp];
 
                         if (per < hpPer4 && right[i].SummonMaster == null)
                         {
@@ -1512,7 +1512,7 @@ public  class LogicBattle
                 float hpPer = float.MaxValue;
                 for (int i = 0; i < rightFighters.Count; i++)
                 {
-                    float per = rightFighters[i].Hp / rightFighters[i].AttributeFinal[(int)UnitProperty.HP];
+                    float per = rightFighters[i].Hp / rightFighters[i].AttributeFinal[(int)FighterAttribute.MaxHp];
 
                     if (per < hpPer)
                     {
@@ -1548,10 +1548,10 @@ public  class LogicBattle
                 float strongestValue = float.MinValue;
                 for (int i = 0; i < rightFighters.Count; i++)
                 {
-                    if (rightFighters[i].AttributeFinal[(int)UnitProperty.STRENGTH] > strongestValue)
+                    if (rightFighters[i].AttributeFinal[(int)FighterAttribute.Strength] > strongestValue)
                     {
                         strongestIndex = i;
-                        strongestValue = rightFighters[i].AttributeFinal[(int)UnitProperty.STRENGTH];
+                        strongestValue = rightFighters[i].AttributeFinal[(int)FighterAttribute.Strength];
                     }
                 }
                 if (strongestIndex > -1)
@@ -1565,10 +1565,10 @@ public  class LogicBattle
                 float agilestValue = float.MinValue;
                 for (int i = 0; i < rightFighters.Count; i++)
                 {
-                    if (rightFighters[i].AttributeFinal[(int)UnitProperty.AGILITY] > agilestValue)
+                    if (rightFighters[i].AttributeFinal[(int)FighterAttribute.Agility] > agilestValue)
                     {
                         agilestIndex = i;
-                        agilestValue = rightFighters[i].AttributeFinal[(int)UnitProperty.AGILITY];
+                        agilestValue = rightFighters[i].AttributeFinal[(int)FighterAttribute.Agility];
                     }
                 }
                 if (agilestIndex > -1)
@@ -1582,10 +1582,10 @@ public  class LogicBattle
                 float intelValue = float.MinValue;
                 for (int i = 0; i < rightFighters.Count; i++)
                 {
-                    if (rightFighters[i].AttributeFinal[(int)UnitProperty.INTELLIGENCE] > intelValue)
+                    if (rightFighters[i].AttributeFinal[(int)FighterAttribute.Intelligence] > intelValue)
                     {
                         intelIndex = i;
-                        intelValue = rightFighters[i].AttributeFinal[(int)UnitProperty.INTELLIGENCE];
+                        intelValue = rightFighters[i].AttributeFinal[(int)FighterAttribute.Intelligence];
                     }
                 }
                 if (intelIndex > -1)
@@ -1599,7 +1599,7 @@ public  class LogicBattle
                 float hpPer2 = float.MaxValue;
                 for (int i = 0; i < leftFighters.Count; i++)
                 {
-                    float per = leftFighters[i].Hp / leftFighters[i].AttributeFinal[(int)UnitProperty.HP];
+                    float per = leftFighters[i].Hp / leftFighters[i].AttributeFinal[(int)FighterAttribute.MaxHp];
 
                     if (per < hpPer2)
                     {
@@ -1618,7 +1618,7 @@ public  class LogicBattle
                 float hpPer3 = float.MaxValue;
                 for (int i = 0; i < leftFighters.Count; i++)
                 {
-                    float per = leftFighters[i].Hp / leftFighters[i].AttributeFinal[(int)UnitProperty.HP];
+                    float per = leftFighters[i].Hp / leftFighters[i].AttributeFinal[(int)FighterAttribute.MaxHp];
 
                     if (per < hpPer3 && leftFighters[i].SummonMaster == null)
                     {

@@ -308,8 +308,8 @@ public class LogicFighter
         if (IsBornLeft || BattleInstance.BattleType == BattleType.PVP)
         {
             float level = AttributeBase[1];
-            float strength = AttributeBase[2];
-            float agile = AttributeBase[3];
+            float strength = AttributeBase[3];
+            float agile = AttributeBase[2];
 
             AttributeBase[11] = AttributeBase[11] - LJMath.Round(LogicBattle.BattleTool.SecondAttribute(fighterType, level, strength, agile, FighterAttribute.MaxHp, false), 2);
             AttributeBase[12] = AttributeBase[12] - LJMath.Round(LogicBattle.BattleTool.SecondAttribute(fighterType, level, strength, agile, FighterAttribute.Attack, false), 2);
@@ -1045,7 +1045,7 @@ public class LogicFighter
         IsDead = true;
 
         // Summons and fighters with another kill energy type give the killer no energy.
-        if (attacker != null && SummonMaster == null && bekillEpType == EBekillEnergyType.EET_NORMAL)
+        if (attacker != null && SummonMaster == null && bekillEpType == EBekillEnergyType.EP300)
         {
             attacker.Ep += LogicBattle.BattleTool.KillEnergy;
             if (attacker.Ep > LogicBattle.BattleTool.MaxEnergy)
@@ -1106,7 +1106,7 @@ public class LogicFighter
         }
 
         if (OnFighterDead != null)
-            OnFighterDead(id, isonbekill ? DeadType.BEKILL : DeadType.NOMAL);
+            OnFighterDead(id, isonbekill ? DeadType.BEKILL : DeadType.SELFKILL);
 
         // If the AI has a replacement fighter queued, it is swapped in after the death events are
         // raised.

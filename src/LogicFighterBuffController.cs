@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using LogicBattle;
 using LogicBattleTool;
 using LogicBattleTool.Math;
 
@@ -24,7 +23,7 @@ public class LogicFighterBuffController
         fighter = f;
         for (int i = 0; i < fighter.buffIds.Count; i++)
         {
-            AddBuff(BattleTool.LoadBuff(fighter.buffIds[i], fighter.buffLevels[i]), fighter);
+            AddBuff(LogicBattle.BattleTool.LoadBuff(fighter.buffIds[i], fighter.buffLevels[i]), fighter);
         }
     }
 
@@ -36,7 +35,7 @@ public class LogicFighterBuffController
     {
         for (int i = 0; i < fighter.buffIds.Count; i++)
         {
-            AddBuff(BattleTool.LoadBuff(fighter.buffIds[i], fighter.buffLevels[i]), fighter);
+            AddBuff(LogicBattle.BattleTool.LoadBuff(fighter.buffIds[i], fighter.buffLevels[i]), fighter);
         }
     }
 
@@ -464,9 +463,9 @@ public class LogicFighterBuffController
             if (tempPersentAttribute.ContainsKey((int)i))
             {
                 fighter.AttributeFinal[(int)i] = fighter.AttributeFinal[(int)i] * tempPersentAttribute[(int)i];
-                if (fighter.AttributeFinal[(int)i] < fighter.AttributeBase[(int)i] * BattleTool.MinAttribute)
+                if (fighter.AttributeFinal[(int)i] < fighter.AttributeBase[(int)i] * LogicBattle.BattleTool.MinAttribute)
                 {
-                    fighter.AttributeFinal[(int)i] = fighter.AttributeBase[(int)i] * BattleTool.MinAttribute;
+                    fighter.AttributeFinal[(int)i] = fighter.AttributeBase[(int)i] * LogicBattle.BattleTool.MinAttribute;
                 }
                 fighter.AttributeFinal[(int)i] = LJMath.Round(fighter.AttributeFinal[(int)i], 2);
             }
@@ -502,13 +501,13 @@ public class LogicFighterBuffController
         // scaled above. Factors at or below MinAttribute are clamped to MinAttribute.
         foreach (KeyValuePair<int, float> kvp in tempPersentAttribute)
         {
-            if (tempPersentAttribute[kvp.Key] > BattleTool.MinAttribute)
+            if (tempPersentAttribute[kvp.Key] > LogicBattle.BattleTool.MinAttribute)
             {
                 fighter.AttributeFinal[kvp.Key] = fighter.AttributeFinal[kvp.Key] * tempPersentAttribute[kvp.Key];
             }
             else
             {
-                fighter.AttributeFinal[kvp.Key] = fighter.AttributeFinal[kvp.Key] * BattleTool.MinAttribute;
+                fighter.AttributeFinal[kvp.Key] = fighter.AttributeFinal[kvp.Key] * LogicBattle.BattleTool.MinAttribute;
             }
             fighter.AttributeFinal[kvp.Key] = LJMath.Round(fighter.AttributeFinal[kvp.Key], 2);
         }
@@ -518,7 +517,7 @@ public class LogicFighterBuffController
             fighter.AttributeFinal[kvp.Key] = fighter.AttributeFinal[kvp.Key] + tempAttribute[kvp.Key];
             // Flat bonuses can't push an attribute below 0, except CritMultiple, which may go
             // negative.
-            if (fighter.AttributeFinal[kvp.Key] < 0 && kvp.Key != (int)FighterAttribute.CritMultiple)
+            if (fighter.AttributeFinal[kvp.Key] < 0 && kvp.Key != (int)FighterAttribute.CriticalDemage)
             {
                 fighter.AttributeFinal[kvp.Key] = 0;
             }

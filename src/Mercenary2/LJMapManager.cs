@@ -404,8 +404,8 @@ namespace Cymevel.Mercenary2
             // below.
             if (_curMap == null)
             {
-                LJUIUtils.Instance.ShowPanel(UIType.UIMap, false);
-                LJUIUtils.Instance.HidePanel(UIType.UIMap);
+                LJUIUtils.Instance.ShowPanel((byte)UI.LJUIDefine.PanelId.UIMap, false);
+                LJUIUtils.Instance.HidePanel((byte)UI.LJUIDefine.PanelId.UIMap);
             }
 
             return _curMap.CheckMissionNotPassPrompt(_maps, missionId);

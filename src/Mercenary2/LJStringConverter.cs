@@ -72,7 +72,7 @@ namespace Cymevel.Mercenary2
             }
         }
 
-        public static T StringToValue<T>(string str) where T : struct
+        public static T StringToValue<T>(this string str) where T : struct
         {
             // Empty input gives default(T), e.g. 0 or false, not an exception.
             if (string.IsNullOrEmpty(str))

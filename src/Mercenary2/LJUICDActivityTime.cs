@@ -41,18 +41,18 @@ namespace Cymevel.Mercenary2
             // until both have arrived.
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
                 new LJMsgDtQuery(
-                    (int)LJDataManager.DataType.PlayerMe,
+                    LJDataGlobal.IdDtPlayerMe,
                     OnDataQuery, 
                     new LJDtPlayerMe.QPGetEveryDayFight()));
 
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
                 new LJMsgDtAddChangeHandler(
-                    (int)LJDataManager.DataType.PlayerMe,
+                    LJDataGlobal.IdDtPlayerMe,
                     OnDataChange));
 
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
                  new LJMsgDtQuery(
-                     (int)LJDataManager.DataType.ActivityMissionCfg,
+                     LJDataGlobal.IdDtCfgActivityMission,
                      OnDataQuery,
                      new LJData.QPAll()));
         }
@@ -79,9 +79,9 @@ namespace Cymevel.Mercenary2
             if (IsNotice != flag)
             {
                 IsNotice = flag;
-                // The badge for this type is HourEveryDayFight offset by Type. So fight type value
-                // 2 uses the badge two entries after HourEveryDayFight.
-                var index = (byte)LJUIDataMain.NoticeType.HourEveryDayFight + Type;
+                // The badges of the daily fights run from ExpFight in the order of the fight types,
+                // which start at 1. So fight type value 2 uses the badge one entry after ExpFight.
+                var index = (byte)LJUIDataMain.NoticeType.ExpFight - 1 + Type;
                 LJUIDataMain.Instance.SetNoticeType((LJUIDataMain.NoticeType)index, IsNotice);
             }
         }
@@ -126,7 +126,7 @@ namespace Cymevel.Mercenary2
                     result.Refresh = true;
                     LJGame.Instance.SendMessage(this, MsgTarget.Data,
                                 new LJMsgDtQuery(
-                                    (int)LJDataManager.DataType.PlayerMe,
+                                    LJDataGlobal.IdDtPlayerMe,
                                     OnDataQuery,
                                     result));
                     // This stops the request being sent again every frame. UpdateData clears the

@@ -34,13 +34,13 @@ namespace Cymevel.Mercenary2
         {
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
                new LJMsgDtQuery(
-                   (int)LJDataManager.DataType.PlayerMe,
+                   LJDataGlobal.IdDtPlayerMe,
                    OnDataQuery, 
                    new LJDtPlayerMe.QPBoxInfo()));
 
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
                new LJMsgDtAddChangeHandler(
-                   (int)LJDataManager.DataType.PlayerMe,
+                   LJDataGlobal.IdDtPlayerMe,
                    OnDataChange));
         }
 
@@ -75,7 +75,7 @@ namespace Cymevel.Mercenary2
                     result.Refresh = true;
                     LJGame.Instance.SendMessage(this, MsgTarget.Data, 
                                 new LJMsgDtQuery(
-                                (int)LJDataManager.DataType.PlayerMe,OnDataQuery,result));
+                                LJDataGlobal.IdDtPlayerMe,OnDataQuery,result));
                     IsSendFresh = true;
                     // This frame is skipped while the refresh is pending, so the old values do not
                     // drive the badge.

@@ -27,17 +27,17 @@ namespace Cymevel.Mercenary2
         {
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
                     new LJMsgDtQuery(
-                        (int)LJDataManager.DataType.TaskDailyConfig,
+                        LJDataGlobal.IdDtCfgTaskDaily,
                         OnDataQuery, new LJDtTask.QPTaskDailyInfo()));
 
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
                    new LJMsgDtQuery(
-                       (int)LJDataManager.DataType.PlayerMe,
+                       LJDataGlobal.IdDtPlayerMe,
                        OnDataQuery, new LJDtPlayer.QPBase()));
 
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
                 new LJMsgDtQuery(
-                    (int)LJDataManager.DataType.Task,
+                    LJDataGlobal.IdDtTask,
                     OnDataQuery, new LJData.QPAll()));
         }
 
@@ -118,7 +118,7 @@ namespace Cymevel.Mercenary2
                             LJGame.Instance.SendMessage(
                                 this, MsgTarget.Data, 
                                 new LJMsgDtOpSetChangeResult(
-                                    (int)LJDataManager.DataType.Task, result));
+                                    LJDataGlobal.IdDtTask, result));
                         }
                     }
                     // Outside the window, a completed task is reset to not complete. Its award
@@ -138,7 +138,7 @@ namespace Cymevel.Mercenary2
                             LJGame.Instance.SendMessage(
                                 this, MsgTarget.Data,
                                 new LJMsgDtOpSetChangeResult(
-                                    (int)LJDataManager.DataType.Task, result));
+                                    LJDataGlobal.IdDtTask, result));
                         }
                     }
                 }
@@ -159,7 +159,7 @@ namespace Cymevel.Mercenary2
                         LJGame.Instance.SendMessage(
                             this, MsgTarget.Data,
                             new LJMsgDtOpSetChangeResult(
-                                    (int)LJDataManager.DataType.Task, result));
+                                    LJDataGlobal.IdDtTask, result));
                     }
                 }
 

@@ -3,7 +3,6 @@ using Cymevel.Mercenary2.Data;
 using Cymevel.Mercenary2.Message.ProtectedData;
 using Cymevel.Mercenary2.Message;
 using Cymevel.Mercenary2.UI.Data;
-using Cymevel.Mercenary2.UI.Datas;
 using Cymevel.Mercenary2.UI.Utils;
 
 namespace Cymevel.Mercenary2
@@ -31,7 +30,7 @@ namespace Cymevel.Mercenary2
             CheckLastRecTime();
             CheckLastStaminaRecTime();
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                new LJMsgDtQuery(DataType.Player, OnDataQuery, new LJDtPlayer.QPBase()));
+                new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe, OnDataQuery, new LJDtPlayer.QPBase()));
         }
 
         private void OnDataQuery(LJData data)
@@ -102,7 +101,7 @@ namespace Cymevel.Mercenary2
                     LJDtPlayer.OPChangeStrengthRes opChange = new LJDtPlayer.OPChangeStrengthRes();
                     opChange.TheStrength = tempStrength;
                     LJGame.Instance.SendMessage(this,
-                        MsgTarget.Data, new LJMsgDtOpSetChangeResult(DataType.Player,
+                        MsgTarget.Data, new LJMsgDtOpSetChangeResult(LJDataGlobal.IdDtPlayerMe,
                             new LJDtOperationParam[] { opChange }));
                 }
             }
@@ -137,7 +136,7 @@ namespace Cymevel.Mercenary2
                     LJDtPlayer.OPChangeStaminaPointRes opChange = new LJDtPlayer.OPChangeStaminaPointRes();
                     opChange.StaminaPoint = tempStaminaPoint;
                     LJGame.Instance.SendMessage(this,
-                        MsgTarget.Data, new LJMsgDtOpSetChangeResult(DataType.Player,
+                        MsgTarget.Data, new LJMsgDtOpSetChangeResult(LJDataGlobal.IdDtPlayerMe,
                             new LJDtOperationParam[] { opChange }));
                 }
             }

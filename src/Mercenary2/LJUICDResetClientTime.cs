@@ -1,6 +1,5 @@
 using System;
 using Cymevel.Mercenary2.Data;
-using Cymevel.Mercenary2.UI.Message;
 
 namespace Cymevel.Mercenary2
 {

@@ -23,7 +23,7 @@ namespace Cymevel.Mercenary2
         public LJUICDSignTime()
         {
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                new LJMsgDtQuery(DataType.Player, OnDataQuery, new LJDtPlayer.QPBase()));
+                new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe, OnDataQuery, new LJDtPlayer.QPBase()));
         }
 
         private void OnDataQuery(LJData data)

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Cymevel.Mercenary2.Data;
 using Cymevel.Mercenary2.UI.Data;
-using Cymevel.Mercenary2.UI.Datas;
 using Cymevel.Mercenary2.Message.ProtectedData;
 using Cymevel.Mercenary2.Message;
 using Cymevel.Mercenary2.UI.Utils;
@@ -23,9 +22,9 @@ namespace Cymevel.Mercenary2
         public LJUICDSkillTime()
         {
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                new LJMsgDtQuery(DataType.Player, OnDataQuery, new LJDtPlayer.QPBase()));
+                new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe, OnDataQuery, new LJDtPlayer.QPBase()));
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                    new LJMsgDtAddChangeHandler(DataType.Player, OnDataChange));
+                    new LJMsgDtAddChangeHandler(LJDataGlobal.IdDtPlayerMe, OnDataChange));
         }
 
         private void OnDataQuery(LJData data)
@@ -98,7 +97,7 @@ namespace Cymevel.Mercenary2
                 LJDtPlayerMe.OPSkillPointUpNotice opChange = new LJDtPlayerMe.OPSkillPointUpNotice();
                 opChange.NowSkillPoint = (byte)iSkillPoint;
                 LJGame.Instance.SendMessage(this,
-                    MsgTarget.Data, new LJMsgDtOpSetChangeResult(DataType.Player,
+                    MsgTarget.Data, new LJMsgDtOpSetChangeResult(LJDataGlobal.IdDtPlayerMe,
                         new LJDtOperationParam[] { opChange }));
             }
             else if(randSkillPoint>=MaxSkillNum)
@@ -106,7 +105,7 @@ namespace Cymevel.Mercenary2
                 LJDtPlayerMe.OPSkillPointUpNotice opChange = new LJDtPlayerMe.OPSkillPointUpNotice();
                 opChange.NowSkillPoint = (byte)MaxSkillNum;
                 LJGame.Instance.SendMessage(this,
-                    MsgTarget.Data, new LJMsgDtOpSetChangeResult(DataType.Player,
+                    MsgTarget.Data, new LJMsgDtOpSetChangeResult(LJDataGlobal.IdDtPlayerMe,
                         new LJDtOperationParam[] { opChange }));
             }
         }

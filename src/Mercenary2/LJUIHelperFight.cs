@@ -81,7 +81,7 @@ namespace Cymevel.Mercenary2
             FightType = fightType;
 
             //剧情战斗
-            if (FightType == LJFightType.LJFightType_PVE)
+            if (FightType == LJFightType.PveFight)
             {
                 if (LJHelperCheckOpen.Instance.CheckIsOpen(LJFunTypeEnum.War))
                 {
@@ -91,14 +91,14 @@ namespace Cymevel.Mercenary2
                         // only lasts for one such call.
                         if (!this.IsShortcutMission)
                         {
-                            LJUIUtils.Instance.ShowPanel((int)LJUIPanelDefine.PanelMain, false);
+                            LJUIUtils.Instance.ShowPanel((int)Cymevel.Mercenary2.UI.LJUIDefine.PanelId.PanelMain, false);
                         }
-                        LJUIUtils.Instance.ShowPanel((int)LJUIPanelDefine.PanelMission, true);
+                        LJUIUtils.Instance.ShowPanel((int)Cymevel.Mercenary2.UI.LJUIDefine.PanelId.PanelMission, true);
                         IsShortcutMission = false;
                     }
                     else
                     {
-                        LJUIUtils.Instance.ShowPanel((int)LJUIPanelDefine.PanelMain, false);
+                        LJUIUtils.Instance.ShowPanel((int)Cymevel.Mercenary2.UI.LJUIDefine.PanelId.PanelMain, false);
                     }
                     // Tags the next gold change in Upsight as campaign spending; GoToCityScene
                     // clears it again.
@@ -113,7 +113,7 @@ namespace Cymevel.Mercenary2
                 {
                     if (LJHelperCheckOpen.Instance.CheckActivityFunIsOpen())
                     {
-                        LJUIUtils.Instance.ShowPanel((int)LJUIPanelDefine.PanelActivityFight, true);
+                        LJUIUtils.Instance.ShowPanel((int)Cymevel.Mercenary2.UI.LJUIDefine.PanelId.PanelActivityFight, true);
                         UpsightSDK.Instance.lastGoldChangeType = "- campaign";
                         return true;
                     }
@@ -127,13 +127,13 @@ namespace Cymevel.Mercenary2
                 {
                     // The arena stays closed until its resource-update group has finished. The
                     // update panel is shown instead and the call returns false.
-                    if (!LJGame.Instance.ResUpdateManager.IsPriorityDone((int)LJUpdateResPriority.LJUpdateResPriority_Arena))
+                    if (!LJGame.Instance.ResUpdateManager.IsPriorityDone(LJResUpdatePriorityType.LJUpdateResPriority_Arena))
                     {
-                        LJGame.Instance.ResUpdateManager.ShowUpdatePanelWithPriority((int)LJUpdateResPriority.LJUpdateResPriority_Arena);
+                        LJGame.Instance.ResUpdateManager.ShowUpdatePanelWithPriority(LJResUpdatePriorityType.LJUpdateResPriority_Arena);
                         return false;
                     }
 
-                    LJUIUtils.Instance.ShowPanel((int)LJUIPanelDefine.PanelArena, true);
+                    LJUIUtils.Instance.ShowPanel((int)Cymevel.Mercenary2.UI.LJUIDefine.PanelId.PanelArena, true);
                     return true;
                 }
             }
@@ -147,7 +147,7 @@ namespace Cymevel.Mercenary2
                 MsgUIShow.IsModel = true;
                 MsgUIShow.IsCloseAuto = false;
                 MsgUIShow.IsShowBlurBg = true;
-                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((int)LJUIPanelDefine.PanelPlunderPopup, MsgUIShow));
+                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((int)Cymevel.Mercenary2.UI.LJUIDefine.PanelId.PanelPlunderPopup, MsgUIShow));
             }
             // Replays and auto fights need no start request, so they go to the battle state with
             // no server data.
@@ -164,7 +164,7 @@ namespace Cymevel.Mercenary2
                 if (LJHelperCheckOpen.Instance.CheckIsOpen(LJFunTypeEnum.BurnExpedition))
                 {
 
-                    LJUIUtils.Instance.ShowPanel((int)LJUIPanelDefine.PanelBurnExpedition, true);
+                    LJUIUtils.Instance.ShowPanel((int)Cymevel.Mercenary2.UI.LJUIDefine.PanelId.PanelBurnExpedition, true);
                     UpsightSDK.Instance.lastGoldChangeType = "- campaign";
                     return true;
                 }
@@ -195,7 +195,7 @@ namespace Cymevel.Mercenary2
                     }
                     else
                     {
-                        LJUIUtils.Instance.ShowPanel((int)LJUIPanelDefine.PanelMaze, true);
+                        LJUIUtils.Instance.ShowPanel((int)Cymevel.Mercenary2.UI.LJUIDefine.PanelId.PanelMaze, true);
                     }
                     UpsightSDK.Instance.lastGoldChangeType = "- campaign";
                     return true;
@@ -243,7 +243,7 @@ namespace Cymevel.Mercenary2
                 fightHeroId.Add((int)(ushort)fivethHeroId);
             }
             //PVE
-            if (FightType == LJFightType.LJFightType_PVE)
+            if (FightType == LJFightType.PveFight)
             {
                 ushort mapId = (ushort)LJMapManager.Instance.GetCurMapId();
                 ushort missionId = (ushort)LJMapManager.Instance.GetCurMissionId();
@@ -270,7 +270,7 @@ namespace Cymevel.Mercenary2
                 qPPVEFightBegin.Props2Id = LJUIDataProps.Instance.CurSelectProp2ItemId;
                 qPPVEFightBegin.Refresh = true;
 
-                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((int)LJDataQueryEnum.PVEFightBegin, GoToFightScene, qPPVEFightBegin));
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtPVEFight, GoToFightScene, qPPVEFightBegin));
             }
             //PVP
             if (LJUIHelperFight.Instance.FightType == LJFightType.PvpFight)
@@ -285,7 +285,7 @@ namespace Cymevel.Mercenary2
                 LJGame.Instance.SendMessage(
                     this,
                     MsgTarget.Data,
-                    new LJMsgDtQuery((int)LJDataQueryEnum.ArenaFight,
+                    new LJMsgDtQuery(LJDataGlobal.IdDtArenaFight,
                     GoToFightScene,
                     qPArenaFight));
             }
@@ -311,7 +311,7 @@ namespace Cymevel.Mercenary2
 
                 // Activity fights use the same PVEFightBegin query as story fights, with their own
                 // parameter type.
-                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((int)LJDataQueryEnum.PVEFightBegin, GoToFightScene, qPActivityFightBegin));
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtPVEFight, GoToFightScene, qPActivityFightBegin));
                 LJTalkingDataShareSdkScript.Instance.OnBegin("活动" + MissionId.ToString());
             }
             // 火焰试炼
@@ -323,7 +323,7 @@ namespace Cymevel.Mercenary2
                 qPPVEFightBegin.Props2Id = LJUIDataProps.Instance.CurSelectProp2ItemId;
                 qPPVEFightBegin.Refresh = true;
 
-                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((int)LJDataQueryEnum.ExpeditionFight, GoToFightScene, qPPVEFightBegin));
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtExpediton, GoToFightScene, qPPVEFightBegin));
             }
 
             //联盟副本
@@ -343,7 +343,7 @@ namespace Cymevel.Mercenary2
                 allianceFightBegin.Props2Id = LJUIDataProps.Instance.CurSelectProp2ItemId;
                 allianceFightBegin.Refresh = true;
 
-                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((int)LJDataQueryEnum.AllianceFightBegin, GoToFightScene, allianceFightBegin));
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtAllianceTuitu, GoToFightScene, allianceFightBegin));
 
 
             }
@@ -365,11 +365,11 @@ namespace Cymevel.Mercenary2
                 // result popups and not to a battle scene.
                 if (LJUIDataExclusiveEquip.Instance.IsAutoWar)
                 {
-                    LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((int)LJDataQueryEnum.QPExclusiveRob,GoToFightResult, qPexclusiveRob));
+                    LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtPlunder,GoToFightResult, qPexclusiveRob));
                 }
                 else
                 {
-                    LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((int)LJDataQueryEnum.QPExclusiveRob, GoToFightScene, qPexclusiveRob));
+                    LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtPlunder, GoToFightScene, qPexclusiveRob));
                 }
             }
         }
@@ -381,15 +381,15 @@ namespace Cymevel.Mercenary2
         {
             if (data is LJDtPlunder)
             {
-                LJUIUtils.Instance.HidePanel((int)LJUIPanelDefine.PanelRobMaterialChipPopup);
+                LJUIUtils.Instance.HidePanel((int)Cymevel.Mercenary2.UI.LJUIDefine.PanelId.PanelRobMaterialChipPopup);
                 LJDtPlunder LJDtexclusiveEquip = data as LJDtPlunder;
                 if (LJDtexclusiveEquip.FightEndResult.WarResult == LJWarResult.Success)
                 {
                     LJMsgUIShow.MsgArg msgUIShowArg = new LJMsgUIShow.MsgArg();
                     msgUIShowArg.IsModel = false;
                     msgUIShowArg.IsCloseAuto = false;
-                    LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((int)LJUIPanelDefine.PanelRobMaterialChipResultRight, msgUIShowArg));
-                    LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((int)LJUIPanelDefine.PanelWorldInfoSwitchPopupNew));
+                    LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((int)Cymevel.Mercenary2.UI.LJUIDefine.PanelId.PanelRobMaterialChipResultRight, msgUIShowArg));
+                    LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((int)Cymevel.Mercenary2.UI.LJUIDefine.PanelId.PanelWorldInfoSwitchPopupNew));
 
                     // After a win, the refresh time of the fragment that was clicked is set to the
                     // current server time. Fragments that are not listed are left alone.
@@ -405,7 +405,7 @@ namespace Cymevel.Mercenary2
                     LJMsgUIShow.MsgArg msgUIShowArg = new LJMsgUIShow.MsgArg();
                     msgUIShowArg.IsModel = false;
                     msgUIShowArg.IsCloseAuto = false;
-                    LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((int)LJUIPanelDefine.PanelRobMaterialChipResultWrong, msgUIShowArg));
+                    LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((int)Cymevel.Mercenary2.UI.LJUIDefine.PanelId.PanelRobMaterialChipResultWrong, msgUIShowArg));
 
                 }
             }
@@ -420,7 +420,7 @@ namespace Cymevel.Mercenary2
             LJBhvKeepFollow.IsEnableBattleCameraShake = false;
             LJBhvKeepFollow.IsCanFreeRotateCamera = false;
             //PVE
-            if (FightType == LJFightType.LJFightType_PVE)
+            if (FightType == LJFightType.PveFight)
             {
                 // Runs before the city switch so the map progress is up to date when the city
                 // loads.
@@ -546,7 +546,7 @@ namespace Cymevel.Mercenary2
             // Fight UI data is reset before the state change so the new battle starts with empty
             // data.
             LJUIDataFight.Instance.Reset();
-            if (LJUIHelperFight.Instance.FightType == LJFightType.LJFightType_PVE || Instance.FightType == LJFightType.ActivityFgiht||  LJUIHelperFight.Instance.FightType == LJFightType.AllianceFight)
+            if (LJUIHelperFight.Instance.FightType == LJFightType.PveFight || Instance.FightType == LJFightType.ActivityFgiht||  LJUIHelperFight.Instance.FightType == LJFightType.AllianceFight)
             {
                 LJGame.Instance.SendMessage(this, MsgTarget.Main, new LJMsgMainChangeState { NextState = MainStateEnum.PveBattle });
             }
@@ -583,7 +583,7 @@ namespace Cymevel.Mercenary2
             // runs for every mode.
             if (Singleton<LJGuideEventManager>.GetSingleton.checkResetCityGuide())
             {
-                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((int)LJUIPanelDefine.PanelCityGuide));
+                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((int)Cymevel.Mercenary2.UI.LJUIDefine.PanelId.PanelCityGuide));
             }
             if (FightType == LJFightType.PlunderFight)
             {
@@ -601,20 +601,20 @@ namespace Cymevel.Mercenary2
         /// </summary>
         private void GoToCityScene()
         {
-            LJUIUtils.Instance.HidePanel((int)LJUIPanelDefine.PanelBattle);
-            LJUIUtils.Instance.HidePanel((int)LJUIPanelDefine.PanelFightPause);
-            LJUIUtils.Instance.HidePanel((int)LJUIPanelDefine.PanelPauseMebuRecover);
-            LJUIUtils.Instance.HidePanel((int)LJUIPanelDefine.PanelPauseMebu);
-            LJUIUtils.Instance.HidePanel((int)LJUIPanelDefine.PanelFightLose);
-            LJUIUtils.Instance.HidePanel((int)LJUIPanelDefine.PanelFightWin);
-            LJUIUtils.Instance.HidePanel((int)LJUIPanelDefine.PanelDetailedFightResultWin);
-            LJUIUtils.Instance.HidePanel((int)LJUIPanelDefine.PanelDetailedFightResultLose);
-            LJUIUtils.Instance.HidePanel((int)LJUIPanelDefine.PanelArenaFightResultLose);
-            LJUIUtils.Instance.HidePanel((int)LJUIPanelDefine.PanelArenaFightResultWin);
-            LJUIUtils.Instance.HidePanel((int)LJUIPanelDefine.PanelExpeditionFightResultLose);
-            LJUIUtils.Instance.HidePanel((int)LJUIPanelDefine.PanelExpeditionFightResultWin);
-            LJUIUtils.Instance.HidePanel((int)LJUIPanelDefine.PanelVirtualFightResultLose);
-            LJUIUtils.Instance.HidePanel((int)LJUIPanelDefine.PanelMazeGetExtraResult);
+            LJUIUtils.Instance.HidePanel((int)Cymevel.Mercenary2.UI.LJUIDefine.PanelId.PanelBattle);
+            LJUIUtils.Instance.HidePanel((int)Cymevel.Mercenary2.UI.LJUIDefine.PanelId.PanelFightPause);
+            LJUIUtils.Instance.HidePanel((int)Cymevel.Mercenary2.UI.LJUIDefine.PanelId.PanelPauseMebuRecover);
+            LJUIUtils.Instance.HidePanel((int)Cymevel.Mercenary2.UI.LJUIDefine.PanelId.PanelPauseMebu);
+            LJUIUtils.Instance.HidePanel((int)Cymevel.Mercenary2.UI.LJUIDefine.PanelId.PanelFightLose);
+            LJUIUtils.Instance.HidePanel((int)Cymevel.Mercenary2.UI.LJUIDefine.PanelId.PanelFightWin);
+            LJUIUtils.Instance.HidePanel((int)Cymevel.Mercenary2.UI.LJUIDefine.PanelId.PanelDetailedFightResultWin);
+            LJUIUtils.Instance.HidePanel((int)Cymevel.Mercenary2.UI.LJUIDefine.PanelId.PanelDetailedFightResultLose);
+            LJUIUtils.Instance.HidePanel((int)Cymevel.Mercenary2.UI.LJUIDefine.PanelId.PanelArenaFightResultLose);
+            LJUIUtils.Instance.HidePanel((int)Cymevel.Mercenary2.UI.LJUIDefine.PanelId.PanelArenaFightResultWin);
+            LJUIUtils.Instance.HidePanel((int)Cymevel.Mercenary2.UI.LJUIDefine.PanelId.PanelExpeditionFightResultLose);
+            LJUIUtils.Instance.HidePanel((int)Cymevel.Mercenary2.UI.LJUIDefine.PanelId.PanelExpeditionFightResultWin);
+            LJUIUtils.Instance.HidePanel((int)Cymevel.Mercenary2.UI.LJUIDefine.PanelId.PanelVirtualFightResultLose);
+            LJUIUtils.Instance.HidePanel((int)Cymevel.Mercenary2.UI.LJUIDefine.PanelId.PanelMazeGetExtraResult);
             LJGame.Instance.SendMessage(this, MsgTarget.Main, new LJMsgMainChangeState { NextState = MainStateEnum.City});
             // Ends the campaign tag that GoToFight set for gold tracking.
             UpsightSDK.Instance.lastGoldChangeType = string.Empty;

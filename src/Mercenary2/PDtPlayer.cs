@@ -483,13 +483,13 @@ protected class PartBase : LJData.Part
             LJGame.Instance.ResUpdateManager.IsOldPlayer = op.Res.IsDownSource;
             // An old player whose portrait resources are not yet done must finish that download
             // first. The level query and the TalkingData setup wait in the panel callback.
-            if (op.Res.IsDownSource && !LJGame.Instance.ResUpdateManager.IsPriorityDone((int)UpdateResPriorityType.Portrait))
+            if (op.Res.IsDownSource && !LJGame.Instance.ResUpdateManager.IsPriorityDone(LJResUpdatePriorityType.Portrait))
             {
-                LJGame.Instance.ResUpdateManager.ShowUpdatePanelWithPriority((int)UpdateResPriorityType.Portrait,
+                LJGame.Instance.ResUpdateManager.ShowUpdatePanelWithPriority(LJResUpdatePriorityType.Portrait,
                                     delegate()
                                     {
                                         LJGame.Instance.SendMessage(this, Message.MsgTarget.Data,
-                                                        new Message.LJMsgDtQuery((int)LJDtPlayerQT.CharLevel, OnCharLevelQueryOk,
+                                                        new Message.LJMsgDtQuery(LJDataGlobal.IdDtCfgCharLevelSetting, OnCharLevelQueryOk,
                                                                 new QPAll()));
 										TalkingDataShareSdk.LJTalkingDataShareSdkScript.Instance.IsOpenTD = op.Res.IsOpenTalkingData;
 										TalkingDataShareSdk.LJTalkingDataShareSdkScript.Instance.SetLevel(pdt.Level);
@@ -498,7 +498,7 @@ protected class PartBase : LJData.Part
             else
 			{
                 LJGame.Instance.SendMessage(this, Message.MsgTarget.Data,
-                                                        new Message.LJMsgDtQuery((int)LJDtPlayerQT.CharLevel, OnCharLevelQueryOk,
+                                                        new Message.LJMsgDtQuery(LJDataGlobal.IdDtCfgCharLevelSetting, OnCharLevelQueryOk,
                                                                 new QPAll()));
 				TalkingDataShareSdk.LJTalkingDataShareSdkScript.Instance.IsOpenTD = op.Res.IsOpenTalkingData; 
 				TalkingDataShareSdk.LJTalkingDataShareSdkScript.Instance.SetLevel(pdt.Level);
@@ -796,7 +796,7 @@ protected class PartBase : LJData.Part
             // The level table is queried again so limits follow the new level. The notice below
             // reads MaxStrength before that query may have answered.
             LJGame.Instance.SendMessage(this, Message.MsgTarget.Data,
-                                        new Message.LJMsgDtQuery((int)LJDtPlayerQT.CharLevel, OnCharLevelQueryOk,
+                                        new Message.LJMsgDtQuery(LJDataGlobal.IdDtCfgCharLevelSetting, OnCharLevelQueryOk,
                                                 new QPAll()));
             changeParams.Add(param);
             if (isLevelUp)
@@ -810,7 +810,7 @@ protected class PartBase : LJData.Part
                         sweepTicketNum = item.Number;
                 }
                 UpsightSDK.Instance.PlayerLevelUp(pdt.Level, pdt.Gold, pdt.Diamond, sweepTicketNum, pdt.DragonMoney, pdt.RacePoint);
-                LJUIUtils.Instance.ShowPanel(LJUIManager.PanelType.TeamLevelUp, true, true, false);
+                LJUIUtils.Instance.ShowPanel((byte)Cymevel.Mercenary2.UI.LJUIDefine.PanelId.TeamLevelUp, true, true, false);
 
                 OPTeamLevelUpNotice notice = new OPTeamLevelUpNotice();
                 notice.LevelBefor = oldLevel;
@@ -830,7 +830,7 @@ protected class PartBase : LJData.Part
                 // The hero level-up result goes through the data messaging system so that PartHero
                 // can check whether exclusive items open at this level.
                 LJGame.Instance.SendMessage(this, Message.MsgTarget.Data,
-                                            new Message.ProtectedData.LJMsgDtOpSetChangeResult(LJDataType.PlayerMe, levelUpRes));
+                                            new Message.ProtectedData.LJMsgDtOpSetChangeResult(LJDataGlobal.IdDtPlayerMe, levelUpRes));
             }
             // The level is cast to a byte for the guide check, so levels above 255 wrap.
             OnCheckLevelGuide((byte)oldLevel, (byte)newLevel);
@@ -911,7 +911,7 @@ protected class PartBase : LJData.Part
             LJDtShop.QPMallInfo mallQuery = new LJDtShop.QPMallInfo();
             mallQuery.Refresh = true;
             LJGame.Instance.SendMessage(this, Message.MsgTarget.Data,
-                                        new Message.LJMsgDtQuery((int)LJDtShopQT.MallInfo, null, mallQuery));
+                                        new Message.LJMsgDtQuery(LJDataGlobal.IdDtShop, null, mallQuery));
             changeParams.Add(param);
         }
         else if (param is OPChangeStrengthRes)
@@ -1254,7 +1254,7 @@ protected class PartHero : LJData.Part
             // and its second id is used.
             if (oldHero.ExclusiveEquipID == 0)
             {
-                LJDtFunctionOpenTab LJDtWingOpenTab = LJUIUtils.Instance.GetFunctionOpenCfg(FunctionOpenType.Wing);
+                LJDtFunctionOpenTab LJDtWingOpenTab = LJUIUtils.Instance.GetFunctionOpenCfg((int)LJFunTypeEnum.ExclusiveEquipment);
                 if (LJDtWingOpenTab != null && pdt.Level >= LJDtWingOpenTab.OpenLevel && (int)info.Quality >= LJUIUtils.Instance.GetGameMasterTab().EffectQuality)
                 {
                     foreach (KeyValuePair<int, List<int>> kvp in oldHero.Tab.ExclusiveEquipment)
@@ -1564,7 +1564,7 @@ protected class PartHero : LJData.Part
 			// continues the chain.
 			GainHeroList = op.HeroIds;
 			LJUIDataGainNewHero.Instance.ChangeFragHeroIds = new List<int>(GainHeroList.ToArray());
-			if (!LJUIManager.IsPanelShow((int)LJUIManager.PanelType.HeroSummon))
+			if (!LJUIManager.IsPanelShow((int)Cymevel.Mercenary2.UI.LJUIDefine.PanelId.HeroSummon))
 				OnGainNewHeroCb(null);
         }
         else if (param is OPSkillPointUpNotice)
@@ -1644,7 +1644,7 @@ protected class PartHero : LJData.Part
         if (param is LJDtPlayerMe.OPHeroLevelUpRes)
         {
             LJDtPlayerMe.OPHeroLevelUpRes levelup = param as LJDtPlayerMe.OPHeroLevelUpRes;
-            LJDtFunctionOpenTab LJDtWingOpenTab = LJUIUtils.Instance.GetFunctionOpenCfg(FunctionOpenType.Wing);//装备系统开启等级
+            LJDtFunctionOpenTab LJDtWingOpenTab = LJUIUtils.Instance.GetFunctionOpenCfg((int)LJFunTypeEnum.ExclusiveEquipment);//装备系统开启等级
             // Exclusive items are assigned to all heroes only when the new player level equals the
             // wing open level exactly. This runs once, on the level-up that crosses it.
             if (LJDtWingOpenTab != null && levelup.LevelUp == LJDtWingOpenTab.OpenLevel && pdt.heros != null)
@@ -1713,7 +1713,7 @@ protected class PartHero : LJData.Part
 			arg.IsModel = false;
 			arg.IsCloseAuto = false;
 			LJGame.Instance.SendMessage(this, Message.MsgTarget.UI, 
-				new LJMsgUIShow(LJUIManager.PanelType.HeroSummon, arg));
+				new LJMsgUIShow((byte)Cymevel.Mercenary2.UI.LJUIDefine.PanelId.HeroSummon, arg));
 		}
 		else
 		{
@@ -1739,7 +1739,7 @@ protected class PartHero : LJData.Part
 
         CheckEquipNotice();
 		CheckCanCallHeros();
-		if (IsGainNewHero && !LJUIManager.IsPanelShow((int)LJUIManager.PanelType.HeroSummon))
+		if (IsGainNewHero && !LJUIManager.IsPanelShow((int)Cymevel.Mercenary2.UI.LJUIDefine.PanelId.HeroSummon))
 			OnGainNewHeroCb(null);
 		
 		if (IsGainNewHero)
@@ -1803,7 +1803,7 @@ protected class PartHero : LJData.Part
     private void CheckCanCallHeros()
     {
 		LJGame.Instance.SendMessage(this, Message.MsgTarget.Data, 
-		    new Message.LJMsgDtQuery((int)LJDtHeroQT.HeroCfg, OnDataQuery, new QPAll() ));
+		    new Message.LJMsgDtQuery(LJDataGlobal.IdDtCfgHero, OnDataQuery, new QPAll() ));
     }
     
 	void OnDataQuery(LJData data)
@@ -2580,7 +2580,7 @@ protected class PartBag : LJData.Part
     private void CheckCanCallHeros()
     {
 		LJGame.Instance.SendMessage(this, Message.MsgTarget.Data, 
-		    new Message.LJMsgDtQuery((int)LJDtHeroQT.HeroCfg, OnDataQuery, new QPAll() ));
+		    new Message.LJMsgDtQuery(LJDataGlobal.IdDtCfgHero, OnDataQuery, new QPAll() ));
     }
     
     /// <summary>
@@ -3160,7 +3160,7 @@ protected class PartChat : LJData.Part
             }
             LJDtArena.OPArenaReplayReport report = new LJDtArena.OPArenaReplayReport();
             report.ReportInfo = op.Res.BattleReportInfo;
-            LJGame.Instance.SendMessage(this, Message.MsgTarget.Data, new Message.LJMsgDtOperation(LJDataType.ArenaReplay, report));
+            LJGame.Instance.SendMessage(this, Message.MsgTarget.Data, new Message.LJMsgDtOperation(LJDataGlobal.IdDtArena, report));
             changeParams.Add(param);
         }
         else if (param is LJDtPlayerMe.OPReportShareRes)

@@ -7,9 +7,7 @@ using Cymevel.Mercenary2.UI;
 using UnityEngine;
 using Cymevel.Mercenary2.UI.Utils;
 using Cymevel.MercenarySoldier2.Protocols;
-using Cymevel.Mercenary2.UI.Config;
 using System.Collections.Generic;
-using Cymevel.Game;
 
 namespace Cymevel.Mercenary2.Behaviour
 {

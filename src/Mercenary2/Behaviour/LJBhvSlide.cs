@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Cymevel.Mercenary2.UI.Panel;
 using Cymevel.Mercenary2.UI.Manager;
 
 namespace Cymevel.Mercenary2.Behaviour
@@ -67,9 +66,9 @@ namespace Cymevel.Mercenary2.Behaviour
             // While the camera is off or a dialogue or task panel is open, the measurement is
             // cleared, so a drag that began under a panel never completes as a swipe.
             if (!_camera.enabled
-                || LJUIManager.IsPanelShow((int)LJUIPanelType.PanelDialogue)
-                || LJUIManager.IsPanelShow((int)LJUIPanelType.PanelTask)
-                || LJUIManager.IsPanelShow((int)LJUIPanelType.PanelTaskShort)
+                || LJUIManager.IsPanelShow((int)Cymevel.Mercenary2.UI.LJUIDefine.PanelId.PanelDialogue)
+                || LJUIManager.IsPanelShow((int)Cymevel.Mercenary2.UI.LJUIDefine.PanelId.PanelTask)
+                || LJUIManager.IsPanelShow((int)Cymevel.Mercenary2.UI.LJUIDefine.PanelId.PanelTaskShort)
                 )
             {
                 _timer = 0;

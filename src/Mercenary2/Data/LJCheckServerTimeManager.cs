@@ -34,7 +34,7 @@ namespace Cymevel.Mercenary2.Data
             // Queried query again instead of answering from cache.
             queryParam.ClientTime = DateTime.Now.Ticks;
             LJGame.Instance.SendMessage( this, MsgTarget.Data,
-                    new LJMsgDtQuery( LJMsgEnumDt.CheckTime, OnGetServerTime, queryParam ) );
+                    new LJMsgDtQuery( LJDataGlobal.IdDtLogin, OnGetServerTime, queryParam ) );
         }
 
         void OnGetServerTime( LJData data )

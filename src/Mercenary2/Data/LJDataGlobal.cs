@@ -126,9 +126,10 @@ namespace Cymevel.Mercenary2.Data
 			// 公会突袭
 			IdDtAllianceTuitu					= 202,
 			
-			IdDtSwitchPlatform					= 203,
-
 			// 掠夺
-			IdDtPlunder							= 203;
+			IdDtPlunder							= 203,
+
+			// 切换平台
+			IdDtSwitchPlatform					= 204;
 	}
 }

@@ -75,6 +75,7 @@ namespace Cymevel.Mercenary2.Data
             BoxSilver = 1,
             BoxGold = 2,
             BoxSoul = 3,
+            BoxKingdomWar = 4,
         }
     }
 }

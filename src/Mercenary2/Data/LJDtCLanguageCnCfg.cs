@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using Cymevel.Mercenary2.Data;
-using Cymevel.Mercenary2.IOManager;
-using Cymevel.Mercenary2.Interface;
 
 namespace Cymevel.Mercenary2.Data
 {

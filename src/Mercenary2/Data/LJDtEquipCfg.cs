@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using Cymevel.Mercenary2.Data;
-using Cymevel.Mercenary2.IOManager;
 
 
 namespace Cymevel.Mercenary2.Data

@@ -1,6 +1,5 @@
 using System;
 using Cymevel.Mercenary2.Data.Net;
-using Cymevel.Mercenary2.UI.Param;
 using Cymevel.MercenarySoldier2.Protocols;
 
 namespace Cymevel.Mercenary2.Data

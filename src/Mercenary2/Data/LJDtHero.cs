@@ -1,13 +1,10 @@
 using System.Collections.Generic;
 using Cymevel.Mercenary2.Data.ProtectedData;
 using Cymevel.Mercenary2.Entity;
-using Cymevel.Mercenary2.Entity.Char;
 using Cymevel.Mercenary2.Entity.Config;
 using Cymevel.Mercenary2.Message;
 using Cymevel.MercenarySoldier2.Protocols;
-using Cymevel.Mercenary2.Util;
 using UnityEngine;
-using Cymevel.Mercenary2.Entity.Env;
 
 namespace Cymevel.Mercenary2.Data
 {
@@ -15,6 +12,16 @@ namespace Cymevel.Mercenary2.Data
     public class LJDtHero
     {
         // || 职责：存储英雄数据。
+
+        /// <summary>
+        /// 英雄攻击方式, 即英雄表的 AttackRange: 1 近战, 2 远程, 3 技能
+        /// </summary>
+        public enum LJHeroActionType : byte
+        {
+            BH_CLOSEATTACK = 1,
+            BH_LONGATTACK = 2,
+            BH_INHERITEDSKILL = 3,
+        }
 
         public ushort Id { get; protected set; }
 

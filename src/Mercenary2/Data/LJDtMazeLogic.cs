@@ -7,7 +7,6 @@ using Cymevel.Mercenary2.UI.Utils;
 using Cymevel.Mercenary2.Data.Net;
 using Cymevel.MercenarySoldier2.Protocols;
 using Cymevel.MercenarySoldier2;
-using Cymevel.Mercenary2.Config;
 namespace Cymevel.Mercenary2.Data
 {
     /// <summary>

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Cymevel.Mercenary2;
-using Cymevel.Mercenary2.IO;
 
 namespace Cymevel.Mercenary2.Data
 {

@@ -1,5 +1,4 @@
 using Cymevel.Mercenary2;
-using Cymevel.Mercenary2.IO;
 
 namespace Cymevel.Mercenary2.Data
 {

@@ -6,7 +6,6 @@ using UnityEngine;
 
 using JsonFx.Json;
 
-using Cymevel.Common;
 using Cymevel.MercenarySoldier2.Protocols;
 using Cymevel.Mercenary2.Data.ProtectedData;
 using Cymevel.Mercenary2.Data.Net;

@@ -35,7 +35,7 @@ namespace Cymevel.Mercenary2.Load
 				Loading = true;
 				// Loading is set here but never cleared in this file; completion is signalled only
 				// through Done.
-				WELROREN.LJCoroutiner.StartCoroutine(taskTeam.AddBagItemAsync(TaskId, Index, vpos));
+				LJCoroutiner.StartCoroutine(taskTeam.AddBagItemAsync(TaskId, Index, vpos));
 			}
 		}
 	}

@@ -5,7 +5,6 @@ using Cymevel.Mercenary2.UI;
 using Cymevel.Mercenary2.UI.Utils;
 using Cymevel.MercenarySoldier2.Protocols;
 using Cymevel.Mercenary2.Resource;
-using WELROREN;
 
 namespace Cymevel.Mercenary2.Load
 {

@@ -149,7 +149,7 @@ namespace Cymevel.Mercenary2.Load
                         addEffect.SetActive(true);
                         equipImage.SetVisible (true);
                     }
-                    else if (pair.Value.EquipState == EquipStateEnum.Equip)
+                    else if (pair.Value.EquipState == EquipStateEnum.Equiped)
                     {
                         addImage.SetVisible(false);
                         addEffect.SetActive(false);

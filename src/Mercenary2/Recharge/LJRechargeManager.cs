@@ -329,7 +329,7 @@ namespace Cymevel.Mercenary2.Recharge
             _ShowChargePanel=true;
             LJMsgUIShow.MsgArg ms = new LJMsgUIShow.MsgArg();
             ms.IsModel = true;
-			LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((int)UIPanelType.ProcessUI, ms));
+			LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((int)Cymevel.Mercenary2.UI.LJUIDefine.PanelId.ProcessUI, ms));
         }
 
         public void SendRechargeFail()
@@ -363,7 +363,7 @@ namespace Cymevel.Mercenary2.Recharge
             if (_ShowChargePanel)
             {
                 LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIDisable(false, false));
-                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((int)UIPanelType.ProcessUI));
+                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((int)Cymevel.Mercenary2.UI.LJUIDefine.PanelId.ProcessUI));
             }
         }
         
@@ -399,14 +399,14 @@ namespace Cymevel.Mercenary2.Recharge
                         LJDtVipPay.LJVipPayTimesNotice vpTime = new LJDtVipPay.LJVipPayTimesNotice();
                         vpTime.payTime = mRNotice.payTime;
                         vpTime.goodId = mGoodID;
-                        LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation((int)DataType.Vip, vpTime));
+                        LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(LJDataGlobal.IdDtVipPay, vpTime));
                         mGoodID = String.Empty;
                     }
                     
                     if (_ShowChargePanel)
                     {
                         LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIDisable(false, false));
-                        LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((int)UIPanelType.ProcessUI));
+                        LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((int)Cymevel.Mercenary2.UI.LJUIDefine.PanelId.ProcessUI));
                     }
 					LJTalkingDataShareSdkScript.Instance.OnChargeSuccess(lsString[0]);
                     if(LJUIDataVip.Instance.firstPay)

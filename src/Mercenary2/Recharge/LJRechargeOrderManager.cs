@@ -369,7 +369,7 @@ namespace Cymevel.Mercenary2.Recharge
             req.productid = orderInfo.ProductId;
             req.times = orderInfo.Times;
             req.Refresh = true;
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((int)DataType.Vip, OnRechageResult, req));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtVipPay, OnRechageResult, req));
         }
 
         private void SendOrderLose(OrderInfo orderInfo)
@@ -378,7 +378,7 @@ namespace Cymevel.Mercenary2.Recharge
             req.orderId = orderInfo.OrderId;
             req.goodId = orderInfo.GoodId;
             req.otherData = string.Empty;
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((int)DataType.Vip, OnRechageDeleteOrderResult, req));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtVipPay, OnRechageDeleteOrderResult, req));
             UpsightSDK.Instance.ErrorUpload("server", UpsightSDK.CrashType.bill_polling_failed);
         }
         private void OnRechageDeleteOrderResult(LJData data)

@@ -5,7 +5,6 @@ using Cymevel.Mercenary2.Entity;
 using Cymevel.Mercenary2.Entity.Internal;
 using Cymevel.Mercenary2.Entity.Sound;
 using Cymevel.Mercenary2.Resource;
-using Cymevel.Mercenary2.Resource.Asset;
 using Cymevel.Mercenary2.Resource.Internal;
 using UnityEngine;
 

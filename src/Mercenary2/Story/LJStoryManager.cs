@@ -69,8 +69,8 @@ namespace Cymevel.Mercenary2.Story
             playerMe = null;
             storyCfg = null;
             dtTask = null;
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtDelChangeHandler(DType.kPlayerCurrent, OnDataChange));
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtDelChangeHandler(DType.kTask, OnDataChange));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtDelChangeHandler(LJDataGlobal.IdDtPlayerMe, OnDataChange));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtDelChangeHandler(LJDataGlobal.IdDtTask, OnDataChange));
         }
 
         public void Update()
@@ -128,18 +128,18 @@ namespace Cymevel.Mercenary2.Story
         private void initData()
         {
                 LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                    new LJMsgDtQuery(DType.kPlayerStorySetting, OnDataQueried, new LJData.QPAll()));
+                    new LJMsgDtQuery(LJDataGlobal.IdDtCfgStory, OnDataQueried, new LJData.QPAll()));
                 LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                    new LJMsgDtQuery(DType.kPlayerCurrent, OnDataQueried, new LJDtPlayer.QPBase()));
+                    new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe, OnDataQueried, new LJDtPlayer.QPBase()));
                 LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                    new LJMsgDtQuery(DType.kTask, OnDataQueried, new LJDtTask.QPTaskMainInfo()));
+                    new LJMsgDtQuery(LJDataGlobal.IdDtTask, OnDataQueried, new LJDtTask.QPTaskMainInfo()));
 
                 LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                    new LJMsgDtAddChangeHandler(DType.kPlayerCurrent, OnDataChange));
+                    new LJMsgDtAddChangeHandler(LJDataGlobal.IdDtPlayerMe, OnDataChange));
                 LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                    new LJMsgDtAddChangeHandler(DType.kTask, OnDataChange));
+                    new LJMsgDtAddChangeHandler(LJDataGlobal.IdDtTask, OnDataChange));
                 LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                    new LJMsgDtQuery(DType.kStory, null, new LJData.QPAll()));
+                    new LJMsgDtQuery(LJDataGlobal.IdDtStory, null, new LJData.QPAll()));
         }
 
 
@@ -322,13 +322,13 @@ namespace Cymevel.Mercenary2.Story
             setPanelFightFieldTransVisible(false);
             LJDtStory.OPStory opStory = new LJDtStory.OPStory();
             opStory.id = storyId;
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(DType.kStory, opStory));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(LJDataGlobal.IdDtStory, opStory));
         }
 
         private void HideStoryPanel()
         {
             setPanelFightFieldTransVisible(true);
-            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((int)PanelType.PanelStory));
+            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((int)Cymevel.Mercenary2.UI.LJUIDefine.PanelId.PanelStory));
         }
 
         /// <summary>
@@ -399,7 +399,7 @@ namespace Cymevel.Mercenary2.Story
                 // Passes only in a normal fight on the configured mission while that mission is
                 // not yet open for the player.
                 case StoryActiveType.MissionIdNoPass:
-                    if (LJUIHelperFight.Instance.FightType == LJFightType.NormalFight)
+                    if (LJUIHelperFight.Instance.FightType == LJFightType.PveFight)
                     {
                         int storyMapd = LJMapManager.Instance.GetCurMissionId();
                         if (storyMapd == 0) return false;
@@ -458,7 +458,7 @@ namespace Cymevel.Mercenary2.Story
                     if (param is LJDtPlayer.OPBaseRes)
                     {
                         LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                            new LJMsgDtQuery(DType.kPlayerCurrent, OnDataQueried, new LJDtPlayer.QPBase()));
+                            new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe, OnDataQueried, new LJDtPlayer.QPBase()));
                     }
                 }
             }

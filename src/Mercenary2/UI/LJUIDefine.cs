@@ -1,16 +1,13 @@
 using UnityEngine;
-using Cymevel.Framework.Protobuf;
-using Game = com.cymevel.mercenary2.protocol;
 using Cymevel.Mercenary2.Data;
 using Cymevel.Mercenary2.Message;
-using Cymevel.Mercenary2.Network;
 using Cymevel.Mercenary2.UI.Utils;
 using Cymevel.Mercenary2.UI.Data;
 using Cymevel.Mercenary2.UI.Manager;
 
 namespace Cymevel.Mercenary2.UI
 {
-    public class LJUIDefine
+    public partial class LJUIDefine
     {
         /// <summary>
         /// Higher values draw above lower ones. Several panels share a depth, e.g. DropList, Story,

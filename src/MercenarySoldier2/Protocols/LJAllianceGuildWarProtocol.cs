@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Cymevel.MercenarySoldier2.Game;
 
 namespace Cymevel.MercenarySoldier2.Protocols
 {

@@ -1,4 +1,3 @@
-using Common.NetEventHandle;
 using UnityEngine;
 
 namespace Cymevel.MercenarySoldier2.Protocols

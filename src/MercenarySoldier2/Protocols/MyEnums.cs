@@ -904,6 +904,19 @@ namespace Cymevel.MercenarySoldier2.Protocols{
 		ExclusiveMaterial = 33,	// 专属材料
         
         ExclusiveMaterialChip = 34,	// 专属材料碎片
+
+		/// <summary>
+		/// Kinds that only some screens name (hero drops, reward preview groups). Nothing sends
+		/// them yet, so the lists that sort by them stay empty.
+		/// </summary>
+		Hero = 35,
+		WingEquip = 36,
+		LiuglyEquip = 37,
+		EquipMaterial = 38,
+		XStone = 39,
+		ItemPackage = 40,
+		Treasure = 41,
+		FragTreasure = 42,
 	}
 
 	

@@ -1,4 +1,3 @@
-using Cymevel.Mercenary2.Data.Operate;
 using Cymevel.Mercenary2.Message;
 using Cymevel.MercenarySoldier2.Protocols;
 using Cymevel.Mercenary2.Message.ProtectedData;
@@ -23,7 +22,7 @@ namespace Cymevel.Mercenary2.Data.Net
             param.Res = this;
             // Sent as a query result, not a change result, so it takes the Expedition set's query
             // path.
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOpSetQueryResult((int)LJDataOpSetEnum.Expedition, param));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOpSetQueryResult(LJDataGlobal.IdDtExpediton, param));
         }
     }
 }

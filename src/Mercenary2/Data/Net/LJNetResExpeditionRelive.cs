@@ -1,4 +1,3 @@
-using Cymevel.Mercenary2.Data.Operate;
 using Cymevel.Mercenary2.Message;
 using Cymevel.MercenarySoldier2.Protocols;
 using Cymevel.Mercenary2.Message.ProtectedData;
@@ -21,7 +20,7 @@ namespace Cymevel.Mercenary2.Data.Net
             param.Res = this;
             // Uses the change-result message, unlike fight prepare, which goes through the query
             // path of the same set.
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOpSetChangeResult((int)LJDataOpSetEnum.Expedition, param)); 
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOpSetChangeResult(LJDataGlobal.IdDtExpediton, param)); 
         }
     }
 }

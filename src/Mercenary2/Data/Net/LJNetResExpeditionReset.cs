@@ -1,4 +1,3 @@
-using Cymevel.Mercenary2.Data.Operate;
 using Cymevel.Mercenary2.Message;
 using Cymevel.MercenarySoldier2.Protocols;
 using Cymevel.Mercenary2.Message.ProtectedData;
@@ -22,7 +21,7 @@ namespace Cymevel.Mercenary2.Data.Net
             param.Res = this;
             // Same Expedition set and message kind as relive; only the parameter type tells the
             // two apart.
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOpSetChangeResult((int)LJDataOpSetEnum.Expedition, param));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOpSetChangeResult(LJDataGlobal.IdDtExpediton, param));
         }
     }
 }

@@ -1,7 +1,6 @@
 using Cymevel.Mercenary2.Message;
 using Cymevel.MercenarySoldier2.Protocols;
 using Cymevel.Mercenary2.Message.ProtectedData;
-using Cymevel.Mercenary2.Data.Operate;
 namespace Cymevel.Mercenary2.Data.Net
 {
     /// <summary>
@@ -22,7 +21,7 @@ namespace Cymevel.Mercenary2.Data.Net
             param.Res = this;
             // The order result goes through the query path of VipPay, so no change message is sent
             // from here.
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOpSetQueryResult((int)LJDataOpSetEnum.VipPay, param)); 
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOpSetQueryResult(LJDataGlobal.IdDtVipPay, param)); 
         }
     }
 }

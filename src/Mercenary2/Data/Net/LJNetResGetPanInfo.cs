@@ -1,4 +1,3 @@
-using Cymevel.Mercenary2.Data.Operate;
 using Cymevel.Mercenary2.Message;
 using Cymevel.MercenarySoldier2.Protocols;
 using Cymevel.Mercenary2.Message.ProtectedData;
@@ -25,7 +24,7 @@ namespace Cymevel.Mercenary2.Data.Net
             param.Res = this;
             // Info is a query; playing, opening and collecting rewards on the wheel are sent as
             // change results instead.
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOpSetQueryResult((int)LJDataOpSetEnum.Pan, param));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOpSetQueryResult(LJDataGlobal.IdDtPan, param));
 
         }
     }

@@ -1,4 +1,3 @@
-using Cymevel.Mercenary2.Data.Operate;
 using Cymevel.Mercenary2.Message;
 using Cymevel.MercenarySoldier2.Protocols;
 using Cymevel.Mercenary2.Message.ProtectedData;
@@ -21,7 +20,7 @@ namespace Cymevel.Mercenary2.Data.Net
             LJDtGuide.QPGuideRes param = new LJDtGuide.QPGuideRes();
             param.Res = this;
             // Sent to the data layer only; no guide message is sent from here.
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOpSetQueryResult((int)LJDataOpSetEnum.Guide, param)); 
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOpSetQueryResult(LJDataGlobal.IdDtGuide, param)); 
         }
     }
 }

@@ -1,4 +1,3 @@
-using Cymevel.Mercenary2.Data.Operate;
 using Cymevel.MercenarySoldier2.Protocols;
 using Cymevel.Mercenary2.Message;
 using Cymevel.Mercenary2.Message.ProtectedData;
@@ -22,7 +21,7 @@ namespace Cymevel.Mercenary2.Data.Net
             param.Res = this;
             // Quality, star and star-piece replies all go to Player as change results; only the
             // parameter type differs.
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOpSetChangeResult((int)LJDataOpSetEnum.Player, param));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOpSetChangeResult(LJDataGlobal.IdDtPlayerMe, param));
         }
 
     }

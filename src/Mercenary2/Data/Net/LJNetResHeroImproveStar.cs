@@ -1,4 +1,3 @@
-using Cymevel.Mercenary2.Data.Operate;
 using Cymevel.MercenarySoldier2.Protocols;
 using Cymevel.Mercenary2.Message;
 using Cymevel.Mercenary2.Message.ProtectedData;
@@ -21,7 +20,7 @@ namespace Cymevel.Mercenary2.Data.Net
             LJDtPlayer.OPHeroImproveStarRes param = new LJDtPlayer.OPHeroImproveStarRes();
             param.Res = this;
             // Shares the Player change path with the quality and star-piece replies.
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOpSetChangeResult((int)LJDataOpSetEnum.Player, param));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOpSetChangeResult(LJDataGlobal.IdDtPlayerMe, param));
         }
     }
 }

@@ -1,7 +1,6 @@
 using Cymevel.Mercenary2.Message;
 using Cymevel.MercenarySoldier2.Protocols;
 using Cymevel.Mercenary2.Message.ProtectedData;
-using Cymevel.Mercenary2.Data.Operate;
 namespace Cymevel.Mercenary2.Data.Net
 {
     /// <summary>
@@ -21,7 +20,7 @@ namespace Cymevel.Mercenary2.Data.Net
             LJDtPlayer.OPHeroImproveStarPieceRes param = new LJDtPlayer.OPHeroImproveStarPieceRes();
             param.Res = this;
             // Only the parameter type separates this from the star and quality replies in Player.
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOpSetChangeResult((int)LJDataOpSetEnum.Player, param));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOpSetChangeResult(LJDataGlobal.IdDtPlayerMe, param));
         }
     }
 }

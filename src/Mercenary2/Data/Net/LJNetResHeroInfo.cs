@@ -1,4 +1,3 @@
-using Cymevel.Mercenary2.Data.Operate;
 using Cymevel.Mercenary2.Message;
 using Cymevel.MercenarySoldier2.Protocols;
 using Cymevel.Mercenary2.Message.ProtectedData;
@@ -20,7 +19,7 @@ namespace Cymevel.Mercenary2.Data.Net
             LJDtPlayer.OPHeroRes param = new LJDtPlayer.OPHeroRes();
             param.Res = this;
             // The list is a query, while hero upgrades arrive as change results.
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOpSetQueryResult((int)LJDataOpSetEnum.Player, param));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOpSetQueryResult(LJDataGlobal.IdDtPlayerMe, param));
         }
     }
 }

@@ -1,5 +1,4 @@
 using System.Text;
-using Cymevel.Mercenary2.Data.Operate;
 using Cymevel.Mercenary2.Message;
 using Cymevel.MercenarySoldier2.Protocols;
 using Cymevel.Mercenary2.Message.ProtectedData;
@@ -23,9 +22,9 @@ namespace Cymevel.Mercenary2.Data.Net
         {
             string okStr = LJUIUtils.Instance.GetString("Yes");
             // Chat windows are hidden first so they are not left open behind the dialog.
-            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((int)LJUIEnum.ChatPublic));
-            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((int)LJUIEnum.ChatPrivate));
-            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((int)LJUIEnum.ChatPsw));
+            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((int)Cymevel.Mercenary2.UI.LJUIDefine.PanelId.ChatPublic));
+            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((int)Cymevel.Mercenary2.UI.LJUIDefine.PanelId.ChatPrivate));
+            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((int)Cymevel.Mercenary2.UI.LJUIDefine.PanelId.ChatPsw));
             LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIDisable(false, false));
             // The dialog is OK-only, with an empty second label; its callback always calls ReLogin
             // and never returns to play.

@@ -1,7 +1,6 @@
 using Cymevel.Mercenary2.Message;
 using Cymevel.MercenarySoldier2.Protocols;
 using Cymevel.Mercenary2.Message.ProtectedData;
-using Cymevel.Mercenary2.Data.Operate;
 namespace Cymevel.Mercenary2.Data.Net
 {
     /// <summary>
@@ -22,7 +21,7 @@ namespace Cymevel.Mercenary2.Data.Net
             LoginResult = LoginResultEnum.Logined;
             LJDtLogin.OPLoginResultRes param = new LJDtLogin.OPLoginResultRes();
             param.Res = this;
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOpSetQueryResult((int)LJDataOpSetEnum.LoginLogic, param)); 
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOpSetQueryResult(LJDataGlobal.IdDtLogin, param)); 
         }
     }
 }

@@ -1,4 +1,3 @@
-using Cymevel.Mercenary2.Data.Operate;
 using Cymevel.Mercenary2.Message;
 using Cymevel.MercenarySoldier2.Protocols;
 using Cymevel.Mercenary2.Message.ProtectedData;
@@ -20,7 +19,7 @@ namespace Cymevel.Mercenary2.Data.Net
             LJDtPlayerMe.OPMailRes param = new LJDtPlayerMe.OPMailRes();
             param.Res = this;
             // Mail data lives in PlayerMe, not in its own data set.
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOpSetQueryResult((int)LJDataOpSetEnum.PlayerMe, param)); 
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOpSetQueryResult(LJDataGlobal.IdDtPlayerMe, param)); 
         }
     }
 }

@@ -1,4 +1,3 @@
-using Cymevel.Mercenary2.Data.Operate;
 using Cymevel.Mercenary2.Message;
 using Cymevel.MercenarySoldier2.Protocols;
 using Cymevel.Mercenary2.Message.ProtectedData;
@@ -21,7 +20,7 @@ namespace Cymevel.Mercenary2.Data.Net
             LJDtShop.OPMallInfoRes param = new LJDtShop.OPMallInfoRes();
             param.Res = this;
             // Query path of Shop; purchases arrive as change results.
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOpSetQueryResult((int)LJDataOpSetEnum.Shop, param));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOpSetQueryResult(LJDataGlobal.IdDtShop, param));
         }
     }
 }

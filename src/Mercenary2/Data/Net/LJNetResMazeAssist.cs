@@ -1,4 +1,3 @@
-using Cymevel.Mercenary2.Data.Operate;
 using Cymevel.MercenarySoldier2.Protocols;
 using Cymevel.Mercenary2.Message;
 using Cymevel.Mercenary2.Message.ProtectedData;
@@ -21,7 +20,7 @@ namespace Cymevel.Mercenary2.Data.Net
             LJDtMazeLogic.OPMazeAssistRes param = new LJDtMazeLogic.OPMazeAssistRes();
             param.Res = this;
             // Unlike most maze replies, which are changes, this one is sent as a query.
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOpSetQueryResult((int)LJDataOpSetEnum.MazeLogic, param));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOpSetQueryResult(LJDataGlobal.IdDtMazeLogic, param));
         }
     }
 }

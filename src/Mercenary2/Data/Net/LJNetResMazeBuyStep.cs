@@ -1,4 +1,3 @@
-using Cymevel.Mercenary2.Data.Operate;
 using Cymevel.Mercenary2.Message;
 using Cymevel.MercenarySoldier2.Protocols;
 using Cymevel.Mercenary2.Message.ProtectedData;
@@ -20,7 +19,7 @@ namespace Cymevel.Mercenary2.Data.Net
             LJDtMazeLogic.OPMazeLogicBuyStepInfoRes param = new LJDtMazeLogic.OPMazeLogicBuyStepInfoRes();
             // This parameter type takes the reply in its lowercase info field, not in Res or Info.
             param.info = this;
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOpSetChangeResult((int)LJDataOpSetEnum.MazeLogic, param));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOpSetChangeResult(LJDataGlobal.IdDtMazeLogic, param));
         }
     }
 }

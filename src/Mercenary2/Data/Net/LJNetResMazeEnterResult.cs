@@ -1,4 +1,3 @@
-using Cymevel.Mercenary2.Data.Operate;
 using Cymevel.Mercenary2.Message;
 using Cymevel.MercenarySoldier2.Protocols;
 using Cymevel.Mercenary2.Message.ProtectedData;
@@ -20,7 +19,7 @@ namespace Cymevel.Mercenary2.Data.Net
             LJDtMazeLogic.OPMazeEnterInfoRes param = new LJDtMazeLogic.OPMazeEnterInfoRes();
             // This parameter type uses the capitalized Info field.
             param.Info = this;
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOpSetChangeResult((int)LJDataOpSetEnum.MazeLogic, param));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOpSetChangeResult(LJDataGlobal.IdDtMazeLogic, param));
         }
     }
 }

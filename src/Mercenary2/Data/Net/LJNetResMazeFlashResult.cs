@@ -1,7 +1,6 @@
 using Cymevel.Mercenary2.Message;
 using Cymevel.MercenarySoldier2.Protocols;
 using Cymevel.Mercenary2.Message.ProtectedData;
-using Cymevel.Mercenary2.Data.Operate;
 namespace Cymevel.Mercenary2.Data.Net
 {
     /// <summary>
@@ -21,7 +20,7 @@ namespace Cymevel.Mercenary2.Data.Net
             param.Res = this;
             // Change path of MazeLogic, shared with move, reset and the other state-changing maze
             // replies.
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOpSetChangeResult((int)LJDataOpSetEnum.MazeLogic, param));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOpSetChangeResult(LJDataGlobal.IdDtMazeLogic, param));
         }
     }
 }

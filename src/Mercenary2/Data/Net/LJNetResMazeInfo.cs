@@ -1,4 +1,3 @@
-using Cymevel.Mercenary2.Data.Operate;
 using Cymevel.Mercenary2.Message;
 using Cymevel.MercenarySoldier2.Protocols;
 using Cymevel.Mercenary2.Message.ProtectedData;
@@ -19,7 +18,7 @@ namespace Cymevel.Mercenary2.Data.Net
             LJDtMazeLogic.OPMazeLogicInfoRes param = new LJDtMazeLogic.OPMazeLogicInfoRes();
             param.Info = this;
             // Info is a query; entering, moving and resetting are change results.
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOpSetQueryResult((int)LJDataOpSetEnum.MazeLogic, param));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOpSetQueryResult(LJDataGlobal.IdDtMazeLogic, param));
         }
     }
 }

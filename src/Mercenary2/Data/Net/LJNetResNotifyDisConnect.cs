@@ -1,7 +1,6 @@
 using Cymevel.Mercenary2.Message;
 using Cymevel.MercenarySoldier2.Protocols;
 using Cymevel.Mercenary2.Message.ProtectedData;
-using Cymevel.Mercenary2.Data.Operate;
 namespace Cymevel.Mercenary2.Data.Net
 {
     /// <summary>

@@ -1,4 +1,3 @@
-using Cymevel.Mercenary2.Data.Operate;
 using Cymevel.Mercenary2.Message;
 using Cymevel.MercenarySoldier2.Protocols;
 using Cymevel.Mercenary2.Message.ProtectedData;
@@ -24,7 +23,7 @@ namespace Cymevel.Mercenary2.Data.Net
             LJDtPan.OPOpenPanRes param = new LJDtPan.OPOpenPanRes();
             param.Res = this;
             // Change path of Pan, unlike the wheel info query.
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOpSetChangeResult((int)LJDataOpSetEnum.Pan, param));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOpSetChangeResult(LJDataGlobal.IdDtPan, param));
         }
     }
 }

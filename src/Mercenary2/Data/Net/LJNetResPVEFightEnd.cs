@@ -1,5 +1,4 @@
 using System;
-using Cymevel.Mercenary2.Data.Operate;
 using Cymevel.MercenarySoldier2.Protocols;
 using Cymevel.Mercenary2.Message;
 using Cymevel.Mercenary2.Message.ProtectedData;
@@ -28,7 +27,7 @@ namespace Cymevel.Mercenary2.Data.Net
             // Progress is stored before PVEFight is told, so its handlers already see the updated
             // mission.
             LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(
-                (int)LJDataOpSetEnum.PlayerMe, playerMeOp));
+                LJDataGlobal.IdDtPlayerMe, playerMeOp));
             LJGame.Instance.SendMessage(this, MsgTarget.Guide, new LJMsgGuideOnFightEnd(MissionId));
             
             LJDtPVEFight.OPEndRes param = new LJDtPVEFight.OPEndRes();
@@ -43,7 +42,7 @@ namespace Cymevel.Mercenary2.Data.Net
             if (WarRank == LJWarRankEnum.Three)
                 param.StarCount = 3;
             param.WarResult = WarResult; 
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOpSetQueryResult((int)LJDataOpSetEnum.PVEFight, param));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOpSetQueryResult(LJDataGlobal.IdDtPVEFight, param));
         }
     }
 }

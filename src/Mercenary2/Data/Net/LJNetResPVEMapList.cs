@@ -1,5 +1,4 @@
 using Cymevel.MercenarySoldier2.Protocols;
-using Cymevel.Mercenary2.Data.Operate;
 using Cymevel.Mercenary2.Message;
 using Cymevel.Mercenary2.Message.ProtectedData;
 namespace Cymevel.Mercenary2.Data.Net
@@ -21,7 +20,7 @@ namespace Cymevel.Mercenary2.Data.Net
             LJDtPlayerMe.OPPVEMapRes param = new LJDtPlayerMe.OPPVEMapRes();
             param.Res = this;
             // Map progress is kept in PlayerMe, the same set that battle end updates.
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOpSetQueryResult((int)LJDataOpSetEnum.PlayerMe, param));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOpSetQueryResult(LJDataGlobal.IdDtPlayerMe, param));
         }
     }
 }

@@ -1,4 +1,3 @@
-using Cymevel.Mercenary2.Data.Operate;
 using Cymevel.MercenarySoldier2.Protocols;
 using Cymevel.Mercenary2.Message;
 using Cymevel.Mercenary2.Message.ProtectedData;
@@ -18,7 +17,7 @@ namespace Cymevel.Mercenary2.Data.Net
         {
             LJDtPan.OPGetRewardRes param = new LJDtPan.OPGetRewardRes();
             // Only a fresh parameter is sent; no field of this reply is copied into it.
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOpSetChangeResult((int)LJDataOpSetEnum.Pan, param));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOpSetChangeResult(LJDataGlobal.IdDtPan, param));
 
         }
     }

@@ -1,7 +1,6 @@
 using Cymevel.Mercenary2.Message;
 using Cymevel.MercenarySoldier2.Protocols;
 using Cymevel.Mercenary2.Message.ProtectedData;
-using Cymevel.Mercenary2.Data.Operate;
 namespace Cymevel.Mercenary2.Data.Net
 {
     /// <summary>
@@ -20,7 +19,7 @@ namespace Cymevel.Mercenary2.Data.Net
             LJDtPan.OPPlayRes param = new LJDtPan.OPPlayRes();
             param.Res = this;
             // Playing changes the wheel state, so it uses the change path, like opening it.
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOpSetChangeResult((int)LJDataOpSetEnum.Pan, param)); 
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOpSetChangeResult(LJDataGlobal.IdDtPan, param)); 
         }
     }
 }

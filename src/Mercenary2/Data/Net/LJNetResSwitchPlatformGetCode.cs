@@ -23,7 +23,7 @@ namespace Cymevel.Mercenary2.Data.Net
             LJDtSwitchPlatform.OPSwitchPlatformGetCodeRes res = new LJDtSwitchPlatform.OPSwitchPlatformGetCodeRes();
             // The reply instance itself is passed on by reference.
             res.Res = this;
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOpSetChangeResult(0xcb, new LJDtOperationParam[] { res }));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOpSetChangeResult(LJDataGlobal.IdDtSwitchPlatform, new LJDtOperationParam[] { res }));
         }
     }
 }

@@ -37,7 +37,7 @@ namespace Cymevel.Mercenary2.Data.ProtectedData
             // The handler fires only when the equipment config answer comes back, not within this
             // call.
             LJGame.Instance.SendMessage( this, MsgTarget.Data, new LJMsgDtQuery(
-                LJDataType.Equip, OnEquipCfgQueried, new LJData.QPAll() ) );
+                LJDataGlobal.IdDtCfgEquipment, OnEquipCfgQueried, new LJData.QPAll() ) );
         }
 
         /// <summary>
@@ -52,7 +52,7 @@ namespace Cymevel.Mercenary2.Data.ProtectedData
             Equiped = false;
 
             LJGame.Instance.SendMessage( this, MsgTarget.Data, new LJMsgDtQuery(
-                LJDataType.Equip, OnEquipCfgQueried, new LJData.QPAll() ) );
+                LJDataGlobal.IdDtCfgEquipment, OnEquipCfgQueried, new LJData.QPAll() ) );
         }
 
         /// <summary>

@@ -1,8 +1,5 @@
 using System.Collections.Generic;
-using FastBuf;
 using Cymevel.MercenarySoldier2.Protocols;
-using Research;
-using Research.Core;
 using Cymevel.Mercenary2.Data.Net;
 
 namespace Cymevel.Mercenary2.Data.ProtectedData

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using LJUtility;
 using Cymevel.Mercenary2.Data.Net;
 using Cymevel.Mercenary2.Message;
 using System.Threading;
@@ -275,7 +274,7 @@ namespace Cymevel.Mercenary2.Data.ProtectedData
                         // Maps stars to a rank counted up from Star1: 0 stars gives Faild, 1 gives
                         // Star1, 3 gives Star1 + 2. This assumes the Star ranks are consecutive in
                         // LJWarRankEnum; a timeout takes priority over any star count.
-                        reqData.WarRank = (LJWarRankEnum)((queryParam.StarCount == 0 )? (int)LJWarRankEnum.Faild : (int)(queryParam.StarCount - 1) + (int)LJWarRankEnum.Star1);
+                        reqData.WarRank = (LJWarRankEnum)((queryParam.StarCount == 0 )? (int)LJWarRankEnum.None : (int)(queryParam.StarCount - 1) + (int)LJWarRankEnum.One);
                     }
 
                     reqData.CurAccepterIndex = (Int16)queryParam.CurRound;

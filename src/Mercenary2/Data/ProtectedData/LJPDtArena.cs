@@ -5,7 +5,6 @@ using System.Collections.Generic;
 
 using JsonFx.Json;
 using Cymevel.Mercenary2.Data.Net;
-using Cymevel.Mercenary2.Data.Net.Protocols;
 using Cymevel.Mercenary2.Message;
 using Cymevel.Mercenary2.UI;
 using Cymevel.Mercenary2.UI.Data;

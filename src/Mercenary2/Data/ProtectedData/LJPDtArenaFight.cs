@@ -1,6 +1,5 @@
 using Cymevel.Mercenary2.Data.Net;
 using Cymevel.Mercenary2.Message;
-using Cymevel.Mercenary2.Tools;
 using Cymevel.Mercenary2.UI.Data;
 using System.Collections.Generic;
 using System.Xml.Serialization;
@@ -71,7 +70,7 @@ namespace Cymevel.Mercenary2.Data.ProtectedData
                 if ( _dtArena == null )
                 {
                     LJGame.Instance.SendMessage( this, MsgTarget.Data,
-                        new LJMsgDtQuery( LJMsgEnumDt.ArenaBase, OnDataQuery, new LJDtArena.QPArenaBase() ) );
+                        new LJMsgDtQuery( LJDataGlobal.IdDtArena, OnDataQuery, new LJDtArena.QPArenaBase() ) );
                 }
             }
 

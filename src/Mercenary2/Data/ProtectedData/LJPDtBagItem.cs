@@ -36,12 +36,12 @@ namespace Cymevel.Mercenary2.Data.ProtectedData
             if ( ResType == LJItemTypeEnum.Equip )
             {
                 LJGame.Instance.SendMessage( this, MsgTarget.Data,
-                    new LJMsgDtQuery( LJMsgEnumDt.EquipCfg, OnItemQueried, new LJData.QPAll( ) ) );
+                    new LJMsgDtQuery( LJDataGlobal.IdDtCfgEquipment, OnItemQueried, new LJData.QPAll( ) ) );
             }
             else
             {
                 LJGame.Instance.SendMessage( this, MsgTarget.Data,
-                    new LJMsgDtQuery( LJMsgEnumDt.PItemCfg, OnItemQueried, new LJData.QPAll( ) ) );
+                    new LJMsgDtQuery( LJDataGlobal.IdDtCfgItem, OnItemQueried, new LJData.QPAll( ) ) );
             }
         }
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Cymevel.Mercenary2.Message;
-using Cymevel.Mercenary2.UI.Param;
 using Cymevel.Mercenary2.UI.Utils;
 
 namespace Cymevel.Mercenary2.Data.ProtectedData
@@ -143,7 +142,7 @@ namespace Cymevel.Mercenary2.Data.ProtectedData
                         msgArg.IsCloseAuto = false;
                         // The UI message is sent before handlers receive the notice in opParams,
                         // so the layer is requested before its content is delivered.
-                        LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow(LJUICfg.UILayerEnum.Err, msgArg));
+                        LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((byte)Cymevel.Mercenary2.UI.LJUIDefine.PanelId.Err, msgArg));
                         
                         opParams.Add(errorNotice);
                     }

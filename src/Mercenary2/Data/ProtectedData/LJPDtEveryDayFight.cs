@@ -1,5 +1,4 @@
 using Cymevel.Mercenary2.Data.Net;
-using Cymevel.Mercenary2.UI.Param;
 using Cymevel.MercenarySoldier2.Protocols;
 using System;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Cymevel.Mercenary2.Data.Net;
 using Cymevel.Mercenary2.Message;
-using Cymevel.Mercenary2.UI.Param;
 using Cymevel.MercenarySoldier2.Protocols;
 
 namespace Cymevel.Mercenary2.Data.ProtectedData
@@ -94,7 +93,7 @@ namespace Cymevel.Mercenary2.Data.ProtectedData
                 if (this._heroCfg == null)
                 {
                     LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                        new LJMsgDtQuery(LJMsgDtQuery.ChangeEnum.HeroCfg,
+                        new LJMsgDtQuery(LJDataGlobal.IdDtCfgHero,
                             new DataQueryHandler(OnDataQuery),
                             new LJDtQueryParam[1] { new QPAll() })
                         );

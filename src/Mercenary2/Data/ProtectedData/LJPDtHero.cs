@@ -72,7 +72,7 @@ namespace Cymevel.Mercenary2.Data.ProtectedData
 				// 0x04, which makes the flag 0x07.
 				if (preparedFlag == 0x03)
 				{
-					LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJData.DataType.PlayerMe, new DataQueryHandler(OnGetBagData), new LJDtPlayerMe.QPBag()));
+					LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe, new DataQueryHandler(OnGetBagData), new LJDtPlayerMe.QPBag()));
 				}
                 else if (this.Prepared)
                 {
@@ -127,59 +127,59 @@ namespace Cymevel.Mercenary2.Data.ProtectedData
 			// send message to query hero cfg
 			LJGame.Instance.SendMessage(this,
 			                            MsgTarget.Data,
-										new LJMsgDtQuery(LJData.DataType.HeroCfg, new DataQueryHandler(OnHeroCfgQueried), new LJData.QPAll()));
+										new LJMsgDtQuery(LJDataGlobal.IdDtCfgHero, new DataQueryHandler(OnHeroCfgQueried), new LJData.QPAll()));
 
 			// send message to query hero level cfg
 			LJGame.Instance.SendMessage(this,
 			                            MsgTarget.Data,
-										new LJMsgDtQuery(LJData.DataType.HeroLevelCfg, new DataQueryHandler(OnHeroCfgQueried), new LJData.QPAll()));
+										new LJMsgDtQuery(LJDataGlobal.IdDtCfgHeroLevel, new DataQueryHandler(OnHeroCfgQueried), new LJData.QPAll()));
 
 			// send message to query equip cfg
 			LJGame.Instance.SendMessage(this,
 			                            MsgTarget.Data,
-										new LJMsgDtQuery(LJData.DataType.EquipCfg, new DataQueryHandler(OnHeroCfgQueried), new LJData.QPAll()));
+										new LJMsgDtQuery(LJDataGlobal.IdDtCfgEquipment, new DataQueryHandler(OnHeroCfgQueried), new LJData.QPAll()));
 
 			// send message to query skill cfg
 			LJGame.Instance.SendMessage(this,
 			                            MsgTarget.Data,
-										new LJMsgDtQuery(LJData.DataType.SkillCfg, new DataQueryHandler(OnHeroCfgQueried), new LJData.QPAll()));
+										new LJMsgDtQuery(LJDataGlobal.IdDtCfgSkill, new DataQueryHandler(OnHeroCfgQueried), new LJData.QPAll()));
 
 			// send message to query number setting cfg
 			LJGame.Instance.SendMessage(this,
 			                            MsgTarget.Data,
-										new LJMsgDtQuery(LJData.DataType.NumberSettingCfg, new DataQueryHandler(OnHeroCfgQueried), new LJData.QPAll()));
+										new LJMsgDtQuery(LJDataGlobal.IdDtCfgNumber, new DataQueryHandler(OnHeroCfgQueried), new LJData.QPAll()));
 
 			// send message to query item cfg
 			LJGame.Instance.SendMessage(this,
 			                            MsgTarget.Data,
-										new LJMsgDtQuery(LJData.DataType.ItemCfg, new DataQueryHandler(OnHeroCfgQueried), new LJData.QPAll()));
+										new LJMsgDtQuery(LJDataGlobal.IdDtCfgItem, new DataQueryHandler(OnHeroCfgQueried), new LJData.QPAll()));
 			// send message to query calculate cfg
 			LJGame.Instance.SendMessage(this,
 				MsgTarget.Data,
-				new LJMsgDtQuery(LJData.DataType.CalculateCfg, new DataQueryHandler(OnHeroCfgQueried), new LJData.QPAll()));
+				new LJMsgDtQuery(LJDataGlobal.IdDtCfgCalculate, new DataQueryHandler(OnHeroCfgQueried), new LJData.QPAll()));
 			// send message to query gamemaster cfg
 			LJGame.Instance.SendMessage(this,
 				MsgTarget.Data,
-				new LJMsgDtQuery(LJData.DataType.GameMasterCfg, new DataQueryHandler(OnHeroCfgQueried), new LJData.QPAll()));
+				new LJMsgDtQuery(LJDataGlobal.IdDtCfgGameMaster, new DataQueryHandler(OnHeroCfgQueried), new LJData.QPAll()));
 
 			// Every reply goes to OnHeroCfgQueried. Nothing continues until the ten fields it
 			// tracks are all non-null, so the replies can arrive in any order.
 			LJGame.Instance.SendMessage(this,
 			                            MsgTarget.Data,
-										new LJMsgDtQuery(LJData.DataType.FunctionOpenCfg, new DataQueryHandler(OnHeroCfgQueried), new LJData.QPAll()));
+										new LJMsgDtQuery(LJDataGlobal.IdDtCfgFunctionOpen, new DataQueryHandler(OnHeroCfgQueried), new LJData.QPAll()));
 
 			LJGame.Instance.SendMessage(this,
 			                            MsgTarget.Data,
-										new LJMsgDtQuery(LJData.DataType.ExclusiveEquipCfg, new DataQueryHandler(OnHeroCfgQueried), new LJData.QPAll()));
+										new LJMsgDtQuery(LJDataGlobal.IdDtCfgEquipment, new DataQueryHandler(OnHeroCfgQueried), new LJData.QPAll()));
 
 			LJGame.Instance.SendMessage(this,
 										MsgTarget.Data,
-										new LJMsgDtQuery(LJData.DataType.PlayerMe,new DataQueryHandler(OnHeroCfgQueried),new LJDtPlayer.QPBase()));
+										new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe,new DataQueryHandler(OnHeroCfgQueried),new LJDtPlayer.QPBase()));
 		}
 
         private bool OpenPlunderFunction()   //根据红颜达到的级别开启功能
         {
-            LJDtFunctionOpenTab tab = funCfg.GetTab((int)FuncOpenEnum.Plunder) as LJDtFunctionOpenTab;
+            LJDtFunctionOpenTab tab = funCfg.GetTab((int)LJFunTypeEnum.ExclusiveEquipment) as LJDtFunctionOpenTab;
             if (_playerMe.Level < tab.OpenLevel || (byte)Quality < LJUIUtils.Instance.GetGameMasterTab().EffectQuality)
             {
                 return false;
@@ -305,7 +305,7 @@ namespace Cymevel.Mercenary2.Data.ProtectedData
                 // skills they were sent.
                 if (mstab != null && mstab.QualityOpenSkill != null && mstab.QualityOpenSkill.Count > 3)
                 {
-                    for (SkillTypeEnum i = SkillTypeEnum.Active; i <= SkillTypeEnum.Talent4; i++)
+                    for (SkillTypeEnum i = SkillTypeEnum.Active; i <= SkillTypeEnum.Skill3; i++)
                     {
                         // Skill types are offset by 2 into QualityOpenSkill, so
                         // SkillTypeEnum.Active reads index (int)Active - 2.
@@ -375,11 +375,11 @@ namespace Cymevel.Mercenary2.Data.ProtectedData
 		public void ReCheckEquips()
 		{
 			// send message to query equip cfg
-			LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJData.DataType.EquipCfg,
+			LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtCfgEquipment,
 				new DataQueryHandler(ReCheckQuryDataOk), new LJData.QPAll()));
 
 			// send message to query item cfg
-			LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJData.DataType.ItemCfg,
+			LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtCfgItem,
 				new DataQueryHandler(ReCheckQuryDataOk), new LJData.QPAll()));
 		}
 
@@ -398,7 +398,7 @@ namespace Cymevel.Mercenary2.Data.ProtectedData
 			{
 				return;
 			}
-			LJGame.Instance.SendMessage(this,MsgTarget.Data,new LJMsgDtQuery(LJData.DataType.PlayerMe,new DataQueryHandler(OnCheckBagData),new LJDtPlayerMe.QPBag()));
+			LJGame.Instance.SendMessage(this,MsgTarget.Data,new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe,new DataQueryHandler(OnCheckBagData),new LJDtPlayerMe.QPBag()));
 		}
 
 		private void OnCheckBagData(LJData data)
@@ -574,9 +574,9 @@ namespace Cymevel.Mercenary2.Data.ProtectedData
                 curAddAttrs[enumValue] = 0;
 			}
 			//武将基础八围
-			attrs[(ushort)AttrEnum.BaseStr] += Tab.Strength;
-			attrs[(ushort)AttrEnum.BaseAgi] += Tab.Agility;
-			attrs[(ushort)AttrEnum.BaseInt] += Tab.Intelligence;
+			attrs[(ushort)AttrEnum.StrengthTotal] += Tab.Strength;
+			attrs[(ushort)AttrEnum.AgilityTotal] += Tab.Agility;
+			attrs[(ushort)AttrEnum.IntelligenceTotal] += Tab.Intelligence;
 
 			//人类、仙类、妖类
 			List<float> starAdd = null;
@@ -585,14 +585,14 @@ namespace Cymevel.Mercenary2.Data.ProtectedData
 				if (starAdd.Count > 2)
 				{
 					// The growth is per level. For example, StrengthAdd 2 at level 10 with a
-					// multiplier of 1.5 adds 30 to BaseStr.
-					attrs[(ushort)AttrEnum.BaseStr] += Tab.StrengthAdd * Level * starAdd[0];
-					attrs[(ushort)AttrEnum.BaseAgi] += Tab.AgilityAdd * Level * starAdd[1];
-					attrs[(ushort)AttrEnum.BaseInt] += Tab.IntelligenceAdd * Level * starAdd[2];
+					// multiplier of 1.5 adds 30 to StrengthTotal.
+					attrs[(ushort)AttrEnum.StrengthTotal] += Tab.StrengthAdd * Level * starAdd[0];
+					attrs[(ushort)AttrEnum.AgilityTotal] += Tab.AgilityAdd * Level * starAdd[1];
+					attrs[(ushort)AttrEnum.IntelligenceTotal] += Tab.IntelligenceAdd * Level * starAdd[2];
 					
-					attrs[(ushort)AttrEnum.RaceStr] += Tab.StrengthAdd * starAdd[0];
-					attrs[(ushort)AttrEnum.RaceAgi] += Tab.AgilityAdd * starAdd[1];
-					attrs[(ushort)AttrEnum.RaceInt] += Tab.IntelligenceAdd * starAdd[2];
+					attrs[(ushort)AttrEnum.StrengthGrow] += Tab.StrengthAdd * starAdd[0];
+					attrs[(ushort)AttrEnum.AgilityGrow] += Tab.AgilityAdd * starAdd[1];
+					attrs[(ushort)AttrEnum.IntelligenceGrow] += Tab.IntelligenceAdd * starAdd[2];
 				}
 			}
 			//妖术技能  [1]=全属性的值  [2]=全属性成长
@@ -616,9 +616,9 @@ namespace Cymevel.Mercenary2.Data.ProtectedData
 			List<float> reward = null;
 			if (Tab.QualityReward != null && Tab.QualityReward.TryGetValue((byte)Quality, out reward) && reward.Count > 2)
 			{
-				attrs[(ushort)AttrEnum.BaseStr] += reward[0];
-				attrs[(ushort)AttrEnum.BaseAgi] += reward[1];
-				attrs[(ushort)AttrEnum.BaseInt] += reward[2];
+				attrs[(ushort)AttrEnum.StrengthTotal] += reward[0];
+				attrs[(ushort)AttrEnum.AgilityTotal] += reward[1];
+				attrs[(ushort)AttrEnum.IntelligenceTotal] += reward[2];
 			}
 			//初始化属性计算
 			FightPower = 0;
@@ -738,11 +738,11 @@ namespace Cymevel.Mercenary2.Data.ProtectedData
 			CalculateExpressProperty(ref tempAttr);
 			foreach (ushort kvPair in enumValues)
 			{
-				if (kvPair >= (ushort)AttrEnum.SkillBaseAttack && kvPair <= (ushort)AttrEnum.SkillLuntBlock)
+				if (kvPair >= (ushort)AttrEnum.Strength && kvPair <= (ushort)AttrEnum.EnergyExtra)
 				{
-					// The Skill* attributes mirror ids counted from 1. SkillBaseAttack copies id
-					// 1, the next Skill* attribute copies id 2, and so on.
-					attrs[kvPair] = tempAttr[(ushort)(kvPair - (ushort)AttrEnum.SkillBaseAttack +1)];
+					// The battle attributes mirror the totals 2000 below them: Strength (2001)
+					// copies id 1, Health (2011) copies id 11, and so on.
+					attrs[kvPair] = tempAttr[(ushort)(kvPair - (ushort)AttrEnum.Strength +1)];
 				}
 			}
 			//强化装备属性(数值配置表以及计算变量)  
@@ -776,13 +776,13 @@ namespace Cymevel.Mercenary2.Data.ProtectedData
 			CalculateExpressProperty(ref attrs);
 
 			//生命值加成
-			Hp = attrs[(ushort)AttrEnum.HpMax];
+			Hp = attrs[(ushort)AttrEnum.HealthTotal];
 			//灵力加成
 			Ep = 0;
 
 			//星级属性数值
 			LJDtPNumberSettingTab numSett = numberCfg.GetTab((byte)Star) as LJDtPNumberSettingTab;
-            LJDtGameMasterTab gameTab = gameMasterCfg.GetTab((int)FirstIdEnum.GmFirstId) as LJDtGameMasterTab;
+            LJDtGameMasterTab gameTab = gameMasterCfg.GetTab(0) as LJDtGameMasterTab;
             if (numSett != null && gameTab != null)
             {
                 // For example, a hero at level 20 with StarCoefficient 3 adds HeroInitFighteValue
@@ -927,38 +927,38 @@ namespace Cymevel.Mercenary2.Data.ProtectedData
 		protected void CalculateExpressProperty(ref Dictionary<ushort, float> dic)
 		{
 			//武将生命上限
-			dic[(ushort)AttrEnum.HpMax] += CalculateByExpress(10001, "StrengthM",attrs[(ushort)AttrEnum.BaseStr]);
+			dic[(ushort)AttrEnum.HealthTotal] += CalculateByExpress(10001, "StrengthM",attrs[(ushort)AttrEnum.StrengthTotal]);
 			//武将职业物理攻击,人类才有攻击力
 
 			if (Tab.Profession == 1)
 			{
-				dic[(ushort)AttrEnum.MphysicsAttack] += CalculateByExpress(10002, "StrengthM", attrs[(ushort)AttrEnum.BaseStr]);
+				dic[(ushort)AttrEnum.PhyAttactTotal] += CalculateByExpress(10002, "StrengthM", attrs[(ushort)AttrEnum.StrengthTotal]);
 			}
 			else if (Tab.Profession == 2)
 			{
-				dic[(ushort)AttrEnum.MphysicsAttack] += CalculateByExpress(10003, "AgilityM", attrs[(ushort)AttrEnum.BaseAgi]);;
+				dic[(ushort)AttrEnum.PhyAttactTotal] += CalculateByExpress(10003, "AgilityM", attrs[(ushort)AttrEnum.AgilityTotal]);;
 			}
 			else if (Tab.Profession == 3)
 			{
-				dic[(ushort)AttrEnum.MphysicsAttack] += CalculateByExpress(10004, "IntelligenceM", attrs[(ushort)AttrEnum.BaseInt]);;
+				dic[(ushort)AttrEnum.PhyAttactTotal] += CalculateByExpress(10004, "IntelligenceM", attrs[(ushort)AttrEnum.IntelligenceTotal]);;
 			}
 
 			//武将物理防御
-			dic[(ushort)AttrEnum.MphysicsDefense] += CalculateByExpress(10012, new string[]{"StrengthM", "AgilityM"}, attrs[(ushort)AttrEnum.BaseStr],attrs[(ushort)AttrEnum.BaseAgi]);
+			dic[(ushort)AttrEnum.PhyArmorTotal] += CalculateByExpress(10012, new string[]{"StrengthM", "AgilityM"}, attrs[(ushort)AttrEnum.StrengthTotal],attrs[(ushort)AttrEnum.AgilityTotal]);
 			//武将物理穿甲
-			dic[(ushort)AttrEnum.MphysicsPenetration] += CalculateByExpress(10005, "AgilityM", attrs[(ushort)AttrEnum.BaseAgi]);
+			dic[(ushort)AttrEnum.DecPhyArmorTotal] += CalculateByExpress(10005, "AgilityM", attrs[(ushort)AttrEnum.AgilityTotal]);
 			//武将魔法穿透
-			dic[(ushort)AttrEnum.MmagicPenetration] += CalculateByExpress(10006, "IntelligenceM", attrs[(ushort)AttrEnum.BaseInt]);
+			dic[(ushort)AttrEnum.DecManaResistancesTotal] += CalculateByExpress(10006, "IntelligenceM", attrs[(ushort)AttrEnum.IntelligenceTotal]);
 			//武将魔法抗性
-			dic[(ushort)AttrEnum.MmagicDefense] += CalculateByExpress(10007, new string[]{"StrengthM", "IntelligenceM"}, attrs[(ushort)AttrEnum.BaseStr],attrs[(ushort)AttrEnum.BaseInt]);
+			dic[(ushort)AttrEnum.ManaResistancesTotal] += CalculateByExpress(10007, new string[]{"StrengthM", "IntelligenceM"}, attrs[(ushort)AttrEnum.StrengthTotal],attrs[(ushort)AttrEnum.IntelligenceTotal]);
 			//武将法术攻击
-			dic[(ushort)AttrEnum.MmagicAttack] += CalculateByExpress(10008, "IntelligenceM", attrs[(ushort)AttrEnum.BaseInt]);
+			dic[(ushort)AttrEnum.ManaAttactTotal] += CalculateByExpress(10008, "IntelligenceM", attrs[(ushort)AttrEnum.IntelligenceTotal]);
 			//武将法术暴击
-			dic[(ushort)AttrEnum.MmagicCrit] += CalculateByExpress(10009, "IntelligenceM", attrs[(ushort)AttrEnum.BaseInt]);
+			dic[(ushort)AttrEnum.ManaCriticalTotal] += CalculateByExpress(10009, "IntelligenceM", attrs[(ushort)AttrEnum.IntelligenceTotal]);
 			//武将生命恢复
-			dic[(ushort)AttrEnum.HpRecover] += CalculateByExpress(10010, "StrengthM", attrs[(ushort)AttrEnum.BaseStr]);
+			dic[(ushort)AttrEnum.HealthRecoveryTotal] += CalculateByExpress(10010, "StrengthM", attrs[(ushort)AttrEnum.StrengthTotal]);
 			//武将MP
-			dic[(ushort)AttrEnum.Ep] += CalculateByExpress(10011, "AgilityM", attrs[(ushort)AttrEnum.BaseAgi]);
+			dic[(ushort)AttrEnum.EnergyExtraTotal] += CalculateByExpress(10011, "AgilityM", attrs[(ushort)AttrEnum.AgilityTotal]);
 		}
 
 		/// <summary>

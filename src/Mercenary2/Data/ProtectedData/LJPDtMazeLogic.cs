@@ -312,7 +312,7 @@ namespace Cymevel.Mercenary2.Data.ProtectedData
                     proData.AwardGoods = info.Res.GoodsInfos;
                     // This reply is not added to operationParams. Listeners get an empty list and
                     // the win panel is opened here instead.
-                    LJUIUtils.Instance.ShowPanel((int)PANELID.WIN, true, false, false);
+                    LJUIUtils.Instance.ShowPanel((int)Cymevel.Mercenary2.UI.LJUIDefine.PanelId.WIN, true, false, false);
                     LJUIDataMazePrepare.Instance.IsCompleteOnce = true;
                 }
                 else if(param is LJDtMazeLogic.OPMazeFlashRes)

@@ -34,7 +34,7 @@ namespace Cymevel.Mercenary2.Data.ProtectedData
 
             // WarRank maps to stars from 10 upward: rank 10 gives 1 star, rank 12 gives 3;
             // anything below 10 gives 0. The result is cast to Byte, so large ranks wrap.
-            if (info.WarRank >= 10)
+            if ((int)info.WarRank >= 10)
                 StarCount = (Byte)(info.WarRank + 1 - 10);
             else
                 StarCount = 0;
@@ -42,7 +42,7 @@ namespace Cymevel.Mercenary2.Data.ProtectedData
 
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
                 new LJMsgDtQuery(
-                    CfgDataName.MissionCfg,
+                    LJDataGlobal.IdDtCfgMission,
                     new DataQueryHandler(this.OnMissionCfgQueried),
                     new LJDtQueryParam[] { new LJData.QPAll() }));
         }

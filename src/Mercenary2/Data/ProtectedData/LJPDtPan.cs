@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Cymevel.Framework;
 using Cymevel.MercenarySoldier2.Protocols;
 using Cymevel.Mercenary2.Data.Net;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Cymevel.Mercenary2.Format;
 using Cymevel.Mercenary2.UI.Utils;
 using Cymevel.Mercenary2.Entity.Internal;
 using Cymevel.Mercenary2.Entity.Character;

@@ -11,16 +11,11 @@ using Cymevel.Mercenary2.Scene;
 using Cymevel.Mercenary2.Character;
 using Cymevel.Mercenary2.Character.Mercenary;
 using Cymevel.Mercenary2.Character.Mercenary.Fighter;
-using Cymevel.Mercenary2.Character.Mercenary.Fighter.Player;
-using Cymevel.Mercenary2.Character.Mercenary.Fighter.Npc;
-using Cymevel.Mercenary2.NetWork;
 using Cymevel.Mercenary2.Message;
 using Cymevel.Mercenary2.Load;
 using Cymevel.Mercenary2.Sound;
 using Cymevel.Mercenary2.Effect;
 using Cymevel.MercenarySoldier2.Protocols;
-using Cymevel.Mercenary2.Manager;
-using Cymevel.MercenarySoldier2.Utils;
 
 namespace Cymevel.Mercenary2.Logic.Battle
 {
@@ -465,36 +460,36 @@ namespace Cymevel.Mercenary2.Logic.Battle
             logicFighter.AttributeBase[(int)LogicBattleTool.FighterAttribute.Intelligence] = hero.IntelligenceTotal;
 
             logicFighter.AttributeBase[(int)LogicBattleTool.FighterAttribute.MaxHp] = hero.HealthTotal;
-            logicFighter.AttributeBase[(int)LogicBattleTool.FighterAttribute.AttackValue] = hero.PhyAttactTotal;
-            logicFighter.AttributeBase[(int)LogicBattleTool.FighterAttribute.PhyArmor] = hero.PhyArmorTotal;
-            logicFighter.AttributeBase[(int)LogicBattleTool.FighterAttribute.PhyCriticalValue] = hero.PhyCriticalTotal;
+            logicFighter.AttributeBase[(int)LogicBattleTool.FighterAttribute.Attack] = hero.PhyAttactTotal;
+            logicFighter.AttributeBase[(int)LogicBattleTool.FighterAttribute.Armor] = hero.PhyArmorTotal;
+            logicFighter.AttributeBase[(int)LogicBattleTool.FighterAttribute.Critical] = hero.PhyCriticalTotal;
 
-            logicFighter.AttributeBase[(int)LogicBattleTool.FighterAttribute.MagicAttackValue] = hero.ManaAttactTotal;
-            logicFighter.AttributeBase[(int)LogicBattleTool.FighterAttribute.MagicArmor] = hero.ManaResistancesTotal;
-            logicFighter.AttributeBase[(int)LogicBattleTool.FighterAttribute.MagicCriticalValue] = hero.ManaCriticalTotal;
-            logicFighter.AttributeBase[(int)LogicBattleTool.FighterAttribute.HpRecover] = hero.HealthRecoveryTotal;
-            logicFighter.AttributeBase[(int)LogicBattleTool.FighterAttribute.MpRecover] = hero.EnergyRecoveryTotal;
-            logicFighter.AttributeBase[(int)LogicBattleTool.FighterAttribute.AttSpeed] = hero.AttachSpeedTotal;
+            logicFighter.AttributeBase[(int)LogicBattleTool.FighterAttribute.MagicPower] = hero.ManaAttactTotal;
+            logicFighter.AttributeBase[(int)LogicBattleTool.FighterAttribute.MagicResistance] = hero.ManaResistancesTotal;
+            logicFighter.AttributeBase[(int)LogicBattleTool.FighterAttribute.MagicCritical] = hero.ManaCriticalTotal;
+            logicFighter.AttributeBase[(int)LogicBattleTool.FighterAttribute.HpHealth] = hero.HealthRecoveryTotal;
+            logicFighter.AttributeBase[(int)LogicBattleTool.FighterAttribute.EpHealth] = hero.EnergyRecoveryTotal;
+            logicFighter.AttributeBase[(int)LogicBattleTool.FighterAttribute.ActionSpeed] = hero.AttachSpeedTotal;
 
             logicFighter.AttributeBase[(int)LogicBattleTool.FighterAttribute.HitRatePhysical] = hero.PhyHitTotal;
-            logicFighter.AttributeBase[(int)LogicBattleTool.FighterAttribute.HitRateDodge] = hero.PhyDodgeTotal;
+            logicFighter.AttributeBase[(int)LogicBattleTool.FighterAttribute.DodgePhysical] = hero.PhyDodgeTotal;
             logicFighter.AttributeBase[(int)LogicBattleTool.FighterAttribute.HitRateMagic] = hero.ManaHitTotal;
-            logicFighter.AttributeBase[(int)LogicBattleTool.FighterAttribute.HitRateMagicReduce] = hero.ManaDodgeTotal;
+            logicFighter.AttributeBase[(int)LogicBattleTool.FighterAttribute.DodgeMagic] = hero.ManaDodgeTotal;
 
-            logicFighter.AttributeBase[(int)LogicBattleTool.FighterAttribute.PhyArmorReduce] = hero.DecPhyArmorTotal;
+            logicFighter.AttributeBase[(int)LogicBattleTool.FighterAttribute.ArmorIgnored] = hero.DecPhyArmorTotal;
             
-            logicFighter.AttributeBase[(int)LogicBattleTool.FighterAttribute.MagicArmorReduce] = hero.DecManaResistancesTotal;
-            logicFighter.AttributeBase[(int)LogicBattleTool.FighterAttribute.AttackSuckHp] = hero.SuckBloodRatioTotal;
-            logicFighter.AttributeBase[(int)LogicBattleTool.FighterAttribute.AttackSuckHpFixed] =   hero.SuckBloodNumberTotal;
-            logicFighter.AttributeBase[(int)LogicBattleTool.FighterAttribute.CriticalDemageAdd] = hero.CriticalDamageTotal;
-            logicFighter.AttributeBase[(int)LogicBattleTool.FighterAttribute.HealAdd] = hero.HealEffectTotal;
+            logicFighter.AttributeBase[(int)LogicBattleTool.FighterAttribute.MagicResistanceIgnored] = hero.DecManaResistancesTotal;
+            logicFighter.AttributeBase[(int)LogicBattleTool.FighterAttribute.SuckBloodRatio] = hero.SuckBloodRatioTotal;
+            logicFighter.AttributeBase[(int)LogicBattleTool.FighterAttribute.SuckBloodCount] =   hero.SuckBloodNumberTotal;
+            logicFighter.AttributeBase[(int)LogicBattleTool.FighterAttribute.CriticalDemage] = hero.CriticalDamageTotal;
+            logicFighter.AttributeBase[(int)LogicBattleTool.FighterAttribute.CureEffect] = hero.HealEffectTotal;
 
-            logicFighter.AttributeBase[(int)LogicBattleTool.FighterAttribute.AttackSputterRatio] = hero.SputteringRangeTotal;
+            logicFighter.AttributeBase[(int)LogicBattleTool.FighterAttribute.SputteringRatio] = hero.SputteringRangeTotal;
             // The sputter ratio slot receives the range total and the range slot receives the
             // ratio total. This is written exactly as shown; keep it in mind before reordering.
-            logicFighter.AttributeBase[(int)LogicBattleTool.FighterAttribute.AttackSputterRange] = hero.SputteringRatioTotal;
-            logicFighter.AttributeBase[(int)LogicBattleTool.FighterAttribute.Speed] = hero.MoveSpeedTotal;
-            logicFighter.AttributeBase[(int)LogicBattleTool.FighterAttribute.startEp] = hero.EnergyExtraTotal;
+            logicFighter.AttributeBase[(int)LogicBattleTool.FighterAttribute.SputteringRange] = hero.SputteringRatioTotal;
+            logicFighter.AttributeBase[(int)LogicBattleTool.FighterAttribute.MoveSpeed] = hero.MoveSpeedTotal;
+            logicFighter.AttributeBase[(int)LogicBattleTool.FighterAttribute.EnergyExtra] = hero.EnergyExtraTotal;
 
             // Expedition battles carry HP and energy over from the hero's stored state. Every
             // other battle starts at full health and zero energy. For example, a hero with
@@ -522,13 +517,13 @@ namespace Cymevel.Mercenary2.Logic.Battle
             // The final skill slot is filled whenever its key exists, without the Id > 0 test the
             // other three slots use. An unknown id still leaves the slot at its default because
             // GetSkill returns null.
-            if (hero.Skills.ContainsKey(SkillTypeEnum.主动技能006))
+            if (hero.Skills.ContainsKey(SkillTypeEnum.Active))
             {
-                LJDtSkillTab skill = GetSkill(hero.Skills[SkillTypeEnum.主动技能006].Id);
+                LJDtSkillTab skill = GetSkill(hero.Skills[SkillTypeEnum.Active].Id);
                 if (skill != null)
                 {
                     finalSkill.battleSkillId = skill.BattleSkillId;
-                    finalSkill.skillLevel = hero.Skills[SkillTypeEnum.主动技能006].Level;
+                    finalSkill.skillLevel = hero.Skills[SkillTypeEnum.Active].Level;
                     if (skill.BuffId != null && skill.BuffId.Count > 0)
                     {
                         for (int i = 0; i < skill.BuffId.Count; i++)
@@ -539,7 +534,7 @@ namespace Cymevel.Mercenary2.Logic.Battle
                                 // must be matched by an Add to the other at the same index. Buff
                                 // ids of 0 or below are skipped in both.
                                 logicFighter.buffIds.Add((int)skill.BuffId[i]);
-                                logicFighter.buffLevels.Add((int)hero.Skills[SkillTypeEnum.主动技能006].Level);
+                                logicFighter.buffLevels.Add((int)hero.Skills[SkillTypeEnum.Active].Level);
                                 
                                 PreLoadBuff(skill.BuffId[i]);
                             }
@@ -549,13 +544,13 @@ namespace Cymevel.Mercenary2.Logic.Battle
             }
             // The three special-skill slots follow the same pattern. Each also copies bReplace
             // from the skill table.
-            if (hero.Skills.ContainsKey(SkillTypeEnum.特殊技能003) && hero.Skills[SkillTypeEnum.特殊技能003].Id > 0)
+            if (hero.Skills.ContainsKey(SkillTypeEnum.Skill1) && hero.Skills[SkillTypeEnum.Skill1].Id > 0)
             {
-                LJDtSkillTab skill = GetSkill(hero.Skills[SkillTypeEnum.特殊技能003].Id);
+                LJDtSkillTab skill = GetSkill(hero.Skills[SkillTypeEnum.Skill1].Id);
                 if (skill != null)
                 {
                     otherSkill.battleSkillId = skill.BattleSkillId;
-                    otherSkill.skillLevel = hero.Skills[SkillTypeEnum.特殊技能003].Level;
+                    otherSkill.skillLevel = hero.Skills[SkillTypeEnum.Skill1].Level;
                     otherSkill.bReplace = skill.bReplace;
                     if (skill.BuffId != null  && skill.BuffId.Count > 0)
                     {
@@ -564,7 +559,7 @@ namespace Cymevel.Mercenary2.Logic.Battle
                             if (skill.BuffId[i] > 0)
                             {
                                 logicFighter.buffIds.Add((int)skill.BuffId[i]);
-                                logicFighter.buffLevels.Add((int)hero.Skills[SkillTypeEnum.特殊技能003].Level);
+                                logicFighter.buffLevels.Add((int)hero.Skills[SkillTypeEnum.Skill1].Level);
                                 
                                 PreLoadBuff(skill.BuffId[i]);
                             }
@@ -572,13 +567,13 @@ namespace Cymevel.Mercenary2.Logic.Battle
                     }
                 }
             }
-            if (hero.Skills.ContainsKey(SkillTypeEnum.特殊技能004) && hero.Skills[SkillTypeEnum.特殊技能004].Id > 0)
+            if (hero.Skills.ContainsKey(SkillTypeEnum.Skill2) && hero.Skills[SkillTypeEnum.Skill2].Id > 0)
             {
-                LJDtSkillTab skill = GetSkill(hero.Skills[SkillTypeEnum.特殊技能004].Id);
+                LJDtSkillTab skill = GetSkill(hero.Skills[SkillTypeEnum.Skill2].Id);
                 if (skill != null)
                 {
                     otherSkill2.battleSkillId = skill.BattleSkillId;
-                    otherSkill2.skillLevel = hero.Skills[SkillTypeEnum.特殊技能004].Level;
+                    otherSkill2.skillLevel = hero.Skills[SkillTypeEnum.Skill2].Level;
                     otherSkill2.bReplace = skill.bReplace;
                     if (skill.BuffId != null  && skill.BuffId.Count > 0)
                     {
@@ -587,7 +582,7 @@ namespace Cymevel.Mercenary2.Logic.Battle
                             if (skill.BuffId[i] > 0)
                             {
                                 logicFighter.buffIds.Add((int)skill.BuffId[i]);
-                                logicFighter.buffLevels.Add((int)hero.Skills[SkillTypeEnum.特殊技能004].Level);
+                                logicFighter.buffLevels.Add((int)hero.Skills[SkillTypeEnum.Skill2].Level);
                                 
                                 PreLoadBuff(skill.BuffId[i]);
                             }
@@ -595,14 +590,14 @@ namespace Cymevel.Mercenary2.Logic.Battle
                     }
                 }
             }
-            if (hero.Skills.ContainsKey(SkillTypeEnum.特殊技能005) && hero.Skills[SkillTypeEnum.特殊技能005].Id > 0)
+            if (hero.Skills.ContainsKey(SkillTypeEnum.Skill3) && hero.Skills[SkillTypeEnum.Skill3].Id > 0)
             {
-                LJDtSkillTab skill = GetSkill(hero.Skills[SkillTypeEnum.特殊技能005].Id);
+                LJDtSkillTab skill = GetSkill(hero.Skills[SkillTypeEnum.Skill3].Id);
                 if (skill != null)
                 {
                     otherSkill3.battleSkillId = skill.BattleSkillId;
 
-                    otherSkill3.skillLevel = hero.Skills[SkillTypeEnum.特殊技能005].Level;
+                    otherSkill3.skillLevel = hero.Skills[SkillTypeEnum.Skill3].Level;
                     otherSkill3.bReplace = skill.bReplace;
                     if (skill.BuffId != null  && skill.BuffId.Count > 0)
                     {
@@ -611,7 +606,7 @@ namespace Cymevel.Mercenary2.Logic.Battle
                             if (skill.BuffId[i] > 0)
                             {
                                 logicFighter.buffIds.Add((int)skill.BuffId[i]);
-                                logicFighter.buffLevels.Add((int)hero.Skills[SkillTypeEnum.特殊技能005].Level);
+                                logicFighter.buffLevels.Add((int)hero.Skills[SkillTypeEnum.Skill3].Level);
                                 
                                 PreLoadBuff(skill.BuffId[i]);
                             }

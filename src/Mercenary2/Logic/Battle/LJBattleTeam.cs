@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Cymevel.Mercenary2.Debug;
+using LJDebug = UnityEngine.Debug;
 using Cymevel.Mercenary2.Character.Mercenary.Fighter;
 using Cymevel.Mercenary2.Character.Internal;
 using Cymevel.Mercenary2.Resource;
@@ -48,7 +48,7 @@ namespace Cymevel.Mercenary2.Logic.Battle
             // Default fights take the path name from the mission table. Alliance fights pick one
             // per round, where round 0 or out of range gives an empty name and so falls back to
             // "PathManager".
-            if (LJUIHelperFight.Instance.FightType == LJFightType.Default)
+            if (LJUIHelperFight.Instance.FightType == LJFightType.PveFight)
             {
                 int missionId = LJMapManager.Instance.GetCurMissionId();
                 Data.LJDtMissionTab tab = LJMapManager.Instance.GetMissionTab(missionId);
@@ -190,7 +190,7 @@ namespace Cymevel.Mercenary2.Logic.Battle
             if (node != null)
             {
                 SetCameraParameter(node);
-                if (node.NodeType == LJPathNodeType.Normal)
+                if (node.NodeType == LJPathNodeType.Move)
                 {
                     MoveNext(false);
                     LJDebug.Log("Fighter Team: Arrive node!");

@@ -2,17 +2,16 @@ using System;
 using System.Collections.Generic;
 using Cymevel.Mercenary2;
 using LogicBattleTool;
-using Cymevel.Activity;
 using Cymevel.Mercenary2.Behaviour;
 using Cymevel.Mercenary2.Character;
 using Cymevel.Mercenary2.CameraManager;
 using Cymevel.Mercenary2.Character.Mercenary.Fighter;
-using Cymevel.Mercenary2.Character.Mercenary.Monster;
 using Cymevel.Mercenary2.Data;
 using Cymevel.Mercenary2.Effect;
 using Cymevel.Mercenary2.Message;
 using Cymevel.Mercenary2.Scene;
 using Cymevel.Mercenary2.TalkingDataShareSdk;
+using Cymevel.Mercenary2.UI;
 using Cymevel.Mercenary2.UI.Data;
 using Cymevel.Mercenary2.UI.Guide;
 using Cymevel.Mercenary2.UI.Utils;
@@ -133,8 +132,8 @@ namespace Cymevel.Mercenary2.Logic.Battle
                     // The prepare and fight panels belong to the battle being thrown away. They
                     // are hidden before the scene is rebuilt so that the new run starts from the
                     // map view.
-                    LJUIUtils.Instance.HidePanel(UIStaticID.MazePrepare);
-                    LJUIUtils.Instance.HidePanel(UIStaticID.MazeFight);
+                    LJUIUtils.Instance.HidePanel((byte)LJUIDefine.PanelId.MazePrepare);
+                    LJUIUtils.Instance.HidePanel((byte)LJUIDefine.PanelId.MazeFightFiled);
                     // OnSceneLoaded appends new position transforms to teamMovePosition each time
                     // it runs. The list keeps growing across reloads. Indexing by player slot
                     // still works because the first five entries stay at the front.
@@ -312,7 +311,7 @@ namespace Cymevel.Mercenary2.Logic.Battle
                 LJMsgUIShow.MsgArg arg = new LJMsgUIShow.MsgArg();
                 arg.IsModel = false;
                 arg.IsCloseAuto = false;
-                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow(UIStaticID.MazeCompleteView, arg));
+                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((byte)LJUIDefine.PanelId.MazeWalk, arg));
                 // The map panel must be shown before the story trigger fires, so that the tutorial
                 // script lands on a visible screen.
                 SendStoryTrigger(null);
@@ -672,7 +671,7 @@ namespace Cymevel.Mercenary2.Logic.Battle
                     if (Instance.IsVirtualBattle)
                     {
                         Instance.random = new Math.Random(3000);
-                        LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide(UIStaticID.MazeCompleteView));
+                        LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((byte)LJUIDefine.PanelId.MazeWalk));
                         
                         int enemyId = Instance.levelBuilder.GetCurPoint().CellID;
                         // The first monster of the cell's group is taken as the boss shown on the
@@ -682,7 +681,7 @@ namespace Cymevel.Mercenary2.Logic.Battle
                         arg1.IsModel = false;
                         arg1.IsCloseAuto = false;
                         LJGame.Instance.SendMessage(this, MsgTarget.UI,
-                            new LJMsgUIShow(UIStaticID.MazePrepare, arg1));
+                            new LJMsgUIShow((byte)LJUIDefine.PanelId.MazePrepare, arg1));
                         return new BattleStateBattleReady();
                     }
                     // In a real run, the previous cell and the direction are kept because the
@@ -782,7 +781,7 @@ namespace Cymevel.Mercenary2.Logic.Battle
 
             public override void OnStateBegin()
             {
-                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide(UIStaticID.MazeCompleteView));
+                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((byte)LJUIDefine.PanelId.MazeWalk));
                 // CurBossId is nonzero only on boss cells. The branch below relies on 0 meaning
                 // "not a boss".
                 if (Instance.levelBuilder.GetCurPointType() == LJMazeCellType.Boss)
@@ -809,7 +808,7 @@ namespace Cymevel.Mercenary2.Logic.Battle
                     LJMsgUIShow.MsgArg arg1 = new LJMsgUIShow.MsgArg();
                     arg1.IsModel = false;
                     arg1.IsCloseAuto = false;
-                    LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow(UIStaticID.MazeBattle, arg1));
+                    LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((byte)LJUIDefine.PanelId.MazeFightChoice, arg1));
                     LJBhvMiniMapTexture.Instance.SetLookTarget(Instance.teamMoveCenter);   
                     
                 }
@@ -819,7 +818,7 @@ namespace Cymevel.Mercenary2.Logic.Battle
                     // The boss panel receives the formation anchor directly, presumably to place
                     // its own view on it.
                     LJUIDataMaze.Instance.teamMoveCenter = Instance.teamMoveCenter;
-                    LJUIUtils.Instance.ShowPanel(UIStaticID.ShopBossLayer, true, false,false);
+                    LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.MazeInfo, true, false,false);
                 }
             }
 
@@ -925,13 +924,13 @@ namespace Cymevel.Mercenary2.Logic.Battle
                 // The data handler added in SelectFighter is removed here, so later move replies
                 // do not set battleBegin on a state that no longer runs.
                 LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                    new LJMsgDtDelChangeHandler(LJModule.MazeLogic, OnDataChange));
+                    new LJMsgDtDelChangeHandler(LJDataGlobal.IdDtMazeLogic, OnDataChange));
 
                 LJMsgUIShow.MsgArg arg1 = new LJMsgUIShow.MsgArg();
                 arg1.IsModel = false;
                 arg1.IsCloseAuto = false;
                 LJGame.Instance.SendMessage(this, MsgTarget.UI,
-                    new LJMsgUIShow(UIStaticID.MazePrepare, arg1));
+                    new LJMsgUIShow((byte)LJUIDefine.PanelId.MazePrepare, arg1));
                 return new BattleStateBattleReady();
             }
 
@@ -945,7 +944,7 @@ namespace Cymevel.Mercenary2.Logic.Battle
                 // The handler is registered before the request is sent, so a reply that arrives at
                 // once is not missed. Calling this twice registers it twice.
                 LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                    new LJMsgDtAddChangeHandler(LJModule.MazeLogic, OnDataChange));
+                    new LJMsgDtAddChangeHandler(LJDataGlobal.IdDtMazeLogic, OnDataChange));
 
                 LJDtMazeLogic.OPMazeLogicMoveInfo param = new LJDtMazeLogic.OPMazeLogicMoveInfo();
                 param.PointId = lastPoint.CellID;
@@ -971,7 +970,7 @@ namespace Cymevel.Mercenary2.Logic.Battle
                     }
                 }
 
-                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(LJModule.MazeLogic, param));
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(LJDataGlobal.IdDtMazeLogic, param));
             }
 
             private void OnDataChange(LJData data, List<LJDtOperationParam> changeParams)
@@ -1212,11 +1211,11 @@ namespace Cymevel.Mercenary2.Logic.Battle
                 LJDtMonsterTeamTab teamtab = (LJDtMonsterTeamTab) Instance.monsterTeamCfg.GetTab(monsterTeamIds[enemyId]);
                 for (int i = 0; i < Instance.players.Count; i++)
                 {
-                    // Only the very first battle of the run adds fighters with ALL. Later battles
-                    // use NoWait, so fighters carried over are not staged again. battleCount is
-                    // incremented below for that reason.
+                    // Only the very first battle of the run adds fighters with FIRST. Later
+                    // battles use REINIT, so fighters carried over keep their HP and energy.
+                    // battleCount is incremented below for that reason.
                     battle.AddFighter(Instance.players[i].LogicFighterDate, true,
-                        Instance.battleCount == 0 ? AddFighterType.ALL : AddFighterType.NoWait,
+                        Instance.battleCount == 0 ? AddFighterType.FIRST : AddFighterType.REINIT,
                         teamtab.PlayerStandPositionType);
                     Instance.players[i].OnFightBegin();
                 }
@@ -1228,7 +1227,7 @@ namespace Cymevel.Mercenary2.Logic.Battle
                     for (int i = 0; i < Instance.waitPlayers.Count; i++)
                     {
                         battle.AddWaitFighter(Instance.waitPlayers[i].LogicFighterDate,
-                            Instance.battleCount == 0 ? AddFighterType.ALL : AddFighterType.NoWait);
+                            Instance.battleCount == 0 ? AddFighterType.FIRST : AddFighterType.REINIT);
                         Instance.waitPlayers[i].OnFightBegin();
                     }
                 }
@@ -1354,7 +1353,7 @@ namespace Cymevel.Mercenary2.Logic.Battle
                     LJDtMazeLogic.OpMazeLogicBattleEndInfo param = new LJDtMazeLogic.OpMazeLogicBattleEndInfo();
                     param.PointId = point.CellID;
                     Instance.OnEndBattle(param, result, enemyId);
-                    LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(LJModule.MazeLogic, param));
+                    LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(LJDataGlobal.IdDtMazeLogic, param));
                     Instance.EndBattleInit();
                 }
                 // Every player is revived and shown again after each battle, win or lose, so the
@@ -1422,7 +1421,7 @@ namespace Cymevel.Mercenary2.Logic.Battle
                 param.PointId = lastPoint.CellID;
                 param.Dir = direction;
                 param.FightPrepareBase = null;
-                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(LJModule.MazeLogic, param));
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(LJDataGlobal.IdDtMazeLogic, param));
                 StateBeginTime = Time.time;
                 int curPointId = Instance.levelBuilder.GetCurPoint().CellID;
                 box = Instance.boxes[curPointId];
@@ -1489,9 +1488,9 @@ namespace Cymevel.Mercenary2.Logic.Battle
                 arg2.IsModel = false;
                 arg2.IsCloseAuto = false;
                 LJGame.Instance.SendMessage(this, MsgTarget.UI,
-                    new LJMsgUIShow(UIStaticID.MazeFightResultWin, arg2));
+                    new LJMsgUIShow((byte)LJUIDefine.PanelId.MazeFightWin, arg2));
                 LJGame.Instance.SendMessage(this, MsgTarget.UI,
-                    new LJMsgUIHide(UIStaticID.MazePrepare));
+                    new LJMsgUIHide((byte)LJUIDefine.PanelId.MazePrepare));
             }
 
             public override bool OnStateUpdate()
@@ -1514,9 +1513,9 @@ namespace Cymevel.Mercenary2.Logic.Battle
                 LJMsgUIShow.MsgArg arg2 = new LJMsgUIShow.MsgArg();
                 arg2.IsModel = false;
                 arg2.IsCloseAuto = false;
-                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow(UIStaticID.MazeCompleteView, arg2));
+                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((byte)LJUIDefine.PanelId.MazeWalk, arg2));
                 LJGame.Instance.SendMessage(this, MsgTarget.UI,
-                    new LJMsgUIHide(UIStaticID.MazeFightResultWin));
+                    new LJMsgUIHide((byte)LJUIDefine.PanelId.MazeFightWin));
 
                 return new BattleStateWait();
             }
@@ -1554,9 +1553,9 @@ namespace Cymevel.Mercenary2.Logic.Battle
                 arg1.IsModel = false;
                 arg1.IsCloseAuto = false;
                 LJGame.Instance.SendMessage(this, MsgTarget.UI,
-                    new LJMsgUIShow(UIStaticID.MazeFightResultLose, arg1));
+                    new LJMsgUIShow((byte)LJUIDefine.PanelId.MazeFightLose, arg1));
                 LJGame.Instance.SendMessage(this, MsgTarget.UI,
-                    new LJMsgUIHide(UIStaticID.MazePrepare));
+                    new LJMsgUIHide((byte)LJUIDefine.PanelId.MazePrepare));
             }
 
             public override bool OnStateUpdate()
@@ -1567,7 +1566,7 @@ namespace Cymevel.Mercenary2.Logic.Battle
 
             public override BattleStateBase OnStateEnd()
             {
-                LJUIUtils.Instance.HidePanel(UIStaticID.MazeFightResultLose);
+                LJUIUtils.Instance.HidePanel((byte)LJUIDefine.PanelId.MazeFightLose);
                 // The reload state tears down and rebuilds only while sceneLoad is false, so this
                 // must be set before handing over.
                 Instance.sceneLoad = false;
@@ -1695,15 +1694,15 @@ namespace Cymevel.Mercenary2.Logic.Battle
             if (IsVirtualBattle)
             {
                 LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                    new LJMsgDtQuery(LJModule.MazeLogic, OnLoadMazeData, new LJDtMazeLogic.QPMazeLogicInfoVirtual()));
+                    new LJMsgDtQuery(LJDataGlobal.IdDtMazeLogic, OnLoadMazeData, new LJDtMazeLogic.QPMazeLogicInfoVirtual()));
             }
             else
             {
                 LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                    new LJMsgDtQuery(LJModule.MazeLogic, OnLoadMazeData, new LJDtMazeLogic.QPMazeLogicInfo()));
+                    new LJMsgDtQuery(LJDataGlobal.IdDtMazeLogic, OnLoadMazeData, new LJDtMazeLogic.QPMazeLogicInfo()));
             }
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                    new LJMsgDtQuery(LJTable.Globalsetting, OnLoadMazeData, new LJData.QPAll()));
+                    new LJMsgDtQuery(LJDataGlobal.IdDtCfgGameMaster, OnLoadMazeData, new LJData.QPAll()));
         }
 
         private bool loadMaze;
@@ -1742,20 +1741,20 @@ namespace Cymevel.Mercenary2.Logic.Battle
                     // and 18–23 are night and 7–17 are day.
                     if (LJTime.ServerTime.Hour >= CityNightEndTime || LJTime.ServerTime.Hour <= CityNightStartTime)//当前时间比夜晚早，或者比白天晚，则加载黑夜
                     {
-                        scene.Load(LJModule.BattleDungeonsNight, OnSceneLoaded);
+                        scene.Load(LJSceneGlobal.IdMigongNight, OnSceneLoaded);
                     }
                     else//当前时间在晚上和白天之间
                     {
-                        scene.Load(LJModule.BattleDungeons, OnSceneLoaded);
+                        scene.Load(LJSceneGlobal.IdMigongDay, OnSceneLoaded);
                     }
                 }
                 else if (cityChangeState == 1)//始终为白天
                 {
-                    scene.Load(LJModule.BattleDungeons, OnSceneLoaded);
+                    scene.Load(LJSceneGlobal.IdMigongDay, OnSceneLoaded);
                 }
                 else//始终为夜晚
                 {
-                    scene.Load(LJModule.BattleDungeonsNight, OnSceneLoaded);
+                    scene.Load(LJSceneGlobal.IdMigongNight, OnSceneLoaded);
                 }
             }
         }
@@ -1981,7 +1980,7 @@ namespace Cymevel.Mercenary2.Logic.Battle
                 battleData.AlreadyFoundMonsterNum == mazeConfig.GetMonsterCount())
             {
                 LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                    new LJMsgDtOperation(LJModule.MazeLogic, new LJDtMazeLogic.OpMazeGetPassAward()));
+                    new LJMsgDtOperation(LJDataGlobal.IdDtMazeLogic, new LJDtMazeLogic.OpMazeGetPassAward()));
             }
         }
 

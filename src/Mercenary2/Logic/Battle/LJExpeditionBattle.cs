@@ -806,7 +806,7 @@ namespace Cymevel.Mercenary2.Logic.Battle
                 }
 
                 BattleResult result = single.Update();
-                if (result != BattleResult.NULL)
+                if (result != BattleResult.NONE)
                 {
                     single.GetAttackDemage(ref Instance.heroDemage, ref Instance.monsterDemage);
                     Instance.playerSkillInput.Add(single.PlayerInput);

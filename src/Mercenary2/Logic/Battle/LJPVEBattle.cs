@@ -11,6 +11,7 @@ using Cymevel.Mercenary2.Load;
 using Cymevel.Mercenary2.Message;
 using Cymevel.Mercenary2.Sound;
 using Cymevel.Mercenary2.TalkingDataShareSdk;
+using Cymevel.Mercenary2.UI;
 using Cymevel.Mercenary2.UI.Data;
 using Cymevel.Mercenary2.UI.Utils;
 using Cymevel.MercenarySoldier2.Domain;
@@ -752,11 +753,11 @@ namespace Cymevel.Mercenary2.Logic.Battle
             {
                 if (misTab.IsBoss)
                 {
-                    LJUIUtils.Instance.ShowPanel(LJPanelName.PanelFight, false, false, false);
+                    LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.PanelBattle, false, false, false);
                 }
                 else
                 {
-                    LJUIUtils.Instance.ShowPanel(LJPanelName.PanelFightNormal, false, false, false);
+                    LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.PanelBattle, false, false, false);
                 }
                 if (LJUIHelperFight.Instance.FightType == LJFightType.AllianceFight && alliancePdt != null)
                 {
@@ -1004,7 +1005,7 @@ namespace Cymevel.Mercenary2.Logic.Battle
                 LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((int)LJFightUI.UIFight));
                 if (LJUIHelperFight.Instance.FightType == LJFightType.AllianceFight)
                 {
-                    LJUIUtils.Instance.ShowPanel(LJPanelName.PanelAllianceResult);
+                    LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.AllianceFightResult);
                 }
                 else if (result == LJWarResult.Success) //胜利
                 {
@@ -1830,7 +1831,7 @@ namespace Cymevel.Mercenary2.Logic.Battle
                     }
                     else
                     {
-                        if (misTab.MissionType == (int)LJFubenType.Elite)
+                        if (misTab.MissionType == (int)TermMissionType.Elite)
                         {
                             battle = new LogicBattle(BattleType.EliteFuben, Instance.random, BattleTool.Instance);
                         }
@@ -1860,11 +1861,11 @@ namespace Cymevel.Mercenary2.Logic.Battle
                             // The first fight adds heroes with FIRST placement and every later
                             // fight uses SECONED. Boss fights also pass the group's player stand
                             // type.
-                            battle.AddFighter(Instance.teams[0].Fighters[i].LogicFighterDate, true, Instance.curBattleIndex == 0 ? AddFighterType.FIRST : AddFighterType.SECONED, monsterTab.PlayerStandPositionType);
+                            battle.AddFighter(Instance.teams[0].Fighters[i].LogicFighterDate, true, Instance.curBattleIndex == 0 ? AddFighterType.FIRST : AddFighterType.REINIT, monsterTab.PlayerStandPositionType);
                         }
                         else
                         {
-                            battle.AddFighter(Instance.teams[0].Fighters[i].LogicFighterDate, true, Instance.curBattleIndex == 0 ? AddFighterType.FIRST : AddFighterType.SECONED);
+                            battle.AddFighter(Instance.teams[0].Fighters[i].LogicFighterDate, true, Instance.curBattleIndex == 0 ? AddFighterType.FIRST : AddFighterType.REINIT);
                         }
                         Instance.teams[0].Fighters[i].OnFightBegin();
                     }
@@ -1987,7 +1988,7 @@ namespace Cymevel.Mercenary2.Logic.Battle
 
             public override BattleStateBase OnStateEnd()
             {
-                LJUIUtils.Instance.HidePanel(LJPanelName.PanelFight);
+                LJUIUtils.Instance.HidePanel((byte)LJUIDefine.PanelId.PanelBattle);
 
                 // Both counters are advanced. CurBattleRound reads the alliance one or the normal
                 // one depending on fight type, and stand-point lookups always use curBattleIndex.

@@ -465,7 +465,7 @@ namespace Cymevel.Mercenary2.Logic.Battle
             }
 
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                new LJMsgDtQuery(LJDataQueryType.PlunderEx, OnBattleDataQueried,
+                new LJMsgDtQuery(LJDataGlobal.IdDtPlunder, OnBattleDataQueried,
                 new LJDtQueryParam[] { new LJDtPlunder.QPExclusiveRob() }));
         }
 
@@ -477,7 +477,7 @@ namespace Cymevel.Mercenary2.Logic.Battle
             // The battle random generator is seeded with CharRank, so a fight built with the same
             // rank and the same inputs repeats the same random sequence during replay.
             random = new LogicBattleTool.Math.Random(LJUIDataExclusiveEquip.Instance.CharRank);
-            isAttacker = LJUIDataExclusiveEquip.Instance.CharId == LJBattle.PlayerMeCharId;
+            isAttacker = LJUIDataExclusiveEquip.Instance.CharId == PlayerMeCharId;
             defendId = LJUIDataExclusiveEquip.Instance.PlunderMyInfo.DefendHeroInfo.Player.FragIndex;
             for (int i = 0; i < LJUIDataExclusiveEquip.Instance.PlunderMyInfo.ChallengerHeros.Count; i++)
             {
@@ -523,7 +523,7 @@ namespace Cymevel.Mercenary2.Logic.Battle
             if (tempData != null)
             {
                 random = new LogicBattleTool.Math.Random(LJUIDataExclusiveEquip.Instance.CharRank);
-                isAttacker = LJUIDataExclusiveEquip.Instance.CharId == LJBattle.PlayerMeCharId;
+                isAttacker = LJUIDataExclusiveEquip.Instance.CharId == PlayerMeCharId;
                 defendId = tempData.PlunderMyInfo.DefendHeroInfo.Player.FragIndex;
                 for (int i = 0; i < tempData.PlunderMyInfo.ChallengerHeros.Count; i++)
                 {

@@ -527,7 +527,7 @@ namespace Cymevel.Mercenary2.Logic.Battle
 			//重置引导
 			if (LJGuideEventManager.GetSingleton.ResetBattleEndGuideState())
 			{
-				LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide(LJUIPanelType.Panel_GuideTalk));
+				LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((byte)Cymevel.Mercenary2.UI.LJUIDefine.PanelId.Panel_GuideTalk));
 			}
             //战斗结束 清空静态引用
 			Instance = null;

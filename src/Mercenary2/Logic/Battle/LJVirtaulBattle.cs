@@ -8,17 +8,12 @@ using Cymevel.Mercenary2.Scene;
 using Cymevel.Mercenary2.Data;
 using Cymevel.Mercenary2.Message;
 using Cymevel.Mercenary2.Sound;
-using Cymevel.Mercenary2.Actor.Monster;
 using Cymevel.Mercenary2.UI.Utils;
 using Cymevel.Mercenary2.Effect;
 using LogicBattleTool;
-using Cymevel.Mercenary2.Actor;
-using Cymevel.Mercenary2.Character.Mercenary.Fighter.Controller;
-using Cymevel.Mercenary2.FSM;
 using Cymevel.Mercenary2.UI;
 using Cymevel.Mercenary2.TalkingDataShareSdk;
 using Cymevel.Mercenary2.Entity.Character;
-using Servers;
 
 namespace Cymevel.Mercenary2.Logic.Battle
 {
@@ -454,7 +449,7 @@ namespace Cymevel.Mercenary2.Logic.Battle
                     isWin = true;
                     return true;
                 }
-                else if (battleResult != LogicBattleTool.BattleResult.NULL)
+                else if (battleResult != LogicBattleTool.BattleResult.NONE)
                 {
                     isEnd = true;
                     isWin = false;

@@ -191,8 +191,8 @@ namespace Cymevel.Mercenary2.Logic.Guide
             if (hero != null && hero.Eqipments[(EquipPosEnum)(byte)5] != null &&
                 hero.Eqipments[(EquipPosEnum)(byte)5].Id == ITEM_GUIDE_ID && hero.Quality == QualityEnum.White)
             {
-                // If the item is not locked, nothing is added, so those equip steps stay open.
-                if (hero.Eqipments[(EquipPosEnum)(byte)5].EquipState != EquipState.LOCK)
+                // If the item is not put on, nothing is added, so those equip steps stay open.
+                if (hero.Eqipments[(EquipPosEnum)(byte)5].EquipState != EquipStateEnum.Equiped)
                 {
                     return;
                 }

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using AssetBundles;
 using UnityEngine;
 
 namespace Cymevel.Mercenary2.Logic.Map
@@ -13,7 +12,7 @@ namespace Cymevel.Mercenary2.Logic.Map
         private Entity.Map.LJEntityMap _mapEntity = null;
         private List<Entity.Map.LJEntityMission> _allMissionEntity = new List<Entity.Map.LJEntityMission>();
         private int _mapId = 0;
-        private LJMapType _mapType = LJMapType.Normal;
+        private LJMapType _mapType = LJMapType.General;
 
         private LJMapLoadedHandler _mapLoadedHandler = null;
 
@@ -184,7 +183,7 @@ namespace Cymevel.Mercenary2.Logic.Map
                 {
                     // A Normal map takes every mission, Elite only type 3 and AllianceTuitu only
                     // type 5.
-                    if (_mapType == LJMapType.Normal)
+                    if (_mapType == LJMapType.General)
                     {
                         int nMissionIndex = i + 1;
                         Entity.Map.LJEntityMission missionEntity = new Entity.Map.LJEntityMission(nMissionIndex, mission.MissionId, mission.ModelResId, mission.ImageResId, mission.StandHeroId, mission.ChooseVoice,

@@ -8,7 +8,6 @@ using Cymevel.Mercenary2.Data;
 using Cymevel.Mercenary2.TalkingDataShareSdk;
 
 
-using Cymevel.Mercenary2.Net;
 using Cymevel.Mercenary2.Message;
 using Cymevel.Mercenary2.UI.Data;
 

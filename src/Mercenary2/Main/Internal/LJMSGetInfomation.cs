@@ -122,11 +122,11 @@ namespace Cymevel.Mercenary2.Main.Internal
                 if (objConnectLabel != null)
                 {
                     UILabel label = objConnectLabel.GetComponent<UILabel>();
-                    if (nLanguage == (int)LJDt.LJPlayerSetting.LJLanguageType.Chinese)
+                    if (nLanguage == (int)LanugageType.CH)
                     {
                         label.text = "连接中...";
                     }
-                    else if (nLanguage == (int)LJDt.LJPlayerSetting.LJLanguageType.English)
+                    else if (nLanguage == (int)LanugageType.EN)
                     {
                         label.text = "Connecting ...";
                     }
@@ -144,11 +144,11 @@ namespace Cymevel.Mercenary2.Main.Internal
                 if (objConnectLabel != null)
                 {
                     UILabel label = objConnectLabel.GetComponent<UILabel>();
-                    if (nLanguage == (int)LJDt.LJPlayerSetting.LJLanguageType.Chinese)
+                    if (nLanguage == (int)LanugageType.CH)
                     {
                         label.text = "网络异常";
                     }
-                    else if (nLanguage == (int)LJDt.LJPlayerSetting.LJLanguageType.English)
+                    else if (nLanguage == (int)LanugageType.EN)
                     {
                         label.text = "Network problem";
                     }
@@ -158,11 +158,11 @@ namespace Cymevel.Mercenary2.Main.Internal
                 if (objConnectLabelInfo != null)
                 {
                     UILabel label = objConnectLabelInfo.GetComponent<UILabel>();
-                    if (nLanguage == (int)LJDt.LJPlayerSetting.LJLanguageType.Chinese)
+                    if (nLanguage == (int)LanugageType.CH)
                     {
                         label.text = "请确认网络通畅后重试";
                     }
-                    else if (nLanguage == (int)LJDt.LJPlayerSetting.LJLanguageType.English)
+                    else if (nLanguage == (int)LanugageType.EN)
                     {
                         label.text = "Try again";
                     }
@@ -181,11 +181,11 @@ namespace Cymevel.Mercenary2.Main.Internal
                 if (objLabel != null)
                 {
                     UILabel label = objLabel.GetComponent<UILabel>();
-                    if (nLanguage == (int)LJDt.LJPlayerSetting.LJLanguageType.Chinese)
+                    if (nLanguage == (int)LanugageType.CH)
                     {
                         label.text = "重  试";
                     }
-                    else if (nLanguage == (int)LJDt.LJPlayerSetting.LJLanguageType.English)
+                    else if (nLanguage == (int)LanugageType.EN)
                     {
                         label.text = "Retry";
                     }

@@ -10,18 +10,18 @@ namespace Cymevel.Mercenary2.Main.Internal
     /// </summary>
     public class LJMSLogin : LJMainState
     {
-        protected LJLogin login;
+        protected LJHeroHouse login;
         public LJMSLogin()
         {
 
         }
 
         /// <summary>
-        /// A new LJLogin is made on each entry; Update relies on Enter having run first.
+        /// A new LJHeroHouse is made on each entry; Update relies on Enter having run first.
         /// </summary>
         public override void Enter()
         {
-            login = new LJLogin();
+            login = new LJHeroHouse();
             login.Load();
         }
 

@@ -172,7 +172,7 @@ namespace Cymevel.Mercenary2.Main.Internal
             ShowUpdatePanelWithCheckingTips();
 
             CanGo = false;
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJMsgDtQuery.QueryType.GameInfo,
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtGameInfo,
                                                                         OnDataQueried, new LJData.QPAll()));
         }
 
@@ -511,7 +511,7 @@ namespace Cymevel.Mercenary2.Main.Internal
                 CheckTotalReserve(pri);
 
                 LJGame.Instance.SendMessage(this, MsgTarget.UI,//LJUIPanelResourceUpdateLogDown 
-                    new LJMsgUIShow(LJMsgUIShow.MsgUiShow.UIPanelResourceUpdateLogDown, arg));
+                    new LJMsgUIShow((byte)Cymevel.Mercenary2.UI.LJUIDefine.PanelId.UIPanelResourceUpdateLogDown, arg));
 
             }
         }

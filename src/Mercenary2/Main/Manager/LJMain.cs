@@ -85,7 +85,7 @@ namespace Cymevel.Mercenary2.Main.Manager
 		protected virtual void InitStates()
 		{
 			statesMap = new Dictionary<MainStateEnum, List<MainStateEnum>>();
-			for (int i=(int)MainStateEnum.None+1; i<=(int)MainStateEnum.ExpeditionBattle; ++i)
+			for (int i=(int)MainStateEnum.None+1; i<=(int)MainStateEnum.PlunderBattle; ++i)
 			{
 				statesMap[(MainStateEnum)i] = new List<MainStateEnum>();
 			}

@@ -1,5 +1,4 @@
 using Cymevel.Mercenary2.UI.Utils;
-using Cymevel.Mercenary2.Material;
 using Cymevel.MercenarySoldier2.Protocols;
 using System;
 using System.Collections.Generic;

@@ -1,9 +1,6 @@
 using UnityEngine;
-using Cymevel.Framework.Protobuf;
-using Game = com.cymevel.mercenary2.protocol;
 using Cymevel.Mercenary2.Data;
 using Cymevel.Mercenary2.Message;
-using Cymevel.Mercenary2.Network;
 using Cymevel.Mercenary2.UI.Utils;
 using Cymevel.Mercenary2.UI.Data;
 

@@ -1,6 +1,5 @@
 using Cymevel.Mercenary2.Data;
 using Cymevel.Mercenary2.UI.Show.Panel;
-using Cymevel.Mercenary2.UI.Show.Panel.Team;
 using Cymevel.Mercenary2.UI.Utils;
 
 namespace Cymevel.Mercenary2.UI.Data

@@ -230,7 +230,7 @@ namespace Cymevel.Mercenary2.UI.Data
             // opens.
             CurCheckHeroId = heroId;
             CurCheckHeroQuality = 1;
-            LJUIUtils.Instance.ShowPanel(UIPanelType.UIBookHeroGroup, true, false, false);
+            LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.UIBookHeroGroup, true, false, false);
         }
         
         public void OnBookOpen()

@@ -3,7 +3,6 @@ using UnityEngine;
 using System.Collections.Generic;
 
 using Cymevel.Mercenary2.Data;
-using Cymevel.Mercenary2.Data.Protocol;
 using Cymevel.Mercenary2.Message;
 using Cymevel.Mercenary2.UI.Utils;
 using Cymevel.Mercenary2.UI.Show.Panel;
@@ -49,14 +48,14 @@ namespace Cymevel.Mercenary2.UI.Data
 		{
 			// Data queries may answer in any order; OnDataQuery waits until vip config, number
 			// settings and player data are all present before deriving anything.
-			LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((int)EnumDtId.VipCfg, this.OnDataQuery, new LJDtQueryParam[]{new LJDtData.QPAll()}));
+			LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtCfgVip, this.OnDataQuery, new LJDtQueryParam[]{new LJData.QPAll()}));
 			// Queried with a bare id; its result is only used if it is one of the types
 			// OnDataQuery checks for.
-			LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(18, this.OnDataQuery, new LJDtQueryParam[]{new LJDtData.QPAll()}));
-			LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtAddChangeHandler((int)EnumDtId.PlayerMe, this.OnDataChange));
-			LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((int)EnumDtId.PNumberSettingCfg, this.OnDataQuery, new LJDtQueryParam[]{new LJDtData.QPAll()}));
-			LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((int)EnumDtId.AllianceIconCfg, this.OnDataQuery, new LJDtQueryParam[]{new LJDtData.QPAll ()}));
-			LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((int)EnumDtId.PlayerMe, this.OnDataQuery, new LJDtQueryParam[]{new LJDtPlayer.QPBase()}));
+			LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(18, this.OnDataQuery, new LJDtQueryParam[]{new LJData.QPAll()}));
+			LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtAddChangeHandler(LJDataGlobal.IdDtPlayerMe, this.OnDataChange));
+			LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtCfgNumber, this.OnDataQuery, new LJDtQueryParam[]{new LJData.QPAll()}));
+			LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtCfgAllianceIcon, this.OnDataQuery, new LJDtQueryParam[]{new LJData.QPAll ()}));
+			LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe, this.OnDataQuery, new LJDtQueryParam[]{new LJDtPlayer.QPBase()}));
 		}
 		
 		/// <summary>
@@ -140,7 +139,7 @@ namespace Cymevel.Mercenary2.UI.Data
 		{
 			// Fetches fresh player data before the purchase checks so the counts and diamond
 			// balance are current.
-			LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((int)EnumDtId.PlayerMe, this.OnBuyPhysical, new LJDtQueryParam[]{new LJDtPlayer.QPBase()}));
+			LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe, this.OnBuyPhysical, new LJDtQueryParam[]{new LJDtPlayer.QPBase()}));
 		}
 		
 		/// <summary>
@@ -208,7 +207,7 @@ namespace Cymevel.Mercenary2.UI.Data
 			//体力兑换次数+1 提示vip等级不够
 			if(LJUIDataExchangeGold.Instance.buyPhysicalTime >= NowVipBuyPhysicalTimes())
 			{
-				if(playerMe.VipLevel >= 15)
+				if((int)playerMe.VipLevel >= 15)
 				{
 					LJUIUtils.Instance.ShowUIErrorInfo(22, string.Empty);
 				}
@@ -266,7 +265,7 @@ namespace Cymevel.Mercenary2.UI.Data
 				// OPExchangeMoneyRes.
 				op.Times = 1;
 				op.type = LJExchangeMoneyTypeEnum.Diamond2XDL;
-				LJGame.Instance.SendMessage (this, MsgTarget.Data, new LJMsgDtOperation ((int)EnumDtId.PlayerMe, op));
+				LJGame.Instance.SendMessage (this, MsgTarget.Data, new LJMsgDtOperation (LJDataGlobal.IdDtPlayerMe, op));
 			}
 		}
 		
@@ -282,7 +281,7 @@ namespace Cymevel.Mercenary2.UI.Data
 				arg.IsModel = true;
 				arg.IsCloseAuto = false;
 				
-				LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((int)PanelIndex.Recharge, arg));
+				LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((int)LJUIDefine.PanelId.Recharge, arg));
 			}
 		}
 		
@@ -296,7 +295,7 @@ namespace Cymevel.Mercenary2.UI.Data
 				LJMsgUIShow.MsgArg arg = new LJMsgUIShow.MsgArg();
 				arg.IsModel = true;
 				arg.IsCloseAuto = false;
-				LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((int)PanelIndex.Recharge, arg));
+				LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((int)LJUIDefine.PanelId.Recharge, arg));
 			}
 		}
 		

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Cymevel.MercenarySoldier2.Protocols;
 using Cymevel.Mercenary2.Data;
-using Cymevel.MercenarySoldier2.Config;
 
 
 namespace Cymevel.Mercenary2.UI.Data

@@ -36,7 +36,7 @@ namespace Cymevel.Mercenary2.UI.Data
 		private LJUIDataChatWorldsReplace ()
 		{
 			LJGame.Instance.SendMessage (this, MsgTarget.Data, 
-				new LJMsgDtQuery (EDtNameType.ReplaceWorldCfg,OnQueryOk, new LJData.QPAll()));
+				new LJMsgDtQuery (LJDataGlobal.IdDtCfgReplaceWorld,OnQueryOk, new LJData.QPAll()));
 		}
 
 		/// <summary>

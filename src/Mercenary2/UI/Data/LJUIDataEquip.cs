@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Cymevel.Mercenary2.Data;
 using Cymevel.MercenarySoldier2.Protocols;
-using Cymevel.MERTX.Soldier2.Protocal;
 
 namespace Cymevel.Mercenary2.UI.Data
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Cymevel.Mercenary2.Resources;
 using Cymevel.Mercenary2.UI.Show;
 using Cymevel.Mercenary2.UI.Show.Widget;
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Cymevel.Mercenary2.DataTable;
 
 
 namespace Cymevel.Mercenary2.UI.Data

@@ -112,7 +112,7 @@ namespace Cymevel.Mercenary2.UI.Data
         /// </summary>
         private bool ShowNoticePanel()
         {
-            LJUIUtils.Instance.ShowPanel((byte)UIPanelID.GameNotice);
+            LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.GameNotice);
             return true;
         }
     }

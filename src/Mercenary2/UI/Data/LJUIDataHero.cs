@@ -166,21 +166,21 @@ namespace Cymevel.Mercenary2.UI.Data
                     // for it fails.
                     handler = new LJUIDataHero();
                     
-                    handler.qualityGrade.Add(QualityEnum.E_STATION_WHITE, 0);
-                    handler.qualityGrade.Add(QualityEnum.E_STATION_GREEN, 0);
-                    handler.qualityGrade.Add(QualityEnum.E_STATION_BLUE, 1);
-                    handler.qualityGrade.Add(QualityEnum.E_STATION_PURPLE, 2);
-                    handler.qualityGrade.Add(QualityEnum.E_STATION_GOLD, 0);
-                    handler.qualityGrade.Add(QualityEnum.E_STATION_RED, 1);
-                    handler.qualityGrade.Add(QualityEnum.E_STATION_PLATINUM, 0);
-                    handler.qualityGrade.Add(QualityEnum.E_STATION_CONMERORATIVEWHITE, 1);
-                    handler.qualityGrade.Add(QualityEnum.E_STATION_CONMERORATIVEGREEN, 2);
-                    handler.qualityGrade.Add(QualityEnum.E_STATION_CONMERORATIVEBLUE, 3);
-                    handler.qualityGrade.Add(QualityEnum.E_STATION_CONMERORATIVEPURPLE, 0);
-                    handler.qualityGrade.Add(QualityEnum.E_STATION_CONMERORATIVERED, 1);
-                    handler.qualityGrade.Add(QualityEnum.E_STATION_CONMERORATIVEGOLD, 2);
-                    handler.qualityGrade.Add(QualityEnum.E_STATION_CONMERORATIVEPLATINUM, 3);
-                    handler.qualityGrade.Add(QualityEnum.E_STATION_CONMERORATIVEDIAMOND, 4);
+                    handler.qualityGrade.Add(QualityEnum.White, 0);
+                    handler.qualityGrade.Add(QualityEnum.Green, 0);
+                    handler.qualityGrade.Add(QualityEnum.Green1, 1);
+                    handler.qualityGrade.Add(QualityEnum.Blue, 0);
+                    handler.qualityGrade.Add(QualityEnum.Blue1, 1);
+                    handler.qualityGrade.Add(QualityEnum.Blue2, 2);
+                    handler.qualityGrade.Add(QualityEnum.Purple, 0);
+                    handler.qualityGrade.Add(QualityEnum.Purple1, 1);
+                    handler.qualityGrade.Add(QualityEnum.Purple2, 2);
+                    handler.qualityGrade.Add(QualityEnum.Purple3, 3);
+                    handler.qualityGrade.Add(QualityEnum.Orange, 0);
+                    handler.qualityGrade.Add(QualityEnum.Orange1, 1);
+                    handler.qualityGrade.Add(QualityEnum.Orange2, 2);
+                    handler.qualityGrade.Add(QualityEnum.Orange3, 3);
+                    handler.qualityGrade.Add(QualityEnum.Orange4, 4);
                 }
 
                 return handler;

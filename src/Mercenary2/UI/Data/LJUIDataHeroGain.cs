@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Cymevel.Mercenary2.ActorCard;
 using UnityEngine;
 
 namespace Cymevel.Mercenary2.UI.Data

@@ -48,7 +48,7 @@ namespace Cymevel.Mercenary2.UI.Data
             // current server day. Setting the count to 10 stops it for good.
             if (PanelShowTimes < 5 && PanelLastShowTimeNotToday())
             {	
-				LJUIUtils.Instance.ShowPanel((int)LJUIDefine.UIPanelDefine.AppNoticePushWin, true, false, false);
+				LJUIUtils.Instance.ShowPanel((int)LJUIDefine.PanelId.AppNoticePushWin, true, false, false);
             }
         }
         /// <summary>

@@ -1,6 +1,5 @@
 using Cymevel.Mercenary2.UI.Data;
 
-using Cymevel.Mercenary2.UI.Data.Remote;
 using Cymevel.Mercenary2.UI.Utils;
 using Cymevel.MercenarySoldier2.Protocols;
 

@@ -1,6 +1,4 @@
 using Cymevel.Mercenary2.Data;
-using Cymevel.Mercenary2.Item;
-using Cymevel.Mercenary2.Hero;
 using Cymevel.MercenarySoldier2.Protocols;
 
 namespace Cymevel.Mercenary2.UI.Data

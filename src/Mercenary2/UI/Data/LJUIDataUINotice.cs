@@ -1,5 +1,4 @@
 using Cymevel.Mercenary2.Data;
-using Cymevel.Mercenary2.Data.Protocol;
 
 namespace Cymevel.Mercenary2.UI.Data
 {

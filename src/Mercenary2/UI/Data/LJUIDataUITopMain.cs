@@ -1,6 +1,5 @@
 using UnityEngine;
 using Cymevel.Mercenary2.Data;
-using Cymevel.Mercenary2.Data.Protocol;
 using Cymevel.Mercenary2.Message;
 using Cymevel.Mercenary2.UI.Show.Panel;
 

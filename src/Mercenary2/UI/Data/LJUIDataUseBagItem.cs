@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Cymevel.Mercenary2.UI.Datas;
 
 namespace Cymevel.Mercenary2.UI.Data
 {

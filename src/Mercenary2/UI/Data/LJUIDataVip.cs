@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Cymevel.Mercenary2.Manager.Client;
 using Cymevel.Mercenary2.Data;
-using Cymevel.Mercenary2.PayHelper;
 namespace Cymevel.Mercenary2.UI.Data
 {
     /// <summary>

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Cymevel.Mercenary2.CameraManager;
 using Cymevel.Mercenary2.Data;
-using Cymevel.Mercenary2.Event;
 using Cymevel.Mercenary2.Logic.Battle;
 using Cymevel.Mercenary2.Message;
 using Cymevel.Mercenary2.UI;
@@ -110,11 +109,11 @@ public partial class LJUIGuideManager : IMsgHandler
 		LJGame.Instance.SendMessage(
 			this,
 			MsgTarget.Data,
-			new LJMsgDtDelChangeHandler((byte)LJDataDefine.LJDataIndex.DI_PlayerMe, OnDataChange));
+			new LJMsgDtDelChangeHandler(LJDataGlobal.IdDtPlayerMe, OnDataChange));
 		LJGame.Instance.SendMessage(
 			this,
 			MsgTarget.Data,
-			new LJMsgDtDelChangeHandler((byte)LJDataDefine.LJDataIndex.DI_TaskInfo, OnDataChange));
+			new LJMsgDtDelChangeHandler(LJDataGlobal.IdDtTask, OnDataChange));
 	}
 
 	/// <summary>
@@ -125,54 +124,54 @@ public partial class LJUIGuideManager : IMsgHandler
 		LJGame.Instance.SendMessage(
 			this,
 			MsgTarget.Data,
-			new LJMsgDtQuery((byte)LJDataDefine.LJDataIndex.DI_GuideTriggerCfg, OnDataQueried, new LJData.QPAll()));
+			new LJMsgDtQuery(LJDataGlobal.IdDtCfgGuideTrigger, OnDataQueried, new LJData.QPAll()));
 		
 		
 		//查询UserInfo数据
 		LJGame.Instance.SendMessage(
 			this,
 			MsgTarget.Data,
-			new LJMsgDtQuery((byte)LJDataDefine.LJDataIndex.DI_PlayerMe, OnDataQueried, new LJDtPlayer.QPBase()));
+			new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe, OnDataQueried, new LJDtPlayer.QPBase()));
 		//查询PlayerMe数据
 		LJGame.Instance.SendMessage(
 			this,
 			MsgTarget.Data,
-			new LJMsgDtQuery((byte)LJDataDefine.LJDataIndex.DI_PlayerMe, OnDataQueried, new LJDtPlayerMe.QPPVEMap()));
+			new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe, OnDataQueried, new LJDtPlayerMe.QPPVEMap()));
 		
 		LJGame.Instance.SendMessage(
 			this,
 			MsgTarget.Data,
-			new LJMsgDtQuery((byte)LJDataDefine.LJDataIndex.DI_Guide, null, new LJData.QPAll()));
+			new LJMsgDtQuery(LJDataGlobal.IdDtGuide, null, new LJData.QPAll()));
 		
 		//查询TaskInfo数据
 		LJGame.Instance.SendMessage(
 			this,
 			MsgTarget.Data,
-			new LJMsgDtQuery((byte)LJDataDefine.LJDataIndex.DI_TaskInfo, OnDataQueried, new LJDtTask.QPTaskDailyInfo()));
+			new LJMsgDtQuery(LJDataGlobal.IdDtTask, OnDataQueried, new LJDtTask.QPTaskDailyInfo()));
 		
 		//查询引导数据
 		LJGame.Instance.SendMessage(
 			this,
 			MsgTarget.Data,
-			new LJMsgDtQuery((byte)LJDataDefine.LJDataIndex.DI_GuideTriggerCfg, OnDataQueried, new LJData.QPAll()));
+			new LJMsgDtQuery(LJDataGlobal.IdDtCfgGuideTrigger, OnDataQueried, new LJData.QPAll()));
 		
 		
 		//监听引导数据的变化
 		LJGame.Instance.SendMessage(
 			this,
 			MsgTarget.Data,
-			new LJMsgDtAddChangeHandler((byte)LJDataDefine.LJDataIndex.DI_PlayerMe, OnDataChange));
+			new LJMsgDtAddChangeHandler(LJDataGlobal.IdDtPlayerMe, OnDataChange));
 		//监听任务数据的变化
 		LJGame.Instance.SendMessage(
 			this,
 			MsgTarget.Data,
-			new LJMsgDtAddChangeHandler((byte)LJDataDefine.LJDataIndex.DI_TaskInfo,OnDataChange));
+			new LJMsgDtAddChangeHandler(LJDataGlobal.IdDtTask,OnDataChange));
 		
 		//查询Guide数据
 		LJGame.Instance.SendMessage(
 			this,
 			MsgTarget.Data,
-			new LJMsgDtQuery((byte)LJDataDefine.LJDataIndex.DI_GuideFinish,OnDataQueried,new LJData.QPAll()));
+			new LJMsgDtQuery(LJDataGlobal.IdDtGuide,OnDataQueried,new LJData.QPAll()));
 	}
 
 	public void Update()
@@ -250,7 +249,7 @@ public partial class LJUIGuideManager : IMsgHandler
 		GuideTriggerType triggerType = arg.Msg.trigerType;
 		string triggerValue = arg.Msg.trigerValue;
 
-		if (triggerType == GuideTriggerType.None)
+		if (triggerType == GuideTriggerType.Null)
 		{
 			HideGuidePanel();
 			//点击事件
@@ -315,7 +314,7 @@ public partial class LJUIGuideManager : IMsgHandler
 		// table.
 		if(overGroupList.Count==groupMap.Count)
 		{
-			LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIDispose((byte)LJUIDefine.LJUIIndex.UI_GUIDE));
+			LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIDispose((byte)LJUIDefine.PanelId.UI_GUIDE));
 		}
 	}
 
@@ -688,7 +687,7 @@ public partial class LJUIGuideManager : IMsgHandler
 	/// </summary>
 	private bool CheckGuideCanActive(int guideId)
 	{
-		LJIDataCfgTable curCfgTbl = guideTriggerCfg.GetTab(guideId);
+		LJDtConfigTab curCfgTbl = guideTriggerCfg.GetTab(guideId);
 		LJDtGuideTriggerTab thisCfgTbl = curCfgTbl as LJDtGuideTriggerTab;
 		if (null == thisCfgTbl)
 		{
@@ -761,7 +760,7 @@ public partial class LJUIGuideManager : IMsgHandler
 	}
 	bool checkGuideIsRepeat(int guideId)
 	{
-		LJDtGuideTriggerTab guideTab=(LJIDataCfgTable)guideTriggerCfg.GetTab(guideId) as LJDtGuideTriggerTab;
+		LJDtGuideTriggerTab guideTab=(LJDtConfigTab)guideTriggerCfg.GetTab(guideId) as LJDtGuideTriggerTab;
 		return guideTab.IsRepete;
 	}
 
@@ -834,7 +833,7 @@ public partial class LJUIGuideManager : IMsgHandler
 					return true;
 				}
 			}
-			else if (LJUIHelperFight.Instance.FightType == LJFightType.MainFight)
+			else if (LJUIHelperFight.Instance.FightType == LJFightType.PveFight)
 			{
 				int guiderMissionId = LJMapManager.Instance.GetCurMissionId();
 				if (0 == guiderMissionId)
@@ -951,7 +950,7 @@ public partial class LJUIGuideManager : IMsgHandler
 
 	private void HideGuidePanel()
 	{
-		LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((byte)LJUIDefine.LJUIIndex.UI_GUIDE));
+		LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((byte)LJUIDefine.PanelId.UI_GUIDE));
 		
 		isShowGuide = false;
 	}
@@ -981,7 +980,7 @@ public partial class LJUIGuideManager : IMsgHandler
 		LJGame.Instance.SendMessage(
 			this,
 			MsgTarget.Data,
-			new LJMsgDtOperation((byte)LJDataDefine.LJDataIndex.DI_Guide, new LJDtGuide.OPGuide[]{op}));
+			new LJMsgDtOperation(LJDataGlobal.IdDtGuide, new LJDtGuide.OPGuide[]{op}));
 
 		isShowGuide = true;
 	}

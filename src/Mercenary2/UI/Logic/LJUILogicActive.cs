@@ -4,7 +4,6 @@ using UnityEngine;
 using Cymevel.MercenarySoldier2.Protocols;
 using Cymevel.Mercenary2.Message;
 using Cymevel.Mercenary2.Data;
-using Cymevel.Mercenary2.Utils;
 using Cymevel.Mercenary2.UI.Data;
 using Cymevel.Mercenary2.UI.Utils;
 using Cymevel.Mercenary2.UI.Show.Panel;
@@ -29,7 +28,7 @@ namespace Cymevel.Mercenary2.UI.Logic
 			{
 				Panel.AddMsgHandler(OnPanelMsgHandler);
 				// Watches player data so a gift redemption result arriving later can be shown.
-				LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtAddChangeHandler((int)LJData.EDataType.PlayerMe, OnDataChange));
+				LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtAddChangeHandler(LJDataGlobal.IdDtPlayerMe, OnDataChange));
 				return true;
 			}
 			return false;
@@ -48,7 +47,7 @@ namespace Cymevel.Mercenary2.UI.Logic
 						LJUIDataLottery.Instance.MallBoxRewardItems = (item as LJDtPlayerMe.OPDrawGiftRes).Res.GoodsInfo;
 						// The rewards are stored before the result panel opens, so that panel can
 						// read them, and then this panel hides.
-						LJUIUtils.Instance.ShowPanel(LJUIDefine.PanelType.UIPanelMallMysteryBoxResult, true, false, false) ;
+						LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.UIPanelMallMysteryBoxResult, true, false, false) ;
 						HidePanel();
 					}
 					
@@ -99,7 +98,7 @@ namespace Cymevel.Mercenary2.UI.Logic
 			// Sends whatever code LJUIDataSetting holds right now, which is expected to be set
 			// before OK is pressed.
 			op.GiftCode = LJUIDataSetting.Instance.GiftCode;
-			LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation((int)LJData.EDataType.PlayerMe, op));
+			LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(LJDataGlobal.IdDtPlayerMe, op));
 		}
 		
 		private void OnClickCancelBtn()
@@ -108,7 +107,7 @@ namespace Cymevel.Mercenary2.UI.Logic
 		}
         private void HidePanel()
         {
-			LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((int)LJUIDefine.PanelType.UIPanelActive));
+			LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((int)LJUIDefine.PanelId.UIPanelActive));
         }
 	}
 }

@@ -1,10 +1,8 @@
 using Cymevel.Mercenary2.Data;
 using Cymevel.Mercenary2.Logic;
 using Cymevel.Mercenary2.Message;
-using Cymevel.Mercenary2.UI.Global;
 using Cymevel.Mercenary2.UI.Show;
 using Cymevel.Mercenary2.UI.Show.Panel;
-using Cymevel.Mercenary2.UI.Show.Element;
 
 namespace Cymevel.Mercenary2.UI.Logic
 {

@@ -139,16 +139,16 @@ namespace Cymevel.Mercenary2.UI.Logic
             msg.MissonId = mission;
 
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                    new LJMsgDtQuery(LJDtAllianceTuitu.MainID, this.OnDataQuery, msg));
+                    new LJMsgDtQuery(LJDataGlobal.IdDtAllianceTuitu, this.OnDataQuery, msg));
 
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                new LJMsgDtQuery(LJDtHeroCfg.MainID, this.OnDataQuery, new LJData.QPAll()));
+                new LJMsgDtQuery(LJDataGlobal.IdDtCfgHero, this.OnDataQuery, new LJData.QPAll()));
         }
 
         private void HidePanel()
         {
             LJGame.Instance.SendMessage(this, MsgTarget.UI,
-                 new LJMsgUIHide((int)LJUIDefine.LJUIPanelID.AllStarPanel));
+                 new LJMsgUIHide((int)LJUIDefine.PanelId.AllStarPanel));
 
         }
 
@@ -179,7 +179,7 @@ namespace Cymevel.Mercenary2.UI.Logic
             msg.Refresh = true;
 
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                    new LJMsgDtQuery(LJDtAllianceTuitu.MainID, this.OnRecordDataQuery, msg));
+                    new LJMsgDtQuery(LJDataGlobal.IdDtAllianceTuitu, this.OnRecordDataQuery, msg));
         }
 
         private void OnRecordDataQuery(LJData data)

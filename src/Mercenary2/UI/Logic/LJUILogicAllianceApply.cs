@@ -56,8 +56,8 @@ namespace Cymevel.Mercenary2.UI.Logic
                 case LJUIDefine.PanelBaseMessage.PanelHide:
                     break;
                 case LJUIDefine.PanelBaseMessage.PanelAutoHide:
-                    LJUIUtils.Instance.HidePanel((byte)LJUIDefine.PanelName.AllianceApplyPanel);
-                    LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelName.AllianceSearchPanel);
+                    LJUIUtils.Instance.HidePanel((byte)LJUIDefine.PanelId.AllianceApplyPanel);
+                    LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.AllianceSearchPanel);
                     break;
                 default:
                     break;

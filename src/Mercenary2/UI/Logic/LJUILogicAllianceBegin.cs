@@ -86,9 +86,9 @@ namespace Cymevel.Mercenary2.UI.Logic
                         LJMsgUIShow.MsgArg msgArg = new LJMsgUIShow.MsgArg();
                         msgArg.IsModel = true;
                         msgArg.IsCloseAuto = false;
-                        LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((byte)LJUIDefine.PanelName.AllianceMainPanel, msgArg));
+                        LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((byte)LJUIDefine.PanelId.AllianceMainPanel, msgArg));
 
-                        LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((byte)LJUIDefine.PanelName.AllianceChangeIconPanel));
+                        LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((byte)LJUIDefine.PanelId.AllianceChangeIconPanel));
 
                     }
                     break;
@@ -98,7 +98,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                         msgArg.IsModel = true;
                         // The icon picker is modal and auto-closes.
                         msgArg.IsCloseAuto = true;
-                        LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((byte)LJUIDefine.PanelName.AllianceChangeIconPanel, msgArg));
+                        LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((byte)LJUIDefine.PanelId.AllianceChangeIconPanel, msgArg));
                     }
                     break;
                 default:

@@ -95,13 +95,13 @@ namespace Cymevel.Mercenary2.UI.Logic
             msg.ChapterId = LJUIDataAllianceTuituData.Instance.SelChapterId;
 
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                    new LJMsgDtQuery(LJDtAllianceTuitu.MainID, this.OnDataQuery, msg));
+                    new LJMsgDtQuery(LJDataGlobal.IdDtAllianceTuitu, this.OnDataQuery, msg));
         }
 
         private void HidePanel()
         {
             LJGame.Instance.SendMessage(this, MsgTarget.UI,
-                 new LJMsgUIHide((int)LJUIDefine.LJUIPanelID.AllianceDamageListPanel));
+                 new LJMsgUIHide((int)LJUIDefine.PanelId.AllianceDamageListPanel));
 
         }
 

@@ -40,12 +40,12 @@ namespace Cymevel.Mercenary2.UI.Logic
                 // Both queries are sent once, at initialisation, not on each show, so the drop
                 // lists are built only once per logic instance.
                 LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                        new LJMsgDtQuery(LJDtMissionCfg.MainID, this.OnDataQuery, new LJData.QPAll()));
+                        new LJMsgDtQuery(LJDataGlobal.IdDtCfgMission, this.OnDataQuery, new LJData.QPAll()));
 
                 //fix empty mission key in fight end
                 LJDtAllianceTuitu.QPAllianceTuitu msg = new LJDtAllianceTuitu.QPAllianceTuitu();
                 LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                    new LJMsgDtQuery(LJDtAllianceTuitu.MainID, this.OnDataQuery, msg));
+                    new LJMsgDtQuery(LJDataGlobal.IdDtAllianceTuitu, this.OnDataQuery, msg));
 
                 return true;
             }
@@ -120,7 +120,7 @@ namespace Cymevel.Mercenary2.UI.Logic
             // FillData reset makes it null otherwise.
             if (LJUIDataAllianceTuituData.Instance.CurBattleDrops_alliance != null)
             {
-                LJUIUtils.Instance.ShowPanel((int)LJUIDefine.LJUIPanelID.AllianceResultDrop, true, true, false);
+                LJUIUtils.Instance.ShowPanel((int)LJUIDefine.PanelId.AllianceResultDrop, true, true, false);
             }
         }
 
@@ -226,7 +226,7 @@ namespace Cymevel.Mercenary2.UI.Logic
 
         private void OnDataBtnClick()
         {
-            LJUIUtils.Instance.ShowPanel((int)LJUIDefine.LJUIPanelID.AllianceMyRankPanel, true);
+            LJUIUtils.Instance.ShowPanel((int)LJUIDefine.PanelId.AllianceMyRankPanel, true);
         }
 
         private void OnTipShowEvent()
@@ -237,7 +237,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                 LJUIDataSign.Instance.TipsShow = false;
 
                 LJGame.Instance.SendMessage(this, MsgTarget.UI,
-                new LJMsgUIHide((int)LJUIDefine.LJUIPanelID.TipsPanel));
+                new LJMsgUIHide((int)LJUIDefine.PanelId.TipsPanel));
             }
             else
             {
@@ -247,7 +247,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                 msgArg.IsModel = false;
                 msgArg.IsCloseAuto = false;
                 LJGame.Instance.SendMessage(this, MsgTarget.UI,
-                new LJMsgUIShow((int)LJUIDefine.LJUIPanelID.TipsPanel, msgArg));
+                new LJMsgUIShow((int)LJUIDefine.PanelId.TipsPanel, msgArg));
             }
         }
     }

@@ -63,8 +63,8 @@ namespace Cymevel.Mercenary2.UI.Logic
                 case LJUIDefine.PanelBaseMessage.PanelHide:
                     break;
                 case LJUIDefine.PanelBaseMessage.PanelAutoHide:
-                    LJUIUtils.Instance.HidePanel((int)LJUIDefine.LJUIPanelID.AllianceRankLookPanel);
-                    LJUIUtils.Instance.ShowPanel((int)LJUIDefine.LJUIPanelID.AllianceRewardInfo, true);
+                    LJUIUtils.Instance.HidePanel((int)LJUIDefine.PanelId.AllianceRankLookPanel);
+                    LJUIUtils.Instance.ShowPanel((int)LJUIDefine.PanelId.AllianceRewardInfo, true);
                     break;
             }
         }
@@ -91,10 +91,10 @@ namespace Cymevel.Mercenary2.UI.Logic
             msg.GoodsId = Convert.ToInt32(LJUIDataAllianceTuituData.Instance.SelShowRewardGoodTab.Key);
 
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                    new LJMsgDtQuery(LJDtAllianceTuitu.MainID, this.OnDataQuery, msg));
+                    new LJMsgDtQuery(LJDataGlobal.IdDtAllianceTuitu, this.OnDataQuery, msg));
 
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                    new LJMsgDtQuery(LJDtPlayer.MainID, this.OnDataQuery, new LJDtPlayer.QPBase()));
+                    new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe, this.OnDataQuery, new LJDtPlayer.QPBase()));
 
         }
 
@@ -117,7 +117,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                     LJDtAllianceTuitu.QPAllianceTuitu msg = new LJDtAllianceTuitu.QPAllianceTuitu();
                     msg.Refresh = true;
                     LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                            new LJMsgDtQuery(LJDtAllianceTuitu.MainID, this.OnDataQuery, msg));
+                            new LJMsgDtQuery(LJDataGlobal.IdDtAllianceTuitu, this.OnDataQuery, msg));
                 }
                 else
                 {

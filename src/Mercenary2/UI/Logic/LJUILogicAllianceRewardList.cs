@@ -44,11 +44,11 @@ namespace Cymevel.Mercenary2.UI.Logic
                 currentChapterId = LJUIDataAllianceTuituData.Instance.SelChapterId;
 
                 LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                    new LJMsgDtQuery((byte)LJDataType.MissionCfg,
+                    new LJMsgDtQuery(LJDataGlobal.IdDtCfgMission,
                         OnDataQuery, new LJDtMissionCfg.QPAll()));
 
                 LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                    new LJMsgDtQuery((byte)LJDataType.PItem,
+                    new LJMsgDtQuery(LJDataGlobal.IdDtCfgItem,
                         OnDataQuery, new LJDtPItemCfg.QPAll()));
 
                 return true;

@@ -69,36 +69,36 @@ namespace Cymevel.Mercenary2.UI.Logic
                 // fresh rather than reused.
                 qp1.Refresh = true;
                 LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                    new LJMsgDtQuery((byte)LJDataType.AllianceTuitu,
+                    new LJMsgDtQuery(LJDataGlobal.IdDtAllianceTuitu,
                         OnDataQuery, qp1));
                 LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                    new LJMsgDtQuery((byte)LJDataType.MapCfg,
+                    new LJMsgDtQuery(LJDataGlobal.IdDtCfgMap,
                         OnDataQuery, new LJDtMapCfg.QPAll()));
                 LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                    new LJMsgDtQuery((byte)LJDataType.MissionCfg,
+                    new LJMsgDtQuery(LJDataGlobal.IdDtCfgMission,
                         OnDataQuery, new LJDtMissionCfg.QPAll()));
                 LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                    new LJMsgDtQuery((byte)LJDataType.MonsterCfg,
+                    new LJMsgDtQuery(LJDataGlobal.IdDtCfgMonster,
                         OnDataQuery, new LJDtMonsterCfg.QPAll()));
                 LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                    new LJMsgDtQuery((byte)LJDataType.MonsterTeamCfg,
+                    new LJMsgDtQuery(LJDataGlobal.IdDtCfgMonsterTeam,
                         OnDataQuery, new LJDtMonsterTeamCfg.QPAll()));
                 LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                    new LJMsgDtQuery((byte)LJDataType.VipCfg,
+                    new LJMsgDtQuery(LJDataGlobal.IdDtCfgVip,
                         OnDataQuery, new LJDtVipCfg.QPAll()));
                 LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                    new LJMsgDtQuery((byte)LJDataType.DtPlayerMe,
+                    new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe,
                         OnDataQuery, new LJDtPlayer.QPBase()));
 
                 LJDtAlliance.QPAllianceAfter qpAlliance = new LJDtAlliance.QPAllianceAfter();
                 qpAlliance.Refresh = true;
                 LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                    new LJMsgDtQuery((byte)LJDataType.DtAlliance,
+                    new LJMsgDtQuery(LJDataGlobal.IdDtAlliance,
                         OnDataQuery, qpAlliance));
 
                 // 注册数据变化侦听
                 LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                    new LJMsgDtAddChangeHandler((byte)LJDataType.AllianceTuitu,
+                    new LJMsgDtAddChangeHandler(LJDataGlobal.IdDtAllianceTuitu,
                         OnTuituDataChange));
 
                 return true;
@@ -135,7 +135,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                     break;
                 case LJUIDefine.PanelBaseMessage.PanelDestory:
                     LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                        new LJMsgDtDelChangeHandler((byte)LJDataType.AllianceTuitu,
+                        new LJMsgDtDelChangeHandler(LJDataGlobal.IdDtAllianceTuitu,
                             OnTuituDataChange));
                     break;
             }
@@ -448,7 +448,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                 opR.ChapterId = chapterId;
 
                 LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                    new LJMsgDtOperation((byte)LJDataType.AllianceTuitu,
+                    new LJMsgDtOperation(LJDataGlobal.IdDtAllianceTuitu,
                         opR));
             }
         }
@@ -477,13 +477,13 @@ namespace Cymevel.Mercenary2.UI.Logic
 
         private void OnDamageListBtnClick()
         {
-            LJUIUtils.Instance.ShowPanel((byte)LJUIPanel.PanelIdType.AllianceTuituDamageList,
+            LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.AllianceTuituDamageList,
                 true, true, false);
         }
 
         private void OnRewardBtnClick()
         {
-            LJUIUtils.Instance.ShowPanel((byte)LJUIPanel.PanelIdType.AllianceRewardList,
+            LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.AllianceRewardList,
                 true, true, false);
         }
 
@@ -496,7 +496,7 @@ namespace Cymevel.Mercenary2.UI.Logic
             arg.IsModel = true;
             arg.IsCloseAuto = true;
             LJGame.Instance.SendMessage(this, MsgTarget.UI,
-                    new LJMsgUIShow((byte)LJUIPanel.PanelIdType.SignWordsTips, arg));
+                    new LJMsgUIShow((byte)LJUIDefine.PanelId.SignWordsTips, arg));
         }
 
         #endregion

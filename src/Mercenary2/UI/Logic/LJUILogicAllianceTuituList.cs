@@ -5,11 +5,8 @@ using Cymevel.Mercenary2.UI.Show.Panel;
 using Cymevel.Mercenary2.UI.Show.Widget;
 using Cymevel.Mercenary2.Data;
 using Cymevel.Mercenary2.Data.ProtectedData;
-using Cymevel.Mercenary2.Utils;
 using Cymevel.Mercenary2.UI.Utils;
 using Cymevel.Mercenary2.Message;
-using Cymevel.Mercenary2.UI.Effect;
-using Cymevel.Mercenary2.Client;
 using Cymevel.MercenarySoldier2.Protocols;
 
 namespace Cymevel.Mercenary2.UI.Logic
@@ -54,36 +51,36 @@ namespace Cymevel.Mercenary2.UI.Logic
 				LJDtQueryParam queryParam = new LJDtAllianceTuitu.QPAllianceTuitu();
 				queryParam.Refresh = true;
 				LJGame.Instance.SendMessage(this, MsgTarget.Data,
-					new LJMsgDtQuery(LJDataType.AllianceTuitu, OnDataQuery, queryParam));
+					new LJMsgDtQuery(LJDataGlobal.IdDtAllianceTuitu, OnDataQuery, queryParam));
 				
 				//1====> LJDtMapCfg*****
 				LJGame.Instance.SendMessage(this, MsgTarget.Data,
-					new LJMsgDtQuery(LJDataType.MapCfg, OnDataQuery, new LJData.QPAll ()));
+					new LJMsgDtQuery(LJDataGlobal.IdDtCfgMap, OnDataQuery, new LJData.QPAll ()));
 				//2====> LJDtMissionCfg*****
 				LJGame.Instance.SendMessage(this, MsgTarget.Data,
-					new LJMsgDtQuery(LJDataType.MissionCfg, OnDataQuery, new LJData.QPAll ()));
+					new LJMsgDtQuery(LJDataGlobal.IdDtCfgMission, OnDataQuery, new LJData.QPAll ()));
 				//3====》 LJDtMonsterCfg*****
 				LJGame.Instance.SendMessage(this, MsgTarget.Data,
-					new LJMsgDtQuery(LJDataType.MonsterCfg, OnDataQuery, new LJData.QPAll ()));
+					new LJMsgDtQuery(LJDataGlobal.IdDtCfgMonster, OnDataQuery, new LJData.QPAll ()));
 				//4====》 LJDtMonsterTeamCfg*****
 				LJGame.Instance.SendMessage(this, MsgTarget.Data,
-					new LJMsgDtQuery(LJDataType.MonsterTeamCfg, OnDataQuery, new LJData.QPAll ()));
+					new LJMsgDtQuery(LJDataGlobal.IdDtCfgMonsterTeam, OnDataQuery, new LJData.QPAll ()));
 				//5====》 LJDtVipCfg*****
 				LJGame.Instance.SendMessage(this, MsgTarget.Data,
-					new LJMsgDtQuery(LJDataType.VipCfg, OnDataQuery, new LJData.QPAll ()));
+					new LJMsgDtQuery(LJDataGlobal.IdDtCfgVip, OnDataQuery, new LJData.QPAll ()));
 				//6====》 LJDtPlayerMe*****
 				LJGame.Instance.SendMessage(this, MsgTarget.Data,
-					new LJMsgDtQuery(LJDataType.PlayerMe, OnDataQuery, new LJDtPlayer.QPBase ()));
+					new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe, OnDataQuery, new LJDtPlayer.QPBase ()));
 
 				LJDtQueryParam queryParam2 = new LJDtAlliance.QPAllianceAfter();
 				queryParam2.Refresh = true;
 				LJGame.Instance.SendMessage(this, MsgTarget.Data,
-					new LJMsgDtQuery(LJDataType.Alliance, OnDataQuery, queryParam2));
+					new LJMsgDtQuery(LJDataGlobal.IdDtAlliance, OnDataQuery, queryParam2));
 
 				// Opening a chapter triggers a fresh rebuild through OnTuituDataChange, so the
 				// list updates without reopening the screen.
 				LJGame.Instance.SendMessage(this, MsgTarget.Data,
-					new LJMsgDtAddChangeHandler(LJDataType.AllianceTuitu, this.OnTuituDataChange));
+					new LJMsgDtAddChangeHandler(LJDataGlobal.IdDtAllianceTuitu, this.OnTuituDataChange));
 
 				return true;
 			}
@@ -105,8 +102,8 @@ namespace Cymevel.Mercenary2.UI.Logic
 		{
 			switch (message) {
 			case LJUIDefine.PanelBaseMessage.PanelShow:
-				LJUIUtils.Instance.HidePanel(PanelConfig.AllianceWarAll);
-				LJUIUtils.Instance.HidePanel(PanelConfig.AllianceWarTuitu);
+				LJUIUtils.Instance.HidePanel((byte)LJUIDefine.PanelId.AllianceWarAll);
+				LJUIUtils.Instance.HidePanel((byte)LJUIDefine.PanelId.AllianceWarTuitu);
 				OnShow();
 				break;
 			case LJUIDefine.PanelBaseMessage.PanelHide:
@@ -127,8 +124,8 @@ namespace Cymevel.Mercenary2.UI.Logic
 			}
 			else if (message.Equals ("CloseBtnClickEvent"))
 			{
-				LJUIUtils.Instance.HidePanel(PanelConfig.AllianceWarList);
-				LJUIUtils.Instance.ShowPanel(PanelConfig.Alliance, true, false,true);
+				LJUIUtils.Instance.HidePanel((byte)LJUIDefine.PanelId.AllianceWarList);
+				LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.Alliance, true, false,true);
 			}
 			else if (message.Equals ("AllianceTuituClickEvent"))
 			{
@@ -154,7 +151,7 @@ namespace Cymevel.Mercenary2.UI.Logic
 		private void OnDataQuery (LJData data)
 		{
 			if (data is LJDtAllianceTuitu) {
-				LJUIDataAllianceTuituData.Instance.TuituPdt = pdt = (data as LJDtAllianceTuitu);
+				LJUIDataAllianceTuituData.Instance.TuituPdt = pdt = (data as LJPDtAllianceTuitu);
 				
 			} else if (data is LJDtMapCfg) {
 				mapCfg = data as LJDtMapCfg;
@@ -165,7 +162,7 @@ namespace Cymevel.Mercenary2.UI.Logic
 			} else if (data is LJDtMonsterTeamCfg) {
 				monsterTeamCfg = data as LJDtMonsterTeamCfg;
 			} else if (data is LJDtAlliance) {
-				LJUIDataAllianceTuituData.Instance.AlliancePdt = aPdt = (data as LJDtAlliance);
+				LJUIDataAllianceTuituData.Instance.AlliancePdt = aPdt = (data as LJPDtAlliance);
 			} else if (data is LJDtVipCfg) {
 				vipCfg = data as LJDtVipCfg;
 			} else if (data is LJDtPlayerMe) {
@@ -450,7 +447,7 @@ namespace Cymevel.Mercenary2.UI.Logic
 				LJDtMonsterTab monsterTab = monsterCfg.GetTab(monsterId) as LJDtMonsterTab;
 				if(monsterTab != null)
 				{
-					hp += monsterTab.Health;
+					hp += (long)monsterTab.Health;
 				}
 			}
 
@@ -482,7 +479,7 @@ namespace Cymevel.Mercenary2.UI.Logic
 							LJDtAllianceTuitu.OPAllianceTuituOpen op = new LJDtAllianceTuitu.OPAllianceTuituOpen();
 							op.ChapterId = id;
 							LJGame.Instance.SendMessage(this, MsgTarget.Data,
-								new LJMsgDtOperation(LJDataType.AllianceTuitu, op));
+								new LJMsgDtOperation(LJDataGlobal.IdDtAllianceTuitu, op));
 						}
 						else
 						{
@@ -511,9 +508,9 @@ namespace Cymevel.Mercenary2.UI.Logic
 					LJUIDataFight.Instance.IsBackToAlliance = true;
 					
 					LJMapManager.Instance.ShortcutMap(LJMapType.AllianceTuitu, id);
-					LJUIUtils.Instance.HidePanel(PanelConfig.AllianceWarList);
-					LJUIUtils.Instance.HidePanel(PanelConfig.Alliance);
-					LJUIUtils.Instance.ShowPanel(PanelConfig.Fight, false, false, false);
+					LJUIUtils.Instance.HidePanel((byte)LJUIDefine.PanelId.AllianceWarList);
+					LJUIUtils.Instance.HidePanel((byte)LJUIDefine.PanelId.Alliance);
+					LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.Fight, false, false, false);
 				}
 			}
 
@@ -522,7 +519,7 @@ namespace Cymevel.Mercenary2.UI.Logic
 
 		void OnTuituDropClick ()
 		{
-			LJUIUtils.Instance.ShowPanel (PanelConfig.AllianceTuituRewardList, true, true,false);
+			LJUIUtils.Instance.ShowPanel ((byte)LJUIDefine.PanelId.AllianceTuituRewardList, true, true,false);
 		}
 
 		void OnTuituDataChange (LJData data, List<LJDtOperationParam> changeParams)
@@ -540,7 +537,7 @@ namespace Cymevel.Mercenary2.UI.Logic
 
 		void OnShowAssignLog()
 		{
-			LJUIUtils.Instance.ShowPanel(PanelConfig.AssginLog,true,true,false);
+			LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.AssginLog,true,true,false);
 		}
 
 		/// <summary>
@@ -552,7 +549,7 @@ namespace Cymevel.Mercenary2.UI.Logic
 			LJMsgUIShow.MsgArg arg = new LJMsgUIShow.MsgArg ();
 			arg.IsModel = true;  
 			arg.IsCloseAuto = true;  
-			LJMsgUIShow tipMsg = new LJMsgUIShow (PanelConfig.WordsTips, arg);  
+			LJMsgUIShow tipMsg = new LJMsgUIShow ((byte)LJUIDefine.PanelId.WordsTips, arg);  
 			LJGame.Instance.SendMessage (this, MsgTarget.UI, tipMsg);   
 		}
 		

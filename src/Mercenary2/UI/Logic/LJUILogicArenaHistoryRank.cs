@@ -81,7 +81,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                     {
                         // Auto-hide closes this panel through the shared UI utility rather than
                         // the panel itself.
-                        LJUIUtils.Instance.HidePanel(LJUIDefine.PanelType.PanelArenaHistoryRank);
+                        LJUIUtils.Instance.HidePanel((byte)LJUIDefine.PanelId.PanelArenaHistoryRank);
                         break;
                     }
             }

@@ -135,21 +135,21 @@ namespace Cymevel.Mercenary2.UI.Logic
         private void OnBtnBackClick()
         {
             // Back closes the whole arena panel.
-            LJUIUtils.Instance.HidePanel(LJUIDefine.PanelType.PanelArena);
+            LJUIUtils.Instance.HidePanel((byte)LJUIDefine.PanelId.PanelArena);
         }
         private void OnBtnRankingClick()
         {
             // Ranking, record and rule open with the same three flags, so these sub-panels behave
             // alike when shown.
-            LJUIUtils.Instance.ShowPanel(LJUIDefine.PanelType.PanelArenaRanking, true, true, false);
+            LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.PanelArenaRanking, true, true, false);
         }
         private void OnBtnRecordClick()
         {
-            LJUIUtils.Instance.ShowPanel(LJUIDefine.PanelType.PanelArenaRecord, true, true, false);
+            LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.PanelArenaRecord, true, true, false);
         }
         private void OnBtnRuleClick()
         {
-            LJUIUtils.Instance.ShowPanel(LJUIDefine.PanelType.PanelArenaRule, true, true, false);
+            LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.PanelArenaRule, true, true, false);
         }
         private void OnBtnShopClick()
         {
@@ -161,13 +161,13 @@ namespace Cymevel.Mercenary2.UI.Logic
             // The flag is set before the team panel opens so that picks there are taken as
             // defending heroes; nothing here clears it.
             LJUIDataArena.Instance.IsChangeDefendHeroMode = true;
-            LJUIUtils.Instance.ShowPanel(LJUIDefine.PanelType.PanelTeam, true, false, false);
+            LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.PanelTeam, true, false, false);
         }
         private void OnBtnChallengeClick()
         {
             // Challenge opens the same team panel with the same flags but leaves the defend-hero
             // flag as it is.
-            LJUIUtils.Instance.ShowPanel(LJUIDefine.PanelType.PanelTeam, true, false, false);
+            LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.PanelTeam, true, false, false);
         }
         #endregion
     }

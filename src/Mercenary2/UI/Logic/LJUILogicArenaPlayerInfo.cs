@@ -2,7 +2,6 @@
 /// 竞技场查看玩家信息界面
 /// </summary>
 
-using Cymevel.Mercenary2.Network.Commands;
 using Cymevel.Mercenary2.UI.Show.Panel;
 using Cymevel.Mercenary2.UI.Utils;
 using System;
@@ -84,7 +83,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                 case LJUIDefine.PanelBaseMessage.PanelAutoHide:
                     {
                         // Auto-hide closes this panel through the shared UI utility.
-                        LJUIUtils.Instance.HidePanel(LJUIDefine.PanelType.PanelArenaPlayerInfo);
+                        LJUIUtils.Instance.HidePanel((byte)LJUIDefine.PanelId.PanelArenaPlayerInfo);
                         break;
                     }
             }

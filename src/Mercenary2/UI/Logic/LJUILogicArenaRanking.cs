@@ -84,7 +84,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                     {
                         // Auto-hide closes the ranking panel, the one the main screen opens for
                         // its ranking button.
-                        LJUIUtils.Instance.HidePanel(LJUIDefine.PanelType.PanelArenaRanking);
+                        LJUIUtils.Instance.HidePanel((byte)LJUIDefine.PanelId.PanelArenaRanking);
                         break;
                     }
             }

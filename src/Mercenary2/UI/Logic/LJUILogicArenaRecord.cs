@@ -2,7 +2,6 @@
 /// 竞技场战斗记录界面
 /// </summary>
 
-using Cymevel.Mercenary2.Network.Commands;
 using Cymevel.Mercenary2.UI.Data;
 using Cymevel.Mercenary2.UI.Show.Panel;
 using Cymevel.Mercenary2.UI.Utils;
@@ -85,7 +84,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                     {
                         // Auto-hide closes the record panel, the one the main screen opens for its
                         // record button.
-                        LJUIUtils.Instance.HidePanel(LJUIDefine.PanelType.PanelArenaRecord);
+                        LJUIUtils.Instance.HidePanel((byte)LJUIDefine.PanelId.PanelArenaRecord);
                         break;
                     }
             }

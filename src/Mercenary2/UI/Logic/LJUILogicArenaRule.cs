@@ -83,7 +83,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                     {
                         // Auto-hide closes the rule panel, the one the main screen opens for its
                         // rule button.
-                        LJUIUtils.Instance.HidePanel(LJUIDefine.PanelType.PanelArenaRule);
+                        LJUIUtils.Instance.HidePanel((byte)LJUIDefine.PanelId.PanelArenaRule);
                         break;
                     }
             }

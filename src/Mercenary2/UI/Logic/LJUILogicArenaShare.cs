@@ -82,7 +82,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                 case LJUIDefine.PanelBaseMessage.PanelAutoHide:
                     {
                         // Auto-hide closes the share panel through the shared UI utility.
-                        LJUIUtils.Instance.HidePanel(LJUIDefine.PanelType.PanelArenaShare);
+                        LJUIUtils.Instance.HidePanel((byte)LJUIDefine.PanelId.PanelArenaShare);
                         break;
                     }
             }

@@ -3,6 +3,7 @@ using Cymevel.Mercenary2.UI.Show.Panel;
 using Cymevel.Mercenary2.Data;
 using Cymevel.Mercenary2.Data.ProtectedData;
 using Cymevel.Mercenary2.UI.Data;
+using Cymevel.Mercenary2.UI.Utils;
 using Cymevel.Mercenary2.Message;
 using System;
 using System.Collections.Generic;
@@ -70,8 +71,8 @@ namespace Cymevel.Mercenary2.UI.Logic
 		private void HidePanel()
 		{
 			LJGame.Instance.SendMessage (this, MsgTarget.UI,
-			                             new LJMsgUIHide (PanelConfig.AssginList));
-			LJUIUtils.Instance.ShowPanel (PanelConfig.AllianceTuituList, true, true,false);
+			                             new LJMsgUIHide ((byte)LJUIDefine.PanelId.AssginList));
+			LJUIUtils.Instance.ShowPanel ((byte)LJUIDefine.PanelId.AllianceTuituList, true, true,false);
 		}
 
 		private void ProcessPanelMessage (string message)
@@ -90,12 +91,12 @@ namespace Cymevel.Mercenary2.UI.Logic
 			LJDtQueryParam queryParamTuitu = new LJDtAllianceTuitu.QPAllianceTuituGoodInfo();
 			queryParamTuitu.Refresh = true;
 			LJGame.Instance.SendMessage(this, MsgTarget.Data,
-				new LJMsgDtQuery(LJDataType.AllianceTuitu, OnDataQuery, queryParamTuitu));
+				new LJMsgDtQuery(LJDataGlobal.IdDtAllianceTuitu, OnDataQuery, queryParamTuitu));
 
 			LJGame.Instance.SendMessage (this, MsgTarget.Data,
-			                             new LJMsgDtQuery (LJDataType.EquipCfg, OnDataQuery, new LJData.QPAll ()));
+			                             new LJMsgDtQuery (LJDataGlobal.IdDtCfgEquipment, OnDataQuery, new LJData.QPAll ()));
 			LJGame.Instance.SendMessage (this, MsgTarget.Data,
-			                             new LJMsgDtQuery (LJDataType.PItemCfg, OnDataQuery, new LJData.QPAll ()));
+			                             new LJMsgDtQuery (LJDataGlobal.IdDtCfgItem, OnDataQuery, new LJData.QPAll ()));
 		}
 
 		private void OnQueryNextAssignTime () 
@@ -103,7 +104,7 @@ namespace Cymevel.Mercenary2.UI.Logic
 			LJDtQueryParam queryParamTuitu = new LJDtAllianceTuitu.QPAllianceTuitu();
 			queryParamTuitu.Refresh = true;
 			LJGame.Instance.SendMessage(this, MsgTarget.Data,
-				new LJMsgDtQuery(LJDataType.AllianceTuitu, OnDataQuery, queryParamTuitu));
+				new LJMsgDtQuery(LJDataGlobal.IdDtAllianceTuitu, OnDataQuery, queryParamTuitu));
 		}
 
 		private void OnDataQuery (LJData data)
@@ -115,7 +116,7 @@ namespace Cymevel.Mercenary2.UI.Logic
 				queryTime ++;
 				if(queryTime == 1)
 				{
-					pdt = (data as LJDtAllianceTuitu);
+					pdt = (data as LJPDtAllianceTuitu);
 					//no reward
 					if(pdt.GoodsInfo == null || pdt.GoodsInfo.Count == 0)
 					{
@@ -183,8 +184,8 @@ namespace Cymevel.Mercenary2.UI.Logic
 			LJMsgUIShow.MsgArg arg = new LJMsgUIShow.MsgArg ();
 			arg.IsModel = true;
 			arg.IsCloseAuto = true;
-			LJMsgUIShow tipMsg = new LJMsgUIShow (PanelConfig.AssginGood, arg);
-			LJUIUtils.Instance.HidePanel (PanelConfig.AssginList);
+			LJMsgUIShow tipMsg = new LJMsgUIShow ((byte)LJUIDefine.PanelId.AssginGood, arg);
+			LJUIUtils.Instance.HidePanel ((byte)LJUIDefine.PanelId.AssginList);
 			LJGame.Instance.SendMessage (this, MsgTarget.UI, tipMsg);
 		}
 	}

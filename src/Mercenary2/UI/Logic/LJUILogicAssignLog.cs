@@ -1,11 +1,9 @@
-using LJFramework.UI;
 using Cymevel.Mercenary2.Data;
 using Cymevel.Mercenary2.Data.ProtectedData;
 using Cymevel.Mercenary2.Message;
 using Cymevel.Mercenary2.UI.Data;
 using Cymevel.Mercenary2.UI.Manager;
 using Cymevel.Mercenary2.UI.Show.Panel;
-using Cymevel.Mercenary2.UI.Show.View;
 using Cymevel.Mercenary2.UI.Utils;
 using Cymevel.MercenarySoldier2.Protocols;
 

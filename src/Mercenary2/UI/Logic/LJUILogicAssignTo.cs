@@ -1,15 +1,12 @@
 using System;
 using System.Collections.Generic;
-using LJFramework.UI;
 using Cymevel.MercenarySoldier2.Protocols;
 using Cymevel.Mercenary2.Data;
 using Cymevel.Mercenary2.Data.ProtectedData;
 using Cymevel.Mercenary2.Message;
-using Cymevel.Mercenary2.Ref;
 using Cymevel.Mercenary2.UI.Data;
 using Cymevel.Mercenary2.UI.Manager;
 using Cymevel.Mercenary2.UI.Show.Panel;
-using Cymevel.Mercenary2.UI.Show.View;
 using Cymevel.Mercenary2.UI.Show.Widget;
 using Cymevel.Mercenary2.UI.Utils;
 

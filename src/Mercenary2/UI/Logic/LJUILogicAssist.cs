@@ -4,19 +4,12 @@ using UnityEngine;
 using Cymevel.Mercenary2.UI.Show;
 using Cymevel.Mercenary2.UI.Show.Panel;
 using Cymevel.Mercenary2.UI.Show.Widget;
-using Cymevel.Mercenary2.UI.Show.Tool;
 using Cymevel.Mercenary2.Data;
-using Cymevel.Mercenary2.Data.Protocol;
 using Cymevel.Mercenary2.Message;
 
-using Cymevel.Mercenary2.MDCSDK.Entity;
-using Cymevel.Mercenary2.MDCSDK;
 using Cymevel.MercenarySoldier2.Protocols;
 using Cymevel.Mercenary2.UI.Data;
-using Cymevel.Mercenary2.TimerManager;
-using Cymevel.Mercenary2.UI.Misc;
 using Cymevel.Mercenary2.UI.Utils;
-using Cymevel.Mercenary2.Data.Exportable;
 namespace Cymevel.Mercenary2.UI.Logic
 {
 	/// <summary>
@@ -69,12 +62,12 @@ namespace Cymevel.Mercenary2.UI.Logic
 				
 				// Either query can finish first; the maintenance button is evaluated only once
 				// both the URL and the time are known.
-				LJGame.Instance.SendMessage (this, MsgTarget.Data, new LJMsgDtQuery ((int)EnumDtId.PlayerMe, OnDataQueried, new LJDtQueryParam[]{new LJDtPlayer.QPBase ()}));
-				LJGame.Instance.SendMessage (this, MsgTarget.Data, new LJMsgDtQuery ((int)EnumDtId.GameInfo, OnDataQueried, new LJDtQueryParam[]{new LJDtData.QPAll ()}));
+				LJGame.Instance.SendMessage (this, MsgTarget.Data, new LJMsgDtQuery (LJDataGlobal.IdDtPlayerMe, OnDataQueried, new LJDtQueryParam[]{new LJDtPlayer.QPBase ()}));
+				LJGame.Instance.SendMessage (this, MsgTarget.Data, new LJMsgDtQuery (LJDataGlobal.IdDtGameInfo, OnDataQueried, new LJDtQueryParam[]{new LJData.QPAll ()}));
 				
 				// Registered on show and removed on hide, so maintenance updates only reach a
 				// visible panel.
-				LJGame.Instance.SendMessage (this, MsgTarget.Data, new LJMsgDtAddChangeHandler ((int)EnumDtId.PlayerMe, OnDataChange));
+				LJGame.Instance.SendMessage (this, MsgTarget.Data, new LJMsgDtAddChangeHandler (LJDataGlobal.IdDtPlayerMe, OnDataChange));
 				
 				if (Panel is LJUIPanelAssist)
 				{
@@ -83,7 +76,7 @@ namespace Cymevel.Mercenary2.UI.Logic
 			}
 			else if (message == LJUIDefine.PanelBaseMessage.PanelHide)
 			{
-				LJGame.Instance.SendMessage (this, MsgTarget.Data, new LJMsgDtDelChangeHandler ((int)EnumDtId.PlayerMe, OnDataChange));
+				LJGame.Instance.SendMessage (this, MsgTarget.Data, new LJMsgDtDelChangeHandler (LJDataGlobal.IdDtPlayerMe, OnDataChange));
 			}
 		}
 		

@@ -2,20 +2,14 @@ using System.Text;
 using System;
 using System.Collections.Generic;
 using Cymevel.Mercenary2.Load;
-using Cymevel.Mercenary2.Util;
-using Cymevel.Mercenary2.USSS;
-using Cymevel.Mercenary2.Utils;
 using Cymevel.Mercenary2.Message;
-using Cymevel.Mercenary2.Logger;
 using Cymevel.Mercenary2.Message;
 using Cymevel.Mercenary2.Data;
 using Cymevel.Mercenary2.UI;
 using Cymevel.Mercenary2.UI.Show.Widget;
-using Cymevel.Mercenary2.Manager;
 using Cymevel.Mercenary2.UI.Show.Panel;
 using Cymevel.Mercenary2.UI.Data;
 using Cymevel.Mercenary2.UI.Logic;
-using Cymevel.Mercenary2.UI.Effect;
 using Cymevel.Mercenary2.UI.Utils;
 using Cymevel.MercenarySoldier2.Protocols;
 
@@ -72,12 +66,12 @@ namespace Cymevel.Mercenary2.UI.Logic
                 TypeWeight.Add(LJItemTypeEnum.Equip,12);
                 TypeWeight.Add(LJItemTypeEnum.Reel,13);
 
-            	LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((byte)LJDataSource.DSPlayerMe,
+            	LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe,
                      new DataQueryHandler(OnDataQuery),new LJDtPlayerMe.QPBag()));
-            	LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtAddChangeHandler((byte)LJDataSource.DSPlayerMe,
+            	LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtAddChangeHandler(LJDataGlobal.IdDtPlayerMe,
             	                                                                              new DataChangeHandler(OnDataChange)));
             	
-            	LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((byte)LJDataSource.DSNumberSetting, 
+            	LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtCfgNumber, 
             		new DataQueryHandler(OnDataQuery),new LJData.QPAll()));
                 return true;
             }
@@ -120,7 +114,7 @@ namespace Cymevel.Mercenary2.UI.Logic
             {
             	// This removes the change handler added in Initial, so a hidden panel no longer
             	// receives bag or enchant notices.
-            	LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtDelChangeHandler((byte)LJDataSource.DSPlayerMe,
+            	LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtDelChangeHandler(LJDataGlobal.IdDtPlayerMe,
                                                                           new DataChangeHandler(OnDataChange)));
             }
         }
@@ -330,7 +324,7 @@ namespace Cymevel.Mercenary2.UI.Logic
         	isAttachOk = false;
         	isBagChange = false;
 
-			LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation((byte)LJDataSource.DSPlayerMe, op)); 
+			LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(LJDataGlobal.IdDtPlayerMe, op)); 
         }
         
         void OnDataChange(LJData data, List<LJDtOperationParam> changeParams)

@@ -7,6 +7,7 @@ using Cymevel.Mercenary2.UI.Show.Widget;
 using Cymevel.Mercenary2.UI.Data;
 using System.Collections.Generic;
 using Cymevel.Mercenary2.Load;
+using Cymevel.MercenarySoldier2.Protocols;
 
 namespace Cymevel.Mercenary2.UI.Logic
 {

@@ -62,7 +62,7 @@ namespace Cymevel.Mercenary2.UI.Logic
             if (message == LJUIDefine.PanelBaseMessage.PanelAutoHide)
             {
                 // 隐藏自动查看装备面板
-                LJUIUtils.Instance.HidePanel(UIPanelType.UIEquipBookInfoAccess);
+                LJUIUtils.Instance.HidePanel((byte)LJUIDefine.PanelId.UIEquipBookInfoAccess);
             }
             else if (message == LJUIDefine.PanelBaseMessage.PanelShow)
             {

@@ -82,14 +82,14 @@ namespace Cymevel.Mercenary2.UI.Logic
 
         private void OnClickBackBtn()
         {
-            LJUIUtils.Instance.HidePanel(UIPanelType.UIBookEquipMain);
+            LJUIUtils.Instance.HidePanel((byte)LJUIDefine.PanelId.UIBookEquipMain);
         }
 
         private void OnClickChangeBtn()
         {
             // Hide comes before Show so the two screens are never both open.
-            LJUIUtils.Instance.HidePanel(UIPanelType.UIBookEquipMain);
-            LJUIUtils.Instance.ShowPanel(UIPanelType.UIBookMain, true, false, false);
+            LJUIUtils.Instance.HidePanel((byte)LJUIDefine.PanelId.UIBookEquipMain);
+            LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.UIBookMain, true, false, false);
         }
 
         #endregion

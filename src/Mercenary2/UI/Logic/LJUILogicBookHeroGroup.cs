@@ -87,9 +87,9 @@ namespace Cymevel.Mercenary2.UI.Logic
         private void OnClickBackBtn()
         {
             // 隐藏英雄图鉴详细信息界面(相当于返回)
-            LJUIUtils.Instance.HidePanel(UIPanelType.UIBookHeroGroup);
+            LJUIUtils.Instance.HidePanel((byte)LJUIDefine.PanelId.UIBookHeroGroup);
             // 显示英雄图鉴切换界面
-            LJUIUtils.Instance.ShowPanel(UIPanelType.UIBookMain, true, false, false);
+            LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.UIBookMain, true, false, false);
         }
 
         /// <summary>
@@ -99,9 +99,9 @@ namespace Cymevel.Mercenary2.UI.Logic
         private void OnClickChangeBtn()
         {
             // 隐藏英雄图鉴详细信息界面(相当于返回)
-            LJUIUtils.Instance.HidePanel(UIPanelType.UIBookHeroGroup);
+            LJUIUtils.Instance.HidePanel((byte)LJUIDefine.PanelId.UIBookHeroGroup);
             // 显示装备图鉴主界面
-            LJUIUtils.Instance.ShowPanel(UIPanelType.UIBookEquipMain, true, false, false);
+            LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.UIBookEquipMain, true, false, false);
         }
         #endregion
     }

@@ -89,7 +89,7 @@ namespace Cymevel.Mercenary2.UI.Logic
         private void OnClickBackBtn()
         {
             // 隐藏英雄图鉴详细信息界面(相当于返回)
-            LJUIUtils.Instance.HidePanel(UIPanelType.UIBookMain);
+            LJUIUtils.Instance.HidePanel((byte)LJUIDefine.PanelId.UIBookMain);
         }
 
         /// <summary>
@@ -98,9 +98,9 @@ namespace Cymevel.Mercenary2.UI.Logic
         private void OnClickChangeBtn()
         {
             // 隐藏英雄图鉴详细信息界面(相当于返回)
-            LJUIUtils.Instance.HidePanel(UIPanelType.UIBookMain);
+            LJUIUtils.Instance.HidePanel((byte)LJUIDefine.PanelId.UIBookMain);
             // 显示装备图鉴主界面
-            LJUIUtils.Instance.ShowPanel(UIPanelType.UIBookEquipMain, true, false, false);
+            LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.UIBookEquipMain, true, false, false);
         }
 
         #endregion

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using LJFramework.UI;
 using Cymevel.MercenarySoldier2.Protocols;
 using Cymevel.MercenarySoldier2.Domain;
 using Cymevel.Mercenary2.Data;

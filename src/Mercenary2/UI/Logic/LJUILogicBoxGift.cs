@@ -62,7 +62,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                 // the chest panel, so nothing stays on screen after the panel closes.
                 case LJUIDefine.PanelBaseMessage.PanelAutoHide:
                     //关闭面板
-                    LJUIUtils.Instance.HidePanel((byte)UIPanelID.FightMapBoxGift);
+                    LJUIUtils.Instance.HidePanel((byte)LJUIDefine.PanelId.FightMapBoxGift);
                     LJUIDataSign.Instance.TipsShow = false;
                     //关闭进度条
                     LJGame.Instance.SendMessage(this, Message.MsgTarget.UI, new LJMsgUIHide(54));

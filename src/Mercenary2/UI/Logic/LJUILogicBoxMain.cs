@@ -87,24 +87,24 @@ namespace Cymevel.Mercenary2.UI.Logic
                 // Each query answers through OnDataQueried, in any order; that method waits until
                 // every table is present.
                 LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(
-                   (byte)LJDataTypeEnum.BoxCfg, OnDataQueried, new LJData.QPAll()));
+                   LJDataGlobal.IdDtCfgBox, OnDataQueried, new LJData.QPAll()));
 
                 LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(
-                                    (byte)LJDataTypeEnum.PItemCfg, OnDataQueried, new LJData.QPAll()));
+                                    LJDataGlobal.IdDtCfgItem, OnDataQueried, new LJData.QPAll()));
 
                 LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(
-                    (byte)LJDataTypeEnum.EquipCfg, OnDataQueried, new LJData.QPAll()));
+                    LJDataGlobal.IdDtCfgEquipment, OnDataQueried, new LJData.QPAll()));
 
                 LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(
-                   (byte)LJDataTypeEnum.HeroCfg, OnDataQueried, new LJData.QPAll()));
+                   LJDataGlobal.IdDtCfgHero, OnDataQueried, new LJData.QPAll()));
 
                 LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(
-                   (byte)LJDataTypeEnum.PNumberSettingCfg, OnDataQueried, new LJData.QPAll()));
+                   LJDataGlobal.IdDtCfgNumber, OnDataQueried, new LJData.QPAll()));
 
                 // This handler receives draw results; it is removed again on PanelDestory, so both
                 // registrations must stay paired.
                 LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtAddChangeHandler(
-                  (byte)LJDataTypeEnum.PlayerMe, OnDataChange));
+                  LJDataGlobal.IdDtPlayerMe, OnDataChange));
                 return true;
             }
             return false;
@@ -202,7 +202,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                     numCfg = null;
                     boxPanel = null;
                     LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtDelChangeHandler(
-                       (byte)LJDataTypeEnum.PlayerMe, OnDataChange));
+                       LJDataGlobal.IdDtPlayerMe, OnDataChange));
                 }
                 else if (message == LJUIDefine.PanelBaseMessage.PanelHide)
                 {                   
@@ -240,7 +240,7 @@ namespace Cymevel.Mercenary2.UI.Logic
         /// </summary>
         private void OnCloseBtnClick()
         {
-            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((byte)LJUIDefine.PanelID.BoxMain));
+            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((byte)LJUIDefine.PanelId.BoxMain));
         }
 
         /// <summary>
@@ -253,7 +253,7 @@ namespace Cymevel.Mercenary2.UI.Logic
             if (pdt == null)
             {
                 LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(
-                  (byte)LJDataTypeEnum.PlayerMe, OnDataQueriedOk, new LJDtPlayerMe.QPBoxInfo()));
+                  LJDataGlobal.IdDtPlayerMe, OnDataQueriedOk, new LJDtPlayerMe.QPBoxInfo()));
             }
             else
             {
@@ -329,7 +329,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                 arg.IsModel = true;
                 arg.IsCloseAuto = false;
 
-                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((byte)LJUIDefine.PanelID.BoxPickBox, arg));
+                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((byte)LJUIDefine.PanelId.BoxPickBox, arg));
             }
         }
 
@@ -419,9 +419,9 @@ namespace Cymevel.Mercenary2.UI.Logic
         private bool CheckIfResAllDownloaded()
         {
             // 抽十个的时候判断是否需要下载额外资源文件
-            if (LJGlobal.guiderTargetObj == null && !LJGame.Instance.ResUpdateManager.IsPriorityDone((int)LJResUpdateManager.UpdateType.TRUPPAGES))
+            if (LJGlobal.guiderTargetObj == null && !LJGame.Instance.ResUpdateManager.IsPriorityDone(LJResUpdatePriorityType.TRUPPAGES))
             {
-                LJGame.Instance.ResUpdateManager.ShowUpdatePanelWithPriority((int)LJResUpdateManager.UpdateType.TRUPPAGES, null);
+                LJGame.Instance.ResUpdateManager.ShowUpdatePanelWithPriority(LJResUpdatePriorityType.TRUPPAGES, null);
                 return false;
             }
             return true;
@@ -522,7 +522,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                 }
                 else
                 {
-                   LJUIUtils.Instance.ShowUIErrorInfo((int)LJErrorCodeEnum.SilverNotEnough, string.Empty);
+                   LJUIUtils.Instance.ShowUIErrorInfo((int)LJUIErrorID.SilverNotEnough, string.Empty);
                 }
             }
         }
@@ -540,7 +540,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                 arg.IsCloseAuto = false;
                 // The quick charge panel stays open until closed by the player (IsCloseAuto
                 // false).
-                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((byte)LJUIDefine.PanelID.ChargeQuick, arg));
+                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((byte)LJUIDefine.PanelId.ChargeQuick, arg));
             }
         }
         /// <summary>
@@ -555,7 +555,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                 arg.IsModel = true;
                 // Unlike the charge panel, the silver purchase panel closes automatically.
                 arg.IsCloseAuto = true;
-                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((byte)LJUIDefine.PanelID.BuySilver, arg));
+                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((byte)LJUIDefine.PanelId.BuySilver, arg));
             }
         }
 
@@ -571,7 +571,7 @@ namespace Cymevel.Mercenary2.UI.Logic
             // The box type is read from CurDrawBox, not from the clicked button.
             op.Type = LJUIDataBox.Instance.CurDrawBox;
             LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(
-                (byte)LJDataTypeEnum.PlayerMe, op));
+                LJDataGlobal.IdDtPlayerMe, op));
         }
 
         /// <summary>
@@ -693,7 +693,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                         LJMsgUIShow.MsgArg arg = new LJMsgUIShow.MsgArg();
                         arg.IsModel = true;
                         arg.IsCloseAuto = false;
-                        LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((byte)LJUIDefine.PanelID.BoxPickBox, arg));
+                        LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((byte)LJUIDefine.PanelId.BoxPickBox, arg));
                     }
                 }
             }

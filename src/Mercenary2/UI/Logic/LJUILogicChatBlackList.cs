@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Cymevel.Mercenary2.UI.Show.Panel;
 using Cymevel.Mercenary2.Data;
-using Cymevel.Mercenary2.Data.Item;
 using Cymevel.Mercenary2.UI.Data;
 using Cymevel.Mercenary2.Message;
 using Cymevel.Mercenary2.UI.Show.Widget;
@@ -27,7 +26,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                 // Subscribes to PlayerMe changes so the remove confirmation can be seen; the
                 // matching unsubscribe happens on PanelDestory, and both must use the same
                 // handler.
-                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtAddChangeHandler(LJData.LJDataType.PlayerMe, new DataChangeHandler(OnDataChange)));
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtAddChangeHandler(LJDataGlobal.IdDtPlayerMe, new DataChangeHandler(OnDataChange)));
                 return true;
             }
             return false;
@@ -44,7 +43,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                 }
                 else if (panelBaseMessage == LJUIDefine.PanelBaseMessage.PanelDestory)
                 {
-                    LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtDelChangeHandler(LJData.LJDataType.PlayerMe, new DataChangeHandler(OnDataChange)));
+                    LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtDelChangeHandler(LJDataGlobal.IdDtPlayerMe, new DataChangeHandler(OnDataChange)));
                 }
                 else if (panelBaseMessage == LJUIDefine.PanelBaseMessage.PanelShow)
                 {
@@ -70,7 +69,7 @@ namespace Cymevel.Mercenary2.UI.Logic
             // The shown flag is cleared before the hide message is sent, so data readers already
             // see the panel as hidden.
             blackListPanel.HideList();
-            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide(LJUIPanelManager.PanelType.ChatBlackList));
+            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((byte)LJUIDefine.PanelId.ChatBlackList));
         }
         //删除黑名单
         private void OnRemoveBtnClick()
@@ -79,7 +78,7 @@ namespace Cymevel.Mercenary2.UI.Logic
             // touchTargetInfo must be set to the tapped entry before the remove event fires, or
             // this dereferences null.
             op.CharId = LJUIDataChat.Instance.touchTargetInfo.CharId;
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(LJData.LJDataType.PlayerMe, new LJDtOperationParam[] { op }));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(LJDataGlobal.IdDtPlayerMe, new LJDtOperationParam[] { op }));
         }
 
         //数据层回调处理

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using Cymevel.Mercenary2.Data;
 using Cymevel.Mercenary2.Message;
 using Cymevel.Mercenary2.UI.Data;
-using Cymevel.Mercenary2.UI.Events;
-using Cymevel.Mercenary2.UI.Handler;
 using Cymevel.Mercenary2.UI.Show.Panel;
 using Cymevel.Mercenary2.UI.Utils;
 using Cymevel.MercenarySoldier2.Protocols;
@@ -47,12 +45,12 @@ namespace Cymevel.Mercenary2.UI.Logic
                 dataChat = LJUIDataChat.Instance;
 
                 //常量表
-                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((byte)DataTables.PlayerMe, OnDataQueried, new LJDtPlayerMe.QPChatInfo()));
-                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((byte)DataTables.GameMaster, OnDataQueried, new LJData.QPAll()));
-                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((byte)DataTables.VipCfg, OnDataQueried, new LJData.QPAll()));
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe, OnDataQueried, new LJDtPlayerMe.QPChatInfo()));
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtCfgGameMaster, OnDataQueried, new LJData.QPAll()));
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtCfgVip, OnDataQueried, new LJData.QPAll()));
 
                 // Change handler for PlayerMe; it is removed when the panel is destroyed.
-                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtAddChangeHandler((byte)DataTables.PlayerMe, OnDataChange));
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtAddChangeHandler(LJDataGlobal.IdDtPlayerMe, OnDataChange));
 
                 return true;
             }
@@ -97,14 +95,14 @@ namespace Cymevel.Mercenary2.UI.Logic
             {
                 // Fresh PlayerMe query on every show so level, alliance and world chat counts are
                 // up to date.
-                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((byte)DataTables.PlayerMe, QuryPlayerme, new LJDtPlayerMe.QPChatInfo()));
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe, QuryPlayerme, new LJDtPlayerMe.QPChatInfo()));
                 // Opening the panel always starts on the world tab and subscribes to World with
                 // the history time for it.
                 dataChat.tabIndex = dataChat.oldTabIndex = 0;
                 LJDtPlayerMe.OPSubscribeChannel operation = new LJDtPlayerMe.OPSubscribeChannel();
                 operation.Channel = LJChatChannelTypeEnum.World;
                 operation.HistoryTime = LJUIDataChat.Instance.GetHistoryTime();
-                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation((byte)DataTables.PlayerMe,
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(LJDataGlobal.IdDtPlayerMe,
                         operation
                     ));
             }
@@ -115,12 +113,12 @@ namespace Cymevel.Mercenary2.UI.Logic
                 // is closed.
                 operation.Channel = LJChatChannelTypeEnum.None;
                 operation.HistoryTime = LJUIDataChat.Instance.GetHistoryTime();
-                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation((byte)DataTables.PlayerMe, operation));
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(LJDataGlobal.IdDtPlayerMe, operation));
                 LJUIDataChat.Instance.inPrivaceChannel = false;
                 //迷宫构建中不显示点赞
                 if (!LJUIDataChat.Instance.inMaze)
                 {
-                    LJUIUtils.Instance.ShowPanel(LJPanelId.goodFeelMini, false);
+                    LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.goodFeelMini, false);
                 }
                 LJUIDataChat.Instance.inMaze = false;
             }
@@ -129,7 +127,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                 // On destroy the tab callback and the PlayerMe change handler are both removed, so
                 // neither fires into this logic afterwards.
                 LJUIDataChat.Instance.chatMainPanelChangeTabCallBack = null;
-                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtDelChangeHandler((byte)DataTables.PlayerMe, OnDataChange));
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtDelChangeHandler(LJDataGlobal.IdDtPlayerMe, OnDataChange));
             }
         }
         //聊天主界面数据查询需要这个函数来刷新
@@ -146,7 +144,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                 dataChat.worldChatUseNum = playerMe.WorldChatTimes;
                 if (vipCfg != null)
                 {
-                    LJDtVipTab vipTab = vipCfg.GetTab(playerMe.VipLevel) as LJDtVipTab;
+                    LJDtVipTab vipTab = vipCfg.GetTab((int)playerMe.VipLevel) as LJDtVipTab;
                     if (vipTab != null)
                     {
                         dataChat.VipLevelChatNum = vipTab.WorldChatFreeNum;
@@ -488,7 +486,7 @@ namespace Cymevel.Mercenary2.UI.Logic
 
         private void OnCloseBtnClick()
         {
-            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide(LJPanelId.ChatMain));
+            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((byte)LJUIDefine.PanelId.ChatMain));
             // Clears the picked sender so a later blacklist or profile action does not use it
             // after closing.
             dataChat.touchTargetInfo = null;
@@ -500,7 +498,7 @@ namespace Cymevel.Mercenary2.UI.Logic
             {
                 if (playerMe.Level < dataChat.worldChatLevel)
                 {
-                    LJUIUtils.Instance.ShowUIErrorInfo((int)LJClientErrorEnum.Chat_NotEnough_Level, dataChat.worldChatLevel.ToString());
+                    LJUIUtils.Instance.ShowUIErrorInfo((int)LJUIErrorID.Chat_NotEnough_Level, dataChat.worldChatLevel.ToString());
                     return;
                 }
                 // A negative VipLevelChatNum lets the player send without the free count check or
@@ -546,7 +544,7 @@ namespace Cymevel.Mercenary2.UI.Logic
             LJGame.Instance.SendMessage(
                             this,
                             MsgTarget.Data,
-                            new LJMsgDtOperation((byte)DataTables.PlayerMe, operation));
+                            new LJMsgDtOperation(LJDataGlobal.IdDtPlayerMe, operation));
         }
 
         private void SendPrivateMessage()
@@ -559,7 +557,7 @@ namespace Cymevel.Mercenary2.UI.Logic
             LJGame.Instance.SendMessage(
                             this,
                             MsgTarget.Data,
-                            new LJMsgDtOperation((byte)DataTables.PlayerMe, operation));
+                            new LJMsgDtOperation(LJDataGlobal.IdDtPlayerMe, operation));
         }
 
         private void OnTabBtnClick()
@@ -572,7 +570,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                 // Privacy; this relies on the channel enum order with None before World.
                 operation.Channel = (LJChatChannelTypeEnum)(dataChat.tabIndex + 1);
                 operation.HistoryTime = LJUIDataChat.Instance.GetHistoryTime();
-                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation((byte)DataTables.PlayerMe, operation));
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(LJDataGlobal.IdDtPlayerMe, operation));
                 dataChat.oldTabIndex = dataChat.tabIndex;
                 chatMainPanel.ChangeTab(dataChat.tabIndex);
             }
@@ -585,7 +583,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                 LJMsgUIShow.MsgArg msgArg = new LJMsgUIShow.MsgArg();
                 msgArg.IsModel = true;
                 msgArg.IsCloseAuto = true;
-                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow(LJPanelId.FriendInfo, msgArg));
+                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((byte)LJUIDefine.PanelId.FriendInfo, msgArg));
             }
         }
 
@@ -594,7 +592,7 @@ namespace Cymevel.Mercenary2.UI.Logic
             LJDtPlayerMe.OPReportGet report = new LJDtPlayerMe.OPReportGet();
             // WarIdToShow is the battle report picked for sharing.
             report.ReportId = dataChat.WarIdToShow;
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation((byte)DataTables.PlayerMe,
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(LJDataGlobal.IdDtPlayerMe,
                         report
                     ));
         }

@@ -5,7 +5,6 @@ using Cymevel.Mercenary2.UI.Data;
 using Cymevel.Mercenary2.UI.Show.Panel;
 using Cymevel.Mercenary2.UI.Show.Widget;
 using Cymevel.Mercenary2.UI.Utils;
-using Cymevel.MERTX.Soldier2.Protocal;
 using UnityEngine;
 
 namespace Cymevel.Mercenary2.UI.Logic
@@ -36,12 +35,12 @@ namespace Cymevel.Mercenary2.UI.Logic
                 Panel.AddMsgHandler(OnPanelMsgHandler);
                 //装备表数据,显示icon
                 LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                    new LJMsgDtQuery((byte)LJDataEnum.Equip, OnEquipDataOk, new LJData.QPAll()));
+                    new LJMsgDtQuery(LJDataGlobal.IdDtCfgEquipment, OnEquipDataOk, new LJData.QPAll()));
                 //语言表数据,显示属性名称
                 LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                    new LJMsgDtQuery((byte)LJDataEnum.CLanguageCn, OnLanguageDataOk, new LJData.QPAll()));
+                    new LJMsgDtQuery(LJDataGlobal.IdDtCfgLanguage, OnLanguageDataOk, new LJData.QPAll()));
                 LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                    new LJMsgDtAddChangeHandler((byte)LJDataEnum.HeroPlayerMe, OnEquipOk));
+                    new LJMsgDtAddChangeHandler(LJDataGlobal.IdDtPlayerMe, OnEquipOk));
                 return true;
             }
             return false;
@@ -61,14 +60,14 @@ namespace Cymevel.Mercenary2.UI.Logic
                 else if (info == LJUIDefine.PanelBaseMessage.PanelAutoHide)
                 {
                     LJGame.Instance.SendMessage(this, MsgTarget.UI,
-                        new LJMsgUIHide((byte)LJUIDefine.Panel.Equip));
+                        new LJMsgUIHide((byte)LJUIDefine.PanelId.Equip));
                 }
                 else if (info == LJUIDefine.PanelBaseMessage.PanelDestory)
                 {
                     // Paired with the handler added in Initial, so hero-data changes stop reaching
                     // a panel that no longer exists.
                     LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                        new LJMsgDtDelChangeHandler((byte)LJDataEnum.HeroPlayerMe, OnEquipOk));
+                        new LJMsgDtDelChangeHandler(LJDataGlobal.IdDtPlayerMe, OnEquipOk));
                 }
             }
             else if (obj is string)
@@ -94,7 +93,7 @@ namespace Cymevel.Mercenary2.UI.Logic
         void UpdateEquipInfo()
         {
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
-               new LJMsgDtQuery((byte)LJDataEnum.HeroPlayerMe, OnGetBagInfo, new LJDtPlayerMe.QPBag()));
+               new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe, OnGetBagInfo, new LJDtPlayerMe.QPBag()));
         }
 
         /// <summary>
@@ -139,9 +138,9 @@ namespace Cymevel.Mercenary2.UI.Logic
                         foreach (KeyValuePair<byte, float> kv in attrTypes)
                         {
                             i++;
-                            // Table attribute keys start at 1, and AttrEnum.Increase is where
+                            // Table attribute keys start at 1, and AttrEnum.StrengthTotal is where
                             // stats begin, so key 1 maps to Increase and key 2 to the next member.
-                            AttrEnum key = (AttrEnum)((ushort)(kv.Key + (int)AttrEnum.Increase) - 1);
+                            AttrEnum key = (AttrEnum)((ushort)(kv.Key + (int)AttrEnum.StrengthTotal) - 1);
                             // Every line except the last ends with a newline, so the text has no
                             // trailing break. An example line is "Name +12".
                             if (i != attrTypes.Count)
@@ -180,11 +179,11 @@ namespace Cymevel.Mercenary2.UI.Logic
                 param.Pos = (EquipPosEnum)LJUIDataHero.Instance.ClickEquipPos;
                 param.EquipId = LJUIDataEquip.Instance.equip.Id;
                 LJGame.Instance.SendMessage(this, MsgTarget.Data,
-               new LJMsgDtOperation((byte)LJDataEnum.HeroPlayerMe, new LJDtOperationParam[] { param }));
+               new LJMsgDtOperation(LJDataGlobal.IdDtPlayerMe, new LJDtOperationParam[] { param }));
             }
             else
             {
-                LJUIUtils.Instance.ShowUIErrorInfo((int)ProtoErrorCode.ERR_EquipMustUnderPlayerLevel,LJUIDataEquip.Instance.EquipLevel.ToString());
+                LJUIUtils.Instance.ShowUIErrorInfo((int)LJUIErrorID.ERR_EquipMustUnderPlayerLevel,LJUIDataEquip.Instance.EquipLevel.ToString());
             }
         }
 
@@ -202,7 +201,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                     if (param is LJDtPlayer.OPPutOnEquipNotice)
                     {
                         LJGame.Instance.SendMessage(this, MsgTarget.UI,
-                        new LJMsgUIHide((byte)LJUIDefine.Panel.Equip));
+                        new LJMsgUIHide((byte)LJUIDefine.PanelId.Equip));
                     }
                 }
             }

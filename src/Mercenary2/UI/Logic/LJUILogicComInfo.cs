@@ -40,12 +40,12 @@ namespace Cymevel.Mercenary2.UI.Logic
                 composeInfoPanel = (LJUIPanelComInfo)this.Panel;
                 Panel.AddMsgHandler(OnPanelMsgHandler);
 
-                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((byte)LJDataTypeIdEnum.EquipCfg, OnDataOk, new LJData.QPAll()));
-                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((byte)LJDataTypeIdEnum.PItemCfg, OnDataOk, new LJData.QPAll()));
-                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((byte)LJDataTypeIdEnum.MissionCfg, OnDataOk, new LJData.QPAll()));
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtCfgEquipment, OnDataOk, new LJData.QPAll()));
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtCfgItem, OnDataOk, new LJData.QPAll()));
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtCfgMission, OnDataOk, new LJData.QPAll()));
                 // Registered here and removed only on PanelDestory, so bag changes refresh the
                 // screen even while it is hidden.
-                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtAddChangeHandler((byte)LJDataTypeIdEnum.PlayerMe, OnEquipOk));
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtAddChangeHandler(LJDataGlobal.IdDtPlayerMe, OnEquipOk));
                 return true;
             }
             return false;
@@ -71,7 +71,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                 }
                 else if (msg == LJUIDefine.PanelBaseMessage.PanelDestory)
                 {
-                    LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtDelChangeHandler((byte)LJDataTypeIdEnum.PlayerMe, OnEquipOk));
+                    LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtDelChangeHandler(LJDataGlobal.IdDtPlayerMe, OnEquipOk));
                 }
             }
             else if (obj is String)
@@ -118,8 +118,8 @@ namespace Cymevel.Mercenary2.UI.Logic
 
         private void OnClose()
         {
-            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((byte)LJUITypeIDEnum.ComposeInfoUI));
-            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((byte)LJUITypeIDEnum.ComposeUI));
+            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((byte)LJUIDefine.PanelId.ComposeInfoUI));
+            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((byte)LJUIDefine.PanelId.ComposeUI));
         }
 
         private void UpdateEquipInfo()
@@ -127,7 +127,7 @@ namespace Cymevel.Mercenary2.UI.Logic
             // Cleared on every refresh so the craft sound plays only after a successful compose
             // request.
             LJUIDataEquipUI.Instance.PlayComSound = false;
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((byte)LJDataTypeIdEnum.PlayerMe, OnBagDataOk, new LJDtPlayerMe.QPBag()));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe, OnBagDataOk, new LJDtPlayerMe.QPBag()));
         }
 
         private void OnBagDataOk(LJData data)
@@ -351,7 +351,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                 // The item crafted is the last entry on the path, which is the one in focus.
                 SubEquipUIData cur = LJUIDataEquip.Instance.appEquips[LJUIDataEquip.Instance.appEquips.Count - 1];
                 data.EquipId = cur.Id;
-                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation((byte)LJDataTypeIdEnum.PlayerMe, data));
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(LJDataGlobal.IdDtPlayerMe, data));
                 LJUIDataEquipUI.Instance.PlayComSound = true;
                 // The panel is given LJUIDataEquipUI here, not LJUIDataEquip, so that it plays the
                 // compose sound.
@@ -374,7 +374,7 @@ namespace Cymevel.Mercenary2.UI.Logic
             {
                 if (!sub.Enough)
                 {
-                    LJUIUtils.Instance.ShowUIErrorInfo((int)LJUIDataEquip.ErrorInfo.NoEnoughSubEquip, "");
+                    LJUIUtils.Instance.ShowUIErrorInfo((int)LJUIErrorID.NoEnoughSubEquip, "");
                     return false;
                 }
             }
@@ -403,7 +403,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                 LJMsgUIShow.MsgArg arg = new LJMsgUIShow.MsgArg();
                 arg.IsModel = true;
                 arg.IsCloseAuto = true;
-                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((byte)LJUITypeIDEnum.PurchaseDialog, arg));
+                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((byte)LJUIDefine.PanelId.PurchaseDialog, arg));
             }
         }
 
@@ -464,7 +464,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                 // Jumping is allowed only to missions the player has already cleared.
                 if (mapInfo.IsPass == false)
                 {
-                    LJUIUtils.Instance.ShowUIErrorInfo((int)LJUIDataEquip.ErrorInfo.NotPass, "");
+                    LJUIUtils.Instance.ShowUIErrorInfo((int)LJUIErrorID.NotPass, "");
                     return;
                 }
                 LJDtMissionTab missionTab = missionCfg.GetTab(mapInfo.ID) as LJDtMissionTab;

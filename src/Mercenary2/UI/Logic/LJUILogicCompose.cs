@@ -31,9 +31,9 @@ namespace Cymevel.Mercenary2.UI.Logic
                 composePanel = (LJUIPanelCompose)this.Panel;
                 Panel.AddMsgHandler(OnPanelMsgHandler);
 
-                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((byte)LJDataTypeIdEnum.EquipCfg, OnEquipDataOk, new LJData.QPAll()));
-                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((byte)LJDataTypeIdEnum.CLanguageCnCfg, OnLanguageDataOk, new LJData.QPAll()));
-                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtAddChangeHandler((byte)LJDataTypeIdEnum.PlayerMe, OnDataChange));
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtCfgEquipment, OnEquipDataOk, new LJData.QPAll()));
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtCfgLanguage, OnLanguageDataOk, new LJData.QPAll()));
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtAddChangeHandler(LJDataGlobal.IdDtPlayerMe, OnDataChange));
                 
                 return true;
             }
@@ -56,7 +56,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                 }
                 else if (msg == LJUIDefine.PanelBaseMessage.PanelDestory)
                 {
-                    LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtDelChangeHandler((byte)LJDataTypeIdEnum.PlayerMe, OnDataChange));
+                    LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtDelChangeHandler(LJDataGlobal.IdDtPlayerMe, OnDataChange));
                 }
             }
             else if (obj is String)
@@ -73,13 +73,13 @@ namespace Cymevel.Mercenary2.UI.Logic
 
         private void OnClose()
         {
-            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((byte)LJUITypeIDEnum.ComposeUI));
-            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((byte)LJUITypeIDEnum.ComposeInfoUI));
+            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((byte)LJUIDefine.PanelId.ComposeUI));
+            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((byte)LJUIDefine.PanelId.ComposeInfoUI));
         }
 
         private void UpdateEquipInfo()
         {
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((byte)LJDataTypeIdEnum.PlayerMe, OnGetBagInfo, new LJDtPlayerMe.QPBag()));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe, OnGetBagInfo, new LJDtPlayerMe.QPBag()));
         }
 
         /// <summary>
@@ -184,7 +184,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                 LJMsgUIShow.MsgArg arg = new LJMsgUIShow.MsgArg();
                 arg.IsCloseAuto = false;
                 arg.IsModel = false;
-                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((byte)LJUITypeIDEnum.ComposeInfoUI, arg));
+                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((byte)LJUIDefine.PanelId.ComposeInfoUI, arg));
                 this.composePanel.SetData(LJUIDataComAnimAction.Instance);
             }
             else
@@ -193,8 +193,8 @@ namespace Cymevel.Mercenary2.UI.Logic
                 data.HeroId = LJUIDataHero.Instance.heroInfo.Id;
                 data.Pos = (EquipPosEnum)LJUIDataHero.Instance.ClickEquipPos;
                 data.EquipId = LJUIDataEquip.Instance.equip.Id;
-                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation((byte)LJDataTypeIdEnum.PlayerMe, data));
-                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((byte)LJUITypeIDEnum.ComposeUI));
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(LJDataGlobal.IdDtPlayerMe, data));
+                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((byte)LJUIDefine.PanelId.ComposeUI));
             }
         }
 

@@ -6,7 +6,6 @@ using Cymevel.Mercenary2.Message;
 using Cymevel.Mercenary2.UI.Data;
 using Cymevel.Mercenary2.UI.Show.Panel;
 using Cymevel.Mercenary2.UI.Utils;
-using Cymevel.Mercenary2.Window.Window;
 using JsonFx.Json;
 using UnityEngine;
 using Cymevel.MercenarySoldier2.Protocols;
@@ -34,7 +33,7 @@ namespace Cymevel.Mercenary2.UI.Logic
             Panel.AddMsgHandler(OnPanelMsgHandler);
             // The change handler on data 203 must be removed on PanelDestory, or it keeps calling
             // into a destroyed panel.
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtAddChangeHandler(203, OnDataChange));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtAddChangeHandler(LJDataGlobal.IdDtSwitchPlatform, OnDataChange));
             return true;
         }
 
@@ -63,7 +62,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                 case LJUIDefine.PanelBaseMessage.PanelAutoHide:
                     break;
                 case LJUIDefine.PanelBaseMessage.PanelDestory:
-                    LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtDelChangeHandler(203, OnDataChange));
+                    LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtDelChangeHandler(LJDataGlobal.IdDtSwitchPlatform, OnDataChange));
                     break;
             }
         }
@@ -131,7 +130,7 @@ namespace Cymevel.Mercenary2.UI.Logic
         private void GetCodeFromServer()
         {
             LJDtSwitchPlatform.OPSwitchPlatformGetCode op = new LJDtSwitchPlatform.OPSwitchPlatformGetCode();
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(203, op));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(LJDataGlobal.IdDtSwitchPlatform, op));
         }
 
         /// <summary>

@@ -3,7 +3,6 @@ using System;
 
 using Cymevel.Mercenary2.UI.Data;
 
-using Cymevel.Mercenary2.UI.Setting;
 
 using Cymevel.Mercenary2.UI.Show;
 
@@ -13,7 +12,6 @@ using Cymevel.Mercenary2.UI.Show.Widget;
 
 using Cymevel.Mercenary2.UI.Utils;
 
-using Cymevel.Mercenary2.Resources;
 
 using Cymevel.Mercenary2.Message;
 

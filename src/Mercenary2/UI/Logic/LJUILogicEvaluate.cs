@@ -60,7 +60,7 @@ namespace Cymevel.Mercenary2.UI.Logic
             // Every close, including the Ok path through HidePanelAndRate, increments
             // GameRateTime.
             LJPlayerSetting.Instance.GameRateTime++;
-            LJUIUtils.Instance.HidePanel((byte)UIPanelID.Evaluate);
+            LJUIUtils.Instance.HidePanel((byte)LJUIDefine.PanelId.Evaluate);
         }
 
         /// <summary>

@@ -8,8 +8,6 @@ using Cymevel.Mercenary2.UI.Show.Widget;
 using Cymevel.Mercenary2.UI.Utils;
 using Cymevel.MercenarySoldier2.Protocols;
 using Cymevel.Mercenary2.Behaviour;
-using Cymevel.Mercenary2.Net;
-using Cymevel.Mercenary2.Common;
 
 namespace Cymevel.Mercenary2.UI.Logic
 {
@@ -48,10 +46,10 @@ namespace Cymevel.Mercenary2.UI.Logic
                 isDataChange = true;
                 isRefreshUI = true;
 
-                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((int)LJData.DataType.DtActivityMissionCfg, OnDataQuery, new LJData.QPAll()));
-                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((int)LJData.DataType.DtPItemCfg, OnDataQuery, new LJData.QPAll()));
-                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((int)LJData.DataType.DtEquipCfg, OnDataQuery, new LJData.QPAll()));
-                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtAddChangeHandler((int)LJData.DataType.DtPlayerMe, OnDataChange));
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtCfgActivityMission, OnDataQuery, new LJData.QPAll()));
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtCfgItem, OnDataQuery, new LJData.QPAll()));
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtCfgEquipment, OnDataQuery, new LJData.QPAll()));
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtAddChangeHandler(LJDataGlobal.IdDtPlayerMe, OnDataChange));
 
                 return true;
             }
@@ -118,14 +116,14 @@ namespace Cymevel.Mercenary2.UI.Logic
             }
             else if (message == LJUIDefine.PanelBaseMessage.PanelDestory)
             {
-                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtDelChangeHandler((int)LJData.DataType.DtPlayerMe, OnDataChange));
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtDelChangeHandler(LJDataGlobal.IdDtPlayerMe, OnDataChange));
                 
             }
         }
 
         private void UpdateInfo()
         {
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((int)LJData.DataType.DtPlayerMe, OnGetFightInfo, new LJDtPlayerMe.QPGetEveryDayFight()));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe, OnGetFightInfo, new LJDtPlayerMe.QPGetEveryDayFight()));
         }
 
         /// <summary>
@@ -336,7 +334,7 @@ namespace Cymevel.Mercenary2.UI.Logic
 
         private void OnCloseBtnClick()
         {
-            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((byte)LJUIDefine.UIType.DailyFightInfo));
+            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((byte)LJUIDefine.PanelId.DailyFightInfo));
         }
         private void OnDetailBtnClick()
         {
@@ -344,7 +342,7 @@ namespace Cymevel.Mercenary2.UI.Logic
             LJMsgUIShow.MsgArg arg = new LJMsgUIShow.MsgArg();
             arg.IsModel = true;
             arg.IsCloseAuto = true;
-            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((byte)LJUIDefine.UIType.WordsTipsInfo, arg));
+            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((byte)LJUIDefine.PanelId.WordsTipsInfo, arg));
 
         }
         /// <summary>
@@ -374,12 +372,12 @@ namespace Cymevel.Mercenary2.UI.Logic
                         arg.IsModel = true;
                         arg.IsCloseAuto = false;
                         arg.IsShowBlurBg = true;
-                        LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((byte)LJUIDefine.UIType.FightLevel, arg));
+                        LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((byte)LJUIDefine.PanelId.FightLevel, arg));
                     }
                     else
                     {
                         ///提示玩家等级未达到要求
-                        LJUIUtils.Instance.ShowUIErrorInfo((int)ErrorInfo.Enum.LevelNotEnough, activityTab.LevelLimit.ToString());
+                        LJUIUtils.Instance.ShowUIErrorInfo((int)LJUIErrorID.LevelNotEnough, activityTab.LevelLimit.ToString());
                     }
                 }
                 else
@@ -387,12 +385,12 @@ namespace Cymevel.Mercenary2.UI.Logic
                     if (data.CloseReason == NoOpenReason.DateReason)
                     {
                         ///提示玩家时间未到
-                        LJUIUtils.Instance.ShowUIErrorInfo((int)ErrorInfo.Enum.TimeNotEnough, string.Empty);
+                        LJUIUtils.Instance.ShowUIErrorInfo((int)LJUIErrorID.TimeNotEnough, string.Empty);
                     }
                     else if (data.CloseReason == NoOpenReason.LevelReason)
                     {
                         //玩家等级尚未解封
-                        LJUIUtils.Instance.ShowUIErrorInfo((int)ErrorInfo.Enum.LevelSealed, string.Empty);
+                        LJUIUtils.Instance.ShowUIErrorInfo((int)LJUIErrorID.LevelSealed, string.Empty);
                     }
                 }
             }

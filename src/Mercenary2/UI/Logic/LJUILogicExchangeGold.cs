@@ -64,7 +64,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                     this,
                     MsgTarget.Data,
                     new LJMsgDtQuery(
-                        (byte)LJDtPNumberSettingCfg.EType.Instance,
+                        LJDataGlobal.IdDtCfgNumber,
                         this.OnDataQuery,
                         new LJData.QPAll()));
 
@@ -72,7 +72,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                     this,
                     MsgTarget.Data,
                     new LJMsgDtQuery(
-                        (byte)LJDtVipCfg.EType.Instance,
+                        LJDataGlobal.IdDtCfgVip,
                         this.OnDataQuery,
                         new LJData.QPAll()));
 
@@ -80,7 +80,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                     this,
                     MsgTarget.Data,
                     new LJMsgDtQuery(
-                        (byte)LJDtPlayerMe.EType.Instance,
+                        LJDataGlobal.IdDtPlayerMe,
                         this.OnDataQuery,
                         new LJDtPlayer.QPBase()));
 
@@ -90,7 +90,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                     this,
                     MsgTarget.Data,
                     new LJMsgDtAddChangeHandler(
-                        (byte)LJDtPlayerMe.EType.Instance,
+                        LJDataGlobal.IdDtPlayerMe,
                         this.OnDataChange));
 
                 return true;
@@ -147,7 +147,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                     this,
                     MsgTarget.Data,
                     new LJMsgDtQuery(
-                        (byte)LJDtPlayerMe.EType.Instance,
+                        LJDataGlobal.IdDtPlayerMe,
                         this.OnDataQuery,
                         new LJDtPlayer.QPBase()));
             }
@@ -163,7 +163,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                     this,
                     MsgTarget.Data,
                     new LJMsgDtDelChangeHandler(
-                        (byte)LJDtPlayerMe.EType.Instance,
+                        LJDataGlobal.IdDtPlayerMe,
                         this.OnDataChange));
             }
         }
@@ -423,7 +423,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                     this,
                     MsgTarget.Data,
                         new LJMsgDtOperation(
-                        (byte)LJDtPlayerMe.EType.Instance, data));
+                        LJDataGlobal.IdDtPlayerMe, data));
             }
         }
 

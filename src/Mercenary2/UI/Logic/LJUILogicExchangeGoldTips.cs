@@ -108,7 +108,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                 this,
                 MsgTarget.Data,
                     new LJMsgDtOperation(
-                    (byte)LJDtPlayerMe.EType.Instance, 
+                    LJDataGlobal.IdDtPlayerMe, 
                     data));
             // The trade request is sent before the panel is hidden. The result arrives later
             // through the main screen's change handler.

@@ -42,11 +42,11 @@ namespace Cymevel.Mercenary2.UI.Logic
                 Panel.AddMsgHandler(OnPanelMsgHandler);
                 exchargePanel=(LJUIPanelExcharge)Panel;
 
-                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((Byte)LJUIDefine.UIPanelDefine.PanelPlayerMe, OnDataQuery, new LJDtPlayerMe.QPBag()));
-                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((Byte)LJUIDefine.UIPanelDefine.PanelConfigNumberSetting, OnDataQuery, new LJData.QPAll()));
-                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtAddChangeHandler((Byte)LJUIDefine.UIPanelDefine.AppExchangeWin, OnDataChange));
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe, OnDataQuery, new LJDtPlayerMe.QPBag()));
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtCfgNumber, OnDataQuery, new LJData.QPAll()));
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtAddChangeHandler(LJDataGlobal.IdDtPlayerMe, OnDataChange));
 
-                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtAddChangeHandler((Byte)LJUIDefine.UIPanelDefine.PanelPlayerMe, OnDataChange));
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtAddChangeHandler(LJDataGlobal.IdDtPlayerMe, OnDataChange));
                 return true;
             }
             return false;
@@ -84,7 +84,7 @@ namespace Cymevel.Mercenary2.UI.Logic
             //界面隐藏
             else if (message == LJUIDefine.PanelBaseMessage.PanelAutoHide || message == LJUIDefine.PanelBaseMessage.PanelHide)
             {
-                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((Byte)LJUIDefine.UIPanelDefine.AppPanItemWin));
+                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((Byte)LJUIDefine.PanelId.AppPanItemWin));
                 // Hiding the exchange panel also hides the pan item panel and notifies the owner
                 // through ExchargePanelClose.
                 LJUIDataPan.Instance.ExchargePanelClose(this);
@@ -92,8 +92,8 @@ namespace Cymevel.Mercenary2.UI.Logic
             }//如果界面销毁
             else if (message == LJUIDefine.PanelBaseMessage.PanelDestory)
             {
-                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtDelChangeHandler((Byte)LJUIDefine.UIPanelDefine.AppExchangeWin, OnDataChange));
-                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtDelChangeHandler((Byte)LJUIDefine.UIPanelDefine.PanelPlayerMe, OnDataChange));
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtDelChangeHandler(LJDataGlobal.IdDtPlayerMe, OnDataChange));
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtDelChangeHandler(LJDataGlobal.IdDtPlayerMe, OnDataChange));
             }
         }
 
@@ -188,7 +188,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                 op.EnergyItems.Add(energyItem);
             }
             //发送消息
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation((Byte)LJUIDefine.UIPanelDefine.AppExchangeWin, op));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(LJDataGlobal.IdDtPlayerMe, op));
 
         }
         /// <summary>

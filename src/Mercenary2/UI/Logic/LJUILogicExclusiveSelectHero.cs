@@ -4,7 +4,6 @@ using System;
 
 using Cymevel.Mercenary2.UI.Data;
 
-using Cymevel.Mercenary2.UI.Setting;
 
 using Cymevel.Mercenary2.UI.Show;
 
@@ -16,15 +15,12 @@ using Cymevel.Mercenary2.UI.Utils;
 
 using Cymevel.MercenarySoldier2.Protocols;
 
-using Cymevel.Mercenary2.Const;
 
 using Cymevel.Mercenary2.Data;
 
 using Cymevel.Mercenary2.Message;
 
-using Cymevel.Mercenary2.Network;
 
-using Cymevel.Mercenary2.Resources;
 
 namespace Cymevel.Mercenary2.UI.Logic
 {
@@ -107,7 +103,7 @@ namespace Cymevel.Mercenary2.UI.Logic
 
         private void HidePanel()
         {
-            LJGame.Instance.SendMessage(this, Message.MsgTarget.UI, new Message.LJMsgUIHide(LJUIDefine.PanelId.SoldierIntroducePanel));
+            LJGame.Instance.SendMessage(this, Message.MsgTarget.UI, new Message.LJMsgUIHide((byte)LJUIDefine.PanelId.SoldierIntroducePanel));
         }
 
         #region 按钮响应
@@ -121,7 +117,7 @@ namespace Cymevel.Mercenary2.UI.Logic
             {
                 LJUIDataSign.Instance.TipsShow = false;
 
-                LJGame.Instance.SendMessage(this, Message.MsgTarget.UI, new Message.LJMsgUIHide(LJUIDefine.PanelId.TipsPanel));
+                LJGame.Instance.SendMessage(this, Message.MsgTarget.UI, new Message.LJMsgUIHide((byte)LJUIDefine.PanelId.TipsPanel));
             }
             else
             {
@@ -135,7 +131,7 @@ namespace Cymevel.Mercenary2.UI.Logic
 
                 showArg.IsCloseAuto = false;
 
-                LJGame.Instance.SendMessage(this, Message.MsgTarget.UI, new Message.LJMsgUIShow(LJUIDefine.PanelId.TipsPanel, showArg));
+                LJGame.Instance.SendMessage(this, Message.MsgTarget.UI, new Message.LJMsgUIShow((byte)LJUIDefine.PanelId.TipsPanel, showArg));
 
             }
         }

@@ -40,7 +40,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                 {
                     // When the defeat panel appears, the expedition main popup is hidden so the
                     // two screens are not shown at once.
-                    var ge = new LJMsgUIHide(LJUIDefine.PanelId.Popup.ExpeditionMain);
+                    var ge = new LJMsgUIHide((byte)LJUIDefine.PanelId.ExpeditionMain);
                     LJGame.Instance.SendMessage(this, MsgTarget.UI, ge);
                 }
             }
@@ -70,7 +70,7 @@ namespace Cymevel.Mercenary2.UI.Logic
 
         private void OnFightDataBtnClick()
         {
-            LJUIUtils.Instance.ShowPanel(LJUIDefine.PanelId.ExpeditionResult, isBlock: false);//显示远征详情
+            LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.ExpeditionResult, isModel: false);//显示远征详情
         }
 
         private void OnGoNextBtnClick()

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Cymevel.Mercenary2.Data;
-using Cymevel.Mercenary2.GameConfig;
 using Cymevel.Mercenary2.Logic.Battle;
 using Cymevel.Mercenary2.Main;
 using Cymevel.Mercenary2.Message;
@@ -9,7 +8,6 @@ using Cymevel.Mercenary2.UI.Show.Panel;
 using Cymevel.Mercenary2.UI.Show.Widget;
 using Cymevel.Mercenary2.UI.Utils;
 using Cymevel.MercenarySoldier2.Protocols;
-using LogicTable;
 
 namespace Cymevel.Mercenary2.UI.Logic
 {
@@ -51,24 +49,24 @@ namespace Cymevel.Mercenary2.UI.Logic
                 // once and OnDataQuery reaches ShowUI, which uses expeditionPanel.
                 expeditionPanel = (LJUIPanelExpeditionMain)Panel;//先初始化界面，不然OnDataQuery里面有错误
                 //获取VIP表
-                var msg = new LJMsgDtQuery(LJDefine.DataKey.VipCfg, OnDataQuery, new LJData.QPAll());
+                var msg = new LJMsgDtQuery(LJDataGlobal.IdDtCfgVip, OnDataQuery, new LJData.QPAll());
                 LJGame.Instance.SendMessage(this, MsgTarget.Data, msg);
                 //获得我的信息
                 var qp = new LJDtPlayer.QPHero();
-                msg = new LJMsgDtQuery(LJDefine.DataKey.PlayerMe, OnDataQuery, qp);
+                msg = new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe, OnDataQuery, qp);
                 LJGame.Instance.SendMessage(this, MsgTarget.Data, msg);
                 //监听远征信息改变
-                var addHeroChange = new LJMsgDtAddChangeHandler(LJDefine.DataKey.Expedition, OnDataChange);
+                var addHeroChange = new LJMsgDtAddChangeHandler(LJDataGlobal.IdDtExpediton, OnDataChange);
                 LJGame.Instance.SendMessage(this, MsgTarget.Data, addHeroChange);
                 // The reply to this query is taken in by the LJDtHeroCfg branch of OnDataQuery,
                 // which builds the hero icon map.
                 msg = new LJMsgDtQuery(39, OnDataQuery, new LJData.QPAll());
                 LJGame.Instance.SendMessage(this, MsgTarget.Data, msg);
                 //监听玩家信息改变
-                addHeroChange = new LJMsgDtAddChangeHandler(LJDefine.DataKey.PlayerMe, OnDataChange);
+                addHeroChange = new LJMsgDtAddChangeHandler(LJDataGlobal.IdDtPlayerMe, OnDataChange);
                 LJGame.Instance.SendMessage(this, MsgTarget.Data, addHeroChange);
                 //远征配置
-                msg = new LJMsgDtQuery(LJDefine.DataKey.ExpeditionMissionCfg, OnDataQuery, new LJData.QPAll());
+                msg = new LJMsgDtQuery(LJDataGlobal.IdDtCfgExpedition, OnDataQuery, new LJData.QPAll());
                 LJGame.Instance.SendMessage(this, MsgTarget.Data, msg);
 
                 Panel.AddMsgHandler(OnPanelMsgHandler);
@@ -86,7 +84,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                 {
                     // Expedition info is queried each time the panel is shown, so every opening
                     // brings fresh data.
-                    var msg = new LJMsgDtQuery(LJDefine.DataKey.Expedition, OnDataQuery, new LJDtExpedition.QPExpeditionInfo());
+                    var msg = new LJMsgDtQuery(LJDataGlobal.IdDtExpediton, OnDataQuery, new LJDtExpedition.QPExpeditionInfo());
                     LJGame.Instance.SendMessage(this, MsgTarget.Data, msg);
                 }
                 else if (e == LJUIDefine.PanelBaseMessage.PanelDestory)
@@ -99,10 +97,10 @@ namespace Cymevel.Mercenary2.UI.Logic
                     dte = null;
                     expeditionCfg = null;
                     //取消远征数据变化监听
-                    var del = new LJMsgDtDelChangeHandler(LJDefine.DataKey.Expedition, OnDataChange);
+                    var del = new LJMsgDtDelChangeHandler(LJDataGlobal.IdDtExpediton, OnDataChange);
                     LJGame.Instance.SendMessage(this, MsgTarget.Data, del);
                     //取消BagItems、VipLevel变化监听
-                    del = new LJMsgDtDelChangeHandler(LJDefine.DataKey.PlayerMe, OnDataChange);
+                    del = new LJMsgDtDelChangeHandler(LJDataGlobal.IdDtPlayerMe, OnDataChange);
                     LJGame.Instance.SendMessage(this, MsgTarget.Data, del);
                 }
             }
@@ -235,7 +233,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                 LJUIUtils.Instance.ShowUIErrorInfo(27, string.Empty);
                 return;
             }
-            var msgHide = new LJMsgUIHide(LJUIDefine.PanelId.ExpeditionMain);//发送关闭本面板消息
+            var msgHide = new LJMsgUIHide((byte)LJUIDefine.PanelId.ExpeditionMain);//发送关闭本面板消息
             LJGame.Instance.SendMessage(this, MsgTarget.UI, msgHide);
             // The panel is hidden first, then the main state moves to ExpeditionBattle.
             var msg = new LJMsgMainChangeState { NextState = MainStateEnum.ExpeditionBattle };
@@ -260,7 +258,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                 if (LJUIDataDialog.Instance.operate == OperateType.Ok)
                 {
                     var op = new LJDtExpedition.OPExpeditionReset();
-                    var msg = new LJMsgDtOperation(LJDefine.DataKey.Expedition, op);
+                    var msg = new LJMsgDtOperation(LJDataGlobal.IdDtExpediton, op);
                     LJGame.Instance.SendMessage(this, MsgTarget.Data, msg);
                 }
             });
@@ -280,7 +278,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                         pdt.ResetAllHeroCurHpMp();
                         //没错，重置成功后刷新了远征怪物信息
                         LJDtExpedition.QPExpeditionInfo qp = new LJDtExpedition.QPExpeditionInfo() { Refresh = true };
-                        var msg = new LJMsgDtQuery(LJDefine.DataKey.Expedition, OnDataQuery, qp);
+                        var msg = new LJMsgDtQuery(LJDataGlobal.IdDtExpediton, OnDataQuery, qp);
                         LJGame.Instance.SendMessage(this, MsgTarget.Data, msg);
                     }
                 }
@@ -293,7 +291,7 @@ namespace Cymevel.Mercenary2.UI.Logic
             LJMsgUIShow.MsgArg _arg = new LJMsgUIShow.MsgArg();
             _arg.IsModel = true;
             _arg.IsCloseAuto = true;
-            var msg = new LJMsgUIShow(LJUIDefine.PanelId.Def_WordsTips, _arg);
+            var msg = new LJMsgUIShow((byte)LJUIDefine.PanelId.Def_WordsTips, _arg);
             LJGame.Instance.SendMessage(this, MsgTarget.UI, msg);
         }
 
@@ -321,7 +319,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                     if (!isSendRefresh)
                     {
                         LJDtExpedition.QPExpeditionInfo qp = new LJDtExpedition.QPExpeditionInfo() { Refresh = true };
-                        var msg = new LJMsgDtQuery(LJDefine.DataKey.Expedition, OnDataQuery, qp);
+                        var msg = new LJMsgDtQuery(LJDataGlobal.IdDtExpediton, OnDataQuery, qp);
                         LJGame.Instance.SendMessage(this, MsgTarget.Data, msg);
                         isSendRefresh = true;
                     }
@@ -404,7 +402,7 @@ namespace Cymevel.Mercenary2.UI.Logic
 
         private void CloseBtnClick()
         {
-            LJUIUtils.Instance.HidePanel(LJUIDefine.PanelId.ExpeditionMain);
+            LJUIUtils.Instance.HidePanel((byte)LJUIDefine.PanelId.ExpeditionMain);
         }
     }
 }

@@ -1,4 +1,3 @@
-using Cymevel.Mercenary2.GameConfig;
 using Cymevel.Mercenary2.Logic.Battle;
 using Cymevel.Mercenary2.Main;
 using Cymevel.Mercenary2.UI.Show.Panel;
@@ -53,8 +52,8 @@ namespace Cymevel.Mercenary2.UI.Logic
         /// </summary>
         private void OnBackBtnClick()
         {
-            LJUIUtils.Instance.HidePanel(LJUIDefine.PanelId.ExpeditionSelectFighter);
-            LJUIUtils.Instance.ShowPanel(LJUIDefine.PanelId.ExpeditionMain, isBlock: false);
+            LJUIUtils.Instance.HidePanel((byte)LJUIDefine.PanelId.ExpeditionSelectFighter);
+            LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.ExpeditionMain, isModel: false);
             // This flag is set before OnFightEnd runs, so the city load that follows knows it is
             // returning to the expedition.
             LJUIHelperFight.Instance.IsExpeditionAgainOnCityLoad = true;//有点麻烦，多一次进入常规战斗的切换

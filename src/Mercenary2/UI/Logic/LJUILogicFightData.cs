@@ -52,7 +52,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                 case LJUIDefine.PanelBaseMessage.PanelAutoHide:
                     // Auto-hide goes through LJUIUtils so that the panel's hidden state is tracked
                     // there as well.
-                    LJUIUtils.Instance.HidePanel((int)LJUIPanelDefine.PanelFightData);
+                    LJUIUtils.Instance.HidePanel((int)LJUIDefine.PanelId.PanelFightData);
                     break;
             }
         }

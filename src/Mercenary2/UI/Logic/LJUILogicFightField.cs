@@ -92,7 +92,7 @@ namespace Cymevel.Mercenary2.UI.Logic
 
             // The pause panel is shown on top of the battle; GoToCityScene hides it when the fight
             // ends.
-            LJUIUtils.Instance.ShowPanel((int)LJUIPanelDefine.PanelFightPause, true);
+            LJUIUtils.Instance.ShowPanel((int)LJUIDefine.PanelId.PanelFightPause, true);
         }
 
         private void OnClickHero1Btn()

@@ -54,7 +54,7 @@ namespace Cymevel.Mercenary2.UI.Logic
 
         private void OnCloseBtnClick()
         {
-            LJUIUtils.Instance.HidePanel((byte)LJUIDefine.UIType.FightLevel);
+            LJUIUtils.Instance.HidePanel((byte)LJUIDefine.PanelId.FightLevel);
         }
 
         private void ProcessPanelBaseMessage(LJUIDefine.PanelBaseMessage message)
@@ -65,7 +65,7 @@ namespace Cymevel.Mercenary2.UI.Logic
             }
             else if (message == LJUIDefine.PanelBaseMessage.PanelAutoHide)
             {
-                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((byte)LJUIDefine.UIType.FightLevel));
+                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((byte)LJUIDefine.PanelId.FightLevel));
             }
         }
 
@@ -84,7 +84,7 @@ namespace Cymevel.Mercenary2.UI.Logic
         /// </summary>
         private void OnEnterLevel()
         {
-            LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.UIType.Team, true,false,false);  
+            LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.Team, true,false,false);  
         }
     }
 }

@@ -69,7 +69,7 @@ namespace Cymevel.Mercenary2.UI.Logic
 
         private void OnClickDataBtn()
         {
-            LJUIUtils.Instance.ShowPanel((int)LJUIPanelDefine.PanelFightData, true);
+            LJUIUtils.Instance.ShowPanel((int)LJUIDefine.PanelId.PanelFightData, true);
         }
         private void OnClickQuitBtn()
         {

@@ -64,7 +64,7 @@ namespace Cymevel.Mercenary2.UI.Logic
 
                 #region 添加数据处理
 
-                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtAddChangeHandler((ushort)LJDataID.Player, OnDataChange));
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtAddChangeHandler(LJDataGlobal.IdDtPlayerMe, OnDataChange));
 
                 #endregion
            
@@ -74,7 +74,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                 #region 查询数据
                 // The query is sent after the change handler is registered, so no player update is
                 // missed between the two.
-                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((ushort)LJDataID.Player, OnDataQuery, new LJDtPlayer.QPBase()));
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe, OnDataQuery, new LJDtPlayer.QPBase()));
 
                 #endregion
 
@@ -152,7 +152,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                                 {
                                     PlayerPrefs.SetInt(newMapFlag + "_" + playerMe.CharId, LJUIDataMap.Instance.NewOpenMapId);
                                     PlayerPrefs.Save();
-                                    LJUIUtils.Instance.ShowPanel((byte)UIPanelID.MapFirstAward, false, false, false);
+                                    LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.MapFirstAward, false, false, false);
                                 }
                             }
                             
@@ -176,7 +176,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                     break;
                 case LJUIDefine.PanelBaseMessage.PanelDestory:
                     {
-                        LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtDelChangeHandler((ushort)LJDataID.Player, OnDataChange));
+                        LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtDelChangeHandler(LJDataGlobal.IdDtPlayerMe, OnDataChange));
                         
                         SetTopMenuState(true);
                         //销毁否则会导致刷新缝隙下方露出半个3D 菜单
@@ -294,14 +294,14 @@ namespace Cymevel.Mercenary2.UI.Logic
         {
             if (LJUIDataFight.Instance.IsBackToAlliance)
             {
-                LJUIUtils.Instance.ShowPanel((byte)UIPanelID.AllianceMapSelect, true, false, true);
-                LJUIUtils.Instance.ShowPanel((byte)UIPanelID.AllianceMap, true, false, true);
+                LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.AllianceMapSelect, true, false, true);
+                LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.AllianceMap, true, false, true);
                 LJUIDataFight.Instance.IsBackToAlliance = false;
-                LJUIUtils.Instance.HidePanel((byte)UIPanelID.AllianceMapPass);
+                LJUIUtils.Instance.HidePanel((byte)LJUIDefine.PanelId.AllianceMapPass);
             }
             // The fight map is always hidden; when returning to an alliance chapter, the alliance
             // panels are reopened first and the flag is cleared.
-            LJUIUtils.Instance.HidePanel((byte)UIPanelID.FightMap);
+            LJUIUtils.Instance.HidePanel((byte)LJUIDefine.PanelId.FightMap);
         }
 
         //切左边地图
@@ -338,7 +338,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                     return;
                 }
                 LJDtMapTab data = LJMapManager.Instance.GetMapTab(curMapId + 1);
-                if (data != null && data.MapType == (byte)LJMiaoKitType.Elite)
+                if (data != null && data.MapType == (byte)LJMapType.Elite)
                 {
                     // Only the first nonzero mission id of an elite chapter is checked; the loop
                     // stops after it whether or not that check passes.
@@ -416,7 +416,7 @@ namespace Cymevel.Mercenary2.UI.Logic
             //如果点击到章节宝箱边上带动画的底板 则提示最高星级兑换
             if (clickObj.name == "LJUIButtonCase")
             {
-                LJUIUtils.Instance.ShowPanel((byte)UIPanelID.FightMapBoxGift, true, true, false);
+                LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.FightMapBoxGift, true, true, false);
                 return ;
             }
 
@@ -436,7 +436,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                     }
                     else if (missionNotPassResult == LJMapPassError.NormalNotPass)
                     {
-                        LJUIUtils.Instance.ShowUIErrorInfo((ushort)(ErrorID.OpenEliteConditionTip), string.Empty);
+                        LJUIUtils.Instance.ShowUIErrorInfo((ushort)(LJUIErrorID.OpenEliteConditionTip), string.Empty);
                         return;
                     }
                 }
@@ -465,7 +465,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                     {
                         _sound.Play();
                         LJMapManager.Instance.SetMissionId(missionId);
-                        LJUIUtils.Instance.ShowPanel((byte)UIPanelID.ChallengeRank, true, false, false);
+                        LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.ChallengeRank, true, false, false);
                         return;
                     }
                 }
@@ -476,7 +476,7 @@ namespace Cymevel.Mercenary2.UI.Logic
             
             _sound.Play();
             LJMapManager.Instance.SetMissionId(missionId);
-            LJUIUtils.Instance.ShowPanel((byte)UIPanelID.FightMapDropHint, true, false, false);
+            LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.FightMapDropHint, true, false, false);
         }
 
         private void OnGuiderMapClickEvent(GameObject clickObj)

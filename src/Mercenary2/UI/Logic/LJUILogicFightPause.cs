@@ -111,7 +111,7 @@ namespace Cymevel.Mercenary2.UI.Logic
             // Restores the saved scale, e.g. 2 if the fight was running at double speed when
             // paused.
             Time.timeScale = _timeScale;
-            LJUIUtils.Instance.HidePanel(LJUIDefine.PanelId.PanelFightPause);
+            LJUIUtils.Instance.HidePanel((byte)LJUIDefine.PanelId.PanelFightPause);
         }
 
         #endregion

@@ -87,7 +87,7 @@ namespace Cymevel.Mercenary2.UI.Logic
 
         private void OnClickDataBtn()
         {
-            LJUIUtils.Instance.ShowPanel(LJUIDefine.PanelId.PanelFightData);
+            LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.PanelFightData);
         }
 
         private void OnClickRepeatBtn()

@@ -5,7 +5,6 @@ using Cymevel.Mercenary2.UI.Show.Panel;
 using Cymevel.Mercenary2.Message;
 using Cymevel.Mercenary2.UI.Show.Widget;
 using Cymevel.Mercenary2.UI.Utils;
-using LJEvent2 = Cymevel.Mercenary2.UI.Show.Widget.LJUIEventWidget.EventData;
 
 namespace Cymevel.Mercenary2.UI.Logic
 {

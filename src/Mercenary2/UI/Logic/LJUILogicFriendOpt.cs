@@ -1,5 +1,4 @@
 using Cymevel.Mercenary2.UI.Show.Panel;
-using LJEvent2 = Cymevel.Mercenary2.UI.Show.Widget.LJUIEventWidget.EventData;
 using Cymevel.Mercenary2.UI.Utils;
 using Cymevel.Mercenary2.UI.Show.Widget;
 

@@ -68,7 +68,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                 Application.Quit();
                 return;
             }
-            LJUIUtils.Instance.HidePanel((byte)UIPanelID.GameNotice);
+            LJUIUtils.Instance.HidePanel((byte)LJUIDefine.PanelId.GameNotice);
             // The first close marks the game as started and sends LeadInEnd to the guide manager.
             // Later closes skip this.
             if (!LJUIDataGameNotice.Instance.alreadyStart)

@@ -46,9 +46,9 @@ namespace Cymevel.Mercenary2.UI.Logic
                 // This change handler is removed again on PanelDestory in ProcessPanelBaseMessage;
                 // keep the add and the remove paired so a destroyed panel gets no login callbacks.
                 LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                    new LJMsgDtAddChangeHandler(LJDataManager.DT_LOGIN, OnDataChange));
+                    new LJMsgDtAddChangeHandler(LJDataGlobal.IdDtLogin, OnDataChange));
                 LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                    new LJMsgDtQuery(LJDataManager.DT_GAMEINFO, OnDataQuery,
+                    new LJMsgDtQuery(LJDataGlobal.IdDtGameInfo, OnDataQuery,
                         new LJDtQueryParam[] { new LJDtGameInfo.QPAll() }));
 
                 result = true;
@@ -131,7 +131,7 @@ namespace Cymevel.Mercenary2.UI.Logic
             if (message == LJUIDefine.PanelBaseMessage.PanelDestory)
             {
                 LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                    new LJMsgDtDelChangeHandler(LJDataManager.DT_LOGIN, OnDataChange));
+                    new LJMsgDtDelChangeHandler(LJDataGlobal.IdDtLogin, OnDataChange));
             }
         }
 
@@ -142,9 +142,9 @@ namespace Cymevel.Mercenary2.UI.Logic
         {
             // Returns to the main settings panel, the reverse of
             // LJUILogicSetting.OnGameSettingBtnClick, which hides that panel and opens this one.
-            LJUIUtils.Instance.HidePanel(LJUIPanelManager.PANEL_GAMESETTING);
+            LJUIUtils.Instance.HidePanel((byte)LJUIDefine.PanelId.GameSetting);
             // 显示设置界面
-            LJUIUtils.Instance.ShowPanel(LJUIPanelManager.PANEL_SETTING, true, false, true);
+            LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.Setting, true, false, true);
         }
 
         /// <summary>
@@ -172,7 +172,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                         // OnLinkDeviceBtnClick open the binding panel.
                         if (res.Res.ErrorCode == (short)LJAccountErrorEnum.Succeed)//成功
                         {
-                            LJUIUtils.Instance.ShowUIErrorInfo(LJUITooltipInfoManager.BindAccountSucceed, string.Empty);
+                            LJUIUtils.Instance.ShowUIErrorInfo((int)Cymevel.Mercenary2.UI.Data.LJUIErrorID.BindAccountSucceed, string.Empty);
                             LJGlobal.notLoginAccount = false;
 
                             //发送新账号信息到账号服务器
@@ -235,7 +235,7 @@ namespace Cymevel.Mercenary2.UI.Logic
             arg.IsModel = false;
             arg.IsCloseAuto = true;
             LJGame.Instance.SendMessage(this, MsgTarget.UI,
-                new LJMsgUIShow(LJUIPanelManager.PANEL_ACTIVE, arg));
+                new LJMsgUIShow((byte)LJUIDefine.PanelId.Active, arg));
         }
 
         /// <summary>
@@ -247,7 +247,7 @@ namespace Cymevel.Mercenary2.UI.Logic
             arg.IsModel = true;
             arg.IsCloseAuto = true;
             LJGame.Instance.SendMessage(this, MsgTarget.UI,
-                new LJMsgUIShow(LJUIPanelManager.PANEL_DEALER, arg));
+                new LJMsgUIShow((byte)LJUIDefine.PanelId.Dealer, arg));
         }
 
         /// <summary>
@@ -278,11 +278,11 @@ namespace Cymevel.Mercenary2.UI.Logic
                 LJDtLogin.OPBindAccount bindAccountParam = new LJDtLogin.OPBindAccount();
                 bindAccountParam.Account = Social.localUser.id;
                 bindAccountParam.AccountType = LJAccountTypeEnum.Google;
-                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(LJDataManager.DT_LOGIN, bindAccountParam));
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(LJDataGlobal.IdDtLogin, bindAccountParam));
             }
             else
             {
-                LJUIUtils.Instance.ShowUIErrorInfo(LJUITooltipInfoManager.GameServeBindYouSelf, string.Empty);
+                LJUIUtils.Instance.ShowUIErrorInfo((int)Cymevel.Mercenary2.UI.Data.LJUIErrorID.GameServeBindYouSelf, string.Empty);
             }
         }
 
@@ -308,12 +308,12 @@ namespace Cymevel.Mercenary2.UI.Logic
             // accepting the reload dialog.
             if (LJGlobal.notLoginAccount)
             {
-                LJUIUtils.Instance.ShowUIErrorInfo(LJUITooltipInfoManager.NoLoginAccountTip, string.Empty);
+                LJUIUtils.Instance.ShowUIErrorInfo((int)Cymevel.Mercenary2.UI.Data.LJUIErrorID.NoLoginAccountTip, string.Empty);
             }
             else
             {
                 //显示设备关联界面
-                LJUIUtils.Instance.ShowPanel(LJUIPanelManager.PANEL_BINDAACCOUNT, true, false, false);
+                LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.BindAccount, true, false, false);
             }
         }
 
@@ -323,7 +323,7 @@ namespace Cymevel.Mercenary2.UI.Logic
         private void OnSwitchServerBtnClick()
         {
             //显示服务器选择页面
-            LJUIUtils.Instance.ShowPanel(LJUIPanelManager.PANEL_BGLOGIN, true, true, false);
+            LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.BgLogin, true, true, false);
         }
 
         private void OnFormBtnClick()

@@ -36,11 +36,11 @@ namespace Cymevel.Mercenary2.UI.Logic
             // Register for guide data changes so each step notice rebuilds the overlay; paired
             // with the unregister on PanelDestory.
             LJGame.Instance.SendMessage(this, MsgTarget.Data, 
-                new LJMsgDtAddChangeHandler((byte)LJGlobal.DataTable.DT_GUIDE, OnDataChange));
+                new LJMsgDtAddChangeHandler(LJDataGlobal.IdDtGuide, OnDataChange));
 
             // Trigger settings arrive asynchronously through OnDataQueried; until then getGuideTab
             // returns null and any announced step hides the overlay.
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((byte)LJGlobal.DataTable.DT_GUIDE_TRIGGER,
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtCfgGuideTrigger,
                 OnDataQueried, new LJData.QPAll()));
 
             return true;
@@ -98,7 +98,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                         LJGlobal.guiderTargetObj = null;
                         Time.timeScale = this.curTimeScale;
                         LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                            new LJMsgDtDelChangeHandler((byte)LJGlobal.DataTable.DT_GUIDE, OnDataChange));
+                            new LJMsgDtDelChangeHandler(LJDataGlobal.IdDtGuide, OnDataChange));
                         break;
                     }
             }
@@ -122,7 +122,7 @@ namespace Cymevel.Mercenary2.UI.Logic
         {
             if(LJGlobal.guiderTargetObj == null)
             {
-                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((byte)LJGlobal.UILogic.UI_GUIDE));
+                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((byte)LJUIDefine.PanelId.Guide));
                 return;
             }
             LJGame.Instance.SendMessage(this, MsgTarget.Guide, new LJMsgGuideFinish(LJGlobal.GuideId));
@@ -184,7 +184,7 @@ namespace Cymevel.Mercenary2.UI.Logic
             // the caller skips SetData.
             if (tab == null)
             {
-                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((byte)LJGlobal.UILogic.UI_GUIDE));
+                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((byte)LJUIDefine.PanelId.Guide));
                 return null;
             }
 

@@ -54,7 +54,7 @@ namespace Cymevel.Mercenary2.UI.Logic
 
         private void ProcessPanelMessage(string message)
         {
-            if (message == LJUIPanelPhoto.PhotoBtnClickEvent)
+            if (message == LJUIPanelHead.PhotoBtnClickEvent)
             {
                 HidePanel();
             }
@@ -65,10 +65,10 @@ namespace Cymevel.Mercenary2.UI.Logic
         /// </summary>
         private void HidePanel()
         {
-            // Hides PANEL_PHOTO, the panel LJUILogicSetting opens for portrait changes, through
+            // Hides the Photo panel, the one LJUILogicSetting opens for portrait changes, through
             // the UI message target.
             LJGame.Instance.SendMessage(this, MsgTarget.UI,
-                new LJMsgUIHide(LJUIPanelManager.PANEL_PHOTO));
+                new LJMsgUIHide((byte)LJUIDefine.PanelId.Photo));
         }
     }
 }

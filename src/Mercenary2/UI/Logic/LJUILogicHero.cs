@@ -1,24 +1,14 @@
 using System;
 using System.Collections.Generic;
-using Cymevel.Mercenary2.Base.DataType;
 using Cymevel.Mercenary2.Data;
-using Cymevel.Mercenary2.GameLogic;
 using Cymevel.Mercenary2.Message;
 using Cymevel.Mercenary2.UI.Data;
-using Cymevel.Mercenary2.UI.Define;
 using Cymevel.Mercenary2.UI.Show.Panel;
 using Cymevel.Mercenary2.UI.Show.Widget;
 using Cymevel.Mercenary2.UI.Utils;
-using Cymevel.Mercenary2.Utils;
 using Cymevel.Mercenary2.TalkingDataShareSdk;
-using Cymevel.Mercenary2.UI.Define.Event.Conditional;
 using Cymevel.MercenarySoldier2.Protocols;
 using Cymevel.Mercenary2;
-using Cymevel.Mercenary2.UI.Data.Event;
-using Cymevel.Mercenary2.UI.Show.System;
-using Cymevel.Mercenary2.UI.Timer;
-using Cymevel.Mercenary2.Backstage;
-using Cymevel.Mercenary2.NetSdk.common;
 
 
 namespace Cymevel.Mercenary2.UI.Logic
@@ -62,25 +52,25 @@ namespace Cymevel.Mercenary2.UI.Logic
 
                 // These queries fill the config fields through OnDataQuery. PlayerMe itself is not
                 // queried here; it arrives with the PanelShow query in ProcessPanelBaseMessage.
-                LJGame.Instance.SendMessage(this, MsgTarget.Data,new LJMsgDtQuery((byte)LJDataDefine.DataId.PNumberSetting,
+                LJGame.Instance.SendMessage(this, MsgTarget.Data,new LJMsgDtQuery(LJDataGlobal.IdDtCfgNumber,
                     OnDataQuery,new LJData.QPAll()));
-                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((byte)LJDataDefine.DataId.Hero,
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtCfgHero,
                     OnDataQuery, new LJData.QPAll()));
-                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((byte)LJDataDefine.DataId.Skill,
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtCfgSkill,
                     OnDataQuery, new LJData.QPAll()));
                 LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                    new LJMsgDtQuery((byte) LJDataDefine.DataId.Equip, OnDataQuery,new LJData.QPAll()));
-                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((byte)LJDataDefine.DataId.CLanguage,
+                    new LJMsgDtQuery(LJDataGlobal.IdDtCfgEquipment, OnDataQuery,new LJData.QPAll()));
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtCfgLanguage,
                      OnDataQuery, new LJData.QPAll()));
-                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((byte)LJDataDefine.DataId.GameMaster,
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtCfgGameMaster,
                      OnDataQuery, new LJData.QPAll()));
-                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((byte)LJDataDefine.DataId.HeroLevel,
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtCfgHeroLevel,
                      OnDataQuery, new LJData.QPAll()));
                 // Subscribes to player data changes. The matching unsubscribe is sent on
                 // PanelDestory, so the two must stay paired.
-                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtAddChangeHandler((byte)LJDataDefine.DataId.PlayerMe,OnDataChange));
-                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((byte)LJDataDefine.DataId.FunctionOpen,OnDataQuery, new LJData.QPAll()));
-                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((byte)LJDataDefine.DataId.Vip,OnDataQuery, new LJData.QPAll()));
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtAddChangeHandler(LJDataGlobal.IdDtPlayerMe,OnDataChange));
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtCfgFunctionOpen,OnDataQuery, new LJData.QPAll()));
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtCfgVip,OnDataQuery, new LJData.QPAll()));
 				
 				 // dataHero and LJUIDataHero.Instance refer to the same singleton and are used
 				 // interchangeably below.
@@ -177,14 +167,14 @@ namespace Cymevel.Mercenary2.UI.Logic
                 // PlayerMe is queried on every show, so reopening the panel delivers fresh player
                 // data and can trigger a full refresh.
                 LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                            new LJMsgDtQuery((byte)LJDataDefine.DataId.PlayerMe, OnDataQuery, new LJDtPlayer.QPBase()));
+                            new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe, OnDataQuery, new LJDtPlayer.QPBase()));
             }
             else if (message == LJUIDefine.PanelBaseMessage.PanelDestory)
             {
                 // Drops the change handler registered in Initial, so a destroyed panel gets no
                 // further updates.
                 LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                            new LJMsgDtDelChangeHandler((byte)LJDataDefine.DataId.PlayerMe, OnDataChange));
+                            new LJMsgDtDelChangeHandler(LJDataGlobal.IdDtPlayerMe, OnDataChange));
             }
         }
 
@@ -196,7 +186,7 @@ namespace Cymevel.Mercenary2.UI.Logic
             SetFlagTipsInfo(LJUIDataHero.Instance);
 
             LJGame.Instance.SendMessage(this, MsgTarget.UI,
-                            new LJMsgUIShow((byte)LJUIDefine.PanelDefine.HeroGain, new LJMsgUIShow.MsgArg() { IsModel = true, IsCloseAuto = true }));
+                            new LJMsgUIShow((byte)LJUIDefine.PanelId.HeroGain, new LJMsgUIShow.MsgArg() { IsModel = true, IsCloseAuto = true }));
         }
 
         void OnCloseBtnClick()
@@ -204,19 +194,19 @@ namespace Cymevel.Mercenary2.UI.Logic
             LJUIPanelHero heroPanel = Panel as LJUIPanelHero;
 
             LJGame.Instance.SendMessage(this, MsgTarget.UI,
-                            new LJMsgUIHide((byte)LJUIDefine.PanelDefine.Hero));
+                            new LJMsgUIHide((byte)LJUIDefine.PanelId.Hero));
 
             // A FromActivityID of zero means the screen was opened from the hero list. Any other
             // value reopens that battle activity and passes the id back to it.
             if (heroPanel.FromActivityID == 0)
             {
                 LJGame.Instance.SendMessage(this, MsgTarget.UI,
-                new LJMsgUIShow((byte)LJUIDefine.PanelDefine.HeroList, new LJMsgUIShow.MsgArg() { IsModel = true, IsCloseAuto = false }));
+                new LJMsgUIShow((byte)LJUIDefine.PanelId.HeroList, new LJMsgUIShow.MsgArg() { IsModel = true, IsCloseAuto = false }));
             }
             else
             {
                 LJGame.Instance.SendMessage(this, MsgTarget.UI,
-                    new LJMsgUIShow((byte)LJUIDefine.PanelDefine.BtlActivity, new LJMsgUIShow.MsgArg() {IsModel = true,IsCloseAuto = false,
+                    new LJMsgUIShow((byte)LJUIDefine.PanelId.BtlActivity, new LJMsgUIShow.MsgArg() {IsModel = true,IsCloseAuto = false,
                     IsShowBlurBg=true, obj= heroPanel.FromActivityID }));
             }
         }
@@ -234,7 +224,7 @@ namespace Cymevel.Mercenary2.UI.Logic
             else
             {
                 if (!CheckUpgradeStarStoneCondition())
-                    LJUIUtils.Instance.ShowUIErrorInfo(LJDataDefine.BackToClientReason.NotEnoughStone, string.Empty);
+                    LJUIUtils.Instance.ShowUIErrorInfo((int)Cymevel.Mercenary2.UI.Data.LJUIErrorID.NotEnoughStone, string.Empty);
             }
         }
 
@@ -256,13 +246,13 @@ namespace Cymevel.Mercenary2.UI.Logic
             {
                 if (!CheckUpgradeQualityEquipCondition())
                 {
-                    LJUIUtils.Instance.ShowUIErrorInfo(LJDataDefine.BackToClientReason.NotEnoughEquip, string.Empty);
+                    LJUIUtils.Instance.ShowUIErrorInfo((int)Cymevel.Mercenary2.UI.Data.LJUIErrorID.NotEnoughEquip, string.Empty);
                 }
                 else if (!CheckUpgradeQualityLevelCondition())
                 {
                     var limitLevel = GetUpgradeQualityLimitLevel();
 
-                    LJUIUtils.Instance.ShowUIErrorInfo(LJDataDefine.BackToClientReason.NotReachQualityLimit, limitLevel.ToString());
+                    LJUIUtils.Instance.ShowUIErrorInfo((int)Cymevel.Mercenary2.UI.Data.LJUIErrorID.NotReachQualityLimit, limitLevel.ToString());
                 }
             }
         }
@@ -325,12 +315,12 @@ namespace Cymevel.Mercenary2.UI.Logic
         /// </summary>
         void OnSkillBuyBtnClick()
         {
-            var _vip = vipCfg.GetTab(playerMe.VipLevel) as LJDtVipTab;
+            var _vip = vipCfg.GetTab((int)playerMe.VipLevel) as LJDtVipTab;
             if (LJUIDataHero.Instance.buySkillTime >= _vip.SkillBuyLimit)
             {
-				if (playerMe.VipLevel >= 15)
+				if ((int)playerMe.VipLevel >= 15)
 				{
-					LJUIUtils.Instance.ShowUIErrorInfo(LJDataDefine.BackToClientReason.VipLevelMax, string.Empty);
+					LJUIUtils.Instance.ShowUIErrorInfo((int)Cymevel.Mercenary2.UI.Data.LJUIErrorID.VipLevelMax, string.Empty);
 					return;
 				}
                 LJUIUtils.Instance.ShowUIDialog(
@@ -360,7 +350,7 @@ namespace Cymevel.Mercenary2.UI.Logic
             if (LJUIDataDialog.Instance.operate == OperateType.Ok)
             {
                 LJGame.Instance.SendMessage(this, MsgTarget.UI,
-                          new LJMsgUIShow((byte)LJUIDefine.PanelDefine.Vip,
+                          new LJMsgUIShow((byte)LJUIDefine.PanelId.Vip,
                                   new LJMsgUIShow.MsgArg()
                                   {
                                       IsModel = true,
@@ -384,7 +374,7 @@ namespace Cymevel.Mercenary2.UI.Logic
 
                 //刷新客户端数据
                 LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                    new LJMsgDtOperation((Byte) LJDataDefine.DataId.PlayerMe,
+                    new LJMsgDtOperation(LJDataGlobal.IdDtPlayerMe,
                                          new LJDtPlayerMe.OPBuySkillPoint()));
             }
         }
@@ -431,31 +421,31 @@ namespace Cymevel.Mercenary2.UI.Logic
                     {
                         LJUIDataEquip.Instance.CanToEquip = true;
                         LJGame.Instance.SendMessage(this, MsgTarget.UI,
-                            new LJMsgUIShow((byte)LJUIDefine.PanelDefine.Equip, arg));
+                            new LJMsgUIShow((byte)LJUIDefine.PanelId.Equip, arg));
                     }
                     else if (equips[curPos].EquipState == EquipStateEnum.CanCreate)  //有材料可以合成
                     {
                         LJGame.Instance.SendMessage(this, MsgTarget.UI,
-                            new LJMsgUIShow((byte)LJUIDefine.PanelDefine.EquipTreasure, arg));
+                            new LJMsgUIShow((byte)LJUIDefine.PanelId.EquipTreasure, arg));
                     }
                     else if (equips[curPos].EquipState == EquipStateEnum.Equiped) //已装备显示宝物
                     {
                         arg.IsCloseAuto = true;
                         LJGame.Instance.SendMessage(this, MsgTarget.UI,
-                            new LJMsgUIShow((byte)LJUIDefine.PanelDefine.Treasure, arg));
+                            new LJMsgUIShow((byte)LJUIDefine.PanelId.Treasure, arg));
 
                     }
                     else if (equips[curPos].EquipState == EquipStateEnum.NoEquip) //没装备可以合成
                     {
                         LJGame.Instance.SendMessage(this, MsgTarget.UI,
-                            new LJMsgUIShow((byte)LJUIDefine.PanelDefine.EquipTreasure, arg));
+                            new LJMsgUIShow((byte)LJUIDefine.PanelId.EquipTreasure, arg));
                     }
                     else if (equips[curPos].EquipState == EquipStateEnum.ShouldEquip) //未解锁显示提示
                     {
                         LJUIDataEquip.Instance.CanToEquip = false;
                         LJUIDataEquip.Instance.EquipLevel = equips[curPos].Tab.EquipLevel;
                         LJGame.Instance.SendMessage(this, MsgTarget.UI,
-                            new LJMsgUIShow((byte)LJUIDefine.PanelDefine.Equip, arg));     
+                            new LJMsgUIShow((byte)LJUIDefine.PanelId.Equip, arg));     
                     }
                 }
             }
@@ -481,7 +471,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                 dataHero.skillTipsPanelShow = true;
 
                 LJGame.Instance.SendMessage(this, MsgTarget.UI,
-                    new LJMsgUIShow((byte)LJUIDefine.PanelDefine.HeroSkillTips,
+                    new LJMsgUIShow((byte)LJUIDefine.PanelId.HeroSkillTips,
                     new LJMsgUIShow.MsgArg()
                     { IsModel = false, IsCloseAuto = false, obj = LJUIDataDialog.Instance }));
             }
@@ -489,7 +479,7 @@ namespace Cymevel.Mercenary2.UI.Logic
             {
                 dataHero.skillTipsPanelShow = false;
                 LJGame.Instance.SendMessage(this, MsgTarget.UI,
-                    new LJMsgUIHide((byte)LJUIDefine.PanelDefine.HeroSkillTips));
+                    new LJMsgUIHide((byte)LJUIDefine.PanelId.HeroSkillTips));
             }
         }
 
@@ -588,48 +578,48 @@ namespace Cymevel.Mercenary2.UI.Logic
                     // The hero's skills are keyed by LJSkillTypeEnum values cast to SkillTypeEnum,
                     // while the UI list uses SkillTypeEnum names. Both orders must keep the slots
                     // in step.
-                    if (LJUIDataHero.Instance.heroInfo.Skills.ContainsKey((SkillTypeEnum)LJSkillTypeEnum.Skill))
+                    if (LJUIDataHero.Instance.heroInfo.Skills.ContainsKey((SkillTypeEnum)LJSkillTypeEnum.Active))
                     {
-                        skill.id = LJUIDataHero.Instance.heroInfo.Skills[(SkillTypeEnum)LJSkillTypeEnum.Skill].Id;
+                        skill.id = LJUIDataHero.Instance.heroInfo.Skills[(SkillTypeEnum)LJSkillTypeEnum.Active].Id;
                     }
                     else
                     {
-                        skill.id = heroTab.GetSkillByType(LJSkillTypeEnum.Skill,1);
+                        skill.id = heroTab.GetSkillByType((byte)LJSkillTypeEnum.Active,1);
                     }
                     LJUIDataHero.Instance.skills.Add(type, skill);
 
                     type = SkillTypeEnum.Skill1;
                     skill = new HeroSkill();
-                    if (LJUIDataHero.Instance.heroInfo.Skills.ContainsKey((SkillTypeEnum)LJSkillTypeEnum.SkillOne))
+                    if (LJUIDataHero.Instance.heroInfo.Skills.ContainsKey((SkillTypeEnum)LJSkillTypeEnum.Skill1))
                     {
-                        skill.id = LJUIDataHero.Instance.heroInfo.Skills[(SkillTypeEnum)LJSkillTypeEnum.SkillOne].Id;
+                        skill.id = LJUIDataHero.Instance.heroInfo.Skills[(SkillTypeEnum)LJSkillTypeEnum.Skill1].Id;
                     }
                     else
                     {
-                        skill.id = heroTab.GetSkillByType(LJSkillTypeEnum.SkillOne, 1);
+                        skill.id = heroTab.GetSkillByType((byte)LJSkillTypeEnum.Skill1, 1);
                     }
                     
                     LJUIDataHero.Instance.skills.Add(type, skill);
                     type = SkillTypeEnum.Skill2;
                     skill = new HeroSkill();
-                    if (LJUIDataHero.Instance.heroInfo.Skills.ContainsKey((SkillTypeEnum)LJSkillTypeEnum.SkillTwo))
+                    if (LJUIDataHero.Instance.heroInfo.Skills.ContainsKey((SkillTypeEnum)LJSkillTypeEnum.Skill2))
                     {
-                        skill.id = LJUIDataHero.Instance.heroInfo.Skills[(SkillTypeEnum)LJSkillTypeEnum.SkillTwo].Id;
+                        skill.id = LJUIDataHero.Instance.heroInfo.Skills[(SkillTypeEnum)LJSkillTypeEnum.Skill2].Id;
                     }
                     else
                     {
-                        skill.id = heroTab.GetSkillByType(LJSkillTypeEnum.SkillTwo, 1);
+                        skill.id = heroTab.GetSkillByType((byte)LJSkillTypeEnum.Skill2, 1);
                     }
                     LJUIDataHero.Instance.skills.Add(type, skill);
                     type = SkillTypeEnum.Skill3;
                     skill = new HeroSkill();
-                    if (LJUIDataHero.Instance.heroInfo.Skills.ContainsKey((SkillTypeEnum)LJSkillTypeEnum.SkillThree))
+                    if (LJUIDataHero.Instance.heroInfo.Skills.ContainsKey((SkillTypeEnum)LJSkillTypeEnum.Skill3))
                     {
-                        skill.id = LJUIDataHero.Instance.heroInfo.Skills[(SkillTypeEnum)LJSkillTypeEnum.SkillThree].Id;
+                        skill.id = LJUIDataHero.Instance.heroInfo.Skills[(SkillTypeEnum)LJSkillTypeEnum.Skill3].Id;
                     }
                     else
                     {
-                        skill.id = heroTab.GetSkillByType(LJSkillTypeEnum.SkillThree, 1);
+                        skill.id = heroTab.GetSkillByType((byte)LJSkillTypeEnum.Skill3, 1);
                     }
                     LJUIDataHero.Instance.skills.Add(type, skill);
                 }
@@ -1286,7 +1276,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                 }
                 else
                 {
-                    LJUIUtils.Instance.ShowUIErrorInfo(LJDataDefine.BackToClientReason.MoneyNotEnough, string.Empty);
+                    LJUIUtils.Instance.ShowUIErrorInfo((int)Cymevel.Mercenary2.UI.Data.LJUIErrorID.MoneyNotEnough, string.Empty);
                 }
                 return;
             }
@@ -1306,7 +1296,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                 var id = LJUIDataHero.Instance.heroInfo.Id;
                 LJDtPlayer.OPHeroImproveStar upStar = new LJDtPlayer.OPHeroImproveStar();
                 upStar.HeroId = id;
-                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation((Byte)LJDataDefine.DataId.PlayerMe, upStar));
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(LJDataGlobal.IdDtPlayerMe, upStar));
             }
         }
 
@@ -1315,7 +1305,7 @@ namespace Cymevel.Mercenary2.UI.Logic
             if (LJUIDataDialog.Instance.operate == OperateType.Ok)
             {
                 LJGame.Instance.SendMessage(this, MsgTarget.UI,
-                          new LJMsgUIShow((byte)LJUIDefine.PanelDefine.ExchangeGold,
+                          new LJMsgUIShow((byte)LJUIDefine.PanelId.ExchangeGold,
                                   new LJMsgUIShow.MsgArg()
                                   {
                                       IsModel = true,
@@ -1384,7 +1374,7 @@ namespace Cymevel.Mercenary2.UI.Logic
             var id = LJUIDataHero.Instance.heroInfo.Id;
             LJDtPlayer.OPHeroImproveQuality upQuality = new LJDtPlayer.OPHeroImproveQuality();
             upQuality.HeroId = id;
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation((Byte)LJDataDefine.DataId.PlayerMe, upQuality));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(LJDataGlobal.IdDtPlayerMe, upQuality));
 
         }
         /// <summary>
@@ -1501,21 +1491,21 @@ namespace Cymevel.Mercenary2.UI.Logic
             }
 
             //判断出还没解锁的技能
-            if (!newHero.Skills.ContainsKey((SkillTypeEnum)LJSkillTypeEnum.SkillOne))
+            if (!newHero.Skills.ContainsKey((SkillTypeEnum)LJSkillTypeEnum.Skill1))
             {
-                LJDtSkillTab tab = (skillCfg.GetTab(newHero.Tab.GetSkillByType(LJSkillTypeEnum.SkillOne, 1)) as LJDtSkillTab);
+                LJDtSkillTab tab = (skillCfg.GetTab(newHero.Tab.GetSkillByType((byte)LJSkillTypeEnum.Skill1, 1)) as LJDtSkillTab);
                 if (null != tab)
                     LJUIDataUpgrade.Instance.UpgradeQualityProperty.NextSkill = tab;
             }
-            else if (!newHero.Skills.ContainsKey((SkillTypeEnum)LJSkillTypeEnum.SkillTwo))
+            else if (!newHero.Skills.ContainsKey((SkillTypeEnum)LJSkillTypeEnum.Skill2))
             {
-                LJDtSkillTab tab = (skillCfg.GetTab(newHero.Tab.GetSkillByType(LJSkillTypeEnum.SkillTwo, 1)) as LJDtSkillTab);
+                LJDtSkillTab tab = (skillCfg.GetTab(newHero.Tab.GetSkillByType((byte)LJSkillTypeEnum.Skill2, 1)) as LJDtSkillTab);
                 if (null != tab)
                     LJUIDataUpgrade.Instance.UpgradeQualityProperty.NextSkill = tab;
             }
             else
             {
-                LJDtSkillTab tab = (skillCfg.GetTab(newHero.Tab.GetSkillByType(LJSkillTypeEnum.SkillThree, 1)) as LJDtSkillTab);
+                LJDtSkillTab tab = (skillCfg.GetTab(newHero.Tab.GetSkillByType((byte)LJSkillTypeEnum.Skill3, 1)) as LJDtSkillTab);
                 if (null != tab)
                     LJUIDataUpgrade.Instance.UpgradeQualityProperty.NextSkill = tab;
             }
@@ -1555,7 +1545,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                 };
 
                 LJGame.Instance.SendMessage(this, MsgTarget.Data, 
-                    new LJMsgDtOperation((Byte)LJDataDefine.DataId.PlayerMe, levelUp));
+                    new LJMsgDtOperation(LJDataGlobal.IdDtPlayerMe, levelUp));
             }
         }
 
@@ -1566,7 +1556,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                 if (LJHelperCheckOpen.Instance.CheckIsOpen(LJFunTypeEnum.ExchangeGold, true))
                 {
                     LJGame.Instance.SendMessage(this, MsgTarget.UI,
-                          new LJMsgUIShow((byte)LJUIDefine.PanelDefine.ExchangeGold,
+                          new LJMsgUIShow((byte)LJUIDefine.PanelId.ExchangeGold,
                                   new LJMsgUIShow.MsgArg()
                                   {
                                       IsModel = true,
@@ -1607,8 +1597,8 @@ namespace Cymevel.Mercenary2.UI.Logic
         void OnShortCutClick()
         {
             var shortCut = new LJDtPlayerMe.OPEquipShortCut() { HeroId = LJUIDataHero.Instance.heroInfo.Id };
-            LJGame.Instance.SendMessage((byte)LJDataDefine.DataId.PlayerMe, MsgTarget.Data,
-                        new LJMsgDtOperation((byte)LJDataDefine.DataId.PlayerMe, shortCut));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data,
+                        new LJMsgDtOperation(LJDataGlobal.IdDtPlayerMe, shortCut));
         }
 
         //新之心激活
@@ -1618,7 +1608,7 @@ namespace Cymevel.Mercenary2.UI.Logic
             LJDtPlayer.OPHeroImproveStarPiece improveStarPiece = new LJDtPlayer.OPHeroImproveStarPiece();
             improveStarPiece.HeroId = id;
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                        new LJMsgDtOperation((Byte)LJDataDefine.DataId.PlayerMe, improveStarPiece));
+                        new LJMsgDtOperation(LJDataGlobal.IdDtPlayerMe, improveStarPiece));
         }
 
         /// <summary>
@@ -1728,7 +1718,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                 int itemId = kv.Key;
 
                 //钱币和碎片
-                if (kv.Value.ItemType == LJItemTypeEnum.Money || kv.Value.ItemType == LJItemTypeEnum.Frag)
+                if (kv.Value.ItemType == LJItemTypeEnum.Gold || kv.Value.ItemType == LJItemTypeEnum.Frag)
                 {
                     return false;
                 }
@@ -1869,10 +1859,10 @@ namespace Cymevel.Mercenary2.UI.Logic
                 byte recoveryDelta = 0;
                 byte recoveryPoint = 0;
 
-                var vip = vipCfg.GetTab(playerMe.VipLevel) as LJDtVipTab;
+                var vip = vipCfg.GetTab((int)playerMe.VipLevel) as LJDtVipTab;
                 if (vip != null)
                 {
-                    maxPoint = vip.SkillPointLimit;
+                    maxPoint = (byte)vip.SkillPointLimit;
                 }
 
                 var pointNum = gameMasterCfg.GetTab(0) as LJDtGameMasterTab;

@@ -70,8 +70,8 @@ namespace Cymevel.Mercenary2.UI.Logic
                 ActivityBusinessText = LJUIUtils.Instance.GetString(ActivityBusiness);
                 SignText = LJUIUtils.Instance.GetString(SignGain);
                 //添加数据请求缓存
-                this.SendMessage(MsgTarget.Data, new LJMsgDtQuery(16, OnDataQuery, new LJData.QPAll()));
-                this.SendMessage(MsgTarget.Data, new LJMsgDtQuery(9, OnDataQuery, new LJData.QPAll()));
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(16, OnDataQuery, new LJData.QPAll()));
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(9, OnDataQuery, new LJData.QPAll()));
                 return true;
             }
             return false;
@@ -112,7 +112,7 @@ namespace Cymevel.Mercenary2.UI.Logic
             {
                 // The player's PVE maps are re-queried on every show, so pass state and attempt
                 // counts stay current.
-                this.SendMessage(MsgTarget.Data, new LJMsgDtQuery(184, OnDataQuery, new LJDtPlayerMe.QPPVEMap()));
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(184, OnDataQuery, new LJDtPlayerMe.QPPVEMap()));
             }
             else if (message == LJUIDefine.PanelBaseMessage.PanelAutoHide)
             {
@@ -122,7 +122,7 @@ namespace Cymevel.Mercenary2.UI.Logic
 
         private void OnBackBtnClick()
         {
-            this.SendMessage(MsgTarget.UI, new LJMsgUIHide(55));
+            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide(55));
         }
 
         private void OnItemBtnClick()

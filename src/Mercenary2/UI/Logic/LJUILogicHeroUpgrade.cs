@@ -59,7 +59,7 @@ namespace Cymevel.Mercenary2.UI.Logic
         {
             // The hide message is sent first, so the upgrade screen is closing before the reward
             // panel opens.
-            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((byte)LJUIPath.HERO_UPGRADE_SHOW));
+            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((byte)LJUIDefine.PanelId.HERO_UPGRADE_SHOW));
 
             // A null or empty list leaves the previous rewards untouched and opens no reward
             // panel.
@@ -79,7 +79,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                     LJUIDataCityBox.Instance.cityBoxRewards.Add(goodsInfo);                    
                 }
                 // The reward panel is only opened after the reward list is fully built.
-                LJUIUtils.Instance.ShowPanel((byte) LJUIPath.REWARD_SHOW, true);
+                LJUIUtils.Instance.ShowPanel((byte) LJUIDefine.PanelId.REWARD_SHOW, true);
             }
         }
 

@@ -58,7 +58,7 @@ namespace Cymevel.Mercenary2.UI.Logic
         {
             // Only the auto-hide case sends a hide message, so a normal hide does not send it
             // again.
-            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((byte)LJUIPath.HERO_UPGRADE_STAR_SHOW));
+            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((byte)LJUIDefine.PanelId.HERO_UPGRADE_STAR_SHOW));
         }
 
         

@@ -4,10 +4,8 @@ using Cymevel.Mercenary2.UI.Show;
 using Cymevel.Mercenary2.UI.Show.Panel;
 using Cymevel.Mercenary2.UI.Show.Widget;
 using Cymevel.Mercenary2.Data;
-using Cymevel.Mercenary2.Data.Protocol;
 using Cymevel.Mercenary2.Message;
 using Cymevel.Mercenary2.UI.Data;
-using Cymevel.Mercenary2.Message.UI;
 
 namespace Cymevel.Mercenary2.UI.Logic
 {
@@ -92,7 +90,7 @@ namespace Cymevel.Mercenary2.UI.Logic
 			arg.IsCloseAuto = false;
 			
 			// Opens the character panel as a modal that does not close by itself.
-			LJGame.Instance.SendMessage (this, MsgTarget.UI, new LJMsgUIShow ((ushort)PanelIndex.CharState, arg));
+			LJGame.Instance.SendMessage (this, MsgTarget.UI, new LJMsgUIShow ((ushort)(byte)LJUIDefine.PanelId.CharState, arg));
 		}
 		
 		private void OnChatBtnClick()
@@ -103,7 +101,7 @@ namespace Cymevel.Mercenary2.UI.Logic
 			// Chat differs from the character panel only by also blurring the background.
 			arg.IsShowBlurBg = true;
 			
-			LJGame.Instance.SendMessage (this, MsgTarget.UI, new LJMsgUIShow ((ushort)PanelIndex.Chat, arg));
+			LJGame.Instance.SendMessage (this, MsgTarget.UI, new LJMsgUIShow ((ushort)(byte)LJUIDefine.PanelId.Chat, arg));
 		}
 	}
 }

@@ -6,8 +6,6 @@ using Cymevel.Mercenary2.Message;
 using Cymevel.Mercenary2.UI.Show.Widget;
 using Cymevel.Mercenary2.UI.Data;
 using System.Collections.Generic;
-using Cymevel.Mercenary2.UI.Show.Window;
-using Cymevel.Mercenary2.Net;
 
 namespace Cymevel.Mercenary2.UI.Logic
 {

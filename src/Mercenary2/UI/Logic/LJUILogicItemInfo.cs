@@ -42,7 +42,7 @@ namespace Cymevel.Mercenary2.UI.Logic
 				//更新背包数据
 				LJGame.Instance.SendMessage(this, 
 				                            Message.MsgTarget.Data, 
-				                            new Message.LJMsgDtAddChangeHandler(Data.LJDataType.Player, OnBagInfoChange));
+				                            new Message.LJMsgDtAddChangeHandler(Cymevel.Mercenary2.Data.LJDataGlobal.IdDtPlayerMe, OnBagInfoChange));
                 return true;
             }
             return false;
@@ -60,7 +60,7 @@ namespace Cymevel.Mercenary2.UI.Logic
 					//更新玩家数据
 					LJGame.Instance.SendMessage(this,
 					                            Message.MsgTarget.Data,
-					                            new Message.LJMsgDtQuery(Data.LJDataType.Player, OnDataQuery,
+					                            new Message.LJMsgDtQuery(Cymevel.Mercenary2.Data.LJDataGlobal.IdDtPlayerMe, OnDataQuery,
 					                                                     new Data.LJDtPlayer.QPBase(),
 					                                                     new Data.LJDtPlayerMe.QPBag()));
 					UpdateBagInfo();
@@ -72,7 +72,7 @@ namespace Cymevel.Mercenary2.UI.Logic
 					// longer gets bag updates.
 					LJGame.Instance.SendMessage(this, 
 					                            Message.MsgTarget.Data, 
-					                            new Message.LJMsgDtDelChangeHandler(Data.LJDataType.Player, OnBagInfoChange));
+					                            new Message.LJMsgDtDelChangeHandler(Cymevel.Mercenary2.Data.LJDataGlobal.IdDtPlayerMe, OnBagInfoChange));
 				}
 			}else if(obj is string){
 				string info = (string)obj;
@@ -119,12 +119,12 @@ namespace Cymevel.Mercenary2.UI.Logic
 				if(itemInfo.curClickItem.ResType == Protocols.LJItemTypeEnum.Equip){
 					LJGame.Instance.SendMessage(this, 
 					                            Message.MsgTarget.Data, 
-					                            new Message.LJMsgDtQuery(Data.LJDataType.Equip, OnGetItemInfo, 
+					                            new Message.LJMsgDtQuery(Cymevel.Mercenary2.Data.LJDataGlobal.IdDtCfgEquipment, OnGetItemInfo, 
 					                                                     new Data.LJData.QPAll()));
 				}else{
 					LJGame.Instance.SendMessage(this, 
 					                            Message.MsgTarget.Data, 
-					                            new Message.LJMsgDtQuery(Data.LJDataType.PItem, OnGetItemInfo, 
+					                            new Message.LJMsgDtQuery(Cymevel.Mercenary2.Data.LJDataGlobal.IdDtCfgItem, OnGetItemInfo, 
 					                                                     new Data.LJData.QPAll()));
 				}
 			}

@@ -3,16 +3,13 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using JsonFx.Json;
-using Cymevel.Mercenary2.AuctionService.Response;
 using Cymevel.Mercenary2.Data;
 using Cymevel.Mercenary2.Data.Net;
 using Cymevel.Mercenary2.Data.ProtectedData;
 using Cymevel.Mercenary2.Logic.Guide;
-using Cymevel.Mercenary2.Logic.Story;
 using Cymevel.Mercenary2.Main;
 using Cymevel.Mercenary2.Message;
 using Cymevel.Mercenary2.TalkingDataShareSdk;
-using Cymevel.Mercenary2.UI.Conf;
 using Cymevel.Mercenary2.UI.Data;
 using Cymevel.Mercenary2.UI.Show.Panel;
 using Cymevel.Mercenary2.UI.Utils;
@@ -81,8 +78,8 @@ namespace Cymevel.Mercenary2.UI.Logic
                 MfaceLoginMgr.Instance.SetOnLoginSuccessCallBack(UILoginResultSuccess);
             }
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                new LJMsgDtQuery((byte) DataIdEx.SwitchPlatform, null, new LJDtSwitchPlatform.QPBase()));
-            LJGame.Instance.SendMessage(this, MsgTarget.Data,new LJMsgDtAddChangeHandler((byte) DataIdEx.SwitchPlatform,OnDataChange));
+                new LJMsgDtQuery(LJDataGlobal.IdDtSwitchPlatform, null, new LJDtSwitchPlatform.QPBase()));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data,new LJMsgDtAddChangeHandler(LJDataGlobal.IdDtSwitchPlatform,OnDataChange));
             return true;
         }
        
@@ -161,7 +158,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                     break;
                 case LJUIDefine.PanelBaseMessage.PanelDestory:
                     LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                        new LJMsgDtDelChangeHandler((byte)DataIdEx.SwitchPlatform, OnDataChange));
+                        new LJMsgDtDelChangeHandler(LJDataGlobal.IdDtSwitchPlatform, OnDataChange));
                     break;
             }
         }
@@ -170,13 +167,13 @@ namespace Cymevel.Mercenary2.UI.Logic
         {
             switch (message)
             {
-                case LJUIPanelLoginMain.MsgLoginBtnClick:
+                case LJUIPanelLoginMain.LoginBtnClickEvent:
                     OnLoginBtnClick();
                     break;
-                case LJUIPanelLoginMain.MsgAccountBtnClick:
+                case LJUIPanelLoginMain.AccountBtnClickEvent:
                     OnAccountBtnClick();
                     break;
-                case LJUIPanelLoginMain.MsgServerBtnClick:
+                case LJUIPanelLoginMain.ServerBtnClickEvent:
                     OnServerBtnClick();
                     break;
             }
@@ -201,7 +198,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                             LJDtSwitchPlatform.OPSwitchPlatform op = new LJDtSwitchPlatform.OPSwitchPlatform();
                             op.code = LJGlobal.SaveSwitchPlatformCode;
                             LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                                new LJMsgDtOperation((byte) DataIdEx.SwitchPlatform, op));
+                                new LJMsgDtOperation(LJDataGlobal.IdDtSwitchPlatform, op));
                         }
                         else
                         {
@@ -240,7 +237,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                 LJDtSwitchPlatform.OPSwitchPlatform op = new LJDtSwitchPlatform.OPSwitchPlatform();
                 op.code = LJGlobal.SaveSwitchPlatformCode;
                 LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                        new LJMsgDtOperation((byte) DataIdEx.SwitchPlatform, op));
+                        new LJMsgDtOperation(LJDataGlobal.IdDtSwitchPlatform, op));
             }
         }
 
@@ -249,14 +246,14 @@ namespace Cymevel.Mercenary2.UI.Logic
             LJDtLogin.QPDisConnect disConnect = new LJDtLogin.QPDisConnect();
             disConnect.Refresh = true;
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                                        new LJMsgDtQuery((byte) DataIdEx.Login, null, disConnect));
+                                        new LJMsgDtQuery(LJDataGlobal.IdDtLogin, null, disConnect));
             LJDtLogin.QPConnectState param = new LJDtLogin.QPConnectState();
             param.ServerIp = LJGlobal.SaveServerIp;
             param.ServerPort = LJGlobal.SaveServerPort;
             param.ServerId = LJGlobal.SaveServerId;
             param.Refresh = true;
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                                        new LJMsgDtQuery((byte) DataIdEx.Login, OnSwitchPlatformConnected, param));
+                                        new LJMsgDtQuery(LJDataGlobal.IdDtLogin, OnSwitchPlatformConnected, param));
         }
 
         private LJData connectData;
@@ -266,7 +263,7 @@ namespace Cymevel.Mercenary2.UI.Logic
             connectData = data;
             LJDtSwitchPlatform.OPSwitchPlatformQuery op = new LJDtSwitchPlatform.OPSwitchPlatformQuery();
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                                        new LJMsgDtOperation((byte) DataIdEx.SwitchPlatform, op));
+                                        new LJMsgDtOperation(LJDataGlobal.IdDtSwitchPlatform, op));
         }
 
         private void OnLoginBtnClick()
@@ -282,7 +279,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                     LJMsgUIShow.MsgArg arg = new LJMsgUIShow.MsgArg();
                     arg.IsModel = true;
                     arg.IsCloseAuto = false;
-                    LJMsgUIShow msg = new LJMsgUIShow((byte) LJUIWinID.Win_Login_Account, arg);
+                    LJMsgUIShow msg = new LJMsgUIShow((byte) LJUIDefine.PanelId.Win_Login_Account, arg);
                     LJUIDataLoginMain data = LJUIDataLoginMain.Instance;
                     data.opCtrlVisible = false;
                     loginPanel.SetData(data);
@@ -401,7 +398,7 @@ namespace Cymevel.Mercenary2.UI.Logic
 
             LJDtLogin.QPDisConnect disConnect = new LJDtLogin.QPDisConnect();
             disConnect.Refresh = true;
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((byte) DataIdEx.Login, null, disConnect));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtLogin, null, disConnect));
         }
         private void AndroidloginResultCallBack(string channel,String platformId, string Session)
         {
@@ -420,14 +417,14 @@ namespace Cymevel.Mercenary2.UI.Logic
             LJMsgUIShow.MsgArg arg = new LJMsgUIShow.MsgArg();
             arg.IsModel = true;
             arg.IsCloseAuto = true;
-            LJMsgUIShow msg = new LJMsgUIShow((byte) LJUIWinID.Win_Login_Server, arg);
+            LJMsgUIShow msg = new LJMsgUIShow((byte) LJUIDefine.PanelId.Win_Login_Server, arg);
             LJGame.Instance.SendMessage(this, MsgTarget.UI, msg);
         }
 
         private void OnGetServerInfo()
         {
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                                        new LJMsgDtQuery((byte) DataIdEx.GameInfo, OnDataQueried, new LJData.QPAll()));
+                                        new LJMsgDtQuery(LJDataGlobal.IdDtGameInfo, OnDataQueried, new LJData.QPAll()));
             string account = LJPlayerSetting.Instance.GetField<string>("userName", false);
             string password = LJPlayerSetting.Instance.GetField<string>("userPassword", false);
             LJUIDataLoginAccount data = LJUIDataLoginAccount.Instance;
@@ -523,7 +520,7 @@ namespace Cymevel.Mercenary2.UI.Logic
         {
             LJDtLogin.QPDisConnect disconnect = new LJDtLogin.QPDisConnect();
             disconnect.Refresh = true;
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((byte) DataIdEx.Login, null, disconnect));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtLogin, null, disconnect));
             LJTalkingDataShareSdkScript.Instance.OnEvent("300002-点击进入游戏",null);
             LJDtLogin.QPConnectState param = new LJDtLogin.QPConnectState();
             param.ServerIp = LJGlobal.SaveServerIp;
@@ -531,7 +528,7 @@ namespace Cymevel.Mercenary2.UI.Logic
             param.ServerId = LJGlobal.SaveServerId;
             param.Refresh = true;
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                                        new LJMsgDtQuery((byte) DataIdEx.Login, OnConnected, param));
+                                        new LJMsgDtQuery(LJDataGlobal.IdDtLogin, OnConnected, param));
             SDKScript.serverId = param.ServerId.ToString();
             SDKScript.serverName = LJGlobal.SaveserverName;
         }
@@ -561,7 +558,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                         caldalioLogin.ChannelId = LJLoginManager.Instance.channelId;
                         caldalioLogin.Refresh = true;
                         LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                                                    new LJMsgDtQuery((byte) DataIdEx.Login, OnCaldalioConnectCallBack,
+                                                    new LJMsgDtQuery(LJDataGlobal.IdDtLogin, OnCaldalioConnectCallBack,
                                                                      caldalioLogin));
                     }
                     else
@@ -603,7 +600,7 @@ namespace Cymevel.Mercenary2.UI.Logic
             login.Password = account.password;
             login.Refresh = true;
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                                        new LJMsgDtQuery((byte) DataIdEx.Login, OnLogined, login));
+                                        new LJMsgDtQuery(LJDataGlobal.IdDtLogin, OnLogined, login));
         }
 
         private void OnRetryConnect(object obj)
@@ -619,7 +616,7 @@ namespace Cymevel.Mercenary2.UI.Logic
             }
             LJTime.SetServerTime(DateTime.FromBinary(dtLogin.ServerTime));
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                                        new LJMsgDtQuery((byte) DataIdEx.PlayerInfo, OnGetCharInfo,
+                                        new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe, OnGetCharInfo,
                                                          new LJDtPlayer.QPBase()));
         }
 
@@ -634,7 +631,7 @@ namespace Cymevel.Mercenary2.UI.Logic
             serverTime.Refresh = true;
             serverTime.ClientTime = DateTime.Now.Ticks;
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                                        new LJMsgDtQuery((byte) DataIdEx.Login, OnGetServerTime, serverTime));
+                                        new LJMsgDtQuery(LJDataGlobal.IdDtLogin, OnGetServerTime, serverTime));
             ServerData serverInfo = LJUIDataLoginServer.Instance.GetServerData(LJUIDataLoginMain.Instance.selServerIndex);
             if (serverInfo != null)
             {
@@ -652,7 +649,7 @@ namespace Cymevel.Mercenary2.UI.Logic
             bool isVirBattle = true;
             bool hasChangeFlag = false;
             // 关闭登陆界面
-            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((byte) LJUIWinID.Win_Login_Main));
+            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((byte) LJUIDefine.PanelId.Win_Login_Main));
             loginPanel.OnLoginSuccess();
             LJDtPlayerMe dtPlayerMe;
 
@@ -684,8 +681,10 @@ namespace Cymevel.Mercenary2.UI.Logic
 
             if (false == isVirBattle || hasChangeFlag == true)
             {
+               // A character the server has just made has no name yet: it is named first.
+               bool unnamed = data is LJDtPlayerMe && string.IsNullOrEmpty(((LJDtPlayerMe)data).Name);
                LJGame.Instance.SendMessage(this, MsgTarget.Main,
-                                           new LJMsgMainChangeState {NextState = MainStateEnum.City});
+                                           new LJMsgMainChangeState {NextState = unnamed ? MainStateEnum.CreateRole : MainStateEnum.City});
             }
             else
             {
@@ -695,19 +694,19 @@ namespace Cymevel.Mercenary2.UI.Logic
             }
             
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                                        new LJMsgDtQuery((byte) DataIdEx.PlayerInfo, OnPlayerDataQueryOk,
+                                        new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe, OnPlayerDataQueryOk,
                                                          new LJDtPlayer.QPHero()));
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                            new LJMsgDtQuery((byte) DataIdEx.PlayerInfo, OnPlayerDataQueryOk,
+                            new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe, OnPlayerDataQueryOk,
                                              new LJDtPlayerMe.QPBag()));
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                new LJMsgDtQuery((byte) DataIdEx.PlayerInfo, OnPlayerDataQueryOk,
+                new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe, OnPlayerDataQueryOk,
                                  new LJDtPlayerMe.QPChatInfo()));
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                new LJMsgDtQuery((byte)DataIdEx.PlayerInfo, OnPlayerDataQueryOk,
+                new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe, OnPlayerDataQueryOk,
                                  new LJDtPlayerMe.QPPlunderMaterialBag()));
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                new LJMsgDtQuery((byte)DataIdEx.PlayerInfo,null,
+                new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe,null,
                                  new LJDtPlayerMe.QPPVEMap()));
 
             Singleton<LJGuideEventManager>.GetSingleton.InitLoginData();

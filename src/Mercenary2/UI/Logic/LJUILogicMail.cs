@@ -47,13 +47,13 @@ namespace Cymevel.Mercenary2.UI.Logic
 				
 				Panel.AddMsgHandler( new LJUIEventWidget.MessageListener( OnPanelMsgHandler ) );
 				
-				LJGame.Instance.SendMessage( this, MsgTarget.Data, new LJMsgDtQuery( (byte)(LJDataTypeEnum.DataTypeGameMaster), new DataQueryHandler( OnDataQueried ), new LJDtQueryParam[] { new LJData.QPAll() } ) );
-				LJGame.Instance.SendMessage( this, MsgTarget.Data, new LJMsgDtQuery( (byte)(LJDataTypeEnum.DataTypePItem), new DataQueryHandler( OnDataQueried ), new LJDtQueryParam[] { new LJData.QPAll() } ) );
-				LJGame.Instance.SendMessage( this, MsgTarget.Data, new LJMsgDtQuery( (byte)(LJDataTypeEnum.DataTypeEquip), new DataQueryHandler( OnDataQueried ), new LJDtQueryParam[] { new LJData.QPAll() } ) );
-				LJGame.Instance.SendMessage( this, MsgTarget.Data, new LJMsgDtQuery( (byte)(LJDataTypeEnum.DataTypeHero), new DataQueryHandler( OnDataQueried ), new LJDtQueryParam[] { new LJData.QPAll() } ) );
-				LJGame.Instance.SendMessage( this, MsgTarget.Data, new LJMsgDtQuery( (byte)(LJDataTypeEnum.DataTypeMap), new DataQueryHandler( OnDataQueried ), new LJDtQueryParam[] { new LJData.QPAll() } ) );
-				LJGame.Instance.SendMessage( this, MsgTarget.Data, new LJMsgDtQuery( (byte)(LJDataTypeEnum.DataTypeMail), new DataQueryHandler( OnDataQueried ), new LJDtQueryParam[] { new LJData.QPAll() } ) );
-				LJGame.Instance.SendMessage( this, MsgTarget.Data, new LJMsgDtAddChangeHandler((byte)(LJDataTypeEnum.DataTypePlayerMe), new DataChangeHandler(OnDataChange)) ); 
+				LJGame.Instance.SendMessage( this, MsgTarget.Data, new LJMsgDtQuery( LJDataGlobal.IdDtCfgGameMaster, new DataQueryHandler( OnDataQueried ), new LJDtQueryParam[] { new LJData.QPAll() } ) );
+				LJGame.Instance.SendMessage( this, MsgTarget.Data, new LJMsgDtQuery( LJDataGlobal.IdDtCfgItem, new DataQueryHandler( OnDataQueried ), new LJDtQueryParam[] { new LJData.QPAll() } ) );
+				LJGame.Instance.SendMessage( this, MsgTarget.Data, new LJMsgDtQuery( LJDataGlobal.IdDtCfgEquipment, new DataQueryHandler( OnDataQueried ), new LJDtQueryParam[] { new LJData.QPAll() } ) );
+				LJGame.Instance.SendMessage( this, MsgTarget.Data, new LJMsgDtQuery( LJDataGlobal.IdDtCfgHero, new DataQueryHandler( OnDataQueried ), new LJDtQueryParam[] { new LJData.QPAll() } ) );
+				LJGame.Instance.SendMessage( this, MsgTarget.Data, new LJMsgDtQuery( LJDataGlobal.IdDtCfgMap, new DataQueryHandler( OnDataQueried ), new LJDtQueryParam[] { new LJData.QPAll() } ) );
+				LJGame.Instance.SendMessage( this, MsgTarget.Data, new LJMsgDtQuery( LJDataGlobal.IdDtCfgMail, new DataQueryHandler( OnDataQueried ), new LJDtQueryParam[] { new LJData.QPAll() } ) );
+				LJGame.Instance.SendMessage( this, MsgTarget.Data, new LJMsgDtAddChangeHandler(LJDataGlobal.IdDtPlayerMe, new DataChangeHandler(OnDataChange)) ); 
 				
 				return true;
 			}
@@ -132,19 +132,19 @@ namespace Cymevel.Mercenary2.UI.Logic
 			}
 			else if(message == LJUIDefine.PanelBaseMessage.PanelHide)
 			{
-				LJGame.Instance.SendMessage( this, MsgTarget.UI, new LJMsgUIHide( (byte)(LJPanelIdEnum.PanelIdMailInfoPanel) ) );
-				LJGame.Instance.SendMessage( this, MsgTarget.UI, new LJMsgUIHide( (byte)(LJPanelIdEnum.PanelIdMailRewardPanel) ) );
+				LJGame.Instance.SendMessage( this, MsgTarget.UI, new LJMsgUIHide( (byte)((byte)LJUIDefine.PanelId.PanelIdMailInfoPanel) ) );
+				LJGame.Instance.SendMessage( this, MsgTarget.UI, new LJMsgUIHide( (byte)((byte)LJUIDefine.PanelId.PanelIdMailRewardPanel) ) );
 			}
 			else if(message == LJUIDefine.PanelBaseMessage.PanelDestory)
 			{
-				LJGame.Instance.SendMessage( this, MsgTarget.Data, new LJMsgDtDelChangeHandler((byte)(LJDataTypeEnum.DataTypePlayerMe), new DataChangeHandler(OnDataChange)) ); 
+				LJGame.Instance.SendMessage( this, MsgTarget.Data, new LJMsgDtDelChangeHandler(LJDataGlobal.IdDtPlayerMe, new DataChangeHandler(OnDataChange)) ); 
 			}
 		}
 		
 		
 		private void OnCloseBtnClick()
 		{
-			LJGame.Instance.SendMessage( this, MsgTarget.UI, new LJMsgUIHide( (byte)(LJPanelIdEnum.PanelIdMailPanel) ) );
+			LJGame.Instance.SendMessage( this, MsgTarget.UI, new LJMsgUIHide( (byte)((byte)LJUIDefine.PanelId.PanelIdMailPanel) ) );
 		}
 		
 		private void OnMailClick()
@@ -162,7 +162,7 @@ namespace Cymevel.Mercenary2.UI.Logic
 					LJDtPlayerMe.OPMailRead opMailRead = new LJDtPlayerMe.OPMailRead();
 					opMailRead.Id = mail.id;
 					
-					LJGame.Instance.SendMessage( this, MsgTarget.Data, new LJMsgDtOperation((byte)(LJDataTypeEnum.DataTypePlayerMe), new LJDtOperationParam[] { opMailRead } ) );
+					LJGame.Instance.SendMessage( this, MsgTarget.Data, new LJMsgDtOperation(LJDataGlobal.IdDtPlayerMe, new LJDtOperationParam[] { opMailRead } ) );
 				}
 				LJMsgUIShow.MsgArg arg = new LJMsgUIShow.MsgArg();
 				arg.IsModel = false;
@@ -172,26 +172,26 @@ namespace Cymevel.Mercenary2.UI.Logic
 					// If the target panel is already open, it is refreshed through the shared
 					// callback instead of being shown again; both panels hook this callback only
 					// while shown.
-					if(LJUIManager.IsPanelShow((byte)LJPanelIdEnum.PanelIdMailInfoPanel)
+					if(LJUIManager.IsPanelShow((byte)LJUIDefine.PanelId.PanelIdMailInfoPanel)
 						&& LJUIDataMail.Instance.UpdataCb != null)
 					{
 						LJUIDataMail.Instance.UpdataCb.Invoke(null);
 					}
 					else
 					{
-						LJGame.Instance.SendMessage( this, MsgTarget.UI, new LJMsgUIShow( (byte)(LJPanelIdEnum.PanelIdMailInfoPanel), arg) );
+						LJGame.Instance.SendMessage( this, MsgTarget.UI, new LJMsgUIShow( (byte)((byte)LJUIDefine.PanelId.PanelIdMailInfoPanel), arg) );
 					}
 				}
 				else
 				{
-					if(LJUIManager.IsPanelShow((byte)LJPanelIdEnum.PanelIdMailRewardPanel)
+					if(LJUIManager.IsPanelShow((byte)LJUIDefine.PanelId.PanelIdMailRewardPanel)
 						&& LJUIDataMail.Instance.UpdataCb != null)
 					{
 						LJUIDataMail.Instance.UpdataCb.Invoke(null);
 					}
 					else
 					{
-						LJGame.Instance.SendMessage( this, MsgTarget.UI, new LJMsgUIShow( (byte)(LJPanelIdEnum.PanelIdMailRewardPanel), arg) );
+						LJGame.Instance.SendMessage( this, MsgTarget.UI, new LJMsgUIShow( (byte)((byte)LJUIDefine.PanelId.PanelIdMailRewardPanel), arg) );
 					}
 				}
 				// pdt is null until the first mail query has answered, so there is nothing to
@@ -207,7 +207,7 @@ namespace Cymevel.Mercenary2.UI.Logic
 		
 		private void UpdateMailList()
 		{
-			LJGame.Instance.SendMessage( this, MsgTarget.Data, new LJMsgDtQuery( (byte)(LJDataTypeEnum.DataTypePlayerMe), new DataQueryHandler( UpdateMail ), new LJDtQueryParam[] { new LJDtPlayerMe.QPMail() } ) );
+			LJGame.Instance.SendMessage( this, MsgTarget.Data, new LJMsgDtQuery( LJDataGlobal.IdDtPlayerMe, new DataQueryHandler( UpdateMail ), new LJDtQueryParam[] { new LJDtPlayerMe.QPMail() } ) );
 		}
 		
 		private int CompareMail(MailItem mail1, MailItem mail2)

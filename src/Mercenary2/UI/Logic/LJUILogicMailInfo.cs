@@ -66,7 +66,7 @@ namespace Cymevel.Mercenary2.UI.Logic
 				
 				// The info and reward panels hide each other, so only one mail view is open at
 				// once.
-				LJGame.Instance.SendMessage( this, MsgTarget.UI, new LJMsgUIHide( (byte)(LJPanelIdEnum.PanelIdMailRewardPanel) ) );
+				LJGame.Instance.SendMessage( this, MsgTarget.UI, new LJMsgUIHide( (byte)((byte)LJUIDefine.PanelId.PanelIdMailRewardPanel) ) );
 			}
 			else if(message == LJUIDefine.PanelBaseMessage.PanelDestory)
 			{
@@ -76,7 +76,7 @@ namespace Cymevel.Mercenary2.UI.Logic
 		
 		private void CloseBtnClick()
 		{
-			LJGame.Instance.SendMessage( this, MsgTarget.UI, new LJMsgUIHide( (byte)(LJPanelIdEnum.PanelIdMailInfoPanel) ) );
+			LJGame.Instance.SendMessage( this, MsgTarget.UI, new LJMsgUIHide( (byte)((byte)LJUIDefine.PanelId.PanelIdMailInfoPanel) ) );
 		}	
 		
 		private void UpdateInfo(System.Object obj)

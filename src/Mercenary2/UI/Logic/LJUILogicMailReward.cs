@@ -81,8 +81,8 @@ namespace Cymevel.Mercenary2.UI.Logic
 				
 				// Tags are set before the claim is sent so the resulting currency change is
 				// reported with them.
-				LJGame.Instance.SendMessage( this, MsgTarget.Data, new LJMsgDtOperation((byte)(LJDataTypeEnum.DataTypePlayerMe), new LJDtOperationParam[] { opMailReceive } ) );
-				LJGame.Instance.SendMessage( this, MsgTarget.UI, new LJMsgUIHide( (byte)(LJPanelIdEnum.PanelIdMailRewardPanel) ) );
+				LJGame.Instance.SendMessage( this, MsgTarget.Data, new LJMsgDtOperation(LJDataGlobal.IdDtPlayerMe, new LJDtOperationParam[] { opMailReceive } ) );
+				LJGame.Instance.SendMessage( this, MsgTarget.UI, new LJMsgUIHide( (byte)((byte)LJUIDefine.PanelId.PanelIdMailRewardPanel) ) );
 			}
 		}
 		
@@ -94,11 +94,11 @@ namespace Cymevel.Mercenary2.UI.Logic
 				LJUIDataMail.Instance.UpdataCb += new LJUIData.UICallBack(UpdateInfo);
 				mailPanel.SetData(LJUIDataMail.Instance);
 				
-				LJGame.Instance.SendMessage( this, MsgTarget.UI, new LJMsgUIHide( (byte)(LJPanelIdEnum.PanelIdMailInfoPanel) ) );
+				LJGame.Instance.SendMessage( this, MsgTarget.UI, new LJMsgUIHide( (byte)((byte)LJUIDefine.PanelId.PanelIdMailInfoPanel) ) );
 			}
 			else if(message == LJUIDefine.PanelBaseMessage.PanelAutoHide)
 			{
-				LJGame.Instance.SendMessage( this, MsgTarget.UI, new LJMsgUIHide( (byte)(LJPanelIdEnum.PanelIdMailRewardPanel) ) );
+				LJGame.Instance.SendMessage( this, MsgTarget.UI, new LJMsgUIHide( (byte)((byte)LJUIDefine.PanelId.PanelIdMailRewardPanel) ) );
 				
 			}
 			else if(message == LJUIDefine.PanelBaseMessage.PanelDestory)

@@ -52,8 +52,8 @@ namespace Cymevel.Mercenary2.UI.Logic
                 LJUIDataMain.Instance.Register(LJUIDataMain.NoticeType.CanCallHero, OnNoticeChange);
                 // The game config is requested once at start. Player data is requested again on
                 // every PanelShow.
-                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((byte)LJDtDefine.Type.GameMasterCfg, OnDataQuery, new LJData.QPAll()));
-                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtAddChangeHandler((byte)LJDtDefine.Type.PlayerMe, OnDataChange));
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtCfgGameMaster, OnDataQuery, new LJData.QPAll()));
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtAddChangeHandler(LJDataGlobal.IdDtPlayerMe, OnDataChange));
                 // The stamina purchase state is reset and the world chat replacement is started
                 // every time the main screen initialises.
                 LJUIDataBuyPhysical.Instance.temp = 0;
@@ -133,7 +133,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                 LJUIDataMainOPMenu.Instance.OpMenu = null;
                 LJUIDataMainOPMenuBack.Instance.MenuBackCB = null;
                 LJUIDataMainOPMenu.Instance.ClosePanelCB = null;
-                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtDelChangeHandler((byte)LJDtDefine.Type.PlayerMe, OnDataChange));
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtDelChangeHandler(LJDataGlobal.IdDtPlayerMe, OnDataChange));
             }
         }
 
@@ -143,12 +143,12 @@ namespace Cymevel.Mercenary2.UI.Logic
             msgArg.IsModel = true;
             msgArg.IsCloseAuto = false;
             msgArg.IsShowBlurBg = true;
-            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((byte)LJUIDefine.ID.HeroStaticPanel, msgArg));
+            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((byte)LJUIDefine.PanelId.HeroStaticPanel, msgArg));
         }
 
         private void UpdatePlayerInfo()
         {
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((byte)LJDtDefine.Type.PlayerMe, OnDataQuery, new LJDtPlayer.QPBase()));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe, OnDataQuery, new LJDtPlayer.QPBase()));
         }
 
         private void OnDataChange(LJData data, List<LJDtOperationParam> changeParams)
@@ -227,7 +227,7 @@ namespace Cymevel.Mercenary2.UI.Logic
             // time and field 1 is the amount restored each time. For example, "300|2" gives
             // physicalRecoverTime 300 and physicalRecoverNumPerTime 2. An empty or null entry
             // leaves both values as they were.
-            string temp = (gameCfg.GetTab((int)LJDtGameMaster.Key.Physical) as LJDtGameMasterTab).PhysicalRecovery;
+            string temp = (gameCfg.GetTab(0) as LJDtGameMasterTab).PhysicalRecovery;
             if (temp != "" && temp != null)
             {
                 string[] tempa = temp.Split('|');
@@ -246,7 +246,7 @@ namespace Cymevel.Mercenary2.UI.Logic
             LJMsgUIShow.MsgArg msgArg = new LJMsgUIShow.MsgArg();
             msgArg.IsModel = true;
             msgArg.IsCloseAuto = true;
-            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((byte)LJUIDefine.ID.BagMainPanel, msgArg));
+            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((byte)LJUIDefine.PanelId.BagMainPanel, msgArg));
         }
 
         private void OnMainTaskBtnClick()
@@ -254,7 +254,7 @@ namespace Cymevel.Mercenary2.UI.Logic
             LJMsgUIShow.MsgArg msgArg = new LJMsgUIShow.MsgArg();
             msgArg.IsModel = true;
             msgArg.IsCloseAuto = true;
-            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((byte)LJUIDefine.ID.MainTaskPanel, msgArg));
+            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((byte)LJUIDefine.PanelId.MainTaskPanel, msgArg));
         }
 
         private void OnDailyTaskBtnClick()
@@ -263,7 +263,7 @@ namespace Cymevel.Mercenary2.UI.Logic
             msgArg.IsModel = true;
             msgArg.IsCloseAuto = true;
             msgArg.IsShowBlurBg = true;
-            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((byte)LJUIDefine.ID.DailyTask, msgArg));
+            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((byte)LJUIDefine.PanelId.DailyTask, msgArg));
         }
 
         private void OnBuyGoldBtnClick()
@@ -275,7 +275,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                 LJMsgUIShow.MsgArg msgArg = new LJMsgUIShow.MsgArg();
                 msgArg.IsModel = true;
                 msgArg.IsCloseAuto = true;
-                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((byte)LJUIDefine.ID.ExchangeGoldPanel, msgArg));
+                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((byte)LJUIDefine.PanelId.ExchangeGoldPanel, msgArg));
             }
         }
 
@@ -290,7 +290,7 @@ namespace Cymevel.Mercenary2.UI.Logic
             msgArg.IsModel = true;
             msgArg.IsCloseAuto = false;
             msgArg.IsShowBlurBg = true;
-            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((byte)LJUIDefine.ID.HandBookPanel, msgArg));
+            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((byte)LJUIDefine.PanelId.HandBookPanel, msgArg));
         }
 
         private void OnJewelBtnClick()
@@ -298,7 +298,7 @@ namespace Cymevel.Mercenary2.UI.Logic
             LJMsgUIShow.MsgArg msgArg = new LJMsgUIShow.MsgArg();
             msgArg.IsModel = true;
             msgArg.IsCloseAuto = false;
-            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((byte)LJUIDefine.ID.BuyVipAndChargePanel, msgArg));
+            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((byte)LJUIDefine.PanelId.BuyVipAndChargePanel, msgArg));
         }
 
         private void OnBuyPhyscial(object obj)
@@ -318,7 +318,7 @@ namespace Cymevel.Mercenary2.UI.Logic
             if (LJUIDataPhysicalTip.Instance.physicalTipShow)
             {
                 LJUIDataPhysicalTip.Instance.physicalTipShow = false;
-                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((byte)LJUIDefine.ID.PhysicalTips));
+                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((byte)LJUIDefine.PanelId.PhysicalTips));
             }
             else
             {
@@ -345,7 +345,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                 LJMsgUIShow.MsgArg msgArg = new LJMsgUIShow.MsgArg();
                 msgArg.IsModel = false;
                 msgArg.IsCloseAuto = false;
-                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((byte)LJUIDefine.ID.PhysicalTips, msgArg));
+                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((byte)LJUIDefine.PanelId.PhysicalTips, msgArg));
             }
 
         }

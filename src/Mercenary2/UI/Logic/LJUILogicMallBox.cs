@@ -50,7 +50,7 @@ namespace Cymevel.Mercenary2.UI.Logic
 				
 				break;
 			case LJUIDefine.PanelBaseMessage.PanelAutoHide:
-				LJUIUtils.Instance.HidePanel(LJUIDefine.PanelId.PanelMallBox);
+				LJUIUtils.Instance.HidePanel((byte)LJUIDefine.PanelId.PanelMallBox);
 				break;
 			}
 		}

@@ -57,7 +57,7 @@ namespace Cymevel.Mercenary2.UI.Logic
 			// opens it rather than trying to close it.
 			if (message == LJUIDefine.PanelBaseMessage.PanelHide) {
 				LJUIDataSign.Instance.TipsShow=false;
-				LJGame.Instance.SendMessage(this,MsgTarget.UI,new LJMsgUIHide((byte)LJUIConfig.Panel.PanelCommonTips));
+				LJGame.Instance.SendMessage(this,MsgTarget.UI,new LJMsgUIHide((byte)LJUIDefine.PanelId.PanelCommonTips));
 			}
 		}	
 		

@@ -78,7 +78,7 @@ namespace Cymevel.Mercenary2.UI.Logic
 		
 		private void HidePanel()
 		{
-			LJGame.Instance.SendMessage(this,MsgTarget.UI, new LJMsgUIHide((byte)LJUIConfig.Panel.MazeInfo));
+			LJGame.Instance.SendMessage(this,MsgTarget.UI, new LJMsgUIHide((byte)LJUIDefine.PanelId.MazeInfo));
 		}
 		
 		private void OnTipsBtnClick()
@@ -87,7 +87,7 @@ namespace Cymevel.Mercenary2.UI.Logic
 			// with the show or hide message or the toggle inverts.
 			if (LJUIDataSign.Instance.TipsShow) {
 				LJUIDataSign.Instance.TipsShow=false;
-				LJGame.Instance.SendMessage(this,MsgTarget.UI,new LJMsgUIHide((byte)LJUIConfig.Panel.PanelCommonTips));
+				LJGame.Instance.SendMessage(this,MsgTarget.UI,new LJMsgUIHide((byte)LJUIDefine.PanelId.PanelCommonTips));
 			} else {
 				LJUIDataSign.Instance.TipsShow=true;
 				LJMsgUIShow.MsgArg ma=new LJMsgUIShow.MsgArg();
@@ -95,7 +95,7 @@ namespace Cymevel.Mercenary2.UI.Logic
 				// again or another screen hides it.
 				ma.IsModel=false;
 				ma.IsCloseAuto=false;
-				LJGame.Instance.SendMessage(this,MsgTarget.UI,new LJMsgUIShow((byte)LJUIConfig.Panel.PanelCommonTips,ma));
+				LJGame.Instance.SendMessage(this,MsgTarget.UI,new LJMsgUIShow((byte)LJUIDefine.PanelId.PanelCommonTips,ma));
 			}
 		}
 		

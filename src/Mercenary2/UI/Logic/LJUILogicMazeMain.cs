@@ -64,7 +64,7 @@ namespace Cymevel.Mercenary2.UI.Logic
 		
 		private void OnClickCloseBtn()
 		{
-			LJUIUtils.Instance.HidePanel((byte)LJUIConfig.Panel.Maze);
+			LJUIUtils.Instance.HidePanel((byte)LJUIDefine.PanelId.Maze);
 		}
 		
 		#endregion

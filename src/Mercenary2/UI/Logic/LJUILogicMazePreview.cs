@@ -80,7 +80,7 @@ namespace Cymevel.Mercenary2.UI.Logic
 		/// </summary>
 		private void HidePanel()
 		{
-			LJGame.Instance.SendMessage(this,MsgTarget.UI, new LJMsgUIHide((byte)LJUIConfig.Panel.MazeInfo));
+			LJGame.Instance.SendMessage(this,MsgTarget.UI, new LJMsgUIHide((byte)LJUIDefine.PanelId.MazeInfo));
 		}
 		
 		/// <summary>
@@ -92,7 +92,7 @@ namespace Cymevel.Mercenary2.UI.Logic
 			// While the flag is set, a press closes the popup and clears it.
 			if (LJUIDataSign.Instance.TipsShow) {
 				LJUIDataSign.Instance.TipsShow=false;
-				LJGame.Instance.SendMessage(this,MsgTarget.UI,new LJMsgUIHide((byte)LJUIConfig.Panel.PanelCommonTips));
+				LJGame.Instance.SendMessage(this,MsgTarget.UI,new LJMsgUIHide((byte)LJUIDefine.PanelId.PanelCommonTips));
 			} else {
 				LJUIDataSign.Instance.TipsShow=true;
 				LJMsgUIShow.MsgArg ma=new LJMsgUIShow.MsgArg();
@@ -100,7 +100,7 @@ namespace Cymevel.Mercenary2.UI.Logic
 				// closed elsewhere.
 				ma.IsModel=false;
 				ma.IsCloseAuto=false;
-				LJGame.Instance.SendMessage(this,MsgTarget.UI,new LJMsgUIShow((byte)LJUIConfig.Panel.PanelCommonTips,ma));
+				LJGame.Instance.SendMessage(this,MsgTarget.UI,new LJMsgUIShow((byte)LJUIDefine.PanelId.PanelCommonTips,ma));
 			}
 		}
 		#endregion

@@ -53,14 +53,14 @@ namespace Cymevel.Mercenary2.UI.Logic
 				// Clearing the flag with the hide keeps the tips toggle on other maze screens in
 				// step with the popup.
 				LJUIDataSign.Instance.TipsShow = false;
-				LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((byte)LJUIConfig.Panel.PanelCommonTips));
+				LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((byte)LJUIDefine.PanelId.PanelCommonTips));
 				break;
 			case LJUIDefine.PanelBaseMessage.PanelDestory:
 				break;
 			case LJUIDefine.PanelBaseMessage.PanelAutoHide:
 				// Auto-hide closes this list panel through the utility helper rather than a hide
 				// message.
-				LJUIUtils.Instance.HidePanel((byte)LJUIConfig.Panel.MazeShowInfoList);
+				LJUIUtils.Instance.HidePanel((byte)LJUIDefine.PanelId.MazeShowInfoList);
 				break;
 			}
 		}

@@ -49,10 +49,10 @@ namespace Cymevel.Mercenary2.UI.Logic
                 Panel.AddMsgHandler(OnPanelMsgHandler);
 
                 LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                    new LJMsgDtQuery(LJDataManager.DT_C_RANDOMNAME, OnDataQuery,
+                    new LJMsgDtQuery(LJDataGlobal.IdDtCfgRandomName, OnDataQuery,
                     new LJDtQueryParam[] { new LJDtCRandomNameCfg.QPAll() }));
                 LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                  new LJMsgDtQuery(LJDataManager.DT_PLAYER, OnDataQuery,
+                  new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe, OnDataQuery,
                   new LJDtQueryParam[] { new LJDtPlayer.QPBase() }));
 
                 result = true;
@@ -182,7 +182,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                         opCharRename.Name = LJUIDataSetting.Instance.PlayerName;
 
                         LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                            new LJMsgDtOperation(LJDataManager.DT_PLAYER,
+                            new LJMsgDtOperation(LJDataGlobal.IdDtPlayerMe,
                             opCharRename));
 			}
 			
@@ -224,7 +224,7 @@ namespace Cymevel.Mercenary2.UI.Logic
 
         private void HidePanel()
         {
-            LJUIUtils.Instance.HidePanel(LJUIPanelManager.PANEL_NAME);
+            LJUIUtils.Instance.HidePanel((byte)LJUIDefine.PanelId.Name);
         }
     }
 }

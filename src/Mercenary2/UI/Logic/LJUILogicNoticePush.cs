@@ -38,7 +38,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                 String message = (String)obj;
                 if (message.CompareTo(LJUIPanelNoticePush.btnOKMessage) == 0)
                 {
-                    LJUIUtils.Instance.HidePanel((Int32)LJUIDefine.UIPanelDefine.AppNoticePushWin);
+                    LJUIUtils.Instance.HidePanel((Int32)LJUIDefine.PanelId.AppNoticePushWin);
                     // Accepting sets the count to 10, above the limit of 5, so the prompt never
                     // shows again.
                     LJUIDataNoticePush.Instance.PanelShowTimes = 10;
@@ -46,7 +46,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                 }
                 else if (message.CompareTo(LJUIPanelNoticePush.btnCloseMessage) == 0)
                 {
-                    LJUIUtils.Instance.HidePanel((Int32)LJUIDefine.UIPanelDefine.AppNoticePushWin);
+                    LJUIUtils.Instance.HidePanel((Int32)LJUIDefine.PanelId.AppNoticePushWin);
                 }
             }
         }

@@ -4,7 +4,6 @@ using System;
 
 using Cymevel.Mercenary2.UI.Data;
 
-using Cymevel.Mercenary2.UI.Setting;
 
 using Cymevel.Mercenary2.UI.Show;
 
@@ -14,11 +13,8 @@ using Cymevel.Mercenary2.UI.Show.Widget;
 
 using Cymevel.Mercenary2.UI.Utils;
 
-using Cymevel.Mercenary2.Resources;
 
-using Cymevel.Mercenary2.Components;
 
-using Cymevel.Mercenary2.FTE;
 
 
 namespace Cymevel.Mercenary2.UI.Logic
@@ -84,13 +80,13 @@ namespace Cymevel.Mercenary2.UI.Logic
         {
             switch (message)
             {
-                case LJUIPanelEventDefine.DataBtnEvent:
+                case LJUIPanelPlunderFail.DataBtnEvent:
                     {
                         OnClickDataBtn();
                     }
                     break;
 
-                case LJUIPanelEventDefine.QuitBtnEvent:
+                case LJUIPanelPlunderFail.QuitBtnEvent:
                     {
                         OnClickQuitBtn();
                     }
@@ -104,7 +100,7 @@ namespace Cymevel.Mercenary2.UI.Logic
 
         private void OnClickDataBtn()
         {
-            LJUIUtils.Instance.ShowPanel(LJUIDefine.PanelId.FightReportPanel, true);
+            LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.FightReportPanel, true);
         }
 
         /// <summary>
@@ -113,7 +109,7 @@ namespace Cymevel.Mercenary2.UI.Logic
         /// </summary>
         private void OnClickQuitBtn()
         {
-            LJGame.Instance.SendMessage(this, Message.MsgTarget.UI, new Message.LJMsgUIHide(LJUIDefine.PanelId.BattleFailPanel));
+            LJGame.Instance.SendMessage(this, Message.MsgTarget.UI, new Message.LJMsgUIHide((byte)LJUIDefine.PanelId.BattleFailPanel));
 
             if (LJUIDataExclusiveEquip.Instance.IsAutoWar)
             {

@@ -4,7 +4,6 @@ using System;
 
 using Cymevel.Mercenary2.UI.Data;
 
-using Cymevel.Mercenary2.UI.Setting;
 
 using Cymevel.Mercenary2.UI.Show;
 
@@ -14,7 +13,6 @@ using Cymevel.Mercenary2.UI.Show.Widget;
 
 using Cymevel.Mercenary2.UI.Utils;
 
-using Cymevel.Mercenary2.Resources;
 
 namespace Cymevel.Mercenary2.UI.Logic
 {
@@ -95,7 +93,7 @@ namespace Cymevel.Mercenary2.UI.Logic
 
         private void HidePanel()
         {
-            LJGame.Instance.SendMessage(this, Message.MsgTarget.UI, new Message.LJMsgUIHide(LJUIDefine.PanelId.TapMenuPanel));
+            LJGame.Instance.SendMessage(this, Message.MsgTarget.UI, new Message.LJMsgUIHide((byte)LJUIDefine.PanelId.TapMenuPanel));
         }
 
         #region 按钮响应
@@ -109,7 +107,7 @@ namespace Cymevel.Mercenary2.UI.Logic
             {
                 LJUIDataSign.Instance.TipsShow = false;
 
-                LJGame.Instance.SendMessage(this, Message.MsgTarget.UI, new Message.LJMsgUIHide(LJUIDefine.PanelId.TipsPanel));
+                LJGame.Instance.SendMessage(this, Message.MsgTarget.UI, new Message.LJMsgUIHide((byte)LJUIDefine.PanelId.TipsPanel));
             }
             else
             {
@@ -123,7 +121,7 @@ namespace Cymevel.Mercenary2.UI.Logic
 
                 showArg.IsCloseAuto = false;
 
-                LJGame.Instance.SendMessage(this, Message.MsgTarget.UI, new Message.LJMsgUIShow(LJUIDefine.PanelId.TipsPanel, showArg));
+                LJGame.Instance.SendMessage(this, Message.MsgTarget.UI, new Message.LJMsgUIShow((byte)LJUIDefine.PanelId.TipsPanel, showArg));
             }
         }
 

@@ -4,7 +4,6 @@ using System;
 
 using Cymevel.Mercenary2.UI.Data;
 
-using Cymevel.Mercenary2.UI.Setting;
 
 using Cymevel.Mercenary2.UI.Show;
 
@@ -14,13 +13,10 @@ using Cymevel.Mercenary2.UI.Show.Widget;
 
 using Cymevel.Mercenary2.UI.Utils;
 
-using Cymevel.Mercenary2.Resources;
 
-using Cymevel.Mercenary2.FTE;
 
 using Cymevel.Mercenary2.Main.Internal;
 
-using Cymevel.Mercenary2.Components;
 
 namespace Cymevel.Mercenary2.UI.Logic
 {
@@ -87,25 +83,25 @@ namespace Cymevel.Mercenary2.UI.Logic
         {
             switch (message)
             {
-                case LJUIPanelEventDefine.DataBtnEvent:
+                case LJUIPanelPlunderSucceed.DataBtnEvent:
                     {
                         OnClickDataBtn();
                     }
                     break;
 
-                case LJUIPanelEventDefine.RepeatBtnEvent:
+                case LJUIPanelPlunderSucceed.RepeatBtnEvent:
                     {
                         OnClickRepeatBtn();
                     }
                     break;
 
-                case LJUIPanelEventDefine.NextBtnEvent:
+                case LJUIPanelPlunderSucceed.NextBtnEvent:
                     {
                         OnClickNextBtn();
                     }
                     break;
 
-                case LJUIPanelEventDefineTwo.EquipBtnEvent:
+                case LJUIPanelPlunderSucceed.EquipBtnEvent:
                     {
                         OnEquipBtnClick();
                     }
@@ -119,7 +115,7 @@ namespace Cymevel.Mercenary2.UI.Logic
 
         private void OnClickDataBtn()
         {
-            LJUIUtils.Instance.ShowPanel(LJUIDefine.PanelId.FightReportPanel, true);
+            LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.FightReportPanel, true);
 
         }
 
@@ -158,7 +154,7 @@ namespace Cymevel.Mercenary2.UI.Logic
         /// </summary>
         private void OnClickNextBtn()
         {
-            LJGame.Instance.SendMessage(this, Message.MsgTarget.UI, new Message.LJMsgUIHide(LJUIDefine.PanelId.BattleSuccessPanel));
+            LJGame.Instance.SendMessage(this, Message.MsgTarget.UI, new Message.LJMsgUIHide((byte)LJUIDefine.PanelId.BattleSuccessPanel));
 
             if (LJUIDataExclusiveEquip.Instance.IsAutoWar)
             {
@@ -185,7 +181,7 @@ namespace Cymevel.Mercenary2.UI.Logic
             {
                 LJUIDataSign.Instance.TipsShow = false;
 
-                LJGame.Instance.SendMessage(this, Message.MsgTarget.UI, new Message.LJMsgUIHide(LJUIDefine.PanelId.TipsPanel));
+                LJGame.Instance.SendMessage(this, Message.MsgTarget.UI, new Message.LJMsgUIHide((byte)LJUIDefine.PanelId.TipsPanel));
             }
             else
             {
@@ -199,7 +195,7 @@ namespace Cymevel.Mercenary2.UI.Logic
 
                 showArg.IsCloseAuto = false;
 
-                LJGame.Instance.SendMessage(this, Message.MsgTarget.UI, new Message.LJMsgUIShow(LJUIDefine.PanelId.TipsPanel, showArg));
+                LJGame.Instance.SendMessage(this, Message.MsgTarget.UI, new Message.LJMsgUIShow((byte)LJUIDefine.PanelId.TipsPanel, showArg));
             }
         }
 

@@ -61,7 +61,7 @@ namespace Cymevel.Mercenary2.UI.Logic
 
         private void OnCloseBtnClick()
         {
-            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((int)PanelID.PanelPropsGain));
+            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((int)LJUIDefine.PanelId.PanelPropsGain));
         }
         #endregion
     }

@@ -52,7 +52,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                 case LJUIDefine.PanelBaseMessage.PanelAutoHide:
                     // Closes the selection panel through the shared helper when it asks to
                     // auto-hide.
-                    LJUIUtils.Instance.HidePanel((int) PanelID.PanelPropsSelect);
+                    LJUIUtils.Instance.HidePanel((int) LJUIDefine.PanelId.PanelPropsSelect);
                     break;
             }
         }

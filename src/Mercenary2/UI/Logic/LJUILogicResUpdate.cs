@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using Cymevel.Mercenary2.Message;
-using Cymevel.Mercenary2.Utils;
 using Cymevel.Mercenary2.Main;
 using Cymevel.Mercenary2.UI.Data;
 using Cymevel.Mercenary2.UI.Show.Panel;

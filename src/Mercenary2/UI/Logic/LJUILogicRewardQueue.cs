@@ -159,20 +159,20 @@ namespace Cymevel.Mercenary2.UI.Logic
             // earlier cached result.
             goodInfoPara.Refresh = true;
 
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((byte)LJDataType.ALLIANCETUITU, OnDataQuery, goodInfoPara));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtAllianceTuitu, OnDataQuery, goodInfoPara));
 
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((byte)LJDataType.ALLIANCE, OnDataQuery, new LJDtAlliance.QPAllianceAfter()));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtAlliance, OnDataQuery, new LJDtAlliance.QPAllianceAfter()));
 
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((byte)LJDataType.PLAYER_ME, OnDataQuery, new LJDtPlayer.QPBase()));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe, OnDataQuery, new LJDtPlayer.QPBase()));
 
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((byte)LJDataType.ALLIANCE_CFG, OnDataQuery, new LJData.QPAll()));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtCfgAllianceMaster, OnDataQuery, new LJData.QPAll()));
         }
 
         private void HidePanel()
         {
             UnRegisterChangeMsg();
 
-            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide(LJUIPanelType.PanelRewardQueue));
+            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((byte)LJUIDefine.PanelId.PanelRewardQueue));
         }
 
 
@@ -183,13 +183,13 @@ namespace Cymevel.Mercenary2.UI.Logic
         {
             switch (message)
             {
-                case LJUIPanelRewardQueue.ApplyGoodListEvent:
+                case LJUIPanelRewardQueue.APPLYGOODLISTEVENT:
                     {
                         OnApplyGoodList();
                         break;
                     }
 
-                case LJUIPanelRewardQueue.ApplyGoodEvent:
+                case LJUIPanelRewardQueue.APPLYGOODEVENT:
                     {
                         OnApplyGood();
                         break;
@@ -209,12 +209,12 @@ namespace Cymevel.Mercenary2.UI.Logic
         /// </summary>
         private void RegisterChangeMsg()
         {
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtAddChangeHandler((byte)LJDataType.ALLIANCETUITU, OnDataChange));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtAddChangeHandler(LJDataGlobal.IdDtAllianceTuitu, OnDataChange));
         }
 
         private void UnRegisterChangeMsg()
         {
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtDelChangeHandler((byte)LJDataType.ALLIANCETUITU, OnDataChange));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtDelChangeHandler(LJDataGlobal.IdDtAllianceTuitu, OnDataChange));
         }
 
         private void OnApplyGoodList()
@@ -223,11 +223,11 @@ namespace Cymevel.Mercenary2.UI.Logic
             arg.IsModel = true;
             arg.IsCloseAuto = true;
           
-            LJMsgUIShow showMsg = new LJMsgUIShow(LJUIPanelType.PanelRewardGoods, arg);
+            LJMsgUIShow showMsg = new LJMsgUIShow((byte)LJUIDefine.PanelId.PanelRewardGoods, arg);
 
             // The queue panel is hidden before the goods list is shown, so the two modal panels
             // are never open together.
-            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide(LJUIPanelType.PanelRewardQueue));
+            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((byte)LJUIDefine.PanelId.PanelRewardQueue));
             LJGame.Instance.SendMessage(this, MsgTarget.UI, showMsg);
         }
 
@@ -253,7 +253,7 @@ namespace Cymevel.Mercenary2.UI.Logic
 
             if (!can)
             {
-                LJUIUtils.Instance.ShowUIErrorInfo((int)LJCommonError.RESULT_ALLIANCE_SHENQING_TIMEERROR, string.Empty);
+                LJUIUtils.Instance.ShowUIErrorInfo((int)LJUIErrorID.RESULT_ALLIANCE_SHENQING_TIMEERROR, string.Empty);
                 return;
             }
             LJDtAllianceTuitu.OPAllianceTuituApplyGood goodOpPara = new LJDtAllianceTuitu.OPAllianceTuituApplyGood();
@@ -261,7 +261,7 @@ namespace Cymevel.Mercenary2.UI.Logic
             // integer value.
             goodOpPara.GoodId = Convert.ToInt32(LJUIDataAllianceTuituData.Instance.SelShowRewardGoodTab.Key);
             goodOpPara.ChapterId = LJUIDataAllianceTuituData.Instance.SelChapterId;
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation((byte)LJDataType.ALLIANCETUITU, goodOpPara));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(LJDataGlobal.IdDtAllianceTuitu, goodOpPara));
         }
 
 
@@ -276,7 +276,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                     // callback, so the result message and the re-query both happen here.
                     if (param is LJDtAllianceTuitu.QPAllianceTuituApplyGoodRes)
                     {
-                        LJUIUtils.Instance.ShowUIErrorInfo((int)LJCommonInfoID.COMMON_INFO_APPLY_GOOD_RESULT, string.Empty);
+                        LJUIUtils.Instance.ShowUIErrorInfo((int)LJUIErrorID.COMMON_INFO_APPLY_GOOD_RESULT, string.Empty);
                         // This re-queries all four data sets so the queue position and apply count
                         // on the panel reflect the new application.
                         OnQueryData();
@@ -292,7 +292,7 @@ namespace Cymevel.Mercenary2.UI.Logic
             if (LJUIDataSign.Instance.TipsShow)
             {
                 LJUIDataSign.Instance.TipsShow = false;
-                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide(LJUIPanelType.PanelGameTips));
+                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((byte)LJUIDefine.PanelId.PanelGameTips));
             }
             else
             {
@@ -301,7 +301,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                 LJMsgUIShow.MsgArg arg = new LJMsgUIShow.MsgArg();
                 arg.IsModel = false;
                 arg.IsCloseAuto = false;
-                LJMsgUIShow showMsg = new LJMsgUIShow(LJUIPanelType.PanelGameTips, arg);
+                LJMsgUIShow showMsg = new LJMsgUIShow((byte)LJUIDefine.PanelId.PanelGameTips, arg);
                 LJGame.Instance.SendMessage(this, MsgTarget.UI, showMsg);
             }
         }

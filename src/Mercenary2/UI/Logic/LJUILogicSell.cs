@@ -31,7 +31,7 @@ namespace Cymevel.Mercenary2.UI.Logic
 				//更新背包数据
 				LJGame.Instance.SendMessage(this, 
 				                            Message.MsgTarget.Data, 
-				                            new Message.LJMsgDtAddChangeHandler(Data.LJDataType.Player, OnBagInfoChange));
+				                            new Message.LJMsgDtAddChangeHandler(Cymevel.Mercenary2.Data.LJDataGlobal.IdDtPlayerMe, OnBagInfoChange));
                 return true;
             }
             return false;
@@ -51,7 +51,7 @@ namespace Cymevel.Mercenary2.UI.Logic
 				}else if(message == LJUIDefine.PanelBaseMessage.PanelDestory){
 					LJGame.Instance.SendMessage(this, 
 					                            Message.MsgTarget.Data, 
-					                            new Message.LJMsgDtDelChangeHandler(Data.LJDataType.Player, OnBagInfoChange));
+					                            new Message.LJMsgDtDelChangeHandler(Cymevel.Mercenary2.Data.LJDataGlobal.IdDtPlayerMe, OnBagInfoChange));
 				}
 			}else if(obj is string){
 				string info = (string)obj;
@@ -95,7 +95,7 @@ namespace Cymevel.Mercenary2.UI.Logic
 			sellOperation.Count = (ushort)sellNum;
 			LJGame.Instance.SendMessage(this,
 			                            Message.MsgTarget.Data,
-			                            new Message.LJMsgDtOperation(Data.LJDataType.Player, new Data.LJDtOperationParam[]{sellOperation}));
+			                            new Message.LJMsgDtOperation(Cymevel.Mercenary2.Data.LJDataGlobal.IdDtPlayerMe, new Data.LJDtOperationParam[]{sellOperation}));
 			// Hides the dialog right after sending the sale, without waiting for the bag change.
 			LJGame.Instance.SendMessage(this, 
 			                            Message.MsgTarget.UI, 

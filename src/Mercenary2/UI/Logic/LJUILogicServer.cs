@@ -3,7 +3,6 @@ using UnityEngine;
 using JsonFx.Json;
 using Cymevel.Mercenary2.Message;
 using Cymevel.Mercenary2.UI.Data;
-using Cymevel.Mercenary2.UI.Data.Popup;
 using Cymevel.Mercenary2.UI.Show.Panel;
 using Cymevel.Mercenary2.UI.Utils;
 using ServerData = Cymevel.Mercenary2.UI.Data.ServerData;
@@ -68,7 +67,7 @@ namespace Cymevel.Mercenary2.UI.Logic
 					this.OnGetServerData();
 					break;
 				case LJUIDefine.PanelBaseMessage.PanelAutoHide:
-					LJUIUtils.Instance.HidePanel((int)LJUIDefine.PanelDefine.Panel_LoginServer);
+					LJUIUtils.Instance.HidePanel((int)LJUIDefine.PanelId.Panel_LoginServer);
 					break;
 			}
 		}
@@ -107,7 +106,7 @@ namespace Cymevel.Mercenary2.UI.Logic
 				}
 			}
 
-			LJUIUtils.Instance.HidePanel((int)LJUIDefine.PanelDefine.Panel_LoginServer);
+			LJUIUtils.Instance.HidePanel((int)LJUIDefine.PanelId.Panel_LoginServer);
 		}
 
 

@@ -5,7 +5,6 @@ using Cymevel.Mercenary2.UI.Show.Widget;
 using Cymevel.Mercenary2.UI.Utils;
 using System;
 using UnityEngine;
-using Cymevel.Mercenary2.UserService;
 using Cymevel.Mercenary2.Data;
 
 namespace Cymevel.Mercenary2.UI.Logic
@@ -100,7 +99,7 @@ namespace Cymevel.Mercenary2.UI.Logic
         private void OnLanguageBtnClick()
         {
             //显示界面
-            LJUIUtils.Instance.ShowPanel(LJUIPanelManager.PANEL_LANGUAGE, true, true, false);
+            LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.Language, true, true, false);
         }
 
         /// <summary>
@@ -120,7 +119,7 @@ namespace Cymevel.Mercenary2.UI.Logic
             }
 
             LJGame.Instance.SendMessage(this, MsgTarget.UI,
-                                    new LJMsgUIHide(LJUIPanelManager.PANEL_SETTING));
+                                    new LJMsgUIHide((byte)LJUIDefine.PanelId.Setting));
 
             // Runs after the panel is hidden, and only when the toggle differs from the last saved
             // value, so closing without a change starts no coroutine.
@@ -141,7 +140,7 @@ namespace Cymevel.Mercenary2.UI.Logic
             arg.IsCloseAuto = true;
 
             LJGame.Instance.SendMessage(this, MsgTarget.UI,
-                new LJMsgUIShow(LJUIPanelManager.PANEL_PHOTO, arg));
+                new LJMsgUIShow((byte)LJUIDefine.PanelId.Photo, arg));
         }
 
         /// <summary>
@@ -154,7 +153,7 @@ namespace Cymevel.Mercenary2.UI.Logic
             arg.IsCloseAuto = true;
 
             LJGame.Instance.SendMessage(this, MsgTarget.UI,
-                new LJMsgUIShow(LJUIPanelManager.PANEL_NAME, arg));
+                new LJMsgUIShow((byte)LJUIDefine.PanelId.Name, arg));
         }
 
         /// <summary>
@@ -163,9 +162,9 @@ namespace Cymevel.Mercenary2.UI.Logic
         private void OnGameSettingBtnClick()
         {
             //隐藏当前界面
-            LJUIUtils.Instance.HidePanel(LJUIPanelManager.PANEL_SETTING);
+            LJUIUtils.Instance.HidePanel((byte)LJUIDefine.PanelId.Setting);
             //显示设置界面
-            LJUIUtils.Instance.ShowPanel(LJUIPanelManager.PANEL_GAMESETTING, true, false, true);
+            LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.GameSetting, true, false, true);
         }
 
         /// <summary>

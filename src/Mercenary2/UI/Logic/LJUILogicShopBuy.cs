@@ -70,7 +70,7 @@ namespace Cymevel.Mercenary2.UI.Logic
         private void HidePanel()
         {
             // Hiding goes through the UI message target instead of touching the panel directly.
-            LJGame.Instance.SendMessage(this, Message.MsgTarget.UI, new Message.LJMsgUIHide((byte)PanelId.PanelShopBuy));
+            LJGame.Instance.SendMessage(this, Message.MsgTarget.UI, new Message.LJMsgUIHide((byte)LJUIDefine.PanelId.PanelShopBuy));
         }
     }
 }

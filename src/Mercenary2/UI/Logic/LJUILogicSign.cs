@@ -68,17 +68,17 @@ namespace Cymevel.Mercenary2.UI.Logic
                 // Four config tables are queried here and the player record on PanelShow;
                 // OnDataQuery waits until all five have arrived before building the list, so the
                 // order of the replies does not matter.
-                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDefine.LJDataId.ASignCfg,
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtCfgSign,
                     OnDataQuery, new LJData.QPAll()));
-                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDefine.LJDataId.AHeroCfg,
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtCfgHero,
                     OnDataQuery, new LJData.QPAll()));
-                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDefine.LJDataId.APItemCfg,
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtCfgItem,
                     OnDataQuery, new LJData.QPAll()));
-                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDefine.LJDataId.AEquipCfg,
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtCfgEquipment,
                     OnDataQuery, new LJData.QPAll()));
                 // This change handler is removed again on PanelDestory, so each Initial must be
                 // matched by one destroy or OnSignChange will fire more than once.
-                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtAddChangeHandler(LJDefine.LJDataId.PlayerMe, OnSignChange));
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtAddChangeHandler(LJDataGlobal.IdDtPlayerMe, OnSignChange));
 
                 return true;
             }
@@ -138,12 +138,12 @@ namespace Cymevel.Mercenary2.UI.Logic
                 // The player record is queried again each time the panel is shown, so the sign-in
                 // counts are current when the list is built.
                 LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                    new LJMsgDtQuery(LJDefine.LJDataId.PlayerMe, OnDataQuery, new LJDtPlayer.QPBase()));
+                    new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe, OnDataQuery, new LJDtPlayer.QPBase()));
             }
             else if (message == LJUIDefine.PanelBaseMessage.PanelDestory)
             {
                 LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                    new LJMsgDtDelChangeHandler(LJDefine.LJDataId.PlayerMe, OnSignChange));
+                    new LJMsgDtDelChangeHandler(LJDataGlobal.IdDtPlayerMe, OnSignChange));
             }
         }
         #endregion
@@ -299,7 +299,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                     // the row index plus one.
                     signop.SignTimes = LJUIDataSign.Instance.itemIndex + 1;
                     LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(
-                        LJDefine.LJDataId.PlayerMe, signop));
+                        LJDataGlobal.IdDtPlayerMe, signop));
                 }
                 else if (item.needPay)
                 {
@@ -314,7 +314,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                     LJMsgUIShow.MsgArg args = new LJMsgUIShow.MsgArg();
                     args.IsModel = true;
                     args.IsCloseAuto = true;
-                    LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow(LJUIDefine.LJUIPanelId.mapTipsPanelId, args));
+                    LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((byte)LJUIDefine.PanelId.mapTipsPanelId, args));
                 }
             }
         }
@@ -326,7 +326,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                 LJMsgUIShow.MsgArg args = new LJMsgUIShow.MsgArg();
                 args.IsModel = true;
                 args.IsCloseAuto = false;
-                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow(LJUIDefine.LJUIPanelId.ActivityGiftPanelId, args));
+                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((byte)LJUIDefine.PanelId.ActivityGiftPanelId, args));
             }
         }
 
@@ -354,7 +354,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                         args.IsCloseAuto = false;
 
                         LJGame.Instance.SendMessage(this, MsgTarget.UI,
-                            new LJMsgUIShow(LJUIDefine.LJUIPanelId.UISignGainPanelId, args));
+                            new LJMsgUIShow((byte)LJUIDefine.PanelId.UISignGainPanelId, args));
                     }
                     // A refresh time change only updates the stored time; the list is redrawn when
                     // the panel's OnUpdate sees it has passed.
@@ -372,7 +372,7 @@ namespace Cymevel.Mercenary2.UI.Logic
         /// </summary>
         private void OnCloseBtnClick()
         {
-            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide(LJUIDefine.LJUIPanelId.signPanelId));
+            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((byte)LJUIDefine.PanelId.signPanelId));
 
         }
 
@@ -387,7 +387,7 @@ namespace Cymevel.Mercenary2.UI.Logic
             LJMsgUIShow.MsgArg args = new LJMsgUIShow.MsgArg();
             args.IsModel = true;
             args.IsCloseAuto = true;
-            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow(LJUIDefine.LJUIPanelId.WordsTipsPanelId, args));
+            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((byte)LJUIDefine.PanelId.WordsTipsPanelId, args));
 
         }
 

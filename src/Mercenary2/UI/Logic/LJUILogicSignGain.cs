@@ -79,7 +79,7 @@ namespace Cymevel.Mercenary2.UI.Logic
         {
             // Hides only the gain popup; the sign panel under it stays open.
             LJGame.Instance.SendMessage(this, MsgTarget.UI,
-                new LJMsgUIHide(LJUIDefine.LJUIPanelId.UISignGainPanelId));
+                new LJMsgUIHide((byte)LJUIDefine.PanelId.UISignGainPanelId));
         }
 
     }

@@ -77,7 +77,7 @@ namespace Cymevel.Mercenary2.UI.Logic
         {
             // The "not yet" tip is shown in the map tips panel, so that panel id is hidden here.
             LJGame.Instance.SendMessage(this, MsgTarget.UI,
-                new LJMsgUIHide(LJUIDefine.LJUIPanelId.mapTipsPanelId));
+                new LJMsgUIHide((byte)LJUIDefine.PanelId.mapTipsPanelId));
         }
 
     }

@@ -3,7 +3,6 @@ using Cymevel.Mercenary2.UI;
 using Cymevel.Mercenary2.UI.Data;
 using Cymevel.Mercenary2.UI.Show.Panel;
 using Cymevel.Mercenary2.UI.Show.Widget;
-using Cymevel.Mercenary2.UI.Keyboard;
 using Cymevel.Mercenary2.Data;
 using Cymevel.Mercenary2.Message;
 using Cymevel.Mercenary2.UI.Utils;
@@ -71,7 +70,7 @@ namespace Cymevel.Mercenary2.UI.Logic
 
 		private void HidePanel()
 		{
-            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide(LJUIDefine.PanelID.PanelIDChatInfo));
+            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((byte)LJUIDefine.PanelId.PanelIDChatInfo));
 		}
 
 		private void OnStartChatBtnClick()
@@ -101,7 +100,7 @@ namespace Cymevel.Mercenary2.UI.Logic
 			
 			LJDtPlayerMe.OPAddBlackList blacklist = new LJDtPlayerMe.OPAddBlackList();
 			blacklist.CharId = LJUIDataChat.Instance.touchTargetInfo.CharId;
-			LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(LJDataDefine.DataOpType.OperationRequestPlayerMe,
+			LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(LJDataGlobal.IdDtPlayerMe,
 																				blacklist));
 			HidePanel();
 		}
@@ -125,7 +124,7 @@ namespace Cymevel.Mercenary2.UI.Logic
 				
 				LJDtPlayerMe.OPRemoveBlackList blacklist = new LJDtPlayerMe.OPRemoveBlackList();
 				blacklist.CharId = LJUIDataChat.Instance.touchTargetInfo.CharId;
-				LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(LJDataDefine.DataOpType.OperationRequestPlayerMe,
+				LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(LJDataGlobal.IdDtPlayerMe,
 																					blacklist));
 			}
 

@@ -42,7 +42,7 @@ namespace Cymevel.Mercenary2.UI.Logic{
 
         private void HidePanel(){
             LJGame.Instance.SendMessage(this, MsgTarget.UI, 
-                    new LJMsgUIHide((byte)LJUIPath.HERO_SKILL_TIPS));
+                    new LJMsgUIHide((byte)LJUIDefine.PanelId.HERO_SKILL_TIPS));
         }
 	}
 }

@@ -4,7 +4,6 @@ using System;
 
 using Cymevel.Mercenary2.UI.Data;
 
-using Cymevel.Mercenary2.UI.Setting;
 
 using Cymevel.Mercenary2.UI.Show;
 
@@ -14,7 +13,6 @@ using Cymevel.Mercenary2.UI.Show.Widget;
 
 using Cymevel.Mercenary2.UI.Utils;
 
-using Cymevel.Mercenary2.Resources;
 
 
 namespace Cymevel.Mercenary2.UI.Logic
@@ -91,7 +89,7 @@ namespace Cymevel.Mercenary2.UI.Logic
 
         private void HidePanel()
         {
-            LJGame.Instance.SendMessage(this, Message.MsgTarget.UI, new Message.LJMsgUIHide(LJUIDefine.PanelId.IllegalInvadingPanel));
+            LJGame.Instance.SendMessage(this, Message.MsgTarget.UI, new Message.LJMsgUIHide((byte)LJUIDefine.PanelId.IllegalInvadingPanel));
         }
 
 

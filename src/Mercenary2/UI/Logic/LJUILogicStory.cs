@@ -6,8 +6,6 @@ using Cymevel.Mercenary2.Data;
 using Cymevel.Mercenary2.Message;
 using Cymevel.Mercenary2.UI.Show.Panel;
 using Cymevel.Mercenary2.Character.UI;
-using Cymevel.Mercenary2.UI.Packet.DT;
-using Cymevel.Mercenary2.UI.Packet.MSG;
 using Cymevel.Mercenary2.UI.Utils;
 using Cymevel.Mercenary2.UI.Data;
 using Cymevel.Mercenary2.Sound;
@@ -44,12 +42,12 @@ namespace Cymevel.Mercenary2.UI.Logic
             // PanelDestory, so a logic that is hidden but not destroyed keeps receiving notices.
             LJGame.Instance.SendMessage(
                 this, MsgTarget.Data,
-                new LJMsgDtAddChangeHandler(LJDataId.DATA_STORY, OnDataChange));
+                new LJMsgDtAddChangeHandler(LJDataGlobal.IdDtStory, OnDataChange));
             // The table query is asynchronous, so storyCfg stays null until OnDataQueried runs,
             // and any notice that arrives before then hides the panel instead of showing it.
             LJGame.Instance.SendMessage(
                 this, MsgTarget.Data,
-                new LJMsgDtQuery(LJDataId.DT_STORY_SETTING, OnDataQueried,
+                new LJMsgDtQuery(LJDataGlobal.IdDtCfgStory, OnDataQueried,
                 new LJData.QPAll())
             );
 
@@ -107,7 +105,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                     Time.timeScale = curTimeScale;
                     LJGame.Instance.SendMessage(
                        this, MsgTarget.Data,
-                       new LJMsgDtDelChangeHandler(LJDataId.DATA_STORY, OnDataChange));
+                       new LJMsgDtDelChangeHandler(LJDataGlobal.IdDtStory, OnDataChange));
                     break;
                 default:
                     break;
@@ -258,14 +256,14 @@ namespace Cymevel.Mercenary2.UI.Logic
             StoryTriggerMsgArg arg = new StoryTriggerMsgArg();
             arg.trigerType = type;
             arg.trigerValue = val;
-            Cymevel.Mercenary2.Game.LJGame.Instance.SendMessage(
+            Cymevel.Mercenary2.LJGame.Instance.SendMessage(
                 this, MsgTarget.Story, new LJMsgStoryTtigger(arg)
                 );
         }
         //发送剧情播完
         private void SendStoryFinish( int storyId  )
         {
-            Cymevel.Mercenary2.Game.LJGame.Instance.SendMessage(
+            Cymevel.Mercenary2.LJGame.Instance.SendMessage(
                 this, MsgTarget.Story, new LJMsgStoryFinish( storyId )
                 );
         }

@@ -6,7 +6,7 @@ using Cymevel.Mercenary2.Data;
 using Cymevel.MercenarySoldier2.Protocols;
 using Cymevel.Mercenary2.UI.Data;
 using Cymevel.Mercenary2.UI.Utils;
-using LJUIDefine = Cymevel.Mercenary2.UI.Show.LJUIDefine;
+using LJUIDefine = Cymevel.Mercenary2.UI.LJUIDefine;
 
 
 namespace Cymevel.Mercenary2.UI.Logic

@@ -67,9 +67,9 @@ namespace Cymevel.Mercenary2.UI.Logic
 
         private void HidePanel()
         {
-            Cymevel.Mercenary2.Game.LJGame.Instance.SendMessage(
+            Cymevel.Mercenary2.LJGame.Instance.SendMessage(
             this, MsgTarget.UI,
-            new LJMsgUIHide( LJUIDefine.PanelID.TaskDailyPanel ) );
+            new LJMsgUIHide( (byte)LJUIDefine.PanelId.TaskDailyPanel ) );
         }
     }
     /*任务主线*/
@@ -132,9 +132,9 @@ namespace Cymevel.Mercenary2.UI.Logic
 
         private void HidePanel()
         {
-            Cymevel.Mercenary2.Game.LJGame.Instance.SendMessage(
+            Cymevel.Mercenary2.LJGame.Instance.SendMessage(
             this, MsgTarget.UI,
-            new LJMsgUIHide(LJUIDefine.PanelID.TaskMainPanel));
+            new LJMsgUIHide((byte)LJUIDefine.PanelId.TaskMainPanel));
         }
     }
 
@@ -185,7 +185,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                         Cymevel.Mercenary2.UI.Data.LJUIDataCityBox.Instance.cityBoxRewards.Clear();
                     // This hides TaskPanel, not a reward-specific id, and it does so through
                     // LJUIUtils rather than a UI message.
-                    LJUIUtils.Instance.HidePanel((int)LJUIDefine.PanelID.TaskPanel);
+                    LJUIUtils.Instance.HidePanel((int)LJUIDefine.PanelId.TaskPanel);
                     break;
                 default:
                     break;

@@ -2,7 +2,6 @@ using UnityEngine;
 
 using Cymevel.Mercenary2;
 using Cymevel.Mercenary2.Data;
-using Cymevel.Mercenary2.UI.Message;
 using Cymevel.Mercenary2.Message;
 using Cymevel.Mercenary2.UI.Utils;
 using Cymevel.Mercenary2.Main;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Cymevel.Mercenary2.UI.Show.Panel;
 using Cymevel.Mercenary2.Message;
-using Cymevel.Mercenary2.UI.Message;
 using Cymevel.Mercenary2.Data;
 using Cymevel.Mercenary2.UI.Data;
 namespace Cymevel.Mercenary2.UI.Logic

@@ -1,13 +1,9 @@
 using Cymevel.Mercenary2.UI.Show.Panel;
 using Cymevel.Mercenary2.Message;
-using Cymevel.Mercenary2.UI.Message;
 using UnityEngine;
 using Cymevel.Mercenary2.Data;
 using Cymevel.Mercenary2.UI.Utils;
-using DG.Tweening;
-using Spine;
 using Cymevel.Mercenary2.UI.Data;
-using Cymevel.Mercenary2.Log;
 namespace Cymevel.Mercenary2.UI.Logic
 {
     /// <summary>

@@ -1,12 +1,9 @@
 using UnityEngine;
-using Cymevel.Mercenary2.Network;
 using Cymevel.Mercenary2.UI;
 using Cymevel.Mercenary2.UI.Data;
-using Cymevel.Mercenary2.UI.Interface;
 using Cymevel.Mercenary2.UI.Show.Panel;
 using Cymevel.Mercenary2.UI.Show.Widget;
 using Cymevel.Mercenary2.Message;
-using Cymevel.Mercenary2.UI.Show.Widget.Battle;
 
 namespace Cymevel.Mercenary2.UI.Logic
 {

@@ -27,9 +27,9 @@ namespace Cymevel.Mercenary2.UI.Logic
             if (base.Initial())
             {
                 Panel.AddMsgHandler(OnPanelMsgHandler);
-                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtAddChangeHandler((byte)LJDtID.PLAYER_ME, OnGetItems));
-                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((byte)LJDtID.VIP_CFG, OnDataQuery, new LJDtQueryParam[] { new LJData.QPAll() }));
-                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((byte)LJDtID.CFG_NUMBER_SETTING, OnDataQuery, new LJDtQueryParam[] { new LJData.QPAll() }));
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtAddChangeHandler(LJDataGlobal.IdDtPlayerMe, OnGetItems));
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtCfgVip, OnDataQuery, new LJDtQueryParam[] { new LJData.QPAll() }));
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtCfgNumber, OnDataQuery, new LJDtQueryParam[] { new LJData.QPAll() }));
                 return true;
             }
             return false;
@@ -101,16 +101,16 @@ namespace Cymevel.Mercenary2.UI.Logic
                 case LJUIDefine.PanelBaseMessage.PanelShow:
                     // Player data is requeried on show and on returning to the top, so the
                     // stamina, VIP level and bag checks use fresh values.
-                    LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((byte)LJDtID.PLAYER_ME, OnDataQuery, new LJDtQueryParam[] { new LJDtPlayer.QPBase() }));
+                    LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe, OnDataQuery, new LJDtQueryParam[] { new LJDtPlayer.QPBase() }));
                     break;
                 case LJUIDefine.PanelBaseMessage.PanelHide:
                     break;
                 case LJUIDefine.PanelBaseMessage.PanelDestory:
-                    LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtDelChangeHandler((byte)LJDtID.PLAYER_ME, OnGetItems));
-                    LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtDelChangeHandler((byte)LJDtID.ALLIANCE_TUITU, OnDataChange));
+                    LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtDelChangeHandler(LJDataGlobal.IdDtPlayerMe, OnGetItems));
+                    LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtDelChangeHandler(LJDataGlobal.IdDtAllianceTuitu, OnDataChange));
                     break;
                 case LJUIDefine.PanelBaseMessage.PanelSwitchTop:
-                    LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((byte)LJDtID.PLAYER_ME, OnDataQuery, new LJDtQueryParam[] { new LJDtPlayer.QPBase() }));
+                    LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe, OnDataQuery, new LJDtQueryParam[] { new LJDtPlayer.QPBase() }));
                     break;
             }
         }
@@ -160,14 +160,14 @@ namespace Cymevel.Mercenary2.UI.Logic
 
                 LJDtAllianceTuitu.OPAllianceTuituEnter op = new LJDtAllianceTuitu.OPAllianceTuituEnter();
                 op.ChapterId = LJUIDataAllianceTuituData.Instance.SelChapterId;
-                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation((byte)LJDtID.ALLIANCE_TUITU, op));
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(LJDataGlobal.IdDtAllianceTuitu, op));
                 // The enter-result handler is added after the enter request is sent, and it is
                 // removed only on PanelDestory.
-                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtAddChangeHandler((byte)LJDtID.ALLIANCE_TUITU, OnDataChange));
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtAddChangeHandler(LJDataGlobal.IdDtAllianceTuitu, OnDataChange));
             }
             else
             {
-                LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.UIPanelID.Fight);
+                LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.Fight);
             }
         }
 
@@ -181,7 +181,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                     {
                         LJDtAllianceTuitu tuiTu = (LJDtAllianceTuitu)data;
                         LJUIDataAllianceTuituData.Instance.EnterTime = tuiTu.FirstEnterTime;
-                        LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.UIPanelID.Fight);
+                        LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.Fight);
                     }
                 }
             }
@@ -189,7 +189,7 @@ namespace Cymevel.Mercenary2.UI.Logic
 
         void OnClickBackBtn()
         {
-            LJUIUtils.Instance.HidePanel((byte)LJUIDefine.UIPanelID.MapInfo);
+            LJUIUtils.Instance.HidePanel((byte)LJUIDefine.PanelId.MapInfo);
         }
 
         void OnClickClearMissionOneTimeBtn()
@@ -221,7 +221,7 @@ namespace Cymevel.Mercenary2.UI.Logic
             LJDtPlayerMe.OPWipeOut op = new LJDtPlayerMe.OPWipeOut();
             op.MissionId = LJMapManager.Instance.GetCurMissionId();
             op.SweepType = type;
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation((byte)LJDtID.PLAYER_ME, op));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(LJDataGlobal.IdDtPlayerMe, op));
         }
 
         /// <summary>
@@ -238,10 +238,10 @@ namespace Cymevel.Mercenary2.UI.Logic
             ushort curMissionId = (ushort)LJMapManager.Instance.GetCurMissionId();
             LJDtMissionTab tab = LJMapManager.Instance.GetMissionTab(curMissionId);
 
-            LJDtVipTab vipTab = vipCfg.GetTab(playerMe.VipLevel) as LJDtVipTab;
+            LJDtVipTab vipTab = vipCfg.GetTab((int)playerMe.VipLevel) as LJDtVipTab;
             if (wipeTenth && !vipTab.canWipeOutTenth)
             {
-                LJUIUtils.Instance.ShowUIErrorInfo((uint)MercenarySoldier2ErrorCode.MsnSweepNeedVipLv, LJUIDataMap.Instance.wipeOutMoreVipLevel.ToString());
+                LJUIUtils.Instance.ShowUIErrorInfo((int)LJUIErrorID.MsnSweepNeedVipLv, LJUIDataMap.Instance.wipeOutMoreVipLevel.ToString());
                 return false;
             }
             // Stamina is checked for the whole batch. With Cost 6, CostWin 0 and 10 sweeps, 60
@@ -322,7 +322,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                 LJMsgUIShow.MsgArg arg = new LJMsgUIShow.MsgArg();
                 arg.IsModel = true;
                 arg.IsCloseAuto = false;
-                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((byte)LJUIDefine.UIPanelID.BuyVip, arg));
+                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((byte)LJUIDefine.PanelId.BuyVip, arg));
             }
         }
         private void OnCallBackDialogResetMission(object obj)
@@ -360,7 +360,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                                 DialogStyle.OK_CLOSE, OnCallBackDialogResetMission);
                 return false;
             }
-            if(playerMe.VipLevel >= 15)
+            if((int)playerMe.VipLevel >= 15)
             {
                 LJUIUtils.Instance.ShowUIErrorInfo(31, string.Empty);
                 return false;
@@ -375,7 +375,7 @@ namespace Cymevel.Mercenary2.UI.Logic
         {
             LJDtPlayerMe.OPResetMission op = new LJDtPlayerMe.OPResetMission();
             op.MissionId = LJMapManager.Instance.GetCurMissionId();
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation((byte)LJDtID.PLAYER_ME, op));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(LJDataGlobal.IdDtPlayerMe, op));
         }
 
 
@@ -412,7 +412,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                                 LJMsgUIShow.MsgArg arg = new LJMsgUIShow.MsgArg();
                                 arg.IsModel = true;
                                 arg.IsCloseAuto = true;
-                                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((byte)LJUIDefine.UIPanelID.WipeOutOnce, arg));
+                                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((byte)LJUIDefine.PanelId.WipeOutOnce, arg));
                             }
                             else
                             {
@@ -426,7 +426,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                                 LJMsgUIShow.MsgArg arg = new LJMsgUIShow.MsgArg();
                                 arg.IsModel = true;
                                 arg.IsCloseAuto = true;
-                                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((byte)LJUIDefine.UIPanelID.WipeOutTenth, arg));
+                                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((byte)LJUIDefine.PanelId.WipeOutTenth, arg));
                             }
 
                         }
@@ -439,7 +439,7 @@ namespace Cymevel.Mercenary2.UI.Logic
         {
             // This relies on vipCfg and playerMe having already loaded. Unlike CanWipeout, it does
             // not check them for null.
-            LJDtVipTab tab = vipCfg.GetTab(playerMe.VipLevel) as LJDtVipTab;
+            LJDtVipTab tab = vipCfg.GetTab((int)playerMe.VipLevel) as LJDtVipTab;
             CanResetMission(tab.ResetElite);
         }
 
@@ -448,7 +448,7 @@ namespace Cymevel.Mercenary2.UI.Logic
             if (LJUIDataSign.Instance.TipsShow)
             {
                 LJUIDataSign.Instance.TipsShow = false;
-                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((byte)LJUIDefine.UIPanelID.Hint));
+                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((byte)LJUIDefine.PanelId.Hint));
             }
             else
             {
@@ -456,7 +456,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                 LJMsgUIShow.MsgArg isModel = new LJMsgUIShow.MsgArg();
                 isModel.IsModel = false;
                 isModel.IsCloseAuto = false;
-                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((byte)LJUIDefine.UIPanelID.Hint, isModel));
+                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((byte)LJUIDefine.PanelId.Hint, isModel));
             }
         }
 
@@ -465,7 +465,7 @@ namespace Cymevel.Mercenary2.UI.Logic
             LJMsgUIShow.MsgArg arg = new LJMsgUIShow.MsgArg();
             arg.IsModel = true;
             arg.IsCloseAuto = true;
-            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((byte)LJUIDefine.UIPanelID.AllStarTips, arg));
+            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((byte)LJUIDefine.PanelId.AllStarTips, arg));
         }
     }
     public class LJUILogicNewMapHint : LJUILogic
@@ -505,7 +505,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                     // is below 5 and the map data asks for it.
                     if(LJPlayerSetting.Instance.GameRateTime < 5 && LJUIDataMap.Instance.ShowEvaluatePanel)
                     {
-                        LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.UIPanelID.GameEvaluate);
+                        LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.GameEvaluate);
                     }
                     break;
                     
@@ -569,11 +569,11 @@ namespace Cymevel.Mercenary2.UI.Logic
         }
         void HidePanel()
         {
-            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((byte)LJUIDefine.UIPanelID.WipeOutOnce));
+            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((byte)LJUIDefine.PanelId.WipeOutOnce));
             // Closing the result popup also closes the hint panel and clears its flag, so the next
             // tips click opens it again.
             LJUIDataSign.Instance.TipsShow = false;
-            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((byte)LJUIDefine.UIPanelID.Hint));
+            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((byte)LJUIDefine.PanelId.Hint));
         }
 
         void ProcessPanelMessage(string message)
@@ -628,9 +628,9 @@ namespace Cymevel.Mercenary2.UI.Logic
             if (dataMap.canHide)
             {
                 wipeTenthPanel.HidePanel();
-                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((byte)LJUIDefine.UIPanelID.WipeOutTenth));
+                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((byte)LJUIDefine.PanelId.WipeOutTenth));
                 LJUIDataSign.Instance.TipsShow = false;
-                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((byte)LJUIDefine.UIPanelID.Hint));
+                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((byte)LJUIDefine.PanelId.Hint));
             }
         }
 

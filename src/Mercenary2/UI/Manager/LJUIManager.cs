@@ -8,11 +8,7 @@ using Cymevel.Mercenary2.UI.Utils;
 using Cymevel.Mercenary2.UI.Sound;
 using Cymevel.Mercenary2.Entity;
 using Cymevel.Mercenary2.Entity.UI;
-using Cymevel.Mercenary2.Entity.KResource;
-using Cymevel.Mercenary2.Log;
 using Cymevel.Mercenary2.Message;
-using Cymevel.Mercenary2.Message.Engine;
-using Cymevel.Mercenary2.Message.Loading;
 using Cymevel.Mercenary2.UI.Data;
 
 namespace Cymevel.Mercenary2.UI.Manager

@@ -5,14 +5,11 @@ using System.Text;
 using Cymevel.Mercenary2.Message;
 using Cymevel.Mercenary2.Data;
 using UnityEngine;
-using Cymevel.Mercenary2.Res;
 using Cymevel.MercenarySoldier2.Protocols;
 using System.Net.NetworkInformation;
 using Cymevel.Mercenary2.UI.Data;
-using Cymevel.Mercenary2.Res.Data;
 using Cymevel.Mercenary2.UI.Show.Widget;
 using Cymevel.Mercenary2.UI.Show;
-using Cymevel.Mercenary2.AssetBundles;
 
 namespace Cymevel.Mercenary2.UI.Utils
 {
@@ -1511,7 +1508,7 @@ namespace Cymevel.Mercenary2.UI.Utils
         /// <param name="isModel">是否模态</param>
         /// <param name="isCloseAuto">是否自动关闭</param>
         /// <param name="isShowBlurBg">是否显示背景图</param>
-        public void ShowPanel(byte id, bool isModel, bool isCloseAuto, bool isShowBlurBg = false)
+        public void ShowPanel(byte id, bool isModel = true, bool isCloseAuto = false, bool isShowBlurBg = false)
         {
             LJMsgUIShow.MsgArg msgProCharBg = new LJMsgUIShow.MsgArg();
             msgProCharBg.IsModel = isModel;

@@ -12,11 +12,8 @@ using Cymevel.Mercenary2.Sound;
 using Cymevel.Mercenary2.Effect;
 using Cymevel.Mercenary2.UI.Utils;
 using Cymevel.Mercenary2.UI.Data;
-using LogicBattle;
 using LogicBattleTool;
 using LogicBattleTool.Math;
-using Cymevel.Mercenary2.Logic.Battle.HistoryCheck;
-using UI_Wrap_Tool.CSharp;
 using Cymevel.Mercenary2.Message;
 
 namespace Cymevel.Mercenary2.Character.Mercenary.Fighter
@@ -715,7 +712,7 @@ namespace Cymevel.Mercenary2.Character.Mercenary.Fighter
             }
 
             // The HP fraction divides by the rounded maximum HP.
-            float hpFraction = (float)LogicFighterDate.Hp / LJMath.Round(LogicFighterDate.AttributeFinal[(int)EnumAttackProperty.HP_MAX]);
+            float hpFraction = (float)LogicFighterDate.Hp / LJMath.Round(LogicFighterDate.AttributeFinal[(int)FighterAttribute.MaxHp]);
             // The hero panel is only updated for fighters on the UI side, excluding summons and
             // fighters that are switching.
             if (LogicFighterDate.IsBornLeft == LeftIsAttacker && LogicFighterDate.SummonMaster == null && LogicFighterDate.AiController.CurChangeFighter == null)
@@ -852,7 +849,7 @@ namespace Cymevel.Mercenary2.Character.Mercenary.Fighter
             {
                 PlayAnimation("die", 3, 1, FighterAnimationLayer.Dead);
             }
-            else if (deadType == DeadType.NORMAL)
+            else if (deadType == DeadType.SELFKILL)
             {
                 deadWaitTime = 1f;
                 PlayAnimation("stand", 2, ActionSpeed, FighterAnimationLayer.Stand);

@@ -51,15 +51,15 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
         {
 		    // 输入框
             _inputNumber =
-                   this.FindWidget<LJUIInput>("LJUIInputSignNumber", null, true);
+                   this.FindWidget<LJUIInput>("LJUIInputSignNumber", (UnityEngine.Transform)null, true);
 
             // 确定按钮
             _btnOk =
-             this.FindWidget<LJUIButton>("LJUIButtonOk", null, true);
+             this.FindWidget<LJUIButton>("LJUIButtonOk", (UnityEngine.Transform)null, true);
 
             // 取消按钮
             _btnCancel =
-             this.FindWidget<LJUIButton>("LJUIButtonCancel", null, true);
+             this.FindWidget<LJUIButton>("LJUIButtonCancel", (UnityEngine.Transform)null, true);
 
             ConnectTxTran = FindChild("TX_UI_Reconnect", cachedTransform, false);
             if (ConnectTxTran != null)
@@ -112,7 +112,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             if (string.IsNullOrEmpty(code))
             {
                 // 输入为空则提示
-                LJUIUtils.Instance.ShowUIErrorInfo(LJUITooltipInfoManager.HiveInputGiftCodeError, string.Empty);
+                LJUIUtils.Instance.ShowUIErrorInfo((int)Cymevel.Mercenary2.UI.Data.LJUIErrorID.HiveInputGiftCodeError, string.Empty);
                 return;
             }
 

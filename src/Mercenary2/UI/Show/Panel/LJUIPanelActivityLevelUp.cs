@@ -2,14 +2,10 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Cymevel.Mercenary2.Data;
-using Cymevel.Mercenary2.Data.Static;
 using Cymevel.Mercenary2.Message;
-using Cymevel.Mercenary2.Network;
 using Cymevel.Mercenary2.UI.Data;
-using Cymevel.Mercenary2.UI.Resource;
 using Cymevel.Mercenary2.UI.Show.Widget;
 using Cymevel.Mercenary2.UI.Utils;
-using Cymevel.MercenarySoldier2.GameData;
 using Cymevel.MercenarySoldier2.Protocols;
 using LogicBattleTool.Math;
 
@@ -75,16 +71,16 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 
             // Registers for player table changes. This is how the purchased rewards reach
             // OnDataChange.
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtAddChangeHandler((short)TableEnum.Player, OnDataChange));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtAddChangeHandler(LJDataGlobal.IdDtPlayerMe, OnDataChange));
 
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                new LJMsgDtQuery((short)TableEnum.Player, OnDataQuery, new LJDtPlayer.QPBase()));
+                new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe, OnDataQuery, new LJDtPlayer.QPBase()));
 
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
-            new LJMsgDtQuery((short)TableEnum.PItemCfg, OnDataQuery, new LJData.QPAll()));
+            new LJMsgDtQuery(LJDataGlobal.IdDtCfgItem, OnDataQuery, new LJData.QPAll()));
 
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
-            new LJMsgDtQuery((short)TableEnum.EquipCfg, OnDataQuery, new LJData.QPAll()));
+            new LJMsgDtQuery(LJDataGlobal.IdDtCfgEquipment, OnDataQuery, new LJData.QPAll()));
         }
 
         private void OnClickBack(object obj)
@@ -108,7 +104,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
         {
             if (LJUIDataDialog.Instance.operate == OperateType.Ok)
             {
-                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((int)UIPanelEnum.ActivityLevelUp));
+                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((int)LJUIDefine.PanelId.ActivityLevelUp));
             }
         }
 
@@ -137,7 +133,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             LJMsgGenerateOrder GenerateOrderArg =
             new LJMsgGenerateOrder(arg);
             LJGame.Instance.SendMessage(this, MsgTarget.Regcharge, GenerateOrderArg);
-            LJUIUtils.Instance.ShowPanel((int)UIPanelEnum.Purchase, true, false);
+            LJUIUtils.Instance.ShowPanel((int)LJUIDefine.PanelId.Purchase, true, false);
             //屏蔽界面
             LJGame.Instance.SendMessage(this, MsgTarget.UI, 
                 new LJMsgUIDisable(disable:true, showBlockArea:false));
@@ -157,9 +153,9 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             if (_ChargePurchasePanelOn && Time.time - _PurchaseTime > 20)
             {
                 _ChargePurchasePanelOn = false;
-                LJUIUtils.Instance.HidePanel((int)UIPanelEnum.Purchase);
+                LJUIUtils.Instance.HidePanel((int)LJUIDefine.PanelId.Purchase);
                 LJGame.Instance.SendMessage(this, MsgTarget.UI,
-                    new LJMsgUIHide((int)UIPanelEnum.ActivityLevelUp));
+                    new LJMsgUIHide((int)LJUIDefine.PanelId.ActivityLevelUp));
                 LJGame.Instance.SendMessage(this, MsgTarget.UI,
                     new LJMsgUIDisable(disable: false, showBlockArea: false));
                 CancelTimer(_PurchaseTimerID);
@@ -480,7 +476,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                                 arg.IsShowBlurBg = false;
                                 arg.obj = goodList;
                                 LJGame.Instance.SendMessage(this, MsgTarget.UI,
-                                    new LJMsgUIShow((int)UIPanelEnum.GetReward, arg));
+                                    new LJMsgUIShow((int)LJUIDefine.PanelId.GetReward, arg));
 
                                 // Clearing the reward on the player keeps the same reward from
                                 // being shown again on a later change notification.
@@ -488,9 +484,9 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                                 _ChargePurchasePanelOn = false;
                                 LJGame.Instance.SendMessage(this, MsgTarget.UI,
                                     new LJMsgUIDisable(disable: false, showBlockArea: false));
-                                LJUIUtils.Instance.HidePanel((int)UIPanelEnum.Purchase);
+                                LJUIUtils.Instance.HidePanel((int)LJUIDefine.PanelId.Purchase);
                                 LJGame.Instance.SendMessage(this, MsgTarget.UI,
-                                    new LJMsgUIHide((int)UIPanelEnum.ActivityLevelUp));
+                                    new LJMsgUIHide((int)LJUIDefine.PanelId.ActivityLevelUp));
                                 // Stopping the timer here keeps OnPurchaseTimer from hiding panels
                                 // after the purchase has already finished.
                                 CancelTimer(_PurchaseTimerID);
@@ -512,7 +508,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 return;
             }
 
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtAddChangeHandler((short)TableEnum.Player, OnDataChange));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtAddChangeHandler(LJDataGlobal.IdDtPlayerMe, OnDataChange));
 
             playerMe = null;
 

@@ -9,7 +9,6 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
     using Cymevel.Mercenary2.Message;
     using Cymevel.Mercenary2.UI.Data;
     using Cymevel.Mercenary2.UI.Show.Widget;
-    using Cymevel.Mercenary2.UI.UWidgets;
     using Cymevel.Mercenary2.UI.Utils;
     using Cymevel.MercenarySoldier2.Protocols;
     using LogicBattleTool.Math;
@@ -212,8 +211,8 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
         public override void IntialValues()
         {
             base.IntialValues();
-            this.activity_scrolList = base.FindWidget<LJUIScrollist>("LJUIScrollPanelActivityDraw", null, true);
-            base.FindWidget<LJUIButton>("LJUIButtonClose", null, true).AddMsgHandler(new LJUIEventWidget.MessageListener(this.OnClose));
+            this.activity_scrolList = base.FindWidget<LJUIScrollist>("LJUIScrollPanelActivityDraw", (UnityEngine.Transform)null, true);
+            base.FindWidget<LJUIButton>("LJUIButtonClose", (UnityEngine.Transform)null, true).AddMsgHandler(new LJUIEventWidget.MessageListener(this.OnClose));
             this.m_ChargePage = cachedTransform.Find("LJUIContent/LJUIActivityGroup").gameObject;
             this.m_VipTeamPage = cachedTransform.Find("LJUIContent/LJUIVIPDrawGroup").gameObject;
             this.m_SpendPage = cachedTransform.Find("LJUIContent/LJUIActivityAwardGrop").gameObject;
@@ -444,7 +443,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             // The download handler is removed after the first callback, whether it succeeded or
             // not, so a later download of the same packet does not reload this preview.
             LJGame.Instance.ResUpdateManager.UnRegDownloadedEvent(this._CurHeroPacketID, new OnResDownloaded(this.OnHeroResLoaded));
-            base.FindWidget<LJUILabel>("LJUILabelModelLoading", null, true).SetVisible(false);
+            base.FindWidget<LJUILabel>("LJUILabelModelLoading", (UnityEngine.Transform)null, true).SetVisible(false);
         }
 
         private void OnModelControlChange(bool isControl)
@@ -764,13 +763,13 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                     if (LJGame.Instance.ResUpdateManager.IsPacketDownloaded(packetIdByResId))
                     {
                         this.m_HeroModel.Load(tab.ModelResId, new CharacterLoadedHandler(this.OnHeroLoaded));
-                        base.FindWidget<LJUILabel>("LJUILabelModelLoading", null, true).SetVisible(false);
+                        base.FindWidget<LJUILabel>("LJUILabelModelLoading", (UnityEngine.Transform)null, true).SetVisible(false);
                     }
                     else
                     {
                         LJGame.Instance.ResUpdateManager.PriDownloadRes(packetIdByResId);
                         LJGame.Instance.ResUpdateManager.RegDownloadedEvent(packetIdByResId, new OnResDownloaded(this.OnHeroResLoaded));
-                        base.FindWidget<LJUILabel>("LJUILabelModelLoading", null, true).SetVisible(true);
+                        base.FindWidget<LJUILabel>("LJUILabelModelLoading", (UnityEngine.Transform)null, true).SetVisible(true);
                     }
                 }
                 this.m_ChargePage.transform.Find("LJUIDiamondGroup").gameObject.SetActive(false);
@@ -781,7 +780,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                     if (current.TypeEnum != LJDropDownEnum.Hero)
                     {
                         this.m_ChargePage.transform.Find("LJUIDiamondGroup").gameObject.SetActive(true);
-                        base.FindWidget<LJUILabel>("LJUILabelSendDiamond", null, true).SetText("x" + current.Num.ToString(), 0);
+                        base.FindWidget<LJUILabel>("LJUILabelSendDiamond", (UnityEngine.Transform)null, true).SetText("x" + current.Num.ToString(), 0);
                     }
                 }
             }
@@ -883,22 +882,22 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 // not exceed 8, or the widget lookup fails.
                 for (int i = 0; i < 8; i++)
                 {
-                    base.FindWidget<LJUIButton>("LJUIButtonSelectHero" + (i + 1).ToString(), null, true).Visible = false;
+                    base.FindWidget<LJUIButton>("LJUIButtonSelectHero" + (i + 1).ToString(), (UnityEngine.Transform)null, true).Visible = false;
                 }
                 for (int j = 0; j < power.Count; j++)
                 {
-                    base.FindWidget<LJUIButton>("LJUIButtonSelectHero" + (j + 1).ToString(), null, true).Visible = true;
+                    base.FindWidget<LJUIButton>("LJUIButtonSelectHero" + (j + 1).ToString(), (UnityEngine.Transform)null, true).Visible = true;
                     // Slots beyond the listed heroes stay visible as empty placeholders with no
                     // click handler.
                     if (j >= power.Heros.Count)
                     {
-                        base.FindWidget<LJUIButton>("LJUIButtonSelectHero" + (j + 1).ToString(), null, true).ClearMessage();
-                        base.FindWidget<LJUIImage>("LJUIImageNulNew" + (j + 1).ToString(), null, true).SetVisible(true);
-                        base.FindWidget<LJUIImage>("LJUIImageSide" + (j + 1).ToString(), null, true).SetSpriteByName("UINewIconHeroQuality1");
-                        base.FindWidget<LJUIProgressBar>("LJUIProgressHeroHp" + (j + 1).ToString(), null, true).Visible = false;
-                        base.FindWidget<LJUIImage>("LJUIImageHeroGain" + (j + 1).ToString(), null, true).Visible = false;
-                        base.FindWidget<LJUILabel>("LJUILabelHeroLevel" + (j + 1).ToString(), null, true).SetText(" ", 0);
-                        base.FindWidget<LJUIImage>("LJUIImageHeroIcon" + (j + 1).ToString(), null, true).SetVisible(false);
+                        base.FindWidget<LJUIButton>("LJUIButtonSelectHero" + (j + 1).ToString(), (UnityEngine.Transform)null, true).ClearMessage();
+                        base.FindWidget<LJUIImage>("LJUIImageNulNew" + (j + 1).ToString(), (UnityEngine.Transform)null, true).SetVisible(true);
+                        base.FindWidget<LJUIImage>("LJUIImageSide" + (j + 1).ToString(), (UnityEngine.Transform)null, true).SetSpriteByName("UINewIconHeroQuality1");
+                        base.FindWidget<LJUIProgressBar>("LJUIProgressHeroHp" + (j + 1).ToString(), (UnityEngine.Transform)null, true).Visible = false;
+                        base.FindWidget<LJUIImage>("LJUIImageHeroGain" + (j + 1).ToString(), (UnityEngine.Transform)null, true).Visible = false;
+                        base.FindWidget<LJUILabel>("LJUILabelHeroLevel" + (j + 1).ToString(), (UnityEngine.Transform)null, true).SetText(" ", 0);
+                        base.FindWidget<LJUIImage>("LJUIImageHeroIcon" + (j + 1).ToString(), (UnityEngine.Transform)null, true).SetVisible(false);
                     }
                     else
                     {
@@ -914,18 +913,18 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                             ActivityID = act.Id,
                             HeroInfo = hero
                         };
-                        base.FindWidget<LJUILabel>("LJUILabelHeroLevel" + (j + 1).ToString(), null, true).SetText(string.Format("{0}", power.Heros[j].Power), 0);
+                        base.FindWidget<LJUILabel>("LJUILabelHeroLevel" + (j + 1).ToString(), (UnityEngine.Transform)null, true).SetText(string.Format("{0}", power.Heros[j].Power), 0);
                         // The gain mark shows once a hero reaches the target power, and the bar is
                         // hero power over target power. For example, 3000 of 6000 gives 0.5.
-                        base.FindWidget<LJUIImage>("LJUIImageHeroGain" + (j + 1).ToString(), null, true).Visible = power.Heros[j].Power >= power.Power;
-                        base.FindWidget<LJUIProgressBar>("LJUIProgressHeroHp" + (j + 1).ToString(), null, true).Visible = true;
-                        base.FindWidget<LJUIProgressBar>("LJUIProgressHeroHp" + (j + 1).ToString(), null, true).SetValue(((float) power.Heros[j].Power) / ((float) power.Power));
-                        base.FindWidget<LJUIImage>("LJUIImageHeroIcon" + (j + 1).ToString(), null, true).SetVisible(true);
-                        this.SetIcon(base.FindWidget<LJUIImage>("LJUIImageHeroIcon" + (j + 1).ToString(), null, true), LJDropDownEnum.Hero, power.Heros[j].HeroId);
-                        base.FindWidget<LJUIImage>("LJUIImageSide" + (j + 1).ToString(), null, true).SetSpriteByName(LJUIUtils.Instance.GetHeroIconSideByQuality(hero.Quality));
-                        base.FindWidget<LJUIButton>("LJUIButtonSelectHero" + (j + 1).ToString(), null, true).ClearMessage();
-                        base.FindWidget<LJUIButton>("LJUIButtonSelectHero" + (j + 1).ToString(), null, true).AddMsgHandler(new LJUIEventWidget.MessageListener(item.OnClickHero));
-                        base.FindWidget<LJUIImage>("LJUIImageNulNew" + (j + 1).ToString(), null, true).SetVisible(false);
+                        base.FindWidget<LJUIImage>("LJUIImageHeroGain" + (j + 1).ToString(), (UnityEngine.Transform)null, true).Visible = power.Heros[j].Power >= power.Power;
+                        base.FindWidget<LJUIProgressBar>("LJUIProgressHeroHp" + (j + 1).ToString(), (UnityEngine.Transform)null, true).Visible = true;
+                        base.FindWidget<LJUIProgressBar>("LJUIProgressHeroHp" + (j + 1).ToString(), (UnityEngine.Transform)null, true).SetValue(((float) power.Heros[j].Power) / ((float) power.Power));
+                        base.FindWidget<LJUIImage>("LJUIImageHeroIcon" + (j + 1).ToString(), (UnityEngine.Transform)null, true).SetVisible(true);
+                        this.SetIcon(base.FindWidget<LJUIImage>("LJUIImageHeroIcon" + (j + 1).ToString(), (UnityEngine.Transform)null, true), LJDropDownEnum.Hero, power.Heros[j].HeroId);
+                        base.FindWidget<LJUIImage>("LJUIImageSide" + (j + 1).ToString(), (UnityEngine.Transform)null, true).SetSpriteByName(LJUIUtils.Instance.GetHeroIconSideByQuality(hero.Quality));
+                        base.FindWidget<LJUIButton>("LJUIButtonSelectHero" + (j + 1).ToString(), (UnityEngine.Transform)null, true).ClearMessage();
+                        base.FindWidget<LJUIButton>("LJUIButtonSelectHero" + (j + 1).ToString(), (UnityEngine.Transform)null, true).AddMsgHandler(new LJUIEventWidget.MessageListener(item.OnClickHero));
+                        base.FindWidget<LJUIImage>("LJUIImageNulNew" + (j + 1).ToString(), (UnityEngine.Transform)null, true).SetVisible(false);
                         this.heroCtrls.Add(item);
                     }
                 }
@@ -966,14 +965,14 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 // reward.
                 if (power.State == 3)
                 {
-                    base.FindWidget<LJUIButton>("LJUIButtonActivityAward", null, true).SetEnable(true);
-                    base.FindWidget<LJUIButton>("LJUIButtonActivityAward", null, true).AddMsgHandler(new LJUIEventWidget.MessageListener(this.OnChargePageGetReward));
+                    base.FindWidget<LJUIButton>("LJUIButtonActivityAward", (UnityEngine.Transform)null, true).SetEnable(true);
+                    base.FindWidget<LJUIButton>("LJUIButtonActivityAward", (UnityEngine.Transform)null, true).AddMsgHandler(new LJUIEventWidget.MessageListener(this.OnChargePageGetReward));
                     this.m_CollectAwardID = act.Id;
                     this.m_CollectAwardIndex = 0;
                 }
                 else
                 {
-                    base.FindWidget<LJUIButton>("LJUIButtonActivityAward", null, true).SetEnable(false);
+                    base.FindWidget<LJUIButton>("LJUIButtonActivityAward", (UnityEngine.Transform)null, true).SetEnable(false);
                 }
             }
         }
@@ -1012,7 +1011,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 {
                     item = spends.Items[spends.Items.Count - 1];
                 }
-                LJUIScrollist list = base.FindWidget<LJUIScrollist>("LJUIScrollPanelAwardDraw", null, true);
+                LJUIScrollist list = base.FindWidget<LJUIScrollist>("LJUIScrollPanelAwardDraw", (UnityEngine.Transform)null, true);
                 list.ClearItem();
                 list.CreateItems(item.Values.Count, "LJUIAwardDraw");
                 for (int k = 0; k < item.Values.Count; k++)
@@ -1082,7 +1081,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                     list3[n].Parent = this;
                     list3[n].ButtonGO = base.FindWidget<LJUIButton>("LJUIButtonAward" + str2, this.m_SpendPage.transform, true);
                 }
-                LJUIButton button = base.FindWidget<LJUIButton>("LJUIButtonAwardOpen", null, true);
+                LJUIButton button = base.FindWidget<LJUIButton>("LJUIButtonAwardOpen", (UnityEngine.Transform)null, true);
                 if (item.State == 3)
                 {
                     button.SetEnable(true);

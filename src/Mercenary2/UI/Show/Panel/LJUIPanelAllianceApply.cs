@@ -126,8 +126,8 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 
         public override void IntialValues()
         {
-            this._labelMemNum = base.FindWidget<LJUILabel>("LJUILabelMemberValue", null, true);
-            this._scrollMember = base.FindWidget<LJUIScrollist>("ScrollPanel", null, true);
+            this._labelMemNum = base.FindWidget<LJUILabel>("LJUILabelMemberValue", (UnityEngine.Transform)null, true);
+            this._scrollMember = base.FindWidget<LJUIScrollist>("ScrollPanel", (UnityEngine.Transform)null, true);
             LJGame instance = LJGame.Instance;
             instance.SendMessage(this, MsgTarget.Data, new LJMsgDtAddChangeHandler(0xc3, new DataChangeHandler(this.OnDataChange)));
         }
@@ -271,7 +271,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 this.ImgPhoto.SetIcon(photoId);
                 // Any VIP rank above none gets the VIP frame; otherwise the basic quality frame is
                 // used.
-                if (vip != LJVipRankEnum.LJVipRankNone)
+                if (vip != LJVipRankEnum.None)
                 {
                     this.ImgSide.SetSpriteByName("UINewIconVipSide");
                 }

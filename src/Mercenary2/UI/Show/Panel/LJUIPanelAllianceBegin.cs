@@ -115,10 +115,10 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 			_trsJoin = FindChild("LJUIScrollPanelActiveList", cachedTransform, false);
 			_trsCreate = FindChild("LJUICreate", cachedTransform, false);
 			_trsFind = FindChild("LJUIFind", cachedTransform, false);
-			_btnQuit = this.FindWidget<LJUIButton>("LJUIButtonClose", null, true);
-			_tabGroup = this.FindWidget<LJUITab>("LJUIAlliance", null, true);
-			_scrollListJoinTab = this.FindWidget<LJUIScrollist>("ScrollPanel", null, true);
-			_noAlliance = FindWidget<LJUILabel>("LJUILabelNoAlliance", null, true);
+			_btnQuit = this.FindWidget<LJUIButton>("LJUIButtonClose", (UnityEngine.Transform)null, true);
+			_tabGroup = this.FindWidget<LJUITab>("LJUIAlliance", (UnityEngine.Transform)null, true);
+			_scrollListJoinTab = this.FindWidget<LJUIScrollist>("ScrollPanel", (UnityEngine.Transform)null, true);
+			_noAlliance = FindWidget<LJUILabel>("LJUILabelNoAlliance", (UnityEngine.Transform)null, true);
 			_btnQuit.AddMsgHandler(OnClickQuitBtn);
 			_tabGroup.SelectTab(_selectedTabIndex);
 			_tabGroup.AddMsgHandler(OnTabChange);
@@ -301,7 +301,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 			{
 				_listAllianceWrapper[i].Hide();
 			}
-			LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide(UInew.LJUIPanelAllianceBegin));
+			LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((byte)LJUIDefine.PanelId.LJUIPanelAllianceBegin));
 		}
 
 		private void OnTabChange(object obj)
@@ -455,7 +455,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 				arg.IsModel = true;
 				arg.IsCloseAuto = false;
 				LJGame.Instance.SendMessage(this, MsgTarget.UI,
-					new LJMsgUIShow(UInew.LJUIPanelRecharge, arg));
+					new LJMsgUIShow((byte)LJUIDefine.PanelId.LJUIPanelRecharge, arg));
 			}
 		}
 

@@ -174,25 +174,25 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 
         public override void IntialValues()
         {
-            this._imgAllianceFlag = base.FindWidget<LJUIImage>("LJUIImageEquipIcon", null, true);
-            this._labelAllianceName = base.FindWidget<LJUILabel>("LJUILabelAllianceName", null, true);
-            this._labelAllianceId = base.FindWidget<LJUILabel>("LJUILabelAllianceIdValue", null, true);
-            this._labelAllianceMemNum = base.FindWidget<LJUILabel>("LJUILabelAllianceNumValue", null, true);
-            this._labelAllianceNotice = base.FindWidget<LJUILabel>("LJUILabelAllianceDecInfo", null, true);
-            this._labelWorshipNum = base.FindWidget<LJUILabel>("LJUILabelWorshipValue", null, true);
-            this._btnClose = base.FindWidget<LJUIButton>("LJUIButtonClose", null, true);
-            this._btnManager = base.FindWidget<LJUIButton>("LJUIButtonControl", null, true);
-            this._btnAllianceMission = base.FindWidget<LJUIButton>("LJUIButtonControl3", null, true);
-            this._btnAllianceGold = base.FindWidget<LJUIButton>("LJUIButtonControl2", null, true);
-            this._btnAllianceFight = base.FindWidget<LJUIButton>("LJUIButtonControl1", null, true);
-            this._btnQuit = base.FindWidget<LJUIButton>("4LJUIButtonExit", null, true);
-            this._scrollMember = base.FindWidget<LJUIScrollist>("ScrollPanel", null, true);
-            this._curContribution = base.FindWidget<LJUILabel>("LJUILabeDevoteNum1", null, true);
-            this._allianceContribution = base.FindWidget<LJUILabel>("LJUILabeDevoteNum", null, true);
+            this._imgAllianceFlag = base.FindWidget<LJUIImage>("LJUIImageEquipIcon", (UnityEngine.Transform)null, true);
+            this._labelAllianceName = base.FindWidget<LJUILabel>("LJUILabelAllianceName", (UnityEngine.Transform)null, true);
+            this._labelAllianceId = base.FindWidget<LJUILabel>("LJUILabelAllianceIdValue", (UnityEngine.Transform)null, true);
+            this._labelAllianceMemNum = base.FindWidget<LJUILabel>("LJUILabelAllianceNumValue", (UnityEngine.Transform)null, true);
+            this._labelAllianceNotice = base.FindWidget<LJUILabel>("LJUILabelAllianceDecInfo", (UnityEngine.Transform)null, true);
+            this._labelWorshipNum = base.FindWidget<LJUILabel>("LJUILabelWorshipValue", (UnityEngine.Transform)null, true);
+            this._btnClose = base.FindWidget<LJUIButton>("LJUIButtonClose", (UnityEngine.Transform)null, true);
+            this._btnManager = base.FindWidget<LJUIButton>("LJUIButtonControl", (UnityEngine.Transform)null, true);
+            this._btnAllianceMission = base.FindWidget<LJUIButton>("LJUIButtonControl3", (UnityEngine.Transform)null, true);
+            this._btnAllianceGold = base.FindWidget<LJUIButton>("LJUIButtonControl2", (UnityEngine.Transform)null, true);
+            this._btnAllianceFight = base.FindWidget<LJUIButton>("LJUIButtonControl1", (UnityEngine.Transform)null, true);
+            this._btnQuit = base.FindWidget<LJUIButton>("4LJUIButtonExit", (UnityEngine.Transform)null, true);
+            this._scrollMember = base.FindWidget<LJUIScrollist>("ScrollPanel", (UnityEngine.Transform)null, true);
+            this._curContribution = base.FindWidget<LJUILabel>("LJUILabeDevoteNum1", (UnityEngine.Transform)null, true);
+            this._allianceContribution = base.FindWidget<LJUILabel>("LJUILabeDevoteNum", (UnityEngine.Transform)null, true);
             // The content root stays hidden until FillData runs, so empty widgets are never shown.
             this._go = FindChild("LJUIActive", base.cachedTransform, false).gameObject;
             UIUtils.SetActive(this._go, false);
-            this._imgRedWipe = base.FindWidget<LJUIImage>("LJUIImageNotice3", null, true);
+            this._imgRedWipe = base.FindWidget<LJUIImage>("LJUIImageNotice3", (UnityEngine.Transform)null, true);
             this._imgRedWipe.SetVisible(false);
             this._btnClose.AddMsgHandler(new LJUIEventWidget.MessageListener(this.OnClickBtnClose));
             this._btnManager.AddMsgHandler(new LJUIEventWidget.MessageListener(this.OnClickBtnManager));
@@ -483,7 +483,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 UIUtils.SetActive(this.Go, true);
                 this.ImgPhoto.SetIcon(photoId);
                 // Any VIP rank gets the VIP frame. Only NoVip gets the plain quality frame.
-                if (vip != Cymevel.MercenarySoldier2.Protocols.LJVipRankEnum.NoVip)
+                if (vip != Cymevel.MercenarySoldier2.Protocols.LJVipRankEnum.None)
                 {
                     this.ImgSide.SetSpriteByName("UINewIconVipSide");
                 }
@@ -494,7 +494,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 this.LabelLevel.SetText(level.ToString(), 0);
                 this.LabelName.SetText(name, 0);
                 // A job outside these four values leaves the previous label text in place.
-                if (vocation == Cymevel.MercenarySoldier2.Protocols.LJAllianceJobType.NoType)
+                if (vocation == Cymevel.MercenarySoldier2.Protocols.LJAllianceJobType.None)
                 {
                     this.LabelVocation.SetText(string.Empty, 0);
                 }

@@ -84,20 +84,20 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             // Cleared before switching panels so the badge stays off when this panel is built
             // again.
             LJUIDataAlliance.Instance.ShowRedApplyWipe = false;
-            LJUIUtils.Instance.HidePanel(LJUIPanels.AllianceMain);
-            LJUIUtils.Instance.ShowPanel(LJUIPanels.AllianceProcessJoin, true, true);
+            LJUIUtils.Instance.HidePanel((byte)LJUIDefine.PanelId.AllianceMain);
+            LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.AllianceProcessJoin, true, true);
         }
 
         public void OnClickBtnSetNotice(object obj)
         {
-            LJUIUtils.Instance.HidePanel(LJUIPanels.AllianceMain);
-            LJUIUtils.Instance.ShowPanel(LJUIPanels.AllianceSetNotice, true, true);
+            LJUIUtils.Instance.HidePanel((byte)LJUIDefine.PanelId.AllianceMain);
+            LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.AllianceSetNotice, true, true);
         }
 
         public void OnClickBtnSetting(object obj)
         {
-            LJUIUtils.Instance.HidePanel(LJUIPanels.AllianceMain);
-            LJUIUtils.Instance.ShowPanel(LJUIPanels.AllianceSetting, true, true);
+            LJUIUtils.Instance.HidePanel((byte)LJUIDefine.PanelId.AllianceMain);
+            LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.AllianceSetting, true, true);
         }
 
         public void OnClickBtnDisband(object obj)
@@ -113,7 +113,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                     if (LJUIDataDialog.Instance.operate == OperateType.Ok)
                     {
                         LJDtAlliance.OPAllianceDisband op = new LJDtAlliance.OPAllianceDisband();
-                        LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(DataType.Alliance, op));
+                        LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(LJDataGlobal.IdDtAlliance, op));
                     }
                 },false);
         }
@@ -130,7 +130,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
         {
             if (data is LJDtAllianceTuitu)
             {
-                var pdt = (LJDtAllianceTuitu)data;
+                var pdt = (LJPDtAllianceTuitu)data;
                 LJUIDataAllianceTuituData.Instance.TuituPdt = pdt;
                 LJPDtAllianceTuitu tit = pdt;
                 if (tit.GoodsInfo != null && tit.GoodsInfo.Count != 0)
@@ -157,11 +157,11 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 LJUIUtils.Instance.ShowUIErrorInfo(155, string.Empty);
                 return;
             }
-            LJUIUtils.Instance.HidePanel(LJUIPanels.AllianceMain);
+            LJUIUtils.Instance.HidePanel((byte)LJUIDefine.PanelId.AllianceMain);
             LJMsgUIShow.MsgArg msgArg = new LJMsgUIShow.MsgArg();
             msgArg.IsModel = true;
             msgArg.IsCloseAuto = true;
-            LJMsgUIShow msg = new LJMsgUIShow(LJUIPanels.AllianceTuituCorps, msgArg);
+            LJMsgUIShow msg = new LJMsgUIShow((byte)LJUIDefine.PanelId.AllianceTuituCorps, msgArg);
             LJGame.Instance.SendMessage(this, MsgTarget.UI, msg);
         }
 

@@ -62,7 +62,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             }
             // Buttons are configured only after the alliance data arrives, because the caller's
             // own role comes from that data.
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(DataType.Alliance, new DataQueryHandler(OnDataQuery), new LJDtAlliance.QPAllianceAfter()));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtAlliance, new DataQueryHandler(OnDataQuery), new LJDtAlliance.QPAllianceAfter()));
             return true;
         }
 
@@ -131,8 +131,8 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
         {
             LJDtAlliance.OPAllianceHandOver op = new LJDtAlliance.OPAllianceHandOver();
             op.NewChairmanId = LJUIDataAlliance.Instance.CurSelectMember.CharId;
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(DataType.Alliance, op));
-            LJUIUtils.Instance.HidePanel(LJUIPanels.AllianceAction);
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(LJDataGlobal.IdDtAlliance, op));
+            LJUIUtils.Instance.HidePanel((byte)LJUIDefine.PanelId.AllianceAction);
         }
 
         private void OnClickBtnPresbyter(object obj)
@@ -161,17 +161,17 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 op.OptType = LJPresbyterOptType.Set;
             }
 
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(DataType.Alliance, op));
-            LJUIUtils.Instance.HidePanel(LJUIPanels.AllianceAction);
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(LJDataGlobal.IdDtAlliance, op));
+            LJUIUtils.Instance.HidePanel((byte)LJUIDefine.PanelId.AllianceAction);
         }
 
         private void OnClickBtnKick(object obj)
         {
             LJDtAlliance.OPAllianceKick op = new LJDtAlliance.OPAllianceKick();
             op.KickCharId = LJUIDataAlliance.Instance.CurSelectMember.CharId;
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(DataType.Alliance, op));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(LJDataGlobal.IdDtAlliance, op));
 
-            LJUIUtils.Instance.HidePanel(LJUIPanels.AllianceAction);
+            LJUIUtils.Instance.HidePanel((byte)LJUIDefine.PanelId.AllianceAction);
         }
     }
 }

@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Cymevel.MercenaryProtocols;
 using Cymevel.MercenarySoldier2.Protocols;
 using Cymevel.Mercenary2.UI.Data;
 using Cymevel.Mercenary2.UI.Show.Widget;
 using Cymevel.Mercenary2.UI.Utils;
-using Cymevel.Mercenary2.Utils;
 using Cymevel.Mercenary2.Data;
 
 namespace Cymevel.Mercenary2.UI.Show.Panel
@@ -253,7 +251,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                     var itemName = ItemName + i;
 
                     MemberWrapper wrapper = new MemberWrapper();
-                    wrapper.Go = FindChild(itemName).gameObject;
+                    wrapper.Go = FindChild(itemName, cachedTransform).gameObject;
                     wrapper.ImgPhoto = _scrollMember.FindWidget<LJUIImage>(itemName, "LJUIImageEquip3");
                     wrapper.LabelLevel = _scrollMember.FindWidget<LJUILabel>(itemName, "LJUILabelArmyLevel1");
                     wrapper.LabelName = _scrollMember.FindWidget<LJUILabel>(itemName, "LJUILabelArmyName2");

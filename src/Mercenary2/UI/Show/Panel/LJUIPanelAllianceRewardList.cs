@@ -77,7 +77,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             for (int i = 1; i < 11; ++i)
             {
                 MemberWrapper wr = new MemberWrapper();
-                wr.items = FindChild("LJUIEquip" + i).gameObject;
+                wr.items = FindChild("LJUIEquip" + i, cachedTransform).gameObject;
                 wr.itemImages = FindWidget<LJUIImage>("LJUIImageEquip" + i);
                 wr.IconQuality = FindWidget<LJUIImage>("LJUIImageEquipSide" + i);
                 wr.chipIcons = FindWidget<LJUIImage>("LJUIImageChipIcon" + i);

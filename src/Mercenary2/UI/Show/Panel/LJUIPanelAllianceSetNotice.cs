@@ -41,7 +41,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             }
             //Init data---------------
             LJDtAlliance.QPAllianceAfter query = new LJDtAlliance.QPAllianceAfter();
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(DataType.Alliance, new DataQueryHandler(OnDataQuery), query));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtAlliance, new DataQueryHandler(OnDataQuery), query));
             return true;
         }
 
@@ -99,10 +99,10 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             // Read from the input again; it matches the text checked above as nothing edits it in
             // between.
             op.NewManifesto = _input.GetText();
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(DataType.Alliance, op));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(LJDataGlobal.IdDtAlliance, op));
 
-            LJUIUtils.Instance.HidePanel(LJUIPanels.AllianceSetNotice);
-            LJUIUtils.Instance.ShowPanel(LJUIPanels.AllianceMain, true, true);
+            LJUIUtils.Instance.HidePanel((byte)LJUIDefine.PanelId.AllianceSetNotice);
+            LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.AllianceMain, true, true);
         }
     }
 }

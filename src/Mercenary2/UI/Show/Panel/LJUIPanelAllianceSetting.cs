@@ -75,7 +75,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 return false;
             }
             LJDtAlliance.QPAllianceAfter query = new LJDtAlliance.QPAllianceAfter();
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(DataType.Alliance, new DataQueryHandler(OnDataQuery), query));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtAlliance, new DataQueryHandler(OnDataQuery), query));
             return true;
         }
 
@@ -169,7 +169,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
         /// </summary>
         private void UpdateUIJoinLevel()
         {
-            ConfigAllianceMasterTab tab= LJUIUtils.Instance.GetAllianceMasterTab();
+            LJDtAllianceMasterTab tab= LJUIUtils.Instance.GetAllianceMasterTab();
             int minLevel = tab.MinJoinLevel;
             if (_curJoinLevel < minLevel)
             {
@@ -210,16 +210,16 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             // match that enum's values.
             op.SettingType = (LJAllianceSettingType)_curJoinType;
             op.MinLevelLimit = _curJoinLevel;
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(DataType.Alliance, op));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(LJDataGlobal.IdDtAlliance, op));
 
-            LJUIUtils.Instance.HidePanel(LJUIPanels.AllianceSetting);
-            LJUIUtils.Instance.ShowPanel(LJUIPanels.AllianceMain, true, true);
+            LJUIUtils.Instance.HidePanel((byte)LJUIDefine.PanelId.AllianceSetting);
+            LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.AllianceMain, true, true);
         }
 
         private void OnClickFlag(object obj)
         {
             // The picker reports back through ChangeIconCb; the chosen id is read in OnChangeIcon.
-            LJUIUtils.Instance.ShowPanel(LJUIPanels.VangInsideChangeIcon, true, true);
+            LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.VangInsideChangeIcon, true, true);
         }
 
         private void OnChangeIcon(object obj)

@@ -7,9 +7,7 @@ using Cymevel.Mercenary2.UI.Data;
 using Cymevel.Mercenary2.Logic.Map;
 using Cymevel.Mercenary2.UI.Show;
 using UnityEngine;
-using Cymevel.Mercenary2.Utils;
 using Cymevel.Mercenary2.Entity.Map;
-using Cymevel.Mercenary2.UI.View;
 using Cymevel.Mercenary2.UI.Utils;
 using Cymevel.MercenarySoldier2.Protocols;
 

@@ -6,7 +6,6 @@ using Cymevel.Mercenary2.UI.Show.Widget;
 using Cymevel.Mercenary2.UI.Show.Panel;
 using Cymevel.Mercenary2.UI.Data;
 using UnityEngine;
-using Cymevel.Mercenary2.Utils;
 using Cymevel.MercenarySoldier2.Protocols;
 using Cymevel.Mercenary2.UI.Show;
 using Cymevel.Mercenary2.UI.Utils;

@@ -4,7 +4,6 @@ using Cymevel.Mercenary2.UI.Data;
 using Cymevel.Mercenary2.UI.Show.Widget;
 using Cymevel.Mercenary2.UI.Utils;
 using UnityEngine;
-using Spine;
 
 namespace Cymevel.Mercenary2.UI.Show.Panel
 {

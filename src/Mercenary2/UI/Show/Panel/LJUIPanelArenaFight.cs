@@ -369,12 +369,12 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             // Both queries answer through OnDataQuery, and FillData waits until both results are
             // present.
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                                        new LJMsgDtQuery(DataType.DtPlayerMe,
+                                        new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe,
                                                          OnDataQuery,
                                                          new LJDtPlayer.QPBase()));
 
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                                        new LJMsgDtQuery(DataType.DtArena,
+                                        new LJMsgDtQuery(LJDataGlobal.IdDtArena,
                                                          OnDataQuery,
                                                          new LJDtArena.QPArenaBase()));
 
@@ -625,7 +625,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 
         private void OnBtnPauseClick(object obj)
         {
-            LJUIUtils.Instance.ShowPanel((int)LJUIPanelId.ArenaFightPause, true);
+            LJUIUtils.Instance.ShowPanel((int)LJUIDefine.PanelId.ArenaFightPause, true);
         }
 
         /// <summary>

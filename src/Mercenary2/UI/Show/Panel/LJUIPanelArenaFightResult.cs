@@ -240,10 +240,10 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 				return false;
 			
 			LJGame.Instance.SendMessage(this, MsgTarget.Data,
-			                            new LJMsgDtQuery((int)LJDataType.Arena, OnDataQuery, new LJDtArena.QPArenaBase()));
+			                            new LJMsgDtQuery(LJDataGlobal.IdDtArena, OnDataQuery, new LJDtArena.QPArenaBase()));
 			
 			LJGame.Instance.SendMessage(this, MsgTarget.Data,
-			                            new LJMsgDtQuery((int)LJDataType.PlayerHero, OnDataQuery, new LJDtPlayer.QPHero()));
+			                            new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe, OnDataQuery, new LJDtPlayer.QPHero()));
 			return true;
 		}
 		#endregion
@@ -437,7 +437,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 			// The rank-up panel opens only after a PvP fight and when the arena data asks for it.
 			if (LJUIHelperFight.Instance.FightType == LJFightType.PvpFight && LJUIDataArena.Instance.IsShowRankUpPanel)
 			{
-				LJUIUtils.Instance.ShowPanel((int)LJUIPanelEnum.ArenaHistoryRank, true, true, false);
+				LJUIUtils.Instance.ShowPanel((int)LJUIDefine.PanelId.ArenaHistoryRank, true, true, false);
 			}
 		}
 		#endregion
@@ -457,7 +457,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 		
 		private void OnBtnDataClick(object data)
 		{
-			LJUIUtils.Instance.ShowPanel((int) LJUIPanelEnum.BattleData, true, false, false);
+			LJUIUtils.Instance.ShowPanel((int) LJUIDefine.PanelId.BattleData, true, false, false);
 		}
 		
 		/// <summary>
@@ -465,7 +465,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 		/// </summary>
 		private void OnBtnGuideClick(object data)
 		{
-			LJUIDataFight.Instance.fightLoseSkipToPanel = (int)LJUIPanelEnum.Skill;
+			LJUIDataFight.Instance.fightLoseSkipToPanel = (int)LJUIDefine.PanelId.Skill;
 
             LJUIHelperFight.Instance.OnFightEnd(LJFightEndAction.StayCity);
 		}

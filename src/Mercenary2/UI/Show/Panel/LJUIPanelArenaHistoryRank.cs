@@ -45,7 +45,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 			// The queried arena data only triggers filling; the numbers themselves come from
 			// LJUIDataArena.
 			LJGame.Instance.SendMessage(this, MsgTarget.Data,
-			                            new LJMsgDtQuery((int)LJDataType.Arena, OnDataQuery, new LJDtArena.QPArenaBase()));
+			                            new LJMsgDtQuery(LJDataGlobal.IdDtArena, OnDataQuery, new LJDtArena.QPArenaBase()));
 			
 			return true;
 		}

@@ -122,7 +122,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             LJGame.Instance.SendMessage(
                 this,
                 MsgTarget.Data,
-                new LJMsgDtAddChangeHandler(LJDataId.Arena, OnDataChange));
+                new LJMsgDtAddChangeHandler(LJDataGlobal.IdDtArena, OnDataChange));
         }
 
         /// <summary>
@@ -134,7 +134,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             for (int i = 1; i <= 5; i++)
             {
                 DefendHeroWrapper defendHeroWrapper = new DefendHeroWrapper();
-                defendHeroWrapper.Go = FindChild("LJUIButtonHeroIcon" + i).gameObject;
+                defendHeroWrapper.Go = FindChild("LJUIButtonHeroIcon" + i, cachedTransform).gameObject;
 
                 defendHeroWrapper.LabelLevel = FindWidget<LJUILabel>("LJUILabelHeroLevel" + i);
                 defendHeroWrapper.IconLevelBg = FindWidget<LJUIImage>("LJUIImageLevel" + i);
@@ -165,7 +165,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             for (int i = 1; i <= maxCount; i++)
             {
                 DefenderWrapper defenderWrapper = new DefenderWrapper();
-                defenderWrapper.Go = FindChild("LJUIChallenge" + i).gameObject;
+                defenderWrapper.Go = FindChild("LJUIChallenge" + i, cachedTransform).gameObject;
                 
                 LJUIButton challengeBtn = FindWidget<LJUIButton>("LJUIButtonChallenge" + i);
                 // The index is stored as a string and read back with Convert.ToInt32.
@@ -207,20 +207,20 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 LJGame.Instance.SendMessage(
                 this,
                 MsgTarget.Data,
-                new LJMsgDtQuery(LJDataId.Arena, OnDataQuery, queryParam));
+                new LJMsgDtQuery(LJDataGlobal.IdDtArena, OnDataQuery, queryParam));
             }
             else
             {
                 LJGame.Instance.SendMessage(
                 this,
                 MsgTarget.Data,
-                new LJMsgDtQuery(LJDataId.Arena, OnDataQuery, new LJDtArena.QPArenaBase()));
+                new LJMsgDtQuery(LJDataGlobal.IdDtArena, OnDataQuery, new LJDtArena.QPArenaBase()));
             }
             LJGame.Instance.SendMessage(
                 this,
                 MsgTarget.Data,
                 new LJMsgDtQuery(
-                    LJDataId.PlayerMe,
+                    LJDataGlobal.IdDtPlayerMe,
                     OnDataQuery,
                     new LJDtPlayer.QPBase(),
                     new LJDtPlayer.QPHero()));
@@ -235,7 +235,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 LJGame.Instance.SendMessage(
                     this,
                     MsgTarget.Data,
-                    new LJMsgDtQuery(LJDataId.Arena, OnDataQuery, queryParam));
+                    new LJMsgDtQuery(LJDataGlobal.IdDtArena, OnDataQuery, queryParam));
             }
             return true;
         }
@@ -296,7 +296,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             LJGame.Instance.SendMessage(
                 this,
                 MsgTarget.Data,
-                new LJMsgDtDelChangeHandler(LJDataId.Arena, OnDataChange));
+                new LJMsgDtDelChangeHandler(LJDataGlobal.IdDtArena, OnDataChange));
 
             _labelRankingNum = null;
             _labelFightPowerNum = null;
@@ -417,7 +417,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                             this,
                             MsgTarget.Data,
                             new LJMsgDtQuery(
-                                LJDataId.Arena,
+                                LJDataGlobal.IdDtArena,
                                 OnDataQuery,
                                 new LJDtArena.QPArenaBase()));
                     }
@@ -585,7 +585,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 LJGame.Instance.SendMessage(
                     this,
                     MsgTarget.Data,
-                    new LJMsgDtOperation(LJDataId.Arena, operationParam));
+                    new LJMsgDtOperation(LJDataGlobal.IdDtArena, operationParam));
             }
 
             if (_buttonState == ButtonState.BuyTicket)
@@ -598,7 +598,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 }
                 else
                 {
-                    LJUIUtils.Instance.ShowUIErrorInfo(UIClearType.Error_Diamond);
+                    LJUIUtils.Instance.ShowUIErrorInfo((int)Cymevel.Mercenary2.UI.Data.LJUIErrorID.Error_Diamond);
                 }
             }
 
@@ -616,13 +616,13 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                     {
                         // Below VIP level 15, the player is offered a recharge. At 15 or higher,
                         // only the cooldown error is shown.
-                        if (_dtPlayerMe.VipLevel < 15)
+                        if ((int)_dtPlayerMe.VipLevel < 15)
                         {
                             ShowDialog(DialogType.BuyDiamond);
                         }
                         else
                         {
-                            LJUIUtils.Instance.ShowUIErrorInfo(UIClearType.Error_ChallengeCd);
+                            LJUIUtils.Instance.ShowUIErrorInfo((int)Cymevel.Mercenary2.UI.Data.LJUIErrorID.Error_ChallengeCd);
                         }
                     }
                 }
@@ -652,15 +652,15 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             }
             else if (_buttonState == ButtonState.ResetCd)
             {
-                LJUIUtils.Instance.ShowUIErrorInfo(UIClearType.Error_ChallengeCd);
+                LJUIUtils.Instance.ShowUIErrorInfo((int)Cymevel.Mercenary2.UI.Data.LJUIErrorID.Error_ChallengeCd);
             }
             else if (_buttonState == ButtonState.BuyTicket)
             {
-                LJUIUtils.Instance.ShowUIErrorInfo(UIClearType.Error_BuyTicket);
+                LJUIUtils.Instance.ShowUIErrorInfo((int)Cymevel.Mercenary2.UI.Data.LJUIErrorID.Error_BuyTicket);
             }
             else if (_buttonState == ButtonState.Hide)
             {
-                LJUIUtils.Instance.ShowUIErrorInfo(UIClearType.Error_BuyTicket);
+                LJUIUtils.Instance.ShowUIErrorInfo((int)Cymevel.Mercenary2.UI.Data.LJUIErrorID.Error_BuyTicket);
             }
         }
 
@@ -676,7 +676,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             LJMsgUIShow.MsgArg arg = new LJMsgUIShow.MsgArg();
             arg.IsModel = true;
             arg.IsCloseAuto = true;
-            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow(UIPanelId.HeroHornor, arg));
+            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((byte)LJUIDefine.PanelId.HeroHornor, arg));
         }
 
         /// <summary>
@@ -725,7 +725,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
         private void UpdateButtonState()
         {
             _buttonState = ButtonState.Hide;
-            int vipLevel = _dtPlayerMe.VipLevel;
+            int vipLevel = (int)_dtPlayerMe.VipLevel;
             LJDtVipTab vipTab = LJUIUtils.Instance.GetVipTab(vipLevel);
             if (vipTab != null)
             {
@@ -827,7 +827,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             else if (_dialogType == DialogType.BuyTicket)
             {
                 string buyTicketTimes = _dtArena.ArenaMyInfo.BuyTicketTimes.ToString();
-                LJDtVipTab vipTab = LJUIUtils.Instance.GetVipTab(_dtPlayerMe.VipLevel);
+                LJDtVipTab vipTab = LJUIUtils.Instance.GetVipTab((int)_dtPlayerMe.VipLevel);
                 string buyTicketLimitTimes = vipTab == null ? string.Empty : vipTab.ArenaBuyTicketLimit.ToString();
                 body = LJUIUtils.Instance.GetString("TicketSpend", new string[] { _buyTicketCostValue.ToString(), buyTicketTimes, buyTicketLimitTimes });
             }
@@ -860,7 +860,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 LJGame.Instance.SendMessage(
                     this,
                     MsgTarget.Data,
-                    new LJMsgDtOperation(LJDataId.Arena, operationParam));
+                    new LJMsgDtOperation(LJDataGlobal.IdDtArena, operationParam));
             }
             else if (_dialogType == DialogType.BuyTicket)
             {
@@ -868,11 +868,11 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 LJGame.Instance.SendMessage(
                     this,
                     MsgTarget.Data,
-                    new LJMsgDtOperation(LJDataId.Arena, operationParam));
+                    new LJMsgDtOperation(LJDataGlobal.IdDtArena, operationParam));
             }
             else if (_dialogType == DialogType.BuyVip || _dialogType == DialogType.BuyDiamond)
             {
-                LJUIUtils.Instance.ShowPanel(UIPanelId.Recharge);
+                LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.Recharge);
             }
         }
 
@@ -883,7 +883,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
         private bool CheckCanResetCD()
         {
             bool ret = true;
-            int vipLevel = _dtPlayerMe.VipLevel;
+            int vipLevel = (int)_dtPlayerMe.VipLevel;
             LJDtVipTab vipTab = LJUIUtils.Instance.GetVipTab(vipLevel);
             if (vipTab != null)
             {

@@ -51,7 +51,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             _imgPhoto = FindWidget<LJUIImage>("LJUIImageHeroIcon");
             _imgSide = FindWidget<LJUIImage>("LJUIImageQualityGray");
 
-            _go = FindChild("LJUIArenaInfo").gameObject;
+            _go = FindChild("LJUIArenaInfo", cachedTransform).gameObject;
 
             // The card stays hidden until arena data arrives, so the empty layout never shows.
             NGUITools.SetActive(_go, false);
@@ -62,7 +62,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             {
                 HeroWrapper hw = new HeroWrapper();
 
-                hw.Go = FindChild("LJUIHero" + i).gameObject;
+                hw.Go = FindChild("LJUIHero" + i, cachedTransform).gameObject;
 
                 hw.LabelLevel = FindWidget<LJUILabel>("LJUILabelLevelInfo" + i);
                 hw.IconPhoto = FindWidget<LJUIImage>("LJUIImageHeroIcon" + i);
@@ -223,7 +223,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                         for (int j = 0; j < arenaPlayer.HeroInfo.Heroes.Count; j++)
                         {
                             // heroes
-                            LJHero lj=arenaPlayer.HeroInfo.Heroes[j];
+                            LJParseHero lj=arenaPlayer.HeroInfo.Heroes[j];
                             var heroId = lj.Id;
                             var heroIconId = LJUIUtils.Instance.GetHeroIconId(heroId);
 
@@ -302,7 +302,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                         for (int j = 0; j < rankPlayer.HeroInfo.Heroes.Count; j++)
                         {
                             // heroes
-                            LJHero lj=rankPlayer.HeroInfo.Heroes[j];
+                            LJParseHero lj=rankPlayer.HeroInfo.Heroes[j];
                             var heroId = lj.Id;
                             var heroIconId = LJUIUtils.Instance.GetHeroIconId(heroId);
 

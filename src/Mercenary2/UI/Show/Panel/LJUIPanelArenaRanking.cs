@@ -35,7 +35,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
         public override void IntialValues()
         {
             _scrollList = this.FindWidget<LJUIScrollist>("ScrollPanel");
-            _scrollListGo = FindChild("LJUIScrollPanelLevelUp").gameObject;
+            _scrollListGo = FindChild("LJUIScrollPanelLevelUp", cachedTransform).gameObject;
             // The list stays hidden until FillData has populated the rows.
             UIUtils.SetActive(_scrollListGo, false);
 

@@ -163,7 +163,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
         public override void IntialValues()
         {
 			_scrollList = FindWidget<LJUIScrollist>("ScrollPanel");
-			_scrollListGo = FindChild("LJUIScrollPanelLevelUp").gameObject;
+			_scrollListGo = FindChild("LJUIScrollPanelLevelUp", cachedTransform).gameObject;
 	        UIUtils.SetActive(_scrollListGo,false);
 	        // Rows are created once and reused. At most ItemCount fights can be shown, so FillData
 	        // depends on RecordData staying within that bound.
@@ -172,7 +172,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 	        {
 		        string itemName = ItemName + i;
 				RecordPlayerWrapper recordPlayer = new RecordPlayerWrapper();
-		        recordPlayer.Go = FindChild(itemName).gameObject;
+		        recordPlayer.Go = FindChild(itemName, cachedTransform).gameObject;
 				recordPlayer.LabelPlayerLevel = _scrollList.FindWidget<LJUILabel>(itemName, "LJUILabelLevelInfo");
 				recordPlayer.LabelPlayerName = _scrollList.FindWidget<LJUILabel>(itemName, "LJUILabelArmyName");
 				recordPlayer.LabelRankNum = _scrollList.FindWidget<LJUILabel>(itemName, "LJUILabelChange");

@@ -47,7 +47,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 
         public override void IntialValues()
         {
-			_goScrollList = FindChild("ScrollPanel").gameObject;
+			_goScrollList = FindChild("ScrollPanel", cachedTransform).gameObject;
 	        _labelReward1 = FindWidget<LJUILabel>("LJUILabelAward1");
 	        _labelReward2 = FindWidget<LJUILabel>("LJUILabelAward2");
 	        _labelReward3 = FindWidget<LJUILabel>("LJUILabelAward3");
@@ -225,7 +225,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 		{
 			// For experience items the key picks the icon; an unknown key leaves icon and label
 			// unchanged.
-			if (rewardType == (int)LJDropDownEnum.ItemExp)
+			if (rewardType == (int)LJDropDownEnum.Item)
 		    {
 			    //label不变,ICON和value改变
 				if (rewardKey == 14001)

@@ -5,7 +5,6 @@ using Cymevel.Mercenary2.Message;
 using Cymevel.Mercenary2.UI.Data;
 using Cymevel.Mercenary2.UI.Show.Widget;
 using Cymevel.Mercenary2.UI.Utils;
-using Cymevel.Mercenary2.Utils;
 using Cymevel.MercenarySoldier2.Protocols;
 using UnityEngine;
 
@@ -50,7 +49,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             _btnShareToAlliance.AddMsgHandler(OnBtnShareToAllianceClick);
 
             //绑定数据变动回调
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtAddChangeHandler(LJDtType.PlayerMe, OnDataChange));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtAddChangeHandler(LJDataGlobal.IdDtPlayerMe, OnDataChange));
         }
 
         public override bool Show(LJMsgUIShow.MsgArg arg)
@@ -62,13 +61,13 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 return false;
             }
             //数据查询
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDtType.PlayerMe, OnDataQuery,
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe, OnDataQuery,
                     new LJDtPlayer.QPBase(),
                     new LJDtPlayerMe.QPChatInfo()));
 
             // Two separate queries answer through OnDataQuery, in either order; FillData waits for
             // both.
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDtType.Arena, OnDataQuery,
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtArena, OnDataQuery,
                 new LJDtArena.QPArenaBase()));
             return true;
         }
@@ -84,7 +83,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             }
             //删除数据监听添加
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                new LJMsgDtDelChangeHandler(LJDtType.PlayerMe, OnDataChange));
+                new LJMsgDtDelChangeHandler(LJDataGlobal.IdDtPlayerMe, OnDataChange));
             //释放空间
             _btnReplay = null;
             _btnShareToInternet = null;
@@ -181,7 +180,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             op.RecordIndex = LJUIDataArena.Instance.RecordIndex;
 
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                new LJMsgDtOperation(LJDtType.Arena, op));
+                new LJMsgDtOperation(LJDataGlobal.IdDtArena, op));
         }
 
         private void OnBtnShareToInternetClick(object data)
@@ -202,7 +201,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 //检查CD
                 if (_dtPlayerMe.CheckWorldChatInCD())
                 {
-                    LJUIUtils.Instance.ShowUIErrorInfo((int)LJErrorCodeEnum.InCD, string.Empty);
+                    LJUIUtils.Instance.ShowUIErrorInfo((int)LJUIErrorID.InCD, string.Empty);
                     return;
                 }
                 LJUIDataArena.Instance.ShareType = LJUIDataArena.LJShareType.World;
@@ -234,7 +233,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                             }
                             else
                             {
-                                LJUIUtils.Instance.ShowUIErrorInfo((int)LJErrorCodeEnum.NeedMoreDiamond,
+                                LJUIUtils.Instance.ShowUIErrorInfo((int)LJUIErrorID.NeedMoreDiamond,
                                     string.Empty);
                             }
                         }
@@ -259,7 +258,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             arg.IsCloseAuto = false;
 
             LJGame.Instance.SendMessage(this, MsgTarget.UI,
-                new LJMsgUIShow((int)LJUIStateType.ArenaShareChat, arg));
+                new LJMsgUIShow((int)LJUIDefine.PanelId.ArenaShareChat, arg));
         }
         #endregion
     }

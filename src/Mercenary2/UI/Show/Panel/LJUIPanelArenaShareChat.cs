@@ -1,7 +1,6 @@
 using Cymevel.Mercenary2.Data;
 using Cymevel.Mercenary2.Message;
 using Cymevel.Mercenary2.UI.Show.Widget;
-using Cymevel.Mercenary2.Utils;
 using UnityEngine;
 using Cymevel.Mercenary2.UI.Utils;
 using Cymevel.MercenarySoldier2.Protocols;
@@ -60,10 +59,10 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 return false;
             }
             //数据查询
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDtType.PlayerMe, OnDataQuery,
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe, OnDataQuery,
                     new LJDtPlayerMe.QPChatInfo()));
 
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDtType.Arena, OnDataQuery,
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtArena, OnDataQuery,
                 new LJDtArena.QPArenaBase()));
             return true;
         }
@@ -155,7 +154,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 // The typed text is sent as it is, and may be empty.
                 op.ChatContent = _input.GetText();
                 LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                    new LJMsgDtOperation(LJDtType.PlayerMe, op));
+                    new LJMsgDtOperation(LJDataGlobal.IdDtPlayerMe, op));
             }
 
             //联盟
@@ -171,7 +170,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 op.UserNameDefense = record.DefenderName;
                 op.ChatContent = _input.GetText();
                 LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                    new LJMsgDtOperation(LJDtType.PlayerMe, op));
+                    new LJMsgDtOperation(LJDataGlobal.IdDtPlayerMe, op));
             }
 
 
@@ -192,7 +191,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
         private void HidePanel()
         {
             LJGame.Instance.SendMessage(this, MsgTarget.UI,
-                new LJMsgUIHide((int)LJUIStateType.ArenaShareChat));
+                new LJMsgUIHide((int)LJUIDefine.PanelId.ArenaShareChat));
         }
 
         #endregion

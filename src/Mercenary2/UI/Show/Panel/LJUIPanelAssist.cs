@@ -86,7 +86,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             if (pdtData == null)
             {
                 LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                    new LJMsgDtQuery((int) LJMsgIdent.Player, OnActivityQueryOK, new LJDtPlayerMe.QPActivityInfo()));
+                    new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe, OnActivityQueryOK, new LJDtPlayerMe.QPActivityInfo()));
             }
         }
 
@@ -277,7 +277,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             arg.IsCloseAuto = false;
             arg.IsShowBlurBg = true;
             LJGame.Instance.SendMessage(this, MsgTarget.UI,
-                new LJMsgUIShow((int) LJMsgIdent.UIPanelActivity, arg));
+                new LJMsgUIShow((int)LJUIDefine.PanelId.ActivityMain, arg));
         }
 
         //活动查询成功回调

@@ -455,7 +455,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
         {
             // Closing is a hide message to the UI target, not a direct Hide call, so the UI system
             // handles the panel's state.
-            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((int)UIPanelID.PanelAttachMagic));
+            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((int)LJUIDefine.PanelId.PanelAttachMagic));
         }
 
         //向左按钮
@@ -493,7 +493,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             // slot, clears the focus.
             var equip = hero.Eqipments[tpos];
             //可以附魔
-            if ((equip != null) && (equip.EquipState == EquipStateEnum.CanAttachMagic))
+            if ((equip != null) && (equip.EquipState == EquipStateEnum.Equiped))
             {
                 //避免重复点击
                 if (curAttachEquip != equip)
@@ -939,7 +939,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                         equipItem.EquipIcon.SetIcon(pair.Value.Tab.IconResId);
                         equipItem.EquipIcon.SetGrey(true);
                     }
-                    else if (pair.Value.EquipState == EquipStateEnum.CanAttachMagic)
+                    else if (pair.Value.EquipState == EquipStateEnum.Equiped)
                     {
                         //边框品质
                         equipItem.EquipSide.SetSpriteByName(LJUIUtils.Instance.GetItemBIconByQuality(LJItemTypeEnum.Equip,

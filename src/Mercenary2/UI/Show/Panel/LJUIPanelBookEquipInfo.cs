@@ -74,7 +74,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 
             // The mission config is asked for once per panel, while the bag is asked for again on
             // every show.
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((uint)LJUIDefine.PanelDataKey.MissionCfg, OnDataQuery, new LJDtQueryParam[]{new LJData.QPAll()}));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtCfgMission, OnDataQuery, new LJDtQueryParam[]{new LJData.QPAll()}));
             LJUIDataBook.Instance.BookEquipOpen = true;
         }
 
@@ -82,7 +82,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
         {
             // 请求玩家背包数据
             LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(
-                (uint) LJUIDefine.PanelDataKey.PlayerMe, OnDataQuery,
+                LJDataGlobal.IdDtPlayerMe, OnDataQuery,
                 new LJDtQueryParam[] {new LJDtPlayerMe.QPBag()}));
         }
 

@@ -61,12 +61,12 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 
         public override void IntialValues()
         {
-            _labelPage = FindWidget<LJUILabel>("LJUILabelPage", null, true);
-            _btnBack = FindWidget<LJUIButton>("LJUIButtonClose", null, true);
-            _btnChange = FindWidget<LJUIButton>("LJUIButtonChange", null, true);
-            _btnLeftPage = FindWidget<LJUIButton>("LJUIButtonLeft", null, true);
-            _btnRightPage = FindWidget<LJUIButton>("LJUIButtonRight", null, true);
-            _tabGroup = FindWidget<LJUITab>("LJUITabGroup", null, true);
+            _labelPage = FindWidget<LJUILabel>("LJUILabelPage", (UnityEngine.Transform)null, true);
+            _btnBack = FindWidget<LJUIButton>("LJUIButtonClose", (UnityEngine.Transform)null, true);
+            _btnChange = FindWidget<LJUIButton>("LJUIButtonChange", (UnityEngine.Transform)null, true);
+            _btnLeftPage = FindWidget<LJUIButton>("LJUIButtonLeft", (UnityEngine.Transform)null, true);
+            _btnRightPage = FindWidget<LJUIButton>("LJUIButtonRight", (UnityEngine.Transform)null, true);
+            _tabGroup = FindWidget<LJUITab>("LJUITabGroup", (UnityEngine.Transform)null, true);
             // The tab is selected before the handler is attached, so this first selection does not
             // start a rebuild. Data comes from the query below.
             _tabGroup.SelectTab(_selectedTabIndex);
@@ -398,7 +398,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             int index = Convert.ToInt32(click.userData);
             int equipId = _leftEquipWrapper[index].EquipId;
             LJUIDataBook.Instance.CurCheckEquipId = equipId;
-            LJUIUtils.Instance.ShowPanel((int) LJUIPanelId.BookEquipInfo, true, true, false);
+            LJUIUtils.Instance.ShowPanel((int) LJUIDefine.PanelId.BookEquipInfo, true, true, false);
         }
 
         private void OnClickRightEquipPhotoBtn(object data)
@@ -407,7 +407,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             int index = Convert.ToInt32(click.userData);
             int equipId = _rightEquipWrapper[index].EquipId;
             LJUIDataBook.Instance.CurCheckEquipId = equipId;
-            LJUIUtils.Instance.ShowPanel((int)LJUIPanelId.BookEquipInfo, true, true, false);
+            LJUIUtils.Instance.ShowPanel((int)LJUIDefine.PanelId.BookEquipInfo, true, true, false);
         }
 
         private void OnTabChange(object obj)

@@ -210,9 +210,9 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             for (int i = 1; i <= OnePageHeroCount; ++i)
             {
                 HeroWrapper wrapper = new HeroWrapper();
-                wrapper.Go = FindChild("LJUIButtonFightHero" + i).gameObject;
+                wrapper.Go = FindChild("LJUIButtonFightHero" + i, cachedTransform).gameObject;
                 wrapper.ImgPhoto = FindWidget<LJUIImage>("LJUIImageHeroIcon" + i);
-                wrapper.starTran = FindChild("LJUIStar" + i);
+                wrapper.starTran = FindChild("LJUIStar" + i, cachedTransform);
                 wrapper.ImgStar1 = FindWidget<LJUIImage>("1LJUIImageStar" + i);
                 wrapper.ImgStar2 = FindWidget<LJUIImage>("2LJUIImageStar" + i);
                 wrapper.ImgStar3 = FindWidget<LJUIImage>("3LJUIImageStar" + i);
@@ -234,9 +234,9 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             for (int i = 7; i <= OnePageHeroCount * 2; ++i)
             {
                 HeroWrapper wrapper = new HeroWrapper();
-                wrapper.Go = FindChild("LJUIButtonFightHero" + i).gameObject;
+                wrapper.Go = FindChild("LJUIButtonFightHero" + i, cachedTransform).gameObject;
                 wrapper.ImgPhoto = FindWidget<LJUIImage>("LJUIImageHeroIcon" + i);
-                wrapper.starTran = FindChild("LJUIStar" + i);
+                wrapper.starTran = FindChild("LJUIStar" + i, cachedTransform);
                 wrapper.ImgStar1 = FindWidget<LJUIImage>("1LJUIImageStar" + i);
                 wrapper.ImgStar2 = FindWidget<LJUIImage>("2LJUIImageStar" + i);
                 wrapper.ImgStar3 = FindWidget<LJUIImage>("3LJUIImageStar" + i);
@@ -615,7 +615,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 
         private void ShowHeroGroupPanel()
         {
-             LJUIUtils.Instance.ShowPanel(LJUIPanelID.HeroGroupDetail, true, false, false);
+             LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.HeroGroupDetail, true, false, false);
         }
     }
 }

@@ -2,12 +2,10 @@ using System.Collections.Generic;
 using UnityEngine;
 using Cymevel.Mercenary2.Data;
 using Cymevel.Mercenary2.UI.Data;
-using Cymevel.Mercenary2.UI.GameLogic;
 using Cymevel.Mercenary2.UI.Show.Widget;
 using Cymevel.Mercenary2.UI.Utils;
 using Cymevel.Mercenary2.Character;
 using Cymevel.Mercenary2.Character.UI;
-using Cymevel.Mercenary2.UI.Event;
 
 namespace Cymevel.Mercenary2.UI.Show.Panel
 {
@@ -82,27 +80,27 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 
         public override void IntialValues()
         {
-            _btnNext = FindWidget<LJUIButton>("LJUIButtonStart", null);
-            _btnBack = FindWidget<LJUIButton>("LJUIButtonClose", null);
+            _btnNext = FindWidget<LJUIButton>("LJUIButtonStart", (UnityEngine.Transform)null);
+            _btnBack = FindWidget<LJUIButton>("LJUIButtonClose", (UnityEngine.Transform)null);
 
 
-            _labelBossName = this.FindWidget<LJUILabel>("LJUILabelFightTitle", null);
-            _labelStrategy = this.FindWidget<LJUILabel>("LJUILabelDegree", null);
+            _labelBossName = this.FindWidget<LJUILabel>("LJUILabelFightTitle", (UnityEngine.Transform)null);
+            _labelStrategy = this.FindWidget<LJUILabel>("LJUILabelDegree", (UnityEngine.Transform)null);
 
-            _labelHp = this.FindWidget<LJUILabel>("LJUILabelHp", null);
+            _labelHp = this.FindWidget<LJUILabel>("LJUILabelHp", (UnityEngine.Transform)null);
 
-            _labelBossSkill1Name = this.FindWidget<LJUILabel>("LJUILabelSkillExplain1", null);
-            _labelBossSkill1Desc = this.FindWidget<LJUILabel>("LJUILabelSkillExplain2", null);
-            _labelBossSkill2Name = this.FindWidget<LJUILabel>("LJUILabelSkillExplain3", null);
-            _labelBossSkill2Desc = this.FindWidget<LJUILabel>("LJUILabelSkillExplain4", null);
-            _labelBossSkill3Name = this.FindWidget<LJUILabel>("LJUILabelSkillExplain5", null);
-            _labelBossSkill3Desc = this.FindWidget<LJUILabel>("LJUILabelSkillExplain6", null);
+            _labelBossSkill1Name = this.FindWidget<LJUILabel>("LJUILabelSkillExplain1", (UnityEngine.Transform)null);
+            _labelBossSkill1Desc = this.FindWidget<LJUILabel>("LJUILabelSkillExplain2", (UnityEngine.Transform)null);
+            _labelBossSkill2Name = this.FindWidget<LJUILabel>("LJUILabelSkillExplain3", (UnityEngine.Transform)null);
+            _labelBossSkill2Desc = this.FindWidget<LJUILabel>("LJUILabelSkillExplain4", (UnityEngine.Transform)null);
+            _labelBossSkill3Name = this.FindWidget<LJUILabel>("LJUILabelSkillExplain5", (UnityEngine.Transform)null);
+            _labelBossSkill3Desc = this.FindWidget<LJUILabel>("LJUILabelSkillExplain6", (UnityEngine.Transform)null);
 
-            _fighterImage = this.FindWidget<LJUIImage>("LJUIImageIcon9", null);
+            _fighterImage = this.FindWidget<LJUIImage>("LJUIImageIcon9", (UnityEngine.Transform)null);
 
-            _bossDead = this.FindWidget<LJUIImage>("LJUILabelDied", null);
+            _bossDead = this.FindWidget<LJUIImage>("LJUILabelDied", (UnityEngine.Transform)null);
 
-            _figherNameLabel = this.FindWidget<LJUILabel>("LJUILabelName", null);
+            _figherNameLabel = this.FindWidget<LJUILabel>("LJUILabelName", (UnityEngine.Transform)null);
 
 
             _labelBossSkill1Name.SetVisible(false);
@@ -112,16 +110,16 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             _labelBossSkill3Name.SetVisible(false);
             _labelBossSkill3Desc.SetVisible(false);
 
-            _iconBoss = this.FindWidget<LJUIImage>("LJUIImageBossIcon", null);
+            _iconBoss = this.FindWidget<LJUIImage>("LJUIImageBossIcon", (UnityEngine.Transform)null);
 
             // The bar stays hidden at zero until FillMonsterHp has real numbers, so it never
             // flashes a wrong value.
-            _BossHpBar = this.FindWidget<LJUIProgressBar>("LJUIProgressHeroHp", null);
+            _BossHpBar = this.FindWidget<LJUIProgressBar>("LJUIProgressHeroHp", (UnityEngine.Transform)null);
             _BossHpBar.SetValue(0f);
             _BossHpBar.cachedTransform.gameObject.SetActive(false);
 
             // This looks up the same widget as _labelHp.
-            _BossHpName = this.FindWidget<LJUILabel>("LJUILabelHp", null);
+            _BossHpName = this.FindWidget<LJUILabel>("LJUILabelHp", (UnityEngine.Transform)null);
 
             _AllStar = FindWidget<LJUIButton>("LJUIButtonAllStar");
             _AllStar.AddMsgHandler(OnShowAllStarClick);

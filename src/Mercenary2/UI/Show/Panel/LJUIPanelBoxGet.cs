@@ -3,7 +3,6 @@ using UnityEngine;
 using Cymevel.Mercenary2.Message;
 using Cymevel.Mercenary2.UI.Data;
 using Cymevel.Mercenary2.Data;
-using Cymevel.Mercenary2.UI.Config;
 using Cymevel.Mercenary2.UI.Show;
 using Cymevel.Mercenary2.UI.Utils;
 using Cymevel.Mercenary2.UI.Show.Widget;
@@ -247,7 +246,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 // button's userData holds the 0-based index that OnBoxItemClick parses back.
                 Transform bt = FindChild("LJUIButtonBox" + (i + 1), cachedTransform, false);
                 BoxUIItem itemUI = new BoxUIItem();
-                itemUI.Btn = FindWidget<LJUIButton>("LJUIButtonBox" + (i + 1), null, true);
+                itemUI.Btn = FindWidget<LJUIButton>("LJUIButtonBox" + (i + 1), (UnityEngine.Transform)null, true);
                 itemUI.Btn.userData = i.ToString();
                 itemUI.Btn.AddMsgHandler(OnBoxItemClick);
                 itemUI.Name = FindWidget<LJUILabel>("LJUILabelBox" + (i + 1), bt);
@@ -273,7 +272,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             }
             oneBoxUIItems = new BoxUIItem();
             oneBoxTran = FindChild("LJUIOne", cachedTransform);
-            oneBoxUIItems.Btn = FindWidget<LJUIButton>("LJUIButtonBoxOne", null, true);
+            oneBoxUIItems.Btn = FindWidget<LJUIButton>("LJUIButtonBoxOne", (UnityEngine.Transform)null, true);
             tipsTran = FindChild("LJUIImageTouchBg", cachedTransform);
             oneBoxUIItems.Btn.AddMsgHandler(OnOpenOneBox);
             oneBoxUIItems.gAnimTran = FindChild("Goldone", oneBoxTran);
@@ -291,16 +290,16 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             oneBoxUIItems.GoldEffectTran = FindChild("Tx_Ui_GoldBox", oneBoxTran);
             oneBoxUIItems.SilverEffectTran = FindChild("Tx_Ui_DiamondBox", oneBoxTran);
 
-            againTenCostLabel = FindWidget<LJUILabel>("LJUILabelAgainNum", null, true);
-            againOneCostLabel = FindWidget<LJUILabel>("LJUILabelAgainOneNum", null, true);
-            openAllBtn = FindWidget<LJUIButton>("LJUIButtonOpenAll", null, true);
-            okBtn = FindWidget<LJUIButton>("LJUIButtonOk", null, true);
-            againTenBtn = FindWidget<LJUIButton>("LJUIButtonAgain", null, true);
-            againOneBtn = FindWidget<LJUIButton>("LJUIButtonAgainOne", null, true);
-            shareBtn = FindWidget<LJUIButton>("LJUIButtonShare", null, true);
-            openSound = FindWidget<LJUISound>("LJUIShowSound", null, true);
-            moneyIconImage = FindWidget<LJUIImage>("LJUIImageAgainCoin", null, true);
-            moneyOnceIconImage = FindWidget<LJUIImage>("LJUIImageAgainOneCoin", null, true);
+            againTenCostLabel = FindWidget<LJUILabel>("LJUILabelAgainNum", (UnityEngine.Transform)null, true);
+            againOneCostLabel = FindWidget<LJUILabel>("LJUILabelAgainOneNum", (UnityEngine.Transform)null, true);
+            openAllBtn = FindWidget<LJUIButton>("LJUIButtonOpenAll", (UnityEngine.Transform)null, true);
+            okBtn = FindWidget<LJUIButton>("LJUIButtonOk", (UnityEngine.Transform)null, true);
+            againTenBtn = FindWidget<LJUIButton>("LJUIButtonAgain", (UnityEngine.Transform)null, true);
+            againOneBtn = FindWidget<LJUIButton>("LJUIButtonAgainOne", (UnityEngine.Transform)null, true);
+            shareBtn = FindWidget<LJUIButton>("LJUIButtonShare", (UnityEngine.Transform)null, true);
+            openSound = FindWidget<LJUISound>("LJUIShowSound", (UnityEngine.Transform)null, true);
+            moneyIconImage = FindWidget<LJUIImage>("LJUIImageAgainCoin", (UnityEngine.Transform)null, true);
+            moneyOnceIconImage = FindWidget<LJUIImage>("LJUIImageAgainOneCoin", (UnityEngine.Transform)null, true);
 
             openAllBtn.AddMsgHandler(OnOpenAllBtnClick);
             okBtn.AddMsgHandler(OnOkBtnClick);
@@ -722,7 +721,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             LJMsgUIShow.MsgArg arg = new LJMsgUIShow.MsgArg();
             arg.IsModel = false;
             arg.IsCloseAuto = true;
-            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow(LJPanelEnum.PanelBoxShareShow, arg));
+            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((byte)LJUIDefine.PanelId.PanelBoxShareShow, arg));
         }
 
         /// <summary>
@@ -857,7 +856,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             LJMsgUIShow.MsgArg arg = new LJMsgUIShow.MsgArg();
             arg.IsModel = false;
             arg.IsCloseAuto = true;
-            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow(LJPanelEnum.PanelBoxShareShow, arg));
+            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((byte)LJUIDefine.PanelId.PanelBoxShareShow, arg));
         }
 
         private void CheckNewHero(BoxUIItem boxItem, bool isShowHero = true)
@@ -880,7 +879,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                     LJMsgUIShow.MsgArg arg = new LJMsgUIShow.MsgArg();
                     arg.IsModel = false;
                     arg.IsCloseAuto = false;
-                    LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow(LJPanelEnum.PanelGainNewHeroShow, arg));
+                    LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((byte)LJUIDefine.PanelId.PanelGainNewHeroShow, arg));
                     changeBoxItem = boxItem;
                     // Moves the panel far off screen while the hero screen is up, and pauses the
                     // "open all" timer so no further boxes open behind it. OnHeroShowClose puts

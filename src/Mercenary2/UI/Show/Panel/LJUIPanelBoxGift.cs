@@ -159,10 +159,10 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             this._giftWrapper1.GoGray = base.FindChild("LJUIGray1", base.cachedTransform, false).gameObject;
             // The widget names do not follow the star values. LJUIPanePoint1 is the 6-star marker,
             // and LJUIPanePoint7 is the 7-star marker.
-            this._imagePoint6 = base.FindWidget<LJUIImage>("LJUIPanePoint1", null, true);
-            this._imagePoint7 = base.FindWidget<LJUIImage>("LJUIPanePoint7", null, true);
-            this._giftWrapper1.ImgGeted = base.FindWidget<LJUIImage>("LJUIImageGet1", null, true);
-            this._giftWrapper1.BtnGet = base.FindWidget<LJUIButton>("LJUIButtonGet1", null, true);
+            this._imagePoint6 = base.FindWidget<LJUIImage>("LJUIPanePoint1", (UnityEngine.Transform)null, true);
+            this._imagePoint7 = base.FindWidget<LJUIImage>("LJUIPanePoint7", (UnityEngine.Transform)null, true);
+            this._giftWrapper1.ImgGeted = base.FindWidget<LJUIImage>("LJUIImageGet1", (UnityEngine.Transform)null, true);
+            this._giftWrapper1.BtnGet = base.FindWidget<LJUIButton>("LJUIButtonGet1", (UnityEngine.Transform)null, true);
             this._giftWrapper1.BtnGet.AddMsgHandler(new LJUIEventWidget.MessageListener(this.OnClickGetBtn));
             // userData holds the chest index that OnClickGetBtn sends as GiftIndex. It must stay
             // "1", "2" or "3" to match the checks in OnDataChange.
@@ -172,11 +172,11 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 num++;
                 DropItem item2 = new DropItem {
                     Go = base.FindChild("LJUIButtonAward" + num, base.cachedTransform, false).gameObject,
-                    IconPhoto = base.FindWidget<LJUIImage>("LJUIImageAwardIcon" + num, null, true),
-                    IconQuality = base.FindWidget<LJUIImage>("LJUIImageAwardSide" + num, null, true),
-                    IconFrag = base.FindWidget<LJUIImage>("LJUIImageChipIcon" + num, null, true),
-                    LabelDropCount = base.FindWidget<LJUILabel>("LJUILabelAwardNum" + num, null, true),
-                    BtnIcon = base.FindWidget<LJUIButton>("LJUIButtonAward" + num, null, true)
+                    IconPhoto = base.FindWidget<LJUIImage>("LJUIImageAwardIcon" + num, (UnityEngine.Transform)null, true),
+                    IconQuality = base.FindWidget<LJUIImage>("LJUIImageAwardSide" + num, (UnityEngine.Transform)null, true),
+                    IconFrag = base.FindWidget<LJUIImage>("LJUIImageChipIcon" + num, (UnityEngine.Transform)null, true),
+                    LabelDropCount = base.FindWidget<LJUILabel>("LJUILabelAwardNum" + num, (UnityEngine.Transform)null, true),
+                    BtnIcon = base.FindWidget<LJUIButton>("LJUIButtonAward" + num, (UnityEngine.Transform)null, true)
                 };
                 // Both click and hold reach OnIconClick, and only hold opens a tip there.
                 item2.BtnIcon.SetOPType(LJUIButton.OperateType.BothClick_Hold);
@@ -184,10 +184,10 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 this._giftWrapper1.Items.Add(item2);
             }
             this._giftWrapper2.GoGray = base.FindChild("LJUIGray2", base.cachedTransform, false).gameObject;
-            this._imagePoint12 = base.FindWidget<LJUIImage>("LJUIPanePoint2", null, true);
-            this._imagePoint14 = base.FindWidget<LJUIImage>("LJUIPanePoint14", null, true);
-            this._giftWrapper2.ImgGeted = base.FindWidget<LJUIImage>("LJUIImageGet2", null, true);
-            this._giftWrapper2.BtnGet = base.FindWidget<LJUIButton>("LJUIButtonGet2", null, true);
+            this._imagePoint12 = base.FindWidget<LJUIImage>("LJUIPanePoint2", (UnityEngine.Transform)null, true);
+            this._imagePoint14 = base.FindWidget<LJUIImage>("LJUIPanePoint14", (UnityEngine.Transform)null, true);
+            this._giftWrapper2.ImgGeted = base.FindWidget<LJUIImage>("LJUIImageGet2", (UnityEngine.Transform)null, true);
+            this._giftWrapper2.BtnGet = base.FindWidget<LJUIButton>("LJUIButtonGet2", (UnityEngine.Transform)null, true);
             this._giftWrapper2.BtnGet.AddMsgHandler(new LJUIEventWidget.MessageListener(this.OnClickGetBtn));
             this._giftWrapper2.BtnGet.userData = "2";
             for (int j = 0; j < num2; j++)
@@ -195,11 +195,11 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 num++;
                 DropItem item3 = new DropItem {
                     Go = base.FindChild("LJUIButtonAward" + num, base.cachedTransform, false).gameObject,
-                    IconPhoto = base.FindWidget<LJUIImage>("LJUIImageAwardIcon" + num, null, true),
-                    IconQuality = base.FindWidget<LJUIImage>("LJUIImageAwardSide" + num, null, true),
-                    IconFrag = base.FindWidget<LJUIImage>("LJUIImageChipIcon" + num, null, true),
-                    LabelDropCount = base.FindWidget<LJUILabel>("LJUILabelAwardNum" + num, null, true),
-                    BtnIcon = base.FindWidget<LJUIButton>("LJUIButtonAward" + num, null, true)
+                    IconPhoto = base.FindWidget<LJUIImage>("LJUIImageAwardIcon" + num, (UnityEngine.Transform)null, true),
+                    IconQuality = base.FindWidget<LJUIImage>("LJUIImageAwardSide" + num, (UnityEngine.Transform)null, true),
+                    IconFrag = base.FindWidget<LJUIImage>("LJUIImageChipIcon" + num, (UnityEngine.Transform)null, true),
+                    LabelDropCount = base.FindWidget<LJUILabel>("LJUILabelAwardNum" + num, (UnityEngine.Transform)null, true),
+                    BtnIcon = base.FindWidget<LJUIButton>("LJUIButtonAward" + num, (UnityEngine.Transform)null, true)
                 };
                 item3.BtnIcon.SetOPType(LJUIButton.OperateType.BothClick_Hold);
                 item3.BtnIcon.AddMsgHandler(new LJUIEventWidget.MessageListener(this.OnIconClick));
@@ -208,10 +208,10 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             this._giftWrapper3.GoGray = base.FindChild("LJUIGray3", base.cachedTransform, false).gameObject;
             // The third chest's markers are swapped against their numbers. LJUIPanePoint4 is the
             // 18-star marker, and LJUIPanePoint3 is the 21-star marker.
-            this._imagePoint18 = base.FindWidget<LJUIImage>("LJUIPanePoint4", null, true);
-            this._imagePoint21 = base.FindWidget<LJUIImage>("LJUIPanePoint3", null, true);
-            this._giftWrapper3.ImgGeted = base.FindWidget<LJUIImage>("LJUIImageGet3", null, true);
-            this._giftWrapper3.BtnGet = base.FindWidget<LJUIButton>("LJUIButtonGet3", null, true);
+            this._imagePoint18 = base.FindWidget<LJUIImage>("LJUIPanePoint4", (UnityEngine.Transform)null, true);
+            this._imagePoint21 = base.FindWidget<LJUIImage>("LJUIPanePoint3", (UnityEngine.Transform)null, true);
+            this._giftWrapper3.ImgGeted = base.FindWidget<LJUIImage>("LJUIImageGet3", (UnityEngine.Transform)null, true);
+            this._giftWrapper3.BtnGet = base.FindWidget<LJUIButton>("LJUIButtonGet3", (UnityEngine.Transform)null, true);
             this._giftWrapper3.BtnGet.AddMsgHandler(new LJUIEventWidget.MessageListener(this.OnClickGetBtn));
             this._giftWrapper3.BtnGet.userData = "3";
             for (int k = 0; k < num2; k++)
@@ -219,11 +219,11 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 num++;
                 DropItem item4 = new DropItem {
                     Go = base.FindChild("LJUIButtonAward" + num, base.cachedTransform, false).gameObject,
-                    IconPhoto = base.FindWidget<LJUIImage>("LJUIImageAwardIcon" + num, null, true),
-                    IconQuality = base.FindWidget<LJUIImage>("LJUIImageAwardSide" + num, null, true),
-                    IconFrag = base.FindWidget<LJUIImage>("LJUIImageChipIcon" + num, null, true),
-                    LabelDropCount = base.FindWidget<LJUILabel>("LJUILabelAwardNum" + num, null, true),
-                    BtnIcon = base.FindWidget<LJUIButton>("LJUIButtonAward" + num, null, true)
+                    IconPhoto = base.FindWidget<LJUIImage>("LJUIImageAwardIcon" + num, (UnityEngine.Transform)null, true),
+                    IconQuality = base.FindWidget<LJUIImage>("LJUIImageAwardSide" + num, (UnityEngine.Transform)null, true),
+                    IconFrag = base.FindWidget<LJUIImage>("LJUIImageChipIcon" + num, (UnityEngine.Transform)null, true),
+                    LabelDropCount = base.FindWidget<LJUILabel>("LJUILabelAwardNum" + num, (UnityEngine.Transform)null, true),
+                    BtnIcon = base.FindWidget<LJUIButton>("LJUIButtonAward" + num, (UnityEngine.Transform)null, true)
                 };
                 item4.BtnIcon.SetOPType(LJUIButton.OperateType.BothClick_Hold);
                 item4.BtnIcon.AddMsgHandler(new LJUIEventWidget.MessageListener(this.OnIconClick));

@@ -6,8 +6,6 @@ using Cymevel.Mercenary2.UI.Utils;
 using Cymevel.Mercenary2.Message;
 using Cymevel.Mercenary2.Data;
 using Cymevel.Mercenary2.UI.Show.Widget;
-using Cymevel.Mercenary2.UI.Show.Effect;
-using Cymevel.Mercenary2.Instantiate;
 using UnityEngine;
 
 namespace Cymevel.Mercenary2.UI.Show.Panel

@@ -1,15 +1,10 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Cymevel.Mercenary2.Net;
 using Cymevel.Mercenary2.Message;
 using Cymevel.Mercenary2.UI.Show.Widget;
-using Cymevel.Mercenary2.UI.Show.UEvent;
-using Cymevel.Mercenary2.Message.Handle;
 using Cymevel.Mercenary2.UI.Data;
 using Cymevel.Mercenary2.UI.Utils;
-using Cymevel.Mercenary2.GameData;
-using Cymevel.Mercenary2.UI.Map;
 
 namespace Cymevel.Mercenary2.UI.Show.Panel
 {

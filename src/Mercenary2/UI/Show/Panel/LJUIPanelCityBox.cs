@@ -7,7 +7,6 @@ using Cymevel.Mercenary2.UI.Utils;
 using Cymevel.Mercenary2.Message;
 using UnityEngine;
 using Cymevel.MercenarySoldier2.Protocols;
-using Cymevel.Mercenary2.Window.Window;
 using Cymevel.Mercenary2.Data;
 
 namespace Cymevel.Mercenary2.UI.Show.Panel
@@ -84,18 +83,18 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 
         public override void IntialValues()
         {
-            _reward1.Go = FindChild("LJUIButtonAward1").gameObject;
+            _reward1.Go = FindChild("LJUIButtonAward1", cachedTransform).gameObject;
             _reward1.ImgReward = FindWidget<LJUIImage>("LJUIImageAwardIcon1");
             _reward1.ImgSide = FindWidget<LJUIImage>("LJUIImageAwardSide1");
             _reward1.LabelNum = FindWidget<LJUILabel>("LJUILabelAwardNum1");
             _reward1.ImgFrag = FindWidget<LJUIImage>("LJUIImageChipIcon1");
             _btnClose = FindWidget<LJUIButton>("LJUIImageButtonCurrent");
-            _reward2.Go = FindChild("LJUIButtonAward2").gameObject;
+            _reward2.Go = FindChild("LJUIButtonAward2", cachedTransform).gameObject;
             _reward2.ImgReward = FindWidget<LJUIImage>("LJUIImageAwardIcon2");
             _reward2.ImgSide = FindWidget<LJUIImage>("LJUIImageAwardSide2");
             _reward2.LabelNum = FindWidget<LJUILabel>("LJUILabelAwardNum2");
             _reward2.ImgFrag = FindWidget<LJUIImage>("LJUIImageChipIcon2");
-            _reward3.Go = FindChild("LJUIButtonAward3").gameObject;
+            _reward3.Go = FindChild("LJUIButtonAward3", cachedTransform).gameObject;
             _reward3.ImgReward = FindWidget<LJUIImage>("LJUIImageAwardIcon3");
             _reward3.ImgSide = FindWidget<LJUIImage>("LJUIImageAwardSide3");
             _reward3.LabelNum = FindWidget<LJUILabel>("LJUILabelAwardNum3");

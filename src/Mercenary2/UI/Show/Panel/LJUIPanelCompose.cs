@@ -96,7 +96,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
         /// </summary>
         private void UpdateButton(LJUIDataEquip data)
         {
-            if (data.BtnText == ButtonText.Build)
+            if (data.BtnText == ButtonText.Formula)
             {
                 composeBtn.SetText(LJUIUtils.Instance.GetString("GainWay"), string.Empty, string.Empty);
             }

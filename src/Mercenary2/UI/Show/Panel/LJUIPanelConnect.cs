@@ -31,7 +31,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 		{
 			this.ConnectTipsTran = this.FindChild("LJUITips2", this.cachedTransform, false);
 			this.DisConectTipsTran = this.FindChild("LJUITips1", this.cachedTransform, false);
-			this.ReTryBtn = this.FindWidget<LJUIButton>("LJUIButtonConnect", null, true);
+			this.ReTryBtn = this.FindWidget<LJUIButton>("LJUIButtonConnect", (UnityEngine.Transform)null, true);
             this.ReTryBtn.AddMsgHandler(this.OnRetryBtnClick);
 			SetPanelDepth(213);
 		}

@@ -110,7 +110,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             }
 
             //调整排版
-            UIUtils.LayoutChild(FindChild("LJUIAdjust"), true);
+            UIUtils.LayoutChild(FindChild("LJUIAdjust", cachedTransform), true);
             if (!string.IsNullOrEmpty(data.OKStr))
             {
                 okBtn.SetText(data.OKStr);
@@ -161,7 +161,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
         {
             // Hides the ConfirmCloseWin panel by id, not this instance, so it only closes this
             // dialog when it was opened under that id.
-            LJUIUtils.Instance.HidePanel((int)LJUIDefine.UIPanelDefine.ConfirmCloseWin);
+            LJUIUtils.Instance.HidePanel((int)LJUIDefine.PanelId.ConfirmCloseWin);
         }
 
         /// <summary>

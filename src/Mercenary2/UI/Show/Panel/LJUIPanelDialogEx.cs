@@ -58,13 +58,13 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
         {
             // The panel is hidden and Operate set before the callback, so the callback sees the
             // choice through Operate.
-            LJUIUtils.Instance.HidePanel((int)LJUIDefine.UIPanelDefine.ConfirmTipWin);
+            LJUIUtils.Instance.HidePanel((int)LJUIDefine.PanelId.ConfirmTipWin);
             Operate = OperateType.Close;
             CallBack();
         }
         private void OnClickBtnYes(object obj)
         {
-            LJUIUtils.Instance.HidePanel((int)LJUIDefine.UIPanelDefine.ConfirmTipWin);
+            LJUIUtils.Instance.HidePanel((int)LJUIDefine.PanelId.ConfirmTipWin);
             Operate = OperateType.Ok;
             CallBack();
         }

@@ -1,8 +1,6 @@
 using UnityEngine;
 using Cymevel.Mercenary2.UI.Data;
 using Cymevel.Mercenary2.UI.Show.Widget;
-using Cymevel.Mercenary2.UI.Show.Equip;
-using Cymevel.Mercenary2.UI.Common;
 namespace Cymevel.Mercenary2.UI.Show.Panel
 {
     /// <summary>

@@ -34,7 +34,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
         {
             for (int i = 0; i < this.stars.Length; i++)
             {
-                this.stars[i] = this.FindWidget<LJUIImage>("LJUIImageStar" + (i + 1), null);
+                this.stars[i] = this.FindWidget<LJUIImage>("LJUIImageStar" + (i + 1), (UnityEngine.Transform)null);
             }
 
             // Builds exactly three reward slots, named with suffixes 1 to 3; UpdateInfo and

@@ -71,7 +71,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
         // 可以战斗英雄位置列表
         List<Transform> _seatPosition = new List<Transform>();
         // 英雄声音
-        Dictionary<int, Sound.LJSound> _heroVoice = new Dictionary<int, Sound.LJSound>();
+        Dictionary<int, Mercenary2.Sound.LJSound> _heroVoice = new Dictionary<int, Mercenary2.Sound.LJSound>();
 
         // ------------- 可选英雄列表控件 --------------
         List<LJFightHeroWrapper> _fightHeroWrapperList = new List<LJFightHeroWrapper>();
@@ -321,7 +321,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             // when next needed.
             if (_heroVoice != null)
             {
-                foreach (KeyValuePair<int, Sound.LJSound> kvp in _heroVoice)
+                foreach (KeyValuePair<int, Mercenary2.Sound.LJSound> kvp in _heroVoice)
                 {
                     kvp.Value.Unload(false);
                 }
@@ -346,7 +346,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 
                 if (_heroVoice != null)
                 {
-                    foreach (KeyValuePair<int, Sound.LJSound> kvp in _heroVoice)
+                    foreach (KeyValuePair<int, Mercenary2.Sound.LJSound> kvp in _heroVoice)
                     {
                         kvp.Value.Unload(false);
                     }
@@ -1555,7 +1555,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             }
             else
             {
-                Sound.LJSound voice = new Sound.LJSound();
+                Mercenary2.Sound.LJSound voice = new Mercenary2.Sound.LJSound();
                 voice.Load(soundId, () =>
                 {
                     voice.Play();

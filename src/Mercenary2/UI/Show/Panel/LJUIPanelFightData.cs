@@ -46,8 +46,8 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
         {
             // Both side containers start hidden and are only turned on in FillData, so nothing
             // shows before data is filled.
-            _go1 = FindChild("LJUIItem1").gameObject;
-            _go2 = FindChild("LJUIItem2").gameObject;
+            _go1 = FindChild("LJUIItem1", cachedTransform).gameObject;
+            _go2 = FindChild("LJUIItem2", cachedTransform).gameObject;
 
             _btnClose = FindWidget<LJUIButton>("LJUIButtonClose");
             _btnClose.AddMsgHandler(OnCloseBtnClick);
@@ -66,7 +66,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 var wrapper = new FightHeroWrapper();
                 // Widget names follow the scene layout, with the row index 1 to 5 as prefix or
                 // suffix; renaming scene objects breaks these lookups.
-                wrapper.Go = FindChild(i + "LJUIDate1").gameObject;
+                wrapper.Go = FindChild(i + "LJUIDate1", cachedTransform).gameObject;
                 wrapper.LabelLevel = FindWidget<LJUILabel>("LJUILabelLeftLevel" + i);
                 wrapper.LabelDP = FindWidget<LJUILabel>("LJUILabelLeftProgress" + i);
                 wrapper.IconPhoto = FindWidget<LJUIImage>("LJUIImageLeftHeroIcon" + i);
@@ -95,7 +95,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             for (int i = 1; i <= heroCount; i++)
             {
                 var wrapper = new FightHeroWrapper();
-                wrapper.Go = FindChild(i + "LJUIDate2").gameObject;
+                wrapper.Go = FindChild(i + "LJUIDate2", cachedTransform).gameObject;
                 wrapper.LabelLevel = FindWidget<LJUILabel>("LJUILabelRightLevel" + i);
                 wrapper.LabelDP = FindWidget<LJUILabel>("LJUILabelRightProgress" + i);
                 wrapper.IconPhoto = FindWidget<LJUIImage>("LJUIImageRightHeroIcon" + i);
@@ -242,7 +242,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 
         private void OnCloseBtnClick(object obj)
         {
-            LJUIUtils.Instance.HidePanel(LJUIDefine.PanelId.PanelFightData);
+            LJUIUtils.Instance.HidePanel((byte)LJUIDefine.PanelId.PanelFightData);
         }
 
         #endregion

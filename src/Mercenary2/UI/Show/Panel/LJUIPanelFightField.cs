@@ -7,8 +7,6 @@ using Cymevel.Mercenary2.Message;
 using Cymevel.Mercenary2.UI.Show.Widget;
 using Cymevel.Mercenary2.UI.Data;
 using Cymevel.Mercenary2.UI.Utils;
-using Cymevel.Mercenary2.Logic.Cache;
-using Cymevel.Mercenary2.Logic.Story;
 using Cymevel.Mercenary2.Logic.Battle;
 using Cymevel.Mercenary2.Logic.Guide;
 
@@ -52,41 +50,41 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             _goMoneyBox = FindChild("LJUIRightTop", cachedTransform, false).gameObject;
             _goProps = FindChild("LJUIButtonProp", cachedTransform, false).gameObject;
 
-            _labelGainItem = FindWidget<LJUILabel>("LJUILabelGainItem", null, true);
-            _labelGainMoney = FindWidget<LJUILabel>("LJUILabelGainMoney", null, true);
+            _labelGainItem = FindWidget<LJUILabel>("LJUILabelGainItem", (UnityEngine.Transform)null, true);
+            _labelGainMoney = FindWidget<LJUILabel>("LJUILabelGainMoney", (UnityEngine.Transform)null, true);
 
-            _labelPage = FindWidget<LJUILabel>("LJUILabelMapTab", null, true);
+            _labelPage = FindWidget<LJUILabel>("LJUILabelMapTab", (UnityEngine.Transform)null, true);
 
-            _labelTime = FindWidget<LJUILabel>("LJUILabelFightStop", null, true);
+            _labelTime = FindWidget<LJUILabel>("LJUILabelFightStop", (UnityEngine.Transform)null, true);
 
-            _tooggleAutoFight = FindWidget<LJUIToggleButton>("LJUIToggleAuto", null, true);
-            _tooggleAccFight = FindWidget<LJUIToggleButton>("LJUIToggleSpeed", null, true);
-            _btnAutoFightCloseTips = FindWidget<LJUIButton>("LJUIButtonAuto", null, true);
-            _btnAccFightCloseTips = FindWidget<LJUIButton>("LJUIButtonSpeed", null, true);
-            _btnPause = FindWidget<LJUIButton>("LJUIButtonFightStop", null, true);
+            _tooggleAutoFight = FindWidget<LJUIToggleButton>("LJUIToggleAuto", (UnityEngine.Transform)null, true);
+            _tooggleAccFight = FindWidget<LJUIToggleButton>("LJUIToggleSpeed", (UnityEngine.Transform)null, true);
+            _btnAutoFightCloseTips = FindWidget<LJUIButton>("LJUIButtonAuto", (UnityEngine.Transform)null, true);
+            _btnAccFightCloseTips = FindWidget<LJUIButton>("LJUIButtonSpeed", (UnityEngine.Transform)null, true);
+            _btnPause = FindWidget<LJUIButton>("LJUIButtonFightStop", (UnityEngine.Transform)null, true);
 
-            _btnHero1 = FindWidget<LJUIButton>("LJUIButtonSelectHero1", null, true);
-            _btnHero2 = FindWidget<LJUIButton>("LJUIButtonSelectHero2", null, true);
-            _btnHero3 = FindWidget<LJUIButton>("LJUIButtonSelectHero3", null, true);
-            _btnHero4 = FindWidget<LJUIButton>("LJUIButtonSelectHero4", null, true);
-            _btnHero5 = FindWidget<LJUIButton>("LJUIButtonSelectHero5", null, true);
+            _btnHero1 = FindWidget<LJUIButton>("LJUIButtonSelectHero1", (UnityEngine.Transform)null, true);
+            _btnHero2 = FindWidget<LJUIButton>("LJUIButtonSelectHero2", (UnityEngine.Transform)null, true);
+            _btnHero3 = FindWidget<LJUIButton>("LJUIButtonSelectHero3", (UnityEngine.Transform)null, true);
+            _btnHero4 = FindWidget<LJUIButton>("LJUIButtonSelectHero4", (UnityEngine.Transform)null, true);
+            _btnHero5 = FindWidget<LJUIButton>("LJUIButtonSelectHero5", (UnityEngine.Transform)null, true);
 
-            _btnEat1 = FindWidget<LJUIButton>("LJUIIButtonSelect1", null, true);
-            _btnEat2 = FindWidget<LJUIButton>("LJUIIButtonSelect2", null, true);
-            _btnEat3 = FindWidget<LJUIButton>("LJUIIButtonSelect3", null, true);
-            _btnEat4 = FindWidget<LJUIButton>("LJUIIButtonSelect4", null, true);
-            _btnEat5 = FindWidget<LJUIButton>("LJUIIButtonSelect5", null, true);
+            _btnEat1 = FindWidget<LJUIButton>("LJUIIButtonSelect1", (UnityEngine.Transform)null, true);
+            _btnEat2 = FindWidget<LJUIButton>("LJUIIButtonSelect2", (UnityEngine.Transform)null, true);
+            _btnEat3 = FindWidget<LJUIButton>("LJUIIButtonSelect3", (UnityEngine.Transform)null, true);
+            _btnEat4 = FindWidget<LJUIButton>("LJUIIButtonSelect4", (UnityEngine.Transform)null, true);
+            _btnEat5 = FindWidget<LJUIButton>("LJUIIButtonSelect5", (UnityEngine.Transform)null, true);
 
-            _btnGo = FindWidget<LJUIButton>("LJUIButtonGo", null, true);
+            _btnGo = FindWidget<LJUIButton>("LJUIButtonGo", (UnityEngine.Transform)null, true);
 
-            _imgTime = FindWidget<LJUIImage>("LJUIImageFightStop", null, true);
+            _imgTime = FindWidget<LJUIImage>("LJUIImageFightStop", (UnityEngine.Transform)null, true);
 
-            _powerFullSound = FindWidget<LJUISound>("LJUIPowerFull", null, true);
+            _powerFullSound = FindWidget<LJUISound>("LJUIPowerFull", (UnityEngine.Transform)null, true);
 
-            _labelEliteBossPage = FindWidget<LJUILabel>("LJUILabelMapTabBoss", null, true);
-            _labelEliteBossName = FindWidget<LJUILabel>("LJUILabelBossName", null, true);
-            _labelEliteBossHpRate = FindWidget<LJUILabel>("LJUILabelLeftProgress", null, true);
-            _BarEliteBossHp = FindWidget<LJUIProgressBar>("LJUIProgressLeft", null, true);
+            _labelEliteBossPage = FindWidget<LJUILabel>("LJUILabelMapTabBoss", (UnityEngine.Transform)null, true);
+            _labelEliteBossName = FindWidget<LJUILabel>("LJUILabelBossName", (UnityEngine.Transform)null, true);
+            _labelEliteBossHpRate = FindWidget<LJUILabel>("LJUILabelLeftProgress", (UnityEngine.Transform)null, true);
+            _BarEliteBossHp = FindWidget<LJUIProgressBar>("LJUIProgressLeft", (UnityEngine.Transform)null, true);
 
             FindFightHeroWidget();
             FindPropsWidget();
@@ -139,19 +137,19 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 heroWrapper.GoBloodWorryFrame = FindChild("TX_hongse" + i, cachedTransform, false).gameObject;
                 heroWrapper.GoBloodWorryItem = FindChild("TX_hongsexuelianghigh" + i, cachedTransform, false).gameObject;
 
-                heroWrapper.IconPhoto = FindWidget<LJUIImage>("LJUIImageHeroIcon" + i, null, true);
-                heroWrapper.IconQuality = FindWidget<LJUIImage>("LJUIImageSide" + i, null, true);
-                heroWrapper.IconMpBg = FindWidget<LJUIImage>("LJUIImageForeMpBg" + i, null, true);
-                heroWrapper.BarHp = FindWidget<LJUIProgressBar>("LJUIProgressHeroHp" + i, null, true);
-                heroWrapper.BarMp = FindWidget<LJUIProgressBar>("LJUIProgressHeroMp" + i, null, true);
-                heroWrapper.LabelLevel = FindWidget<LJUILabel>("LJUILabelHeroLevel" + i, null, true);
+                heroWrapper.IconPhoto = FindWidget<LJUIImage>("LJUIImageHeroIcon" + i, (UnityEngine.Transform)null, true);
+                heroWrapper.IconQuality = FindWidget<LJUIImage>("LJUIImageSide" + i, (UnityEngine.Transform)null, true);
+                heroWrapper.IconMpBg = FindWidget<LJUIImage>("LJUIImageForeMpBg" + i, (UnityEngine.Transform)null, true);
+                heroWrapper.BarHp = FindWidget<LJUIProgressBar>("LJUIProgressHeroHp" + i, (UnityEngine.Transform)null, true);
+                heroWrapper.BarMp = FindWidget<LJUIProgressBar>("LJUIProgressHeroMp" + i, (UnityEngine.Transform)null, true);
+                heroWrapper.LabelLevel = FindWidget<LJUILabel>("LJUILabelHeroLevel" + i, (UnityEngine.Transform)null, true);
 
                 for (int j = 1; j <= 5; ++j)
                 {
                     // Star widgets are named with the star number first and the hero slot last,
                     // for example "2LJUIImageStar4".
                     string imageStarName = j + "LJUIImageStar" + i;
-                    heroWrapper.IconStar[j - 1] = FindWidget<LJUIImage>(imageStarName, null, true);
+                    heroWrapper.IconStar[j - 1] = FindWidget<LJUIImage>(imageStarName, (UnityEngine.Transform)null, true);
                 }
                 heroWrapper.TableName = "LJUIStar" + i;
                 _fightHeroWrapperList.Add(heroWrapper);
@@ -162,15 +160,15 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
         private void FindPropsWidget()
         {
             _props1.Go = FindChild("LJUIButtonProp1", cachedTransform, false).gameObject;
-            _props1.ImgIcon = FindWidget<LJUIImage>("LJUIImageCircle1", null, true);
-            _props1.ImgSide = FindWidget<LJUIImage>("LJUIImageFrame1", null, true);
+            _props1.ImgIcon = FindWidget<LJUIImage>("LJUIImageCircle1", (UnityEngine.Transform)null, true);
+            _props1.ImgSide = FindWidget<LJUIImage>("LJUIImageFrame1", (UnityEngine.Transform)null, true);
 
             _props2.Go = FindChild("LJUIButtonProp2", cachedTransform, false).gameObject;
-            _props2.ImgIcon = FindWidget<LJUIImage>("LJUIImageCircle2", null, true);
-            _props2.ImgSide = FindWidget<LJUIImage>("LJUIImageFrame2", null, true);
+            _props2.ImgIcon = FindWidget<LJUIImage>("LJUIImageCircle2", (UnityEngine.Transform)null, true);
+            _props2.ImgSide = FindWidget<LJUIImage>("LJUIImageFrame2", (UnityEngine.Transform)null, true);
 
-            LJUIButton ljuibutton = FindWidget<LJUIButton>("LJUIButtonProp1", null, true);
-            LJUIButton ljuibutton2 = FindWidget<LJUIButton>("LJUIButtonProp2", null, true);
+            LJUIButton ljuibutton = FindWidget<LJUIButton>("LJUIButtonProp1", (UnityEngine.Transform)null, true);
+            LJUIButton ljuibutton2 = FindWidget<LJUIButton>("LJUIButtonProp2", (UnityEngine.Transform)null, true);
 
             ljuibutton.AddMsgHandler(OnClickBtnProps1);
             ljuibutton2.AddMsgHandler(OnClickBtnProps2);
@@ -197,7 +195,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(184, OnDataQuery,
                 new LJDtQueryParam[] { new LJDtPlayer.QPBase(), new LJDtPlayer.QPHero() }));
 
-            if (LJUIHelperFight.Instance.FightType == LJFightType.PVE
+            if (LJUIHelperFight.Instance.FightType == LJFightType.PveFight
                 || LJUIHelperFight.Instance.FightType == LJFightType.ActivityFgiht)
             {
                 LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(185,
@@ -439,7 +437,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             // OnDataQuery runs once for each query result, in any order. FillData waits until
             // every table the current fight type needs is present. A later result can call it
             // again, which is harmless because it starts by clearing every hero slot.
-            if (LJUIHelperFight.Instance.FightType == LJFightType.PVE
+            if (LJUIHelperFight.Instance.FightType == LJFightType.PveFight
                 || LJUIHelperFight.Instance.FightType == LJFightType.ActivityFgiht
                 || LJUIHelperFight.Instance.FightType == LJFightType.AllianceFight)
             {
@@ -516,7 +514,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             // is hidden.
             LJUIDataFight.Instance.RaiseAutoToggleClick(false);
 
-            if (LJUIHelperFight.Instance.FightType == LJFightType.PVE || LJUIHelperFight.Instance.FightType == LJFightType.AllianceFight)
+            if (LJUIHelperFight.Instance.FightType == LJFightType.PveFight || LJUIHelperFight.Instance.FightType == LJFightType.AllianceFight)
             {
                 LJDtVipTab vipTab = LJUIUtils.Instance.GetVipTab(playerViplevel);
                 //3星通关，自动开启，关闭关闭按钮（因为是条件开启）
@@ -622,7 +620,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 FillVirtualHero();
             }
 
-            if (LJUIHelperFight.Instance.FightType == LJFightType.PVE ||
+            if (LJUIHelperFight.Instance.FightType == LJFightType.PveFight ||
                 LJUIHelperFight.Instance.FightType == LJFightType.ActivityFgiht
                 || LJUIHelperFight.Instance.FightType == LJFightType.AllianceFight)
             {
@@ -645,7 +643,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 
         private void FillPveHero()
         {
-            if (LJUIHelperFight.Instance.FightType == LJFightType.PVE
+            if (LJUIHelperFight.Instance.FightType == LJFightType.PveFight
                 || LJUIHelperFight.Instance.FightType == LJFightType.ActivityFgiht)
             {
                 // Slot i follows lineup position i. Lineup ids the player no longer owns leave
@@ -786,7 +784,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             // fights clear the list but record nothing.
             LJUIDataFight.Instance.HerosExp.Clear();
 
-            if (LJUIHelperFight.Instance.FightType == LJFightType.PVE)
+            if (LJUIHelperFight.Instance.FightType == LJFightType.PveFight)
             {
                 for (int i = 0; i < _pveFight.LineupHeros.Count; ++i)
                 {
@@ -850,7 +848,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             LJUIDataFight.Instance.RightPartHeros.Clear();
 
             int curMissionId = 0;
-            if (LJUIHelperFight.Instance.FightType == LJFightType.PVE)
+            if (LJUIHelperFight.Instance.FightType == LJFightType.PveFight)
             {
                 curMissionId = _pveFight.MissionId;
             }
@@ -1383,7 +1381,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 _buffControllers.Clear();
             }
 
-            if (LJUIHelperFight.Instance.FightType == LJFightType.PVE ||
+            if (LJUIHelperFight.Instance.FightType == LJFightType.PveFight ||
                 LJUIHelperFight.Instance.FightType == LJFightType.ActivityFgiht
                 || LJUIHelperFight.Instance.FightType == LJFightType.AllianceFight)
             {
@@ -1487,7 +1485,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 
             // Toggle states are saved per mode at fight end, and FillData restores them only for
             // the same mission.
-            if (LJUIHelperFight.Instance.FightType == LJFightType.PVE)
+            if (LJUIHelperFight.Instance.FightType == LJFightType.PveFight)
             {
                 //战斗结束记录一下，下次进来可以重置一下开关状态
                 LJUIDataFight.Instance.LastFightMissionId = LJMapManager.Instance.GetCurMissionId();
@@ -2314,7 +2312,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 			if (LJUIHelperFight.Instance.FightType == LJFightType.VirtualFight)
 			{
 				LJUIUtils.Instance.SendMsgToStoryManager(StoryTriggerType.EnterScreen, 10000);
-			} else if (LJUIHelperFight.Instance.FightType == LJFightType.PVE && _pveFight != null)
+			} else if (LJUIHelperFight.Instance.FightType == LJFightType.PveFight && _pveFight != null)
 			{//PVE
 				LJUIUtils.Instance.SendMsgToStoryManager(StoryTriggerType.EnterScreen, (int)_pveFight.MissionId);
 			} 

@@ -200,11 +200,11 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                     // otherwise tries are used up.
                     if (leftTimes > 0)
                     {                   
-                        LJUIUtils.Instance.ShowUIErrorInfo((int)ErrorCode.LJ_NOT_GUANQIA_TIME, string.Empty);
+                        LJUIUtils.Instance.ShowUIErrorInfo((int)LJUIErrorID.LJ_NOT_GUANQIA_TIME, string.Empty);
                     }
                     else
                     {
-                        LJUIUtils.Instance.ShowUIErrorInfo((int)ErrorCode.LJ_NOT_ACTIVITY_COUNT, string.Empty);
+                        LJUIUtils.Instance.ShowUIErrorInfo((int)LJUIErrorID.LJ_NOT_ACTIVITY_COUNT, string.Empty);
                     }
                   
                 }
@@ -214,17 +214,17 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 if (canEnter)
                 {
                     // strs[2] is the level limit passed as the message argument.
-                    LJUIUtils.Instance.ShowUIErrorInfo((int)ErrorCode.LJ_PLAYER_LEVEL_NOT_ENOUGH_START, strs[2]);
+                    LJUIUtils.Instance.ShowUIErrorInfo((int)LJUIErrorID.LJ_PLAYER_LEVEL_NOT_ENOUGH_START, strs[2]);
                 }
                 else
                 {
                     if (leftTimes > 0)
                     {                    
-                        LJUIUtils.Instance.ShowUIErrorInfo((int)ErrorCode.LJ_NOT_GUANQIA_TIME, string.Empty);
+                        LJUIUtils.Instance.ShowUIErrorInfo((int)LJUIErrorID.LJ_NOT_GUANQIA_TIME, string.Empty);
                     }
                     else
                     {                    
-                        LJUIUtils.Instance.ShowUIErrorInfo((int)ErrorCode.LJ_NOT_ACTIVITY_COUNT, string.Empty);
+                        LJUIUtils.Instance.ShowUIErrorInfo((int)LJUIErrorID.LJ_NOT_ACTIVITY_COUNT, string.Empty);
                     }
                     
                 }

@@ -2,14 +2,9 @@ using System;
 using UnityEngine;
 using Cymevel.Mercenary2.UI.Show.Widget;
 using Cymevel.Mercenary2.Message;
-using Cymevel.Mercenary2.Value;
 using Cymevel.Mercenary2.UI.Data;
-using Cymevel.Mercenary2.Client.Enums;
 using Cymevel.Mercenary2.UI.Utils;
-using Cymevel.Mercenary2.NetWork;
-using Cymevel.Mercenary2.Client.MsgBody;
 using Cymevel.Mercenary2.Behaviour;
-using Cymevel.Mercenary2.Audio;
 
 namespace Cymevel.Mercenary2.UI.Show.Panel
 {
@@ -142,7 +137,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 
                     // The map manager's current type wins over the user's last tab choice; a type
                     // that is neither normal nor elite keeps the previous index.
-                    if (LJMapManager.Instance.GetCurMapType() == LJMapType.Normal)
+                    if (LJMapManager.Instance.GetCurMapType() == LJMapType.General)
                     {
                         _selectedIndex = 0;
                         _tabGroup.SelectTab(_selectedIndex);

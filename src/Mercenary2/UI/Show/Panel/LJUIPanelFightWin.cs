@@ -1,10 +1,8 @@
 using System.Collections.Generic;
-using Cymevel.Mercenary2.Config;
 using Cymevel.Mercenary2.Data;
 using Cymevel.Mercenary2.Message;
 using Cymevel.Mercenary2.UI.Data;
 using Cymevel.Mercenary2.UI.Show.Widget;
-using Cymevel.Mercenary2.UI.Term;
 using Cymevel.Mercenary2.UI.Utils;
 using Cymevel.MercenarySoldier2.Protocols;
 using UnityEngine;
@@ -211,7 +209,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 _fightHeroWrapperList[i].Update(_heroLimitLevel);
             }
 
-            if (LJUIHelperFight.Instance.FightType == LJFightType.PVEFight)
+            if (LJUIHelperFight.Instance.FightType == LJFightType.PveFight)
             {
                 var tab = LJMapManager.Instance.GetMissionTab(_pveFight.MissionId);
                 if (tab == null)
@@ -394,7 +392,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             // missions and activity fights show the plain win caption instead. A mission tab that
             // cannot be found returns early, so no heroes or drops are filled and _isInit stays
             // false.
-            if (LJUIHelperFight.Instance.FightType == LJFightType.PVEFight)
+            if (LJUIHelperFight.Instance.FightType == LJFightType.PveFight)
             {
                 var tab = LJMapManager.Instance.GetMissionTab(_pveFight.MissionId);
                 if (tab == null)

@@ -1,5 +1,4 @@
 using Cymevel.Mercenary2.Message;
-using Cymevel.Mercenary2.UI.Define;
 using Cymevel.Mercenary2.UI.Show.Widget;
 using Cymevel.Mercenary2.UI.Utils;
 using UnityEngine;
@@ -29,8 +28,8 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
         public override void IntialValues()
         {
             // Both widgets are looked up once here. Later methods use them without null checks.
-            goBtn = FindWidget<LJUIButton>("LJUIButtonGo", null, true);
-            tipLabel = FindWidget<LJUILabel>("TipsLabel", null, true);
+            goBtn = FindWidget<LJUIButton>("LJUIButtonGo", (UnityEngine.Transform)null, true);
+            tipLabel = FindWidget<LJUILabel>("TipsLabel", (UnityEngine.Transform)null, true);
             goBtn.AddMsgHandler(OnGoBtnClick);
             tipLabel.SetText(LJUIUtils.Instance.GetString("PhoneVideo"),0);
         }

@@ -120,7 +120,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 
             LJGame instance = LJGame.Instance;
             // This subscribes to Friends data changes. Destroy removes the same handler.
-            instance.SendMessage(this, MsgTarget.Data, new LJMsgDtAddChangeHandler((int)LJDataIndex.Friends, OnDataChange));
+            instance.SendMessage(this, MsgTarget.Data, new LJMsgDtAddChangeHandler(LJDataGlobal.IdDtFriends, OnDataChange));
         }
 
         void FindFriendGroup()
@@ -163,23 +163,23 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             // Each time the panel is shown, the player, friends and recommends data are requested,
             // and their callback does the first fill. The reward and request lists are refreshed
             // with no callback, and OnUpdate picks up their counts.
-            instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((int)LJDataIndex.Player, OnDataQueryFirst, new LJDtPlayer.QPBase()));
+            instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe, OnDataQueryFirst, new LJDtPlayer.QPBase()));
 
             LJDtFriends.QPFriends friend = new LJDtFriends.QPFriends();
             friend.Refresh = true;
-            instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((int)LJDataIndex.Friends, OnDataQueryFirst, friend));
+            instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtFriends, OnDataQueryFirst, friend));
 
             LJDtFriends.QPRecommends recommand = new LJDtFriends.QPRecommends();
             recommand.Refresh = true;
-            instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((int)LJDataIndex.Friends, OnDataQueryFirst, recommand));
+            instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtFriends, OnDataQueryFirst, recommand));
 
             LJDtFriends.QPRewards reward = new LJDtFriends.QPRewards();
             reward.Refresh = true;
-            instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((int)LJDataIndex.Friends, null, reward));
+            instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtFriends, null, reward));
 
             LJDtFriends.QPRequests request = new LJDtFriends.QPRequests();
             request.Refresh = true;
-            instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((int)LJDataIndex.Friends, null, request));
+            instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtFriends, null, request));
 
         }
 
@@ -195,7 +195,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 if (_timer <= 0.0f)
                 {
                     LJUIUtils.Instance.EnableUI();
-                    LJUIUtils.Instance.HidePanel(PanelDef.ID_SHOW_FRIEND);
+                    LJUIUtils.Instance.HidePanel((byte)LJUIDefine.PanelId.ID_SHOW_FRIEND);
                 }
             }
 
@@ -231,7 +231,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             LJGame instance = LJGame.Instance;
             // The change handler is removed first, so no data change can reach OnDataChange after
             // the fields below are cleared.
-            instance.SendMessage(this, MsgTarget.Data, new LJMsgDtDelChangeHandler((int)LJDataIndex.Friends, OnDataChange));
+            instance.SendMessage(this, MsgTarget.Data, new LJMsgDtDelChangeHandler(LJDataGlobal.IdDtFriends, OnDataChange));
 
             _goFriend = null;
             _goRecommend = null;
@@ -327,25 +327,25 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             if (_tabIndex == 0)
             {
                 LJDtFriends.QPFriends friend = new LJDtFriends.QPFriends();
-                instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((int)LJDataIndex.Friends, OnDataQuery, friend));
+                instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtFriends, OnDataQuery, friend));
             }
 
             if (_tabIndex == 1)
             {
                 LJDtFriends.QPRecommends recommend = new LJDtFriends.QPRecommends();
-                instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((int)LJDataIndex.Friends, OnDataQuery, recommend));
+                instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtFriends, OnDataQuery, recommend));
             }
 
             if (_tabIndex == 2)
             {
                 LJDtFriends.QPRewards reward = new LJDtFriends.QPRewards();
-                instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((int)LJDataIndex.Friends, OnDataQuery, reward));
+                instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtFriends, OnDataQuery, reward));
             }
 
             if (_tabIndex == 3)
             {
                 LJDtFriends.QPRequests request = new LJDtFriends.QPRequests();
-                instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((int)LJDataIndex.Friends, OnDataQuery, request));
+                instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtFriends, OnDataQuery, request));
             }
 
         }
@@ -370,12 +370,12 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                     if (param is LJDtFriends.OPGivePresentRes)
                     {
                         int value = LJUIUtils.Instance.GetGameMasterTab().FriendPresentXdl;
-                        LJUIUtils.Instance.ShowUIErrorInfo(ChsToIndex.SEND_PHY_SUCCESS, value.ToString());
+                        LJUIUtils.Instance.ShowUIErrorInfo((int)Cymevel.Mercenary2.UI.Data.LJUIErrorID.SEND_PHY_SUCCESS, value.ToString());
                     }
 
                     if (param is LJDtFriends.OPGetOneRewardRes || param is LJDtFriends.OPGetAllRewardRes)
                     {
-                        LJUIUtils.Instance.ShowUIErrorInfo(ChsToIndex.GET_REWARD, string.Empty);
+                        LJUIUtils.Instance.ShowUIErrorInfo((int)Cymevel.Mercenary2.UI.Data.LJUIErrorID.GET_REWARD, string.Empty);
                     }
 
                     if (param is LJDtFriends.OPOperateOneRequestsRes)
@@ -383,7 +383,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                         LJDtFriends.OPOperateOneRequestsRes operate = param as LJDtFriends.OPOperateOneRequestsRes;
                         if (operate.Res.RequestOpt == LJFriendRequestOpt.Accept)
                         {
-                            LJUIUtils.Instance.ShowUIErrorInfo(ChsToIndex.APPLY_ACCEPT, string.Empty);
+                            LJUIUtils.Instance.ShowUIErrorInfo((int)Cymevel.Mercenary2.UI.Data.LJUIErrorID.APPLY_ACCEPT, string.Empty);
                         }
                     }
                     if (param is LJDtFriends.OPOperateAllRequestsRes)
@@ -398,19 +398,19 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                             if (_dtFriend.Requests.Count == 0)
                             {
                                 //已经添加其所有好友
-                                LJUIUtils.Instance.ShowUIErrorInfo(ChsToIndex.ALL_APPLY_ACCEPT_NONE, operate.ProcessCount.ToString());
+                                LJUIUtils.Instance.ShowUIErrorInfo((int)Cymevel.Mercenary2.UI.Data.LJUIErrorID.ALL_APPLY_ACCEPT_NONE, operate.ProcessCount.ToString());
                             }
                             else
                             {
                                 //成功添加%d名侠客为好友 SuccessAddToFriend
-                                LJUIUtils.Instance.ShowUIErrorInfo(ChsToIndex.ALL_APPLY_ACCEPT_SUCCESS, operate.ProcessCount.ToString());
+                                LJUIUtils.Instance.ShowUIErrorInfo((int)Cymevel.Mercenary2.UI.Data.LJUIErrorID.ALL_APPLY_ACCEPT_SUCCESS, operate.ProcessCount.ToString());
                             }
                         }
                     }
 
                     if (param is LJDtFriends.OPAskFriendRes)
                     {
-                        LJUIUtils.Instance.ShowUIErrorInfo(ChsToIndex.ASK_FRIEND_SUCCESS, string.Empty);
+                        LJUIUtils.Instance.ShowUIErrorInfo((int)Cymevel.Mercenary2.UI.Data.LJUIErrorID.ASK_FRIEND_SUCCESS, string.Empty);
                     }
 
                     if (param is LJDtFriends.OPGiveAllPresentRes)
@@ -810,7 +810,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             // Without a close clip the panel hides at once and UI input is never disabled.
             if (clip == null)
             {
-                LJUIUtils.Instance.HidePanel(PanelDef.ID_SHOW_FRIEND);
+                LJUIUtils.Instance.HidePanel((byte)LJUIDefine.PanelId.ID_SHOW_FRIEND);
                 return;
             }
             // Input stays disabled until OnUpdate counts _timer down to zero. That step is the
@@ -827,7 +827,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
         {
             LJDtFriends.OPGiveAllPresent opt = new LJDtFriends.OPGiveAllPresent();
             LJGame instance = LJGame.Instance;
-            instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation((int)LJDataIndex.Friends, opt));
+            instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(LJDataGlobal.IdDtFriends, opt));
         }
 
         void OnClickBtnFriendOpt(object obj)
@@ -844,7 +844,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             LJUIDataFriend.Instance.IsVip = _friendWrapper[index].IsVip;
             LJUIDataFriend.Instance.Level = _friendWrapper[index].Level;
             LJUIDataFriend.Instance.IconId = _friendWrapper[index].IconId;
-            LJUIUtils.Instance.ShowPanel(PanelDef.ID_SHOW_FRIEND_OPERATION, true, true);
+            LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.ID_SHOW_FRIEND_OPERATION, true, true);
         }
 
         void OnClickBtnFriendXTL(object obj)
@@ -856,7 +856,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             LJDtFriends.OPGivePresent opt = new LJDtFriends.OPGivePresent();
             opt.CharId = _friendWrapper[index].CharId;
             LJGame instance = LJGame.Instance;
-            instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation((int)LJDataIndex.Friends, opt));
+            instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(LJDataGlobal.IdDtFriends, opt));
         }
 
         void OnClickBtnRecommendSearch(object obj)
@@ -864,14 +864,14 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             // Empty search text shows an input prompt and sends nothing.
             if (string.IsNullOrEmpty(_inputSearch.GetText()))
             {
-                LJUIUtils.Instance.ShowUIErrorInfo(ChsToIndex.INPUT_ID, string.Empty);
+                LJUIUtils.Instance.ShowUIErrorInfo((int)Cymevel.Mercenary2.UI.Data.LJUIErrorID.INPUT_ID, string.Empty);
                 return;
             }
 
             LJDtFriends.OPSearchFriend opt = new LJDtFriends.OPSearchFriend();
             opt.SearchId = _inputSearch.GetText();
             LJGame instance = LJGame.Instance;
-            instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation((int)LJDataIndex.Friends, opt));
+            instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(LJDataGlobal.IdDtFriends, opt));
         }
 
         void OnClickBtnRecommendAsk(object obj)
@@ -886,7 +886,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             // Sending a request is blocked while the friend count is at or above FriendTopLimit.
             if (_dtFriend.Friends.Count >= limit)
             {
-                LJUIUtils.Instance.ShowUIErrorInfo(ChsToIndex.FRIEND_LIST_FULL, string.Empty);
+                LJUIUtils.Instance.ShowUIErrorInfo((int)Cymevel.Mercenary2.UI.Data.LJUIErrorID.FRIEND_LIST_FULL, string.Empty);
                 return;
             }
 
@@ -895,7 +895,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             LJUIDataFriend.Instance.IsVip = _recommendWrapper[index].IsVip;
             LJUIDataFriend.Instance.Level = _recommendWrapper[index].Level;
             LJUIDataFriend.Instance.IconId = _recommendWrapper[index].IconId;
-            LJUIUtils.Instance.ShowPanel(PanelDef.ID_SHOW_FRIEND_PLAYER_INFO, true, true);
+            LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.ID_SHOW_FRIEND_PLAYER_INFO, true, true);
         }
 
         void OnClickBtnRecommendRefresh(object obj)
@@ -904,7 +904,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             opt.Refresh = true;
 
             LJGame instance = LJGame.Instance;
-            instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((int)LJDataIndex.Friends, OnDataQuery, opt));
+            instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtFriends, OnDataQuery, opt));
         }
 
         void OnClickBtnRewardGetOne(object obj)
@@ -920,14 +920,14 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             opt.MoneyType = _rewardWrapper[index].MoneyType;
 
             LJGame instance = LJGame.Instance;
-            instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation((int)LJDataIndex.Friends, opt));
+            instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(LJDataGlobal.IdDtFriends, opt));
         }
 
         void OnClickBtnRewardGetAll(object obj)
         {
             LJDtFriends.OPGetAllReward opt = new LJDtFriends.OPGetAllReward();
             LJGame instance = LJGame.Instance;
-            instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation((int)LJDataIndex.Friends, opt));
+            instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(LJDataGlobal.IdDtFriends, opt));
         }
 
         void OnClickBtnRequestOpt(object obj)
@@ -942,7 +942,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             LJUIDataFriend.Instance.Level = _requestWrapper[index].Level;
             LJUIDataFriend.Instance.IconId = _requestWrapper[index].IconId;
             LJUIDataFriend.Instance.Msg = _requestWrapper[index].Msg;
-            LJUIUtils.Instance.ShowPanel(PanelDef.ID_SHOW_FRIEND_APPLY_INFO, true, true);
+            LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.ID_SHOW_FRIEND_APPLY_INFO, true, true);
         }
 
         void OnClickBtnRequestAccpetAll(object obj)
@@ -950,7 +950,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             LJDtFriends.OPOperateAllRequests opt = new LJDtFriends.OPOperateAllRequests();
             opt.RequestOpt = LJFriendRequestOpt.Accept;
             LJGame instance = LJGame.Instance;
-            instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation((int)LJDataIndex.Friends, opt));
+            instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(LJDataGlobal.IdDtFriends, opt));
         }
 
         void OnClickBtnRequestRefuseAll(object obj)
@@ -967,7 +967,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                     LJDtFriends.OPOperateAllRequests opt = new LJDtFriends.OPOperateAllRequests();
                     opt.RequestOpt = LJFriendRequestOpt.Refuse;
                     LJGame instance = LJGame.Instance;
-                    instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation((int)LJDataIndex.Friends, opt));
+                    instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(LJDataGlobal.IdDtFriends, opt));
                 }
             });
         }

@@ -5,7 +5,6 @@ using Cymevel.Mercenary2.UI.Data;
 using Cymevel.Mercenary2.UI.Show.Widget;
 
 using Cymevel.MercenarySoldier2.Protocols;
-using Cymevel.MercenarySoldier2.Utility;
 
 using Cymevel.Mercenary2.Data;
 using Cymevel.Mercenary2.UI.Utils;

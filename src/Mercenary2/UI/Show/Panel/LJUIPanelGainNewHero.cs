@@ -9,7 +9,6 @@ using Cymevel.Mercenary2.Character.UI;
 using Cymevel.Mercenary2.Sound;
 using Cymevel.Mercenary2.Character;
 using Cymevel.Mercenary2.UI.Utils;
-using Cymevel.Mercenary2.Effect.Data;
 using Cymevel.Mercenary2.Data;
 using Cymevel.Mercenary2.Message;
 

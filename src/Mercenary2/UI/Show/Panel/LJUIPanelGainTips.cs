@@ -55,7 +55,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 
         private void OnAniEnd()
         {
-            LJUIUtils.Instance.HidePanel((int)PanelID.PanelGainTips);
+            LJUIUtils.Instance.HidePanel((int)LJUIDefine.PanelId.PanelGainTips);
         }
     }
 }

@@ -10,7 +10,6 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
     #region
 
     using Data;
-    using Logic.Guide;
     using Message;
     using Sound;
     using UI.Show.Widget;
@@ -316,7 +315,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             LJPlayerSetting.Instance.ToggleVoice = check;
             // Besides saving the preference, this switches live sound at once, so the change is
             // heard without a restart.
-            LJSound.SoundOn = check;
+            Mercenary2.Sound.LJSound.SoundOn = check;
         }
 
         private void OnAntiAliasing(object obj)

@@ -3,17 +3,13 @@ using System.Collections.Generic;
 using Cymevel.Mercenary2.Data;
 using Cymevel.Mercenary2.Behaviour;
 using Cymevel.Mercenary2.Logic.Guide;
-using Cymevel.Mercenary2.Logic.Task;
-using Cymevel.Mercenary2.Logic.ModelConfig;
 using Cymevel.Mercenary2.Message;
 using Cymevel.Mercenary2.UI.Show.Widget;
 using Cymevel.Mercenary2.UI.Manager;
 using Cymevel.Mercenary2.UI.Utils;
 using UnityEngine;
 using Cymevel.Mercenary2.UI.Data;
-using Cymevel.Mercenary2.UI.Action;
 using Cymevel.Mercenary2.Logic.Battle;
-using Cymevel.Mercenary2.UI.Show.Extension;
 using Object = UnityEngine.Object;
 namespace Cymevel.Mercenary2.UI.Show.Panel
 {
@@ -565,7 +561,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             // instead.
             if (targetCamrea == null)
             {
-                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((int)ePanelID.Guide));
+                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((int)LJUIDefine.PanelId.Guide));
                 return;
             }
 
@@ -1075,7 +1071,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                     // If the panel root has gone from the UI root, the whole guide is hidden.
                     if (!checkPanelIsFind())
                     {
-                        LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((int)ePanelID.Guide));
+                        LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((int)LJUIDefine.PanelId.Guide));
                     }
                     else
                     {
@@ -1693,7 +1689,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             else
             {
                 LJGame.Instance.SendMessage(this, MsgTarget.UI,
-                    new LJMsgUIHide((int)ePanelID.Guide));
+                    new LJMsgUIHide((int)LJUIDefine.PanelId.Guide));
             }
         }
 

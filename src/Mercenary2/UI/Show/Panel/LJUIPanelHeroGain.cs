@@ -5,10 +5,8 @@ using Cymevel.Mercenary2.UI.Utils;
 using Cymevel.Mercenary2.UI.Logic;
 using Cymevel.Mercenary2.UI.Data;
 using Cymevel.Mercenary2.UI.Show.Widget;
-using Cymevel.Mercenary2.ActorCard;
 
 using Cymevel.MercenarySoldier2.Protocols;
-using Cymevel.Mercenary2.Localization;
 namespace Cymevel.Mercenary2.UI.Show.Panel
 {
     /// <summary>

@@ -1,4 +1,3 @@
-using Cymevel.Mercenary2.Configuration;
 using Cymevel.Mercenary2.Data;
 using Cymevel.Mercenary2.Message;
 using Cymevel.Mercenary2.UI.Data;

@@ -79,7 +79,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 
             // A change handler on player data keeps the name, icon, VIP and friend dot current. It
             // is removed in Destroy.
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtAddChangeHandler((int)LJMsgIdent.Player, OnDataChange));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtAddChangeHandler(LJDataGlobal.IdDtPlayerMe, OnDataChange));
             LJUIDataMain.Instance.Register(LJUIDataMain.NoticeType.HasNewChat, OnChatNoticeChange);
             
         }
@@ -92,17 +92,17 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             // recommend, reward and request queries pass no callback, so their results are only
             // read through _firends in OnUpdate.
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                new LJMsgDtQuery((int)LJMsgIdent.Player, OnDataQuery, new BaseData()));
+                new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe, OnDataQuery, new BaseData()));
             _imgChatNotice.Visible =LJUIDataMain.Instance.GetNoticeTypeState(LJUIDataMain.NoticeType.HasNewChat);
 
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                new LJMsgDtQuery((int)LJMsgIdent.FriendsReceive, OnDataQuery, new FriendsData()));
+                new LJMsgDtQuery(LJDataGlobal.IdDtFriends, OnDataQuery, new FriendsData()));
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                new LJMsgDtQuery((int)LJMsgIdent.FriendsReceive, null, new RecommendsData()));
+                new LJMsgDtQuery(LJDataGlobal.IdDtFriends, null, new RecommendsData()));
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                new LJMsgDtQuery((int)LJMsgIdent.FriendsReceive, null, new RewardsData()));
+                new LJMsgDtQuery(LJDataGlobal.IdDtFriends, null, new RewardsData()));
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                new LJMsgDtQuery((int)LJMsgIdent.FriendsReceive, null, new LJDtFriends.QPRequests()));
+                new LJMsgDtQuery(LJDataGlobal.IdDtFriends, null, new LJDtFriends.QPRequests()));
             BHudPanelShowing = true;
             // Guide triggers are checked a few frames later instead of immediately.
             LJCoroutiner.StartCoroutine(CheckGuideTrigger());
@@ -146,7 +146,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 return;
             }
 			
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtDelChangeHandler((int)LJMsgIdent.Player, OnDataChange));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtDelChangeHandler(LJDataGlobal.IdDtPlayerMe, OnDataChange));
 
 
             
@@ -319,7 +319,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             arg.IsModel = true;
             arg.IsCloseAuto = false; //isclose
             arg.IsShowBlurBg = true; //isblur
-            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((int)LJMsgIdent.UIPanelFriends, arg));
+            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((int)LJUIDefine.PanelId.Friend, arg));
             // Opening the friends panel clears the pending new-friend alert, so OnUpdate can hide
             // the dot once no requests or rewards remain.
             _notiAddFriend = false;

@@ -1,11 +1,8 @@
 using System.Collections.Generic;
-using Cymevel.Mercenary2.Audio.Common;
-using Cymevel.Mercenary2.Config;
 using UnityEngine;
 using Cymevel.MercenarySoldier2.Protocols;
 using Cymevel.Mercenary2.Data;
 using Cymevel.Mercenary2.Message;
-using DG.Tweening;
 using Cymevel.Mercenary2.UI.Show.Widget;
 using Cymevel.Mercenary2.UI.Data;
 using Cymevel.Mercenary2.UI.Utils;

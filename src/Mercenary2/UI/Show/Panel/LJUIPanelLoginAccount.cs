@@ -32,12 +32,12 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 
 		public override void IntialValues()
 		{
-			this.loginBtn = this.FindWidget<LJUIButton>("LJUIButtonLogin", null, true);
-			this.signinBtn = this.FindWidget<LJUIButton>("LJUIButtonSignIn", null, true);
-			this.forgetBtn = this.FindWidget<LJUIButton>("LJUIButtonForgotPassword", null, true);
-			this.accountInput = this.FindWidget<LJUIInput>("LJUIInputAccount", null, true);
-			this.passwordInput = this.FindWidget<LJUIInput>("LJUIInputPassword", null, true);
-			this.closeBtn = this.FindWidget<LJUIButton>("LJUIButtonClose", null, true);
+			this.loginBtn = this.FindWidget<LJUIButton>("LJUIButtonLogin", (UnityEngine.Transform)null, true);
+			this.signinBtn = this.FindWidget<LJUIButton>("LJUIButtonSignIn", (UnityEngine.Transform)null, true);
+			this.forgetBtn = this.FindWidget<LJUIButton>("LJUIButtonForgotPassword", (UnityEngine.Transform)null, true);
+			this.accountInput = this.FindWidget<LJUIInput>("LJUIInputAccount", (UnityEngine.Transform)null, true);
+			this.passwordInput = this.FindWidget<LJUIInput>("LJUIInputPassword", (UnityEngine.Transform)null, true);
+			this.closeBtn = this.FindWidget<LJUIButton>("LJUIButtonClose", (UnityEngine.Transform)null, true);
 
             this.loginBtn.AddMsgHandler(this.OnSigninBtnClick);
 			this.signinBtn.AddMsgHandler(this.OnLoginBtnClick);

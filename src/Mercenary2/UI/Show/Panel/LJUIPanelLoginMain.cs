@@ -1,12 +1,9 @@
-using Cymevel.Coordinate;
-using Cymevel.Mercenary2.Common;
 using Cymevel.Mercenary2.Data;
 using Cymevel.Mercenary2.Data.Net;
 using Cymevel.Mercenary2.Main;
 using Cymevel.Mercenary2.Main.Internal;
 using Cymevel.Mercenary2.Resource.Internal;
 using Cymevel.Mercenary2.UI.Data;
-using Cymevel.Mercenary2.UI.Show.Interface;
 using Cymevel.Mercenary2.UI.Show.Panel;
 using Cymevel.Mercenary2.UI.Show.Widget;
 using Cymevel.Mercenary2.UI.Utils;
@@ -326,7 +323,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
         /// </summary>
         private void InitialUI()
         {
-            if (LJGlobal.PlatformType == GameLoginPlatform.GLP_VelvoZa)
+            if (LJGlobal.PlatformType == GameLoginPlatform.GLP_LocolJoy)
             {
                 // Credentials are read from player settings; the account counts as signed in only
                 // when both the name and password are non-empty.

@@ -81,7 +81,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                             item.ImgIcon = this._scrollList.FindWidget<LJUIImage>("LJUIButtonSelectHero" + j, "LJUIImageGrayProp");
                             item.ImgQuality = this._scrollList.FindWidget<LJUIImage>("LJUIButtonSelectHero" + j, "LJUIImageFrame");
                             item.ImgFrag = this._scrollList.FindWidget<LJUIImage>("LJUIButtonSelectHero" + j, "LJUIImageChipIcon1");
-                            item.BtnItem = base.FindWidget<LJUIButton>("LJUIButtonSelectHero" + j, null, true);
+                            item.BtnItem = base.FindWidget<LJUIButton>("LJUIButtonSelectHero" + j, (UnityEngine.Transform)null, true);
                             item.TrsItem = base.FindChild("LJUIButtonSelectHero" + j, base.cachedTransform, false).transform;
                             item.BtnItem.SetOPType(LJUIButton.OperateType.BothClick_Hold);
                             // The index is stored on the button so OnItemClick can map a press
@@ -180,8 +180,8 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
         public override void IntialValues()
         {
             this._go = FindChild("ScrollPanel", base.cachedTransform, false).gameObject;
-            this._scrollList = base.FindWidget<LJUIScrollist>("ScrollPanel", null, true);
-            LJUIButton local1 = base.FindWidget<LJUIButton>("LJUIButtonEnsure", null, true);
+            this._scrollList = base.FindWidget<LJUIScrollist>("ScrollPanel", (UnityEngine.Transform)null, true);
+            LJUIButton local1 = base.FindWidget<LJUIButton>("LJUIButtonEnsure", (UnityEngine.Transform)null, true);
             local1.AddMsgHandler(msg => this.OnClickBtnOK(msg));
             // Hidden until FillData has items to show.
             NGUITools.SetActiveSelf(this._go, false);

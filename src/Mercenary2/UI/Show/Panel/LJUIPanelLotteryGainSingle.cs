@@ -100,10 +100,10 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 
         public override void IntialValues()
         {
-            this._labelName = base.FindWidget<LJUILabel>("LJUILabelAwardName", null, true);
-            this._labelInfo = base.FindWidget<LJUILabel>("LJUILabelAwardNum1", null, true);
-            this._imgIcon = base.FindWidget<LJUIImage>("LJUIImageAwardSide2", null, true);
-            this._imgQuality = base.FindWidget<LJUIImage>("LJUIImageAwardSide1", null, true);
+            this._labelName = base.FindWidget<LJUILabel>("LJUILabelAwardName", (UnityEngine.Transform)null, true);
+            this._labelInfo = base.FindWidget<LJUILabel>("LJUILabelAwardNum1", (UnityEngine.Transform)null, true);
+            this._imgIcon = base.FindWidget<LJUIImage>("LJUIImageAwardSide2", (UnityEngine.Transform)null, true);
+            this._imgQuality = base.FindWidget<LJUIImage>("LJUIImageAwardSide1", (UnityEngine.Transform)null, true);
         }
 
         public override void OnPanelShow()

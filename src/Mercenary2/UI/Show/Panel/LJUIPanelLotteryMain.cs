@@ -23,7 +23,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
         private Animation _animation;
         private AnimationClip _animClip;
 
-        private Sound.LJSound _soundBox;
+        private Mercenary2.Sound.LJSound _soundBox;
 
         private LJDtShop _shop;
         private LJDtShopSpecialCfg _shopSpecialCfg;
@@ -69,16 +69,16 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             btnBuyKey.AddMsgHandler(OnClickBtnKeyBuy);
             btnBuyBox.AddMsgHandler(OnClickBtnBoxBuy);
 
-            _soundBox = new Sound.LJSound();
-            _soundBox.Load(170031);
+            _soundBox = new Mercenary2.Sound.LJSound();
+            _soundBox.Load(170031, null);
 
             // Both handlers added here are removed in Destroy; adding one without removing it
             // would keep calling this panel after it is gone.
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                    new LJMsgDtAddChangeHandler(DataName.PlayerMe, OnDataChange));
+                    new LJMsgDtAddChangeHandler(LJDataGlobal.IdDtPlayerMe, OnDataChange));
 
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                    new LJMsgDtAddChangeHandler(DataName.ShopData, OnDataChange));
+                    new LJMsgDtAddChangeHandler(LJDataGlobal.IdDtShop, OnDataChange));
         }
 
         public override void OnPanelShow()
@@ -86,11 +86,11 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             // Three queries answer separately; OnDataQuery fills the UI only after all three
             // results have arrived.
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                    new LJMsgDtQuery(DataName.PlayerMe, OnDataQuery, new LJDtPlayer.QPBase(), new LJDtPlayerMe.QPBag()));
+                    new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe, OnDataQuery, new LJDtPlayer.QPBase(), new LJDtPlayerMe.QPBag()));
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                  new LJMsgDtQuery(DataName.ShopSpecialCfg, OnDataQuery, new LJData.QPAll()));
+                  new LJMsgDtQuery(LJDataGlobal.IdDtCfgShopSpecial, OnDataQuery, new LJData.QPAll()));
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                    new LJMsgDtQuery(DataName.ShopData, OnDataQuery, new LJDtShop.QPMallInfo()));
+                    new LJMsgDtQuery(LJDataGlobal.IdDtShop, OnDataQuery, new LJDtShop.QPMallInfo()));
 
             // When the mall reset state is set, the shop data is queried a second time with
             // Refresh so the bought counts are current.
@@ -100,7 +100,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 qp.Refresh = true;
 
                 LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                        new LJMsgDtQuery(DataName.ShopData, OnDataQuery, qp));
+                        new LJMsgDtQuery(LJDataGlobal.IdDtShop, OnDataQuery, qp));
             }
         }
 
@@ -118,10 +118,10 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             }
 
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                    new LJMsgDtDelChangeHandler(DataName.PlayerMe, OnDataChange));
+                    new LJMsgDtDelChangeHandler(LJDataGlobal.IdDtPlayerMe, OnDataChange));
 
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                    new LJMsgDtDelChangeHandler(DataName.ShopData, OnDataChange));
+                    new LJMsgDtDelChangeHandler(LJDataGlobal.IdDtShop, OnDataChange));
 
             _labelBoxNum = null;
             _labelKeyNum = null;
@@ -177,7 +177,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                     // The count is cast to ushort; the open panel keeps it between 1 and 10.
                     op.Count = (ushort)LJUIDataLottery.Instance.MallBoxOpenCount;
                     LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                            new LJMsgDtOperation(DataName.PlayerMe, op));
+                            new LJMsgDtOperation(LJDataGlobal.IdDtPlayerMe, op));
                 }
             }
         }
@@ -203,7 +203,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                         // panel reads them from LJUIDataLottery.
                         LJUIDataLottery.Instance.MallBoxRewardItems = opRes.Res.DrownItems;
 
-                        LJUIUtils.Instance.ShowPanel(PanelId.LotteryAward, true, true);
+                        LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.LotteryAward, true, true);
 
                     }
                     else if (dtParam is LJDtPlayerMe.OPBagChangeNotice)
@@ -293,12 +293,12 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 
         public void OnClickBtnBack(object data)
         {
-            LJUIUtils.Instance.HidePanel(PanelId.LotteryMain);
+            LJUIUtils.Instance.HidePanel((byte)LJUIDefine.PanelId.LotteryMain);
         }
 
         public void OnClickBtnShowList(object data)
         {
-            LJUIUtils.Instance.ShowPanel(PanelId.LotteryReward,true,true);
+            LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.LotteryReward,true,true);
         }
 
         /// <summary>
@@ -317,7 +317,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 LJUIUtils.Instance.ShowUIErrorInfo(143);
                 return;
             }
-            LJUIUtils.Instance.ShowPanel(PanelId.LotteryOpen, true, true);
+            LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.LotteryOpen, true, true);
             // The effect is hidden here so that OnUpdate's activeSelf check can show it again on
             // the next open.
             NGUITools.SetActiveSelf(_goBoxEffect.gameObject, false);
@@ -406,7 +406,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             msgArg.IsModel = true;
             msgArg.IsCloseAuto = true;
             LJGame.Instance.SendMessage(this, MsgTarget.UI,
-                                        new LJMsgUIShow((int)PanelId.BuyItemConfirm, msgArg));
+                                        new LJMsgUIShow((int)LJUIDefine.PanelId.BuyItemConfirm, msgArg));
         }
     }
 

@@ -57,7 +57,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
         public override void OnPanelShow()
         {
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                    new LJMsgDtQuery(DataName.PlayerMe, OnDataQuery, new LJDtPlayer.QPBase(), new LJDtPlayerMe.QPBag()));
+                    new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe, OnDataQuery, new LJDtPlayer.QPBase(), new LJDtPlayerMe.QPBag()));
         }
         public override void Destroy()
         {
@@ -152,7 +152,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             // use request. Input stays disabled until that request is sent.
             LJUIDataLottery.Instance.IsHappenOpen = true;
             LJUIDataLottery.Instance.MallBoxOpenCount = _openCount;
-            LJUIUtils.Instance.HidePanel(PanelId.LotteryOpen);
+            LJUIUtils.Instance.HidePanel((byte)LJUIDefine.PanelId.LotteryOpen);
             LJUIUtils.Instance.DisableUI();
         }
 

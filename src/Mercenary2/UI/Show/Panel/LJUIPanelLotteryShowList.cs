@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using Cymevel.Mercenary2.Config;
 using Cymevel.Mercenary2.Data;
 using Cymevel.Mercenary2.Message;
-using Cymevel.Mercenary2.Protocol.Util;
 using Cymevel.Mercenary2.UI.Data;
 using Cymevel.Mercenary2.UI.Show.Widget;
 using Cymevel.Mercenary2.UI.Utils;
@@ -198,7 +196,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                     // Item types other than these four are dropped from the preview.
                     if (itemTab.Type == (byte)LJItemTypeEnum.HeroFrag)
                         chipsHero.Add(group);
-                    if (itemTab.Type == (byte)LJItemTypeEnum.EquipFrag)
+                    if (itemTab.Type == (byte)LJItemTypeEnum.Frag)
                         chipsEquip.Add(group);
                     if (itemTab.Type == (byte)LJItemTypeEnum.FragTreasure)
                         chipsTreasure.Add(group);

@@ -182,7 +182,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             goCoin4.SetActive(false);
             goCoin5.SetActive(false);
 
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(MsgID.DataQuery, OnDataQuery, new LJDtPlayer.QPBase()));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe, OnDataQuery, new LJDtPlayer.QPBase()));
 
             //App打开注册推送
             LJRemotePushManager.Instance.LoadFinishRegisterGameServer();
@@ -399,7 +399,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
         {
             IsMenuOpen = !IsMenuOpen;
 
-			if(!LJUIManager.IsPanelShow(LJUIPanelDefine.LJUIPanelMenu))
+			if(!LJUIManager.IsPanelShow((byte)LJUIDefine.PanelId.LJUIPanelMenu))
 			{			
 				LJUIDataMainOPMenuBack.Instance.IsFullBack = true;
 			}
@@ -456,7 +456,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
         /// </summary>
         private void CheckBookBtnSprite()
         {
-            if(!LJGame.Instance.ResUpdateManager.IsPriorityDone(ResPriority.AvatarFirst))
+            if(!LJGame.Instance.ResUpdateManager.IsPriorityDone(LJResUpdatePriorityType.AvatarFirst))
             {
                 bookBtnSpriteName = "UIButtonNewBookGray";
 
@@ -595,7 +595,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 					// arena, coin 5 for expedition. Any state not listed leaves the bar as it was.
 					var topMainData = data as LJUIDataUITopMain;
 
-					if(topMainData.moneyPanelState == MoneyState.Hide)
+					if(topMainData.moneyPanelState == MoneyState.None)
 					{
 						UIUtils.SetActive(topMenuTran.gameObject,false);
 					}
@@ -749,7 +749,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 
 		private Cymevel.Mercenary2.Data.LJDtPlayerMe playerMe;
 		private float delayTime = 3;
-		private System.DateTime nowTime = Cymevel.Mercenary2.Data.LJTime.ServerTime;
+		private System.DateTime nowTime = Cymevel.Mercenary2.LJTime.ServerTime;
 
 		/// <summary>
 		/// 上一次关闭的界面Id（暂时没用上）

@@ -56,10 +56,10 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             _btnBack.AddMsgHandler(OnBackButtonClick);
             NGUITools.SetActive(_goScrollList, false);
 
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((byte)QueryType.ShopSpecialCfg, OnDataQuery, new LJData.QPAll()));
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((byte)QueryType.Player, OnDataQuery, new LJDtPlayer.QPBase()));
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtAddChangeHandler((byte)ChangeType.ShopMall, OnDataChange));
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtAddChangeHandler((byte)ChangeType.Player, OnDataChange));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtCfgShopSpecial, OnDataQuery, new LJData.QPAll()));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe, OnDataQuery, new LJDtPlayer.QPBase()));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtAddChangeHandler(LJDataGlobal.IdDtShop, OnDataChange));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtAddChangeHandler(LJDataGlobal.IdDtPlayerMe, OnDataChange));
         }
 
         public override bool Show(LJMsgUIShow.MsgArg arg)
@@ -69,7 +69,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 return false;
             }
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                                        new LJMsgDtQuery((byte)QueryType.ShopMall, OnDataQuery,
+                                        new LJMsgDtQuery(LJDataGlobal.IdDtShop, OnDataQuery,
                                                          new LJDtShop.QPMallInfo()));
             // The first query serves the cached mall; the second asks for a refresh only when the
             // mall reset flag is set, and each reply rebuilds the list.
@@ -78,7 +78,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 LJDtShop.QPMallInfo arg2 = new LJDtShop.QPMallInfo();
                 arg2.Refresh = true;
                 LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                                            new LJMsgDtQuery((byte)QueryType.ShopMall, OnDataQuery, arg2));
+                                            new LJMsgDtQuery(LJDataGlobal.IdDtShop, OnDataQuery, arg2));
             }
             return true;
         }
@@ -94,7 +94,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             }
             // Only the shop change handler is removed here; the player change handler added in
             // IntialValues stays registered.
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtDelChangeHandler((byte)ChangeType.ShopMall, OnDataChange));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtDelChangeHandler(LJDataGlobal.IdDtShop, OnDataChange));
             _goScrollList = null;
             _btnBack = null;
             _scrollList = null;
@@ -158,7 +158,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                     // white affordability colours follow the new balance.
                     if (param is LJDtPlayer.OpMoney)
                     {
-                        LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((byte)QueryType.Player, OnDataQuery, new LJDtPlayer.QPBase()));
+                        LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe, OnDataQuery, new LJDtPlayer.QPBase()));
                         FillData();
                     }
                 }
@@ -190,15 +190,15 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 // to rebuild.
                 if (PlayerVip == -1)
                 {
-                    PlayerVip = _playerMe.VipLevel;
+                    PlayerVip = (int)_playerMe.VipLevel;
                 }
-                if (PlayerVip != _playerMe.VipLevel)
+                if (PlayerVip != (int)_playerMe.VipLevel)
                 {
-                    PlayerVip = _playerMe.VipLevel;
+                    PlayerVip = (int)_playerMe.VipLevel;
 
                     LJDtShop.QPMallInfo arg2 = new LJDtShop.QPMallInfo();
                     arg2.Refresh = true;
-                    LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((byte)QueryType.ShopMall, OnDataQuery, arg2));
+                    LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtShop, OnDataQuery, arg2));
                 }
                 else
                 {
@@ -635,7 +635,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             // the buy event.
             arg.IsModel = true;
             arg.IsCloseAuto = true;
-            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((byte)PanelId.PanelMallBuy, arg));
+            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((byte)LJUIDefine.PanelId.PanelMallBuy, arg));
         }
 
         private LJOperate GetOnlineOperate()
@@ -747,7 +747,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             {
                 hasEnough = _playerMe.Gold >= costValue;
             }
-            if (costType == (int)LJMoneyTypeEnum.Dragon)
+            if (costType == (int)LJMoneyTypeEnum.DragonCoin)
             {
                 hasEnough = _playerMe.DragonMoney >= costValue;
             }
@@ -755,7 +755,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             {
                 hasEnough = _playerMe.RacePoint >= costValue;
             }
-            if (costType == (int)LJMoneyTypeEnum.Maze)
+            if (costType == (int)LJMoneyTypeEnum.MysticCastleCoin)
             {
                 hasEnough = _playerMe.MazeMoney >= costValue;
             }

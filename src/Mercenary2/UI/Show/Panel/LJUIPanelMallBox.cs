@@ -1,5 +1,3 @@
-using Cymevel.Mercenary2.Audio.Common;
-using Cymevel.Mercenary2.Config;
 using UnityEngine;
 using Cymevel.Mercenary2.UI.Show.Widget;
 namespace Cymevel.Mercenary2.UI.Show.Panel

@@ -223,21 +223,21 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 
         public override void IntialValues()
         {
-            this._labelEquipName = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUILabel>("LJUILabelEquipName", null, true);
-            this._labelKeepNum = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUILabel>("LJUILabelSellNumber", null, true);
-            this._labelBuyNum = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUILabel>("LJUILabelSellSum", null, true);
-            this._labelBuyTotalPrice = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUILabel>("LJUILabelSumNumber", null, true);
-            this._labelDesc = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUILabel>("LJUILabelState", null, true);
-            this._labelItemPrice = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUILabel>("LJUIImageLabelCount", null, true);
-            this._imgEquipIcon = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIImage>("LJUIImageEquipIcon", null, true);
-            this._imgEquipQuality = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIImage>("LJUIImageEquipSide", null, true);
-            this._imgCostType1 = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIImage>("LJUIImageCoin", null, true);
-            this._imgCostType2 = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIImage>("LJUIImageSumCoin", null, true);
-            this._btnBuy = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIButton>("LJUIButtonSell", null, true);
-            this._btnUp = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIButton>("LJUIButtonAdd", null, true);
-            this._btnUpDouble = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIButton>("LJUIButtonAddDouble", null, true);
-            this._btnDown = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIButton>("LJUIButtonSubtract", null, true);
-            this._btnDownDouble = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIButton>("LJUIButtonCutDouble", null, true);
+            this._labelEquipName = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUILabel>("LJUILabelEquipName", (UnityEngine.Transform)null, true);
+            this._labelKeepNum = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUILabel>("LJUILabelSellNumber", (UnityEngine.Transform)null, true);
+            this._labelBuyNum = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUILabel>("LJUILabelSellSum", (UnityEngine.Transform)null, true);
+            this._labelBuyTotalPrice = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUILabel>("LJUILabelSumNumber", (UnityEngine.Transform)null, true);
+            this._labelDesc = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUILabel>("LJUILabelState", (UnityEngine.Transform)null, true);
+            this._labelItemPrice = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUILabel>("LJUIImageLabelCount", (UnityEngine.Transform)null, true);
+            this._imgEquipIcon = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIImage>("LJUIImageEquipIcon", (UnityEngine.Transform)null, true);
+            this._imgEquipQuality = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIImage>("LJUIImageEquipSide", (UnityEngine.Transform)null, true);
+            this._imgCostType1 = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIImage>("LJUIImageCoin", (UnityEngine.Transform)null, true);
+            this._imgCostType2 = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIImage>("LJUIImageSumCoin", (UnityEngine.Transform)null, true);
+            this._btnBuy = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIButton>("LJUIButtonSell", (UnityEngine.Transform)null, true);
+            this._btnUp = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIButton>("LJUIButtonAdd", (UnityEngine.Transform)null, true);
+            this._btnUpDouble = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIButton>("LJUIButtonAddDouble", (UnityEngine.Transform)null, true);
+            this._btnDown = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIButton>("LJUIButtonSubtract", (UnityEngine.Transform)null, true);
+            this._btnDownDouble = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIButton>("LJUIButtonCutDouble", (UnityEngine.Transform)null, true);
             this._btnBuy.AddMsgHandler(new LJUIEventWidget.MessageListener(this.OnClickBuyBtn));
             this._btnUp.AddMsgHandler(new LJUIEventWidget.MessageListener(this.OnClickUpBtn));
             this._btnUpDouble.AddMsgHandler(new LJUIEventWidget.MessageListener(this.OnClickUpDoubleBtn));

@@ -6,7 +6,6 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
     using Cymevel.Mercenary2.UI.Data;
     using Cymevel.Mercenary2.UI.Show.Widget;
     using Cymevel.Mercenary2.UI.Utils;
-    using Cymevel.Mercenary2.Utils;
     using UnityEngine;
     using LJFunTypeEnum = Cymevel.MercenarySoldier2.Protocols.LJFunTypeEnum;
     using System;
@@ -119,7 +118,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 
             NGUITools.SetActive(_goOut, false);
             NGUITools.SetActive(_goTema2, false);
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtAddChangeHandler(Cymevel.MercenarySoldier2.Protocols.LJDataTypeEnum.Maze, OnDataChange));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtAddChangeHandler(LJDataGlobal.IdDtMazeLogic, OnDataChange));
         }
 
 
@@ -181,7 +180,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
         public override void OnPanelShow()
         {
             LJMsgDtQuery msg = new LJMsgDtQuery(
-                Cymevel.MercenarySoldier2.Protocols.LJDataTypeEnum.Player,
+                LJDataGlobal.IdDtPlayerMe,
                 OnDataQuery,
                 new LJDtPlayer.QPHero(),
                 new LJDtPlayerMe.QPBag()
@@ -189,7 +188,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             LJGame.Instance.SendMessage(this, MsgTarget.Data, msg);
 
             LJMsgDtQuery msgFriendsInfo = new LJMsgDtQuery(
-                Cymevel.MercenarySoldier2.Protocols.LJDataTypeEnum.Friends,
+                LJDataGlobal.IdDtFriends,
                 OnDataQuery,
                 new LJDtFriends.QPFriends());
             LJGame.Instance.SendMessage(this, MsgTarget.Data, msgFriendsInfo);
@@ -200,7 +199,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 LJDtMazeLogic.QPMazeAssist assistQp = new LJDtMazeLogic.QPMazeAssist();
                 assistQp.Refresh = true;
                 LJMsgDtQuery msgAssistInfo = new LJMsgDtQuery(
-                    Cymevel.MercenarySoldier2.Protocols.LJDataTypeEnum.Maze,
+                    LJDataGlobal.IdDtMazeLogic,
                     OnDataQuery,
                     assistQp
                     );
@@ -237,7 +236,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 
             // Removes the Maze change handler that IntialValues registered, so OnDataChange no
             // longer fires on a destroyed panel.
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtDelChangeHandler(Cymevel.MercenarySoldier2.Protocols.LJDataTypeEnum.Maze, OnDataChange));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtDelChangeHandler(LJDataGlobal.IdDtMazeLogic, OnDataChange));
 
 
             _goProps = null;
@@ -792,7 +791,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             // Start requires all five team one seats to be filled. Team two may be partial.
             if (!CheckTeam0SeatIsFull())
             {
-                LJUIUtils.Instance.ShowUIErrorInfo((int)ErrorId.NeedFiveMainHeroInFightTeam, string.Empty);
+                LJUIUtils.Instance.ShowUIErrorInfo((int)LJUIErrorID.NeedFiveMainHeroInFightTeam, string.Empty);
                 return;
             }
             SendFightMessage();
@@ -830,7 +829,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 battle.ClickSelectFighter();
             }
 
-            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((int)UIPanelId.MazeFightChoice));
+            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((int)LJUIDefine.PanelId.MazeFightChoice));
         }
 
         //发送战斗排布
@@ -883,8 +882,8 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
         private void OnBackBtnClick(object obj)
         {
             // 隐藏自己，是显示迷宫选择面板
-            LJUIUtils.Instance.HidePanel(UIPanelId.MazeFightChoice);
-            LJUIUtils.Instance.ShowPanel(UIPanelId.MazeShowMission, true, false, false);
+            LJUIUtils.Instance.HidePanel((byte)LJUIDefine.PanelId.MazeFightChoice);
+            LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.MazeShowMission, true, false, false);
         }
 
         private void OnTabChange(object obj) //职业选择
@@ -946,12 +945,12 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             if (_props1.IsLock())
             {
                 int openLevel = LJHelperCheckOpen.Instance.GetOpenLevel(Cymevel.MercenarySoldier2.Protocols.LJFunTypeEnum.ItemMerge);
-                LJUIUtils.Instance.ShowUIErrorInfo((int)ErrorId.IntensifyPropLock, openLevel.ToString());
+                LJUIUtils.Instance.ShowUIErrorInfo((int)LJUIErrorID.IntensifyPropLock, openLevel.ToString());
                 return;
             }
             // Tells the item picker panel which slot, 1 or 2, to fill.
             LJUIDataProps.Instance.PrepChoosePropIndex = 1;
-            LJUIUtils.Instance.ShowPanel(UIPanelId.FightPropChoice, true, true, false);
+            LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.FightPropChoice, true, true, false);
         }
 
         private void OnProps2ChangeBtnClick(object obj)
@@ -959,11 +958,11 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             if (_props2.IsLock())
             {
                 int openLevel = LJHelperCheckOpen.Instance.GetOpenLevel(Cymevel.MercenarySoldier2.Protocols.LJFunTypeEnum.ItemMerge);
-                LJUIUtils.Instance.ShowUIErrorInfo((int)ErrorId.IntensifyPropLock, openLevel.ToString());
+                LJUIUtils.Instance.ShowUIErrorInfo((int)LJUIErrorID.IntensifyPropLock, openLevel.ToString());
                 return;
             }
             LJUIDataProps.Instance.PrepChoosePropIndex = 2;
-            LJUIUtils.Instance.ShowPanel(UIPanelId.FightPropChoice, true, true, false);
+            LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.FightPropChoice, true, true, false);
         }
 
         private void OnProps1ReduceBtnClick(object obj)
@@ -1011,7 +1010,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             // 第二队需要第一队已满
             if (_selectedTeamIndex == 1 && !CheckTeam0SeatIsFull())
             {
-                LJUIUtils.Instance.ShowUIErrorInfo((int)ErrorId.NeedFiveMainHeroInFightTeam, string.Empty);
+                LJUIUtils.Instance.ShowUIErrorInfo((int)LJUIErrorID.NeedFiveMainHeroInFightTeam, string.Empty);
                 return;
             }
 
@@ -1019,7 +1018,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             int needOpenLevel = LJUIUtils.Instance.GetHeroTab(heroId).FightLevel;
             if (_playerMe.Level < needOpenLevel)
             {
-                LJUIUtils.Instance.ShowUIErrorInfo((int)ErrorId.HeroLevelNotReach, needOpenLevel.ToString());
+                LJUIUtils.Instance.ShowUIErrorInfo((int)LJUIErrorID.HeroLevelNotReach, needOpenLevel.ToString());
                 return;
             }
 
@@ -1028,7 +1027,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             // removing.
             if (!isAssist && GetMyFightHeroNum() >= 8)
             {
-                LJUIUtils.Instance.ShowUIErrorInfo((int)ErrorId.MazeFightMainHeroMax, string.Empty);
+                LJUIUtils.Instance.ShowUIErrorInfo((int)LJUIErrorID.MazeFightMainHeroMax, string.Empty);
                 return;
             }
 
@@ -1079,25 +1078,25 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             // 加入出战位置
             if (_selectedTeamIndex == 0 && CheckTeam0SeatIsFull())
             {
-                LJUIUtils.Instance.ShowUIErrorInfo((int)ErrorId.MazeFireHeroMax, string.Empty);
+                LJUIUtils.Instance.ShowUIErrorInfo((int)LJUIErrorID.MazeFireHeroMax, string.Empty);
                 return;
             }
             if (_selectedTeamIndex == 1 && CheckTeam1SeatIsFull())
             {
-                LJUIUtils.Instance.ShowUIErrorInfo((int)ErrorId.MazeFireHeroMax, string.Empty);
+                LJUIUtils.Instance.ShowUIErrorInfo((int)LJUIErrorID.MazeFireHeroMax, string.Empty);
                 return;
             }
             // 检查出战英雄是否已达到数量限制
             if (isAssist && GetAssistFightHeroNum() >= LJUIUtils.Instance.GetGameMasterTab().FriendCount)
             {
-                LJUIUtils.Instance.ShowUIErrorInfo((int)ErrorId.AssitHeroIsMax, string.Empty);
+                LJUIUtils.Instance.ShowUIErrorInfo((int)LJUIErrorID.AssitHeroIsMax, string.Empty);
                 return;
             }
 
             // 检查是否已有好友英雄已上阵
             if (CheckHasSameFightHero(heroId, charId))
             {
-                LJUIUtils.Instance.ShowUIErrorInfo((int)ErrorId.AssitHeroIsEnter, string.Empty);
+                LJUIUtils.Instance.ShowUIErrorInfo((int)LJUIErrorID.AssitHeroIsEnter, string.Empty);
                 return;
             }
 

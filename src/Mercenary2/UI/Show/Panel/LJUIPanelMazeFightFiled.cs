@@ -4,12 +4,8 @@ using Cymevel.Mercenary2.Data;
 using Cymevel.Mercenary2.Logic.Battle;
 using Cymevel.Mercenary2.Logic.Guide;
 using Cymevel.Mercenary2.Message;
-using Cymevel.Mercenary2.PluginAgent;
-using Cymevel.Mercenary2.PluginAgent.LuaAgent;
 using Cymevel.Mercenary2.Sound;
-using Cymevel.Mercenary2.UI.Cache;
 using Cymevel.Mercenary2.UI.Data;
-using Cymevel.Mercenary2.UI.Framework;
 using Cymevel.Mercenary2.UI.Show.Widget;
 using Cymevel.Mercenary2.UI.Utils;
 using UnityEngine;
@@ -106,11 +102,11 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             FindPropsWidget();
             FindBossWidget();
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                new LJMsgDtQuery(LJDataID.PlayerMe, OnDataQuery, new LJData.QPAll()));
+                new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe, OnDataQuery, new LJData.QPAll()));
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                new LJMsgDtQuery(LJDataID.MonsterCfg, OnDataQuery, new LJData.QPAll()));
+                new LJMsgDtQuery(LJDataGlobal.IdDtCfgMonster, OnDataQuery, new LJData.QPAll()));
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                new LJMsgDtQuery(LJDataID.BattleSkill, OnDataQuery, new LJData.QPAll()));
+                new LJMsgDtQuery(LJDataGlobal.IdDtCfgBattleSkill, OnDataQuery, new LJData.QPAll()));
         }
 
         /// <summary>
@@ -367,13 +363,13 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             LJUIDataFight.Instance.OnFightOver += OnFightOver;
 
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                new LJMsgDtQuery(LJDataID.Hero, OnDataQuery, new LJDtPlayer.QPBase(), new LJDtPlayer.QPHero()));
+                new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe, OnDataQuery, new LJDtPlayer.QPBase(), new LJDtPlayer.QPHero()));
 
             if (LJUIHelperFight.Instance.FightType != LJFightType.VirtualFight)
             {
 
                 LJGame.Instance.SendMessage(this, MsgTarget.Data,
-            new LJMsgDtQuery(LJDataID.MazeLogic, OnDataQuery, new LJDtMazeLogic.QPMazeLogicInfo()));
+            new LJMsgDtQuery(LJDataGlobal.IdDtMazeLogic, OnDataQuery, new LJDtMazeLogic.QPMazeLogicInfo()));
 
             }
 
@@ -624,7 +620,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 
         private void OnClickBtnPause(object obj)
         {
-            LJUIUtils.Instance.ShowPanel((int)PanelID.FightPause);
+            LJUIUtils.Instance.ShowPanel((int)LJUIDefine.PanelId.FightPause);
         }
 
         private void OnClickBtnSwitch(object obj)
@@ -651,11 +647,11 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 
             if (_props1.ItemId <= 0)
             {
-                LJUIUtils.Instance.ShowUIErrorInfo((int)RuleID.UIEmpty);
+                LJUIUtils.Instance.ShowUIErrorInfo((int)Cymevel.Mercenary2.UI.Data.LJUIErrorID.UIEmpty);
             }
             else if (!_isFighting)
             {
-                LJUIUtils.Instance.ShowUIErrorInfo((int)RuleID.FightStop);
+                LJUIUtils.Instance.ShowUIErrorInfo((int)Cymevel.Mercenary2.UI.Data.LJUIErrorID.FightStop);
             }
         }
 
@@ -665,11 +661,11 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 
             if (_props2.ItemId <= 0)
             {
-                LJUIUtils.Instance.ShowUIErrorInfo((int)RuleID.UIEmpty);
+                LJUIUtils.Instance.ShowUIErrorInfo((int)Cymevel.Mercenary2.UI.Data.LJUIErrorID.UIEmpty);
             }
             else if (!_isFighting)
             {
-                LJUIUtils.Instance.ShowUIErrorInfo((int)RuleID.FightStop);
+                LJUIUtils.Instance.ShowUIErrorInfo((int)Cymevel.Mercenary2.UI.Data.LJUIErrorID.FightStop);
             }
         }
 
@@ -936,7 +932,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             {
                 _mainHeroWrappers[index].StopNuqi();
             }
-            if (skillState == LJUISkillState.Active)
+            if (skillState == LJUISkillState.Enable)
             {
                 _mainHeroWrappers[index].PlayNuqi();
 
@@ -965,7 +961,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             if (index == 0 && _props1 != null)
             {
 
-                if (itemState == LJUIItemState.Active)
+                if (itemState == LJUIItemState.Enable)
                 {
                     _props1.SetGrey(false);
                 }
@@ -976,7 +972,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             }
             if (index == 1 && _props2 != null)
             {
-                if (itemState == LJUIItemState.Active)
+                if (itemState == LJUIItemState.Enable)
                 {
                     _props2.SetGrey(false);
                 }
@@ -1234,7 +1230,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                             LJUIDataHero.Instance.isBuffTips = true;
                             LJUIDataHero.Instance.skillTipsLocation = controller.Props.Go.transform.position;
                             LJUIDataHero.Instance.skillTipsOffset = NGUIMath.CalculateRelativeWidgetBounds(controller.Props.Go.transform).size;
-                            LJUIUtils.Instance.ShowPanel((int)PanelID.FightSkillTips, false, false, false);
+                            LJUIUtils.Instance.ShowPanel((int)LJUIDefine.PanelId.FightSkillTips, false, false, false);
 
                             LJUIDataHero.Instance.skillTipsPanelShow = true;
                         }
@@ -1244,7 +1240,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             else
             {
                 LJUIDataHero.Instance.skillTipsPanelShow = false;
-                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((int)PanelID.FightSkillTips));
+                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((int)LJUIDefine.PanelId.FightSkillTips));
             }
         }
 
@@ -2031,7 +2027,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 {
                     // Destroying a buff also closes the buff tips panel, since that panel could be
                     // pointing at this buff's position.
-                    LJUIUtils.Instance.HidePanel((int)PanelID.FightSkillTips);
+                    LJUIUtils.Instance.HidePanel((int)LJUIDefine.PanelId.FightSkillTips);
                     LJUIDataHero.Instance.skillTipsPanelShow = false;
                     GameObject.Destroy(Props.Go);
                     Props.Release();

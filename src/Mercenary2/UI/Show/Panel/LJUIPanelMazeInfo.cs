@@ -102,23 +102,23 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 
             LJGame.Instance.SendMessage(this,
                 MsgTarget.Data,
-                new LJMsgDtQuery(LJData.LJDataType.Monster, OnDataQuery, new LJData.QPAll()));
+                new LJMsgDtQuery(LJDataGlobal.IdDtCfgMonster, OnDataQuery, new LJData.QPAll()));
 
             LJGame.Instance.SendMessage(this,
                 MsgTarget.Data,
-                new LJMsgDtQuery(LJData.LJDataType.Skill, OnDataQuery, new LJData.QPAll()));
+                new LJMsgDtQuery(LJDataGlobal.IdDtCfgSkill, OnDataQuery, new LJData.QPAll()));
 
             LJGame.Instance.SendMessage(this,
                 MsgTarget.Data,
-                new LJMsgDtQuery(LJData.LJDataType.Hero, OnDataQuery, new LJData.QPAll()));
+                new LJMsgDtQuery(LJDataGlobal.IdDtCfgHero, OnDataQuery, new LJData.QPAll()));
 
             LJGame.Instance.SendMessage(this,
                 MsgTarget.Data,
-                new LJMsgDtQuery(LJData.LJDataType.MonsterTeam, OnDataQuery, new LJData.QPAll()));
+                new LJMsgDtQuery(LJDataGlobal.IdDtCfgMonsterTeam, OnDataQuery, new LJData.QPAll()));
 
             LJGame.Instance.SendMessage(this,
                 MsgTarget.Data,
-                new LJMsgDtQuery(LJData.LJDataType.Model, OnDataQuery, new LJData.QPAll()));
+                new LJMsgDtQuery(LJDataGlobal.IdDtCfgModel, OnDataQuery, new LJData.QPAll()));
 
             LJMain main = LJGame.Instance.GetMain();
             // The start button is shown only while the run state is exactly LJMSDungeonsBattle,
@@ -225,7 +225,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             // The handler removed here is for Player data changes.
             LJGame.Instance.SendMessage(this,
                 MsgTarget.Data,
-                new LJMsgDtDelChangeHandler(LJData.LJDataType.Player, OnDataChange));
+                new LJMsgDtDelChangeHandler(LJDataGlobal.IdDtPlayerMe, OnDataChange));
 
             _btnNext = null;
             _btnBack = null;
@@ -475,17 +475,17 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             arg.IsCloseAuto = false;
             LJGame.Instance.SendMessage(this,
                 MsgTarget.UI,
-                new LJMsgUIShow(LJUIPanelType.Type.MazePrepare, arg));
+                new LJMsgUIShow((byte)LJUIDefine.PanelId.MazePrepare, arg));
 
             // After MazePrepare is requested, the mini map is pointed at the team's move centre,
             // and then this panel hides itself.
             LJBhvMiniMapTexture.Instance.SetLookTarget(LJUIDataMaze.Instance.teamMoveCenter);
-            LJUIUtils.Instance.HidePanel(LJUIPanelType.Type.MazeInfo);
+            LJUIUtils.Instance.HidePanel((byte)LJUIDefine.PanelId.MazeInfo);
         }
 
         private void OnBackBtnClick(object obj)
         {
-            LJUIUtils.Instance.HidePanel(LJUIPanelType.Type.MazeInfo);
+            LJUIUtils.Instance.HidePanel((byte)LJUIDefine.PanelId.MazeInfo);
         }
 
         private void OnDataChange(LJData data, List<LJDtOperationParam> changeParams)
@@ -500,7 +500,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                     {
                         LJGame.Instance.SendMessage(this,
                             MsgTarget.Data,
-                            new LJMsgDtQuery(LJData.LJDataType.Player,
+                            new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe,
                                 OnDataQuery, new LJDtPlayer.QPBase()));
                     }
 
@@ -508,7 +508,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                     // mission, and then requests PVE map data again.
                     if(operationParam is LJDtPlayerMe.OPWipeOutRes)
                     {
-                        LJUIUtils.Instance.HidePanel( LJUIPanelType.Type.MazeInfo);
+                        LJUIUtils.Instance.HidePanel( (byte)LJUIDefine.PanelId.MazeInfo);
 
                         // The current map and mission ids are narrowed to UInt16, and higher bits
                         // are lost if an id exceeds 65535. The sweep result count is narrowed the
@@ -523,7 +523,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 
                         LJGame.Instance.SendMessage(this,
                             MsgTarget.Data,
-                            new LJMsgDtQuery(LJData.LJDataType.Player,
+                            new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe,
                                 OnDataQuery, new LJDtPlayerMe.QPPVEMap()));
                     }
                 }

@@ -2,17 +2,12 @@ using System.Collections.Generic;
 using Cymevel.Mercenary2.Data;
 using Cymevel.Mercenary2.Load;
 using Cymevel.Mercenary2.Message;
-using Cymevel.Mercenary2.UI.Anim;
-using Cymevel.Mercenary2.UI.Auto;
 using Cymevel.Mercenary2.UI.Data;
-using Cymevel.Mercenary2.UI.Enums;
 using Cymevel.Mercenary2.UI.Show;
 using Cymevel.Mercenary2.UI.Show.Panel;
 using Cymevel.Mercenary2.UI.Show.Widget;
 using Cymevel.Mercenary2.UI.Utils;
-using Cymevel.Utility;
 using Cymevel.MercenarySoldier2.Protocols;
-using Cymevel.Mercenary2.UI.Show.Equip;
 using UnityEngine;
 
 namespace Cymevel.Mercenary2.UI.Show.Panel
@@ -86,20 +81,20 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 
         public override void IntialValues()
         {
-            btnClose = FindWidget<LJUIButton>("LJUIButtonClose", null, true);
-            btnRule = FindWidget<LJUIButton>("LJUIButtonHurdle", null, true);
+            btnClose = FindWidget<LJUIButton>("LJUIButtonClose", (UnityEngine.Transform)null, true);
+            btnRule = FindWidget<LJUIButton>("LJUIButtonHurdle", (UnityEngine.Transform)null, true);
 
-            btnBuy = FindWidget<LJUIButton>("LJUIButtonBuyStep", null, true);
+            btnBuy = FindWidget<LJUIButton>("LJUIButtonBuyStep", (UnityEngine.Transform)null, true);
 
-            btnReset = FindWidget<LJUIButton>("LJUIButtonQive", null, true);
-            btnMazeShop = FindWidget<LJUIButton>("LJUIButtonStore", null, true);
+            btnReset = FindWidget<LJUIButton>("LJUIButtonQive", (UnityEngine.Transform)null, true);
+            btnMazeShop = FindWidget<LJUIButton>("LJUIButtonStore", (UnityEngine.Transform)null, true);
 
 
-            scrollList = FindWidget<LJUIMazeMainItemList>("LJUIScrollPanel", null, true);
+            scrollList = FindWidget<LJUIMazeMainItemList>("LJUIScrollPanel", (UnityEngine.Transform)null, true);
 
-            labelReset = FindWidget<LJUILabel>("LJUILabelFiqure", null, true);
-            labelStep = FindWidget<LJUILabel>("LJUILabelStep", null, true);
-            labelBuyStep = FindWidget<LJUILabel>("LJUILabelBuyStep", null, true);
+            labelReset = FindWidget<LJUILabel>("LJUILabelFiqure", (UnityEngine.Transform)null, true);
+            labelStep = FindWidget<LJUILabel>("LJUILabelStep", (UnityEngine.Transform)null, true);
+            labelBuyStep = FindWidget<LJUILabel>("LJUILabelBuyStep", (UnityEngine.Transform)null, true);
 
 
             //事件注册
@@ -112,7 +107,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 
             // Registered once here and removed in Destroy; reset, buy-step and enter results all
             // arrive through OnDataChange.
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtAddChangeHandler(LJDtMazeLogic.DataId, OnDataChange));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtAddChangeHandler(LJDataGlobal.IdDtMazeLogic, OnDataChange));
         }
 
 
@@ -124,7 +119,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             // Player and maze data are queried separately and may return in either order;
             // OnDataQuery waits for both before filling.
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                 new LJMsgDtQuery(LJDtPlayerMe.DataId, OnDataQuery,
+                 new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe, OnDataQuery,
                      new LJDtPlayer.QPBase()
                  )
              );
@@ -134,7 +129,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             // opens.
             qpMazeLogicInfo.Refresh = true;
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                 new LJMsgDtQuery(LJDtMazeLogic.DataId, OnDataQuery,
+                 new LJMsgDtQuery(LJDataGlobal.IdDtMazeLogic, OnDataQuery,
                      qpMazeLogicInfo
                  )
              );
@@ -162,7 +157,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             labelBuyStep = null;
             // Must mirror the handler added in IntialValues, or a destroyed panel would still
             // receive maze changes.
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtDelChangeHandler(LJDtMazeLogic.DataId, OnDataChange));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtDelChangeHandler(LJDataGlobal.IdDtMazeLogic, OnDataChange));
             base.Destroy();
         }
 
@@ -205,7 +200,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                         LJDtMazeLogic.QPMazeLogicInfo qpMazeLogicInfo = new LJDtMazeLogic.QPMazeLogicInfo();
                         qpMazeLogicInfo.Refresh = true;
                         LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                             new LJMsgDtQuery(LJDtMazeLogic.DataId, OnDataQuery,
+                             new LJMsgDtQuery(LJDataGlobal.IdDtMazeLogic, OnDataQuery,
                                  qpMazeLogicInfo
                              )
                          );
@@ -586,7 +581,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 LJMsgUIShow.MsgArg arg = new LJMsgUIShow.MsgArg();
                 arg.IsModel = true;
                 arg.IsCloseAuto = false;
-                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((int)LJUIPanelId.PanelDiamondNotEnough, arg));
+                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((int)LJUIDefine.PanelId.PanelDiamondNotEnough, arg));
             }
         }
 
@@ -596,7 +591,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             {
                 LJDtMazeLogic.OPMazeLogicBuyStepInfo opBuyStepInfo = new LJDtMazeLogic.OPMazeLogicBuyStepInfo();
                 LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                    new LJMsgDtOperation(LJDtMazeLogic.DataId, opBuyStepInfo));
+                    new LJMsgDtOperation(LJDataGlobal.IdDtMazeLogic, opBuyStepInfo));
             }
         }
 
@@ -625,7 +620,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 
             if (playerMe.Level < tabMazeCfg.OpenLevel)
             {
-                LJUIUtils.Instance.ShowUIErrorInfo((int)UIError.UIMazeChapterNotOpen, tabMazeCfg.OpenLevel.ToString());
+                LJUIUtils.Instance.ShowUIErrorInfo((int)LJUIErrorID.UIMazeChapterNotOpen, tabMazeCfg.OpenLevel.ToString());
                 return;
             }
             //检测状态开启状态
@@ -652,11 +647,11 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                     int num = maxReset - mazeLogic.TodayResetNum;
                     if (num > 0)
                     {
-                        LJUIUtils.Instance.ShowUIErrorInfo((int)UIError.UIMazeChapterOpenNotEmpty, string.Empty);
+                        LJUIUtils.Instance.ShowUIErrorInfo((int)LJUIErrorID.UIMazeChapterOpenNotEmpty, string.Empty);
                         return;
                     }
                 }
-                LJUIUtils.Instance.ShowUIErrorInfo((int)UIError.UIMazeNowChapterNotOpen, string.Empty);
+                LJUIUtils.Instance.ShowUIErrorInfo((int)LJUIErrorID.UIMazeNowChapterNotOpen, string.Empty);
                 return;
             }
 
@@ -669,11 +664,11 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 LJDtMazeLogic.OPMazeEnterInfo opimmeInfo = new LJDtMazeLogic.OPMazeEnterInfo();
                 opimmeInfo.Quality = (LJQualityEnum)LJUIDataMaze.Instance.selectMazeQuality;
                 LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                    new LJMsgDtOperation(LJDtMazeLogic.DataId, opimmeInfo));
+                    new LJMsgDtOperation(LJDataGlobal.IdDtMazeLogic, opimmeInfo));
             }
             else
             {
-                LJUIUtils.Instance.ShowPanel((int)LJUIPanelId.MissionPanel, true, false, false);
+                LJUIUtils.Instance.ShowPanel((int)LJUIDefine.PanelId.MissionPanel, true, false, false);
             }
 
         }
@@ -682,7 +677,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
         {
             if (LJUIDataDialog.Instance.operate == OperateType.Ok)
             {
-                LJUIUtils.Instance.ShowPanel((int)LJUIPanelId.LJUIPanelMazeStart, true, false, false);
+                LJUIUtils.Instance.ShowPanel((int)LJUIDefine.PanelId.LJUIPanelMazeStart, true, false, false);
             }
         }
 
@@ -693,7 +688,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             LJMsgUIShow.MsgArg arg = new LJMsgUIShow.MsgArg();
             arg.IsModel = true;
             arg.IsCloseAuto = true;
-            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((int)LJUIPanelId.PanelSignTips, arg));
+            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((int)LJUIDefine.PanelId.PanelSignTips, arg));
         }
 
         void OnResetBtnClick(System.Object obj)
@@ -701,7 +696,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             // Nothing to reset when no maze is in progress (ConfigID 0).
             if (mazeLogic.ConfigID == 0)
             {
-                LJUIUtils.Instance.ShowUIErrorInfo((int)UIError.UIMazeNotReset, string.Empty);
+                LJUIUtils.Instance.ShowUIErrorInfo((int)LJUIErrorID.UIMazeNotReset, string.Empty);
                 return;
             }
             LJUIUtils.Instance.ShowUIDialog(LJUIUtils.Instance.GetString("MazeReset"),
@@ -717,7 +712,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             if (LJUIDataDialog.Instance.operate == OperateType.Ok)
             {
                 LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                        new LJMsgDtOperation(LJDtMazeLogic.DataId, new LJDtMazeLogic.OpMazeReset()));
+                        new LJMsgDtOperation(LJDataGlobal.IdDtMazeLogic, new LJDtMazeLogic.OpMazeReset()));
             }
         }
     }

@@ -1,14 +1,11 @@
 using Cymevel.Mercenary2.Data;
 using Cymevel.Mercenary2.Load;
 using Cymevel.Mercenary2.Message;
-using Cymevel.Mercenary2.UI.Auto;
 using Cymevel.Mercenary2.UI.Data;
-using Cymevel.Mercenary2.UI.Enums;
 using Cymevel.Mercenary2.UI.Show;
 using Cymevel.Mercenary2.UI.Show.Panel;
 using Cymevel.Mercenary2.UI.Show.Widget;
 using Cymevel.Mercenary2.UI.Utils;
-using Cymevel.Utility;
 using UnityEngine;
 
 namespace Cymevel.Mercenary2.UI.Show.Panel
@@ -27,8 +24,8 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
         /// </summary>
         public override void IntialValues()
         {
-            LJUIButton buttonClose = FindWidget<LJUIButton>("LJUIButtonClose", null, true);
-            LJUIButton buttonOk = FindWidget<LJUIButton>("LJUIButtonOk", null, true);
+            LJUIButton buttonClose = FindWidget<LJUIButton>("LJUIButtonClose", (UnityEngine.Transform)null, true);
+            LJUIButton buttonOk = FindWidget<LJUIButton>("LJUIButtonOk", (UnityEngine.Transform)null, true);
             buttonClose.AddMsgHandler(OnClickBtnQuit);
             buttonOk.AddMsgHandler(OnClickBtnGoOn);
         }
@@ -63,8 +60,8 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
         /// </summary>
         void OnClickBtnQuit(object obj)
         {
-            LJUIUtils.Instance.HidePanel((int)LJUIPanelId.LJUIPanelMazeStageResult);
-            LJUIUtils.Instance.HidePanel((int)LJUIPanelId.ImmediatelyFightPanel);
+            LJUIUtils.Instance.HidePanel((int)LJUIDefine.PanelId.LJUIPanelMazeStageResult);
+            LJUIUtils.Instance.HidePanel((int)LJUIDefine.PanelId.ImmediatelyFightPanel);
             LJUIHelperFight.Instance.OnFightEnd(LJFightEndAction.StayCity);
         }
 
@@ -73,7 +70,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
         /// </summary>
         void OnClickBtnGoOn(object obj)
         {
-            LJUIUtils.Instance.HidePanel((int)LJUIPanelId.ImmediatelyFightPanel);
+            LJUIUtils.Instance.HidePanel((int)LJUIDefine.PanelId.ImmediatelyFightPanel);
         }
 
     }

@@ -53,13 +53,13 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             btnLookUp.AddMsgHandler(OnClickBtnShowList);
 
             LJGame.Instance.SendMessage(this, Message.MsgTarget.Data,
-                new Message.LJMsgDtQuery((int)Data.LJDtMgrId.MonsterCfgMgr, OnDataQuery,
+                new Message.LJMsgDtQuery(Cymevel.Mercenary2.Data.LJDataGlobal.IdDtCfgMonster, OnDataQuery,
                     new Data.LJData.QPAll()));
             LJGame.Instance.SendMessage(this, Message.MsgTarget.Data,
-                new Message.LJMsgDtQuery((int)Data.LJDtMgrId.MonsterTeamCfgMgr, OnDataQuery,
+                new Message.LJMsgDtQuery(Cymevel.Mercenary2.Data.LJDataGlobal.IdDtCfgMonsterTeam, OnDataQuery,
                     new Data.LJData.QPAll()));
             LJGame.Instance.SendMessage(this, Message.MsgTarget.Data,
-                new Message.LJMsgDtQuery((int)Data.LJDtMgrId.MysticCastleCfgMgr, OnDataQuery,
+                new Message.LJMsgDtQuery(Cymevel.Mercenary2.Data.LJDataGlobal.IdDtCfgMysticCastle, OnDataQuery,
                     new Data.LJData.QPAll()));
 
         }
@@ -83,7 +83,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             // panel.
             LJGame.Instance.SendMessage(this, Message.MsgTarget.Data,
                 new Message.LJMsgDtDelChangeHandler(
-                    (int)Data.LJDtMgrId.PlayerMeMgr, OnDataChange));
+                    Cymevel.Mercenary2.Data.LJDataGlobal.IdDtPlayerMe, OnDataChange));
 
             // Releases and drops each wrapper. The list is set to null afterwards, so no slot may
             // be used after Destroy.
@@ -179,7 +179,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             if (iconArryUserData.Length == 5)
             {
                 UI.Data.LJUIDataMazePrepare.Instance.CurBossId = int.Parse(iconArryUserData[0]);
-                Utils.LJUIUtils.Instance.ShowPanel((int)Panel.LJEUIId.UIPanelMysticCastleMonsterInfo, true, false, false);
+                Utils.LJUIUtils.Instance.ShowPanel((int)LJUIDefine.PanelId.UIPanelMysticCastleMonsterInfo, true, false, false);
             }
             else
             {
@@ -190,17 +190,17 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 
         private void OnNextBtnClick(object obj)
         {
-            Utils.LJUIUtils.Instance.ShowPanel((int)Panel.LJEUIId.LJUIPanelMazePrepare, true, false, false);
+            Utils.LJUIUtils.Instance.ShowPanel((int)LJUIDefine.PanelId.LJUIPanelMazePrepare, true, false, false);
         }
 
         private void OnBackBtnClick(object obj)
         {
-            Utils.LJUIUtils.Instance.HidePanel((int)Panel.LJEUIId.LJUIPanelMazePreview);
+            Utils.LJUIUtils.Instance.HidePanel((int)LJUIDefine.PanelId.LJUIPanelMazePreview);
         }
 
         public void OnClickBtnShowList(object data)
         {
-            Utils.LJUIUtils.Instance.ShowPanel((int)Panel.LJEUIId.UIPanelMysticCastlePassReward, true, true, false);
+            Utils.LJUIUtils.Instance.ShowPanel((int)LJUIDefine.PanelId.UIPanelMysticCastlePassReward, true, true, false);
         }
 
         private void OnDataChange(Data.LJData data, List<Data.LJDtOperationParam> changeParams)
@@ -214,7 +214,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                     {
                         // A money change triggers a re-query of the player's base data.
                         LJGame.Instance.SendMessage(this, Message.MsgTarget.Data,
-                            new Message.LJMsgDtQuery((int)Data.LJDtMgrId.PlayerMeMgr, OnDataQuery,
+                            new Message.LJMsgDtQuery(Cymevel.Mercenary2.Data.LJDataGlobal.IdDtPlayerMe, OnDataQuery,
                             new Data.LJDtPlayer.QPBase()));
                     }
                     if (param is Data.LJDtPlayerMe.OPWipeOutRes)
@@ -231,7 +231,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                         playerMe.OnMissionWipe(curMapId, curMissionId, time);
 
                         LJGame.Instance.SendMessage(this, Message.MsgTarget.Data,
-                            new Message.LJMsgDtQuery((int)Data.LJDtMgrId.PlayerMeMgr, OnDataQuery,
+                            new Message.LJMsgDtQuery(Cymevel.Mercenary2.Data.LJDataGlobal.IdDtPlayerMe, OnDataQuery,
                             new Data.LJDtPlayerMe.QPPVEMap()));
                     }
 

@@ -688,7 +688,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             NGUITools.SetActive(_goOut, false);
             NGUITools.SetActive(_goTema2, false);
             
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtAddChangeHandler((int)LJDataID.MazeLogic, OnDataChange));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtAddChangeHandler(LJDataGlobal.IdDtMazeLogic, OnDataChange));
         }
 
         /// <summary>
@@ -752,11 +752,11 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 
         public override void OnPanelShow()
         {
-            LJMsgDtQuery msgPlayer = new LJMsgDtQuery((int)LJDataID.PlayerMe, OnDataQuery,
+            LJMsgDtQuery msgPlayer = new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe, OnDataQuery,
                 new LJDtQueryParam[] { new LJDtPlayer.QPHero(), new LJDtPlayerMe.QPBag() });
             LJGame.Instance.SendMessage(this, MsgTarget.Data, msgPlayer);
             
-            LJMsgDtQuery msgFriends = new LJMsgDtQuery((int)LJDataID.Friends, OnDataQuery,
+            LJMsgDtQuery msgFriends = new LJMsgDtQuery(LJDataGlobal.IdDtFriends, OnDataQuery,
                 new LJDtQueryParam[] { new LJDtFriends.QPFriends() });
             LJGame.Instance.SendMessage(this, MsgTarget.Data, msgFriends);
             
@@ -767,7 +767,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 refresh.Refresh = true;
                 // The assist list is requested with Refresh set, so each showing asks for fresh
                 // assist data.
-                LJMsgDtQuery msgDtMaze = new LJMsgDtQuery((int)LJDataID.MazeLogic, OnDataQuery,
+                LJMsgDtQuery msgDtMaze = new LJMsgDtQuery(LJDataGlobal.IdDtMazeLogic, OnDataQuery,
                     new LJDtQueryParam[] { refresh });
                 LJGame.Instance.SendMessage(this, MsgTarget.Data, msgDtMaze);
             }
@@ -808,7 +808,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             
             // The change handler is removed before the fields are cleared, so a late entry
             // response cannot reach a panel that has been torn down.
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtDelChangeHandler((int)LJDataID.MazeLogic, OnDataChange));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtDelChangeHandler(LJDataGlobal.IdDtMazeLogic, OnDataChange));
             _goProps = null;
             _goOut = null;
             _btnNext = null;
@@ -1320,7 +1320,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
         {
             if (!CheckTeam0SeatIsFull())
             {
-                LJUIUtils.Instance.ShowUIErrorInfo((int)LJDefaultResultEnum.MainTeamNotEnough);
+                LJUIUtils.Instance.ShowUIErrorInfo((int)LJUIErrorID.MainTeamNotEnough);
                 return;
             }
 
@@ -1332,7 +1332,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 
             if (!CheckTeam0SeatIsFull() && !CheckTeam1SeatIsEmpty())
             {
-                LJUIUtils.Instance.ShowUIErrorInfo((int)LJDefaultResultEnum.MainTeamNotEnough);
+                LJUIUtils.Instance.ShowUIErrorInfo((int)LJUIErrorID.MainTeamNotEnough);
                 return;
             }
 
@@ -1345,7 +1345,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 string no               = LJUIUtils.Instance.GetString("No");
                 LJUIUtils.Instance.ShowUIDialogYesNo(dialogContent, yes, no, (data) =>
                     {
-                        int operate = LJUIDataDialog.Instance.operate;
+                        OperateType operate = LJUIDataDialog.Instance.operate;
                         if (operate == OperateType.Ok)
                         {
                             CheckMainTeam();
@@ -1363,7 +1363,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
         {
             if (!LJUIPanelDialogEx.ToggleState && _readyHeroWrapperList.Count >= 5 && !CheckTeam0SeatIsFull())
             {
-                LJUIUtils.Instance.ShowPanel(PanelType.DialogEx, true, false);
+                LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.DialogEx, true, false);
                 LJUIPanelDialogEx.SetCallBack(() =>
                     {
                         if (LJUIPanelDialogEx.Operate == OperateType.Ok)
@@ -1401,7 +1401,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             if (LJUIDataFriend.Instance.AssistPlayer.Count != 0)
             {
                 _delayJoinMaze = true;
-                LJUIUtils.Instance.ShowPanel(PanelType.MakeFriend, true, true);
+                LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.MakeFriend, true, true);
                 return;
             }
             
@@ -1446,12 +1446,12 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             dtInfo.Friends  = friends;
             friends         = null;
             dtInfo.Quality  = (LJQualityEnum)LJUIDataMaze.Instance.selectMazeQuality;
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation((int)LJDataID.MazeLogic, dtInfo));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(LJDataGlobal.IdDtMazeLogic, dtInfo));
         }
         
         private void OnBackBtnClick(object obj)
         {
-            LJUIUtils.Instance.HidePanel(PanelType.MazeSelect);
+            LJUIUtils.Instance.HidePanel((byte)LJUIDefine.PanelId.MazeSelect);
         }
         
         private void OnTabChange(object obj)
@@ -1511,12 +1511,12 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             if (_props1.IsLock() == true)
             {
                 int openLevel = LJHelperCheckOpen.Instance.GetOpenLevel(LJFunTypeEnum.ItemMerge);
-                LJUIUtils.Instance.ShowUIErrorInfo((int)LJErrCodeUIEnum.ItemMergeCond, openLevel.ToString());
+                LJUIUtils.Instance.ShowUIErrorInfo((int)LJUIErrorID.ItemMergeCond, openLevel.ToString());
                 return;
             }
 
             LJUIDataProps.Instance.PrepChoosePropIndex = 1;
-            LJUIUtils.Instance.ShowPanel(PanelType.Props, true, true);
+            LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.Props, true, true);
         }
         
         private void OnProps2ChangeBtnClick(object obj)
@@ -1524,12 +1524,12 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             if (_props2.IsLock() == true)
             {
                 int openLevel = LJHelperCheckOpen.Instance.GetOpenLevel(LJFunTypeEnum.ItemMerge);
-                LJUIUtils.Instance.ShowUIErrorInfo((int)LJErrCodeUIEnum.ItemMergeCond, openLevel.ToString());
+                LJUIUtils.Instance.ShowUIErrorInfo((int)LJUIErrorID.ItemMergeCond, openLevel.ToString());
                 return;
             }
 
             LJUIDataProps.Instance.PrepChoosePropIndex = 2;
-            LJUIUtils.Instance.ShowPanel(PanelType.Props, true, true);
+            LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.Props, true, true);
         }
 
         private void OnProps1ReduceBtnClick(object obj)
@@ -1634,7 +1634,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             int heroOpenLevel = heroTab.FightLevel;
             if (_playerMe.Level < heroOpenLevel)
             {
-                LJUIUtils.Instance.ShowUIErrorInfo((int)LJErrCodeUIEnum.FightHeroOpenLev, heroOpenLevel.ToString());
+                LJUIUtils.Instance.ShowUIErrorInfo((int)LJUIErrorID.FightHeroOpenLev, heroOpenLevel.ToString());
                 return;
             }
             
@@ -1642,28 +1642,28 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             // leaves room for assist heroes.
             if (!isAssist && GetMyFightHeroNum() >= 8)
             {
-                LJUIUtils.Instance.ShowUIErrorInfo((int)LJErrCodeUIEnum.MazeMaxMainHero);
+                LJUIUtils.Instance.ShowUIErrorInfo((int)LJUIErrorID.MazeMaxMainHero);
                 return;
             }
             
             if ( _selectedTeamIndex == 0 && CheckTeam0SeatIsFull()
                 || _selectedTeamIndex == 1 && CheckTeam1SeatIsFull())
             {
-                LJUIUtils.Instance.ShowUIErrorInfo((int)LJErrCodeUIEnum.MazeFightFull);
+                LJUIUtils.Instance.ShowUIErrorInfo((int)LJUIErrorID.MazeFightFull);
                 return;
             }
             
             // If attribute is friends friend, equip friend position
             if (isAssist && GetAssistFightHeroNum() >= LJUIUtils.Instance.GetGameMasterTab().FriendCount)
             {
-                LJUIUtils.Instance.ShowUIErrorInfo((int)LJErrCodeUIEnum.CannotSelMoreAssistant);
+                LJUIUtils.Instance.ShowUIErrorInfo((int)LJUIErrorID.CannotSelMoreAssistant);
                 return;
             }
             
             // Common policy, could not select same hero
             if (CheckHasSameFightHero(heroId, charId))
             {
-                LJUIUtils.Instance.ShowUIErrorInfo((int)LJErrCodeUIEnum.CannotChooseSameNature);
+                LJUIUtils.Instance.ShowUIErrorInfo((int)LJUIErrorID.CannotChooseSameNature);
                 return;
             }
 

@@ -88,7 +88,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 
         public override void IntialValues()
         {
-            _goScrollList = FindChild("ScrollPanel").gameObject;
+            _goScrollList = FindChild("ScrollPanel", cachedTransform).gameObject;
 
             _scrollList = FindWidget<LJUIScrollist>("ScrollPanel");
 
@@ -138,7 +138,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 if ((LJTime.ServerTime - time).TotalSeconds > 0.3f)
                 {
                     LJUIDataSign.Instance.TipsShow = false;
-                    LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((int)PanelID.MazeTips));
+                    LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((int)LJUIDefine.PanelId.MazeTips));
                 }
             }
             base.OnUpdate();
@@ -348,7 +348,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                     LJUIDataSign.Instance.IconScreenPosition = UIUtils.ConvertLocationToScreen(cachedTransform, LJUIDataSign.Instance.TipsPosition, false);
                     LJUIDataMap.Instance.showTips = tipsType.FightTips;
 
-                    LJUIUtils.Instance.ShowPanel((int)PanelID.MazeTips, false, false, false);
+                    LJUIUtils.Instance.ShowPanel((int)LJUIDefine.PanelId.MazeTips, false, false, false);
                     
                 }
             }

@@ -313,7 +313,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             }
             ushort curFightMapId = 0;
             ushort curFightMissionId = 0;
-            if ((LJUIHelperFight.Instance.FightType == LJFightType.MapFightMode) || (LJUIHelperFight.Instance.FightType == LJFightType.AllianceFight))
+            if ((LJUIHelperFight.Instance.FightType == LJFightType.PveFight) || (LJUIHelperFight.Instance.FightType == LJFightType.AllianceFight))
             {
                 curFightMapId = (ushort) LJMapManager.Instance.GetCurMapId();
                 curFightMissionId = (ushort) LJMapManager.Instance.GetCurMissionId();
@@ -360,7 +360,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 }
                 // Attempts and stars only apply to map fights. Other modes keep the defaults set
                 // at the top, so the attempt and stamina checks pass.
-                if (LJUIHelperFight.Instance.FightType == LJFightType.MapFightMode)
+                if (LJUIHelperFight.Instance.FightType == LJFightType.PveFight)
                 {
                     this.FillSurplusData(missionTab, curFightMapId, curFightMissionId);
                     this.FillStarData(missionTab);
@@ -610,10 +610,10 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             {
                 EquipWrapper item = new EquipWrapper {
                     Go = FindChild("LJUIEquip" + i, this.cachedTransform, false).gameObject,
-                    IconPhoto = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIImage>("LJUIImageEquip" + i, null, true),
-                    IconQuality = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIImage>("LJUIImageEquipSide" + i, null, true),
-                    IconFrag = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIImage>("LJUIImageChipIcon" + i, null, true),
-                    IconBtn = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIButton>("LJUIButtonEquipIcon" + i, null, true)
+                    IconPhoto = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIImage>("LJUIImageEquip" + i, (UnityEngine.Transform)null, true),
+                    IconQuality = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIImage>("LJUIImageEquipSide" + i, (UnityEngine.Transform)null, true),
+                    IconFrag = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIImage>("LJUIImageChipIcon" + i, (UnityEngine.Transform)null, true),
+                    IconBtn = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIButton>("LJUIButtonEquipIcon" + i, (UnityEngine.Transform)null, true)
                 };
                 item.IconBtn.AddMsgHandler(new Cymevel.Mercenary2.UI.Show.Widget.LJUIEventWidget.MessageListener(this.OnEquipTipsBtnClick));
                 item.IconBtn.userData = i.ToString();
@@ -629,16 +629,16 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                     Go = FindChild("LJUIEnemy" + i, this.cachedTransform, false).gameObject
                 };
                 string name = "LJUIImageIcon" + i;
-                item.IconPhoto = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIImage>(name, null, true);
-                item.IconBtn = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIButton>("LJUIButtonHeroIcon" + i, null, true);
+                item.IconPhoto = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIImage>(name, (UnityEngine.Transform)null, true);
+                item.IconBtn = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIButton>("LJUIButtonHeroIcon" + i, (UnityEngine.Transform)null, true);
                 item.IconBtn.AddMsgHandler(new Cymevel.Mercenary2.UI.Show.Widget.LJUIEventWidget.MessageListener(this.OnIconBtnClick));
                 string str2 = "LJUIImageSide" + i;
-                item.IconQuality = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIImage>(str2, null, true);
+                item.IconQuality = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIImage>(str2, (UnityEngine.Transform)null, true);
                 for (int j = 1; j <= 5; j++)
                 {
                     // Star widget names put the star number first and the enemy number last.
                     string str3 = j + "LJUIImageEnemyStar" + i;
-                    item.IconStar[j - 1] = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIImage>(str3, null, true);
+                    item.IconStar[j - 1] = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIImage>(str3, (UnityEngine.Transform)null, true);
                 }
                 item.TableName = "LJUISmallStar" + i;
                 this._monsterList.Add(item);
@@ -695,26 +695,26 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
         {
             this._goClearMission = FindChild("LJUIWipeOut", this.cachedTransform, false).gameObject;
             this._goMissionStar = FindChild("LJUIStar", this.cachedTransform, false).gameObject;
-            this._btnNext = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIButton>("LJUIButtonStart", null, true);
-            this._btnBack = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIButton>("LJUIButtonClose", null, true);
-            this._btnReset = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIButton>("LJUIButtonBuy", null, true);
-            this._btnClearMissionOneTime = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIButton>("LJUIButtonWipeOut1", null, true);
-            this._btnClearMissionTenTime = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIButton>("LJUIButtonWipeOut10", null, true);
-            this._labelFightTitle = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUILabel>("LJUILabelFightTitle", null, true);
-            this._labelFightInfo = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUILabel>("LJUILabelFightInfo", null, true);
-            this._labelSpend = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUILabel>("LJUILabelSpend", null, true);
-            this._labelSpendInfo = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUILabel>("LJUILabelSpendInfo", null, true);
-            this._labelSurplus = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUILabel>("LJUILabelSurplus", null, true);
-            this._labelSurplusInfo = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUILabel>("LJUILabelSurplusInfo", null, true);
-            this._labelWipeScrollNum = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUILabel>("LJUILabelQuantity", null, true);
-            this._imgStar1 = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIImage>("LJUIImageStar1", null, true);
-            this._imgStar2 = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIImage>("LJUIImageStar2", null, true);
-            this._imgStar3 = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIImage>("LJUIImageStar3", null, true);
-            this._imgWipeIcon = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIImage>("LJUIImageTexture", null, true);
-            this._AllStarBtn = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIButton>("LJUIButtonFaction", null, true);
-            this._challengeLabel = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUILabel>("LJUILabelchallenge", null, true);
-            this._fighterImage = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIImage>("LJUIImageIcon9", null, true);
-            this._figherNameLabel = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUILabel>("LJUILabelName", null, true);
+            this._btnNext = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIButton>("LJUIButtonStart", (UnityEngine.Transform)null, true);
+            this._btnBack = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIButton>("LJUIButtonClose", (UnityEngine.Transform)null, true);
+            this._btnReset = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIButton>("LJUIButtonBuy", (UnityEngine.Transform)null, true);
+            this._btnClearMissionOneTime = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIButton>("LJUIButtonWipeOut1", (UnityEngine.Transform)null, true);
+            this._btnClearMissionTenTime = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIButton>("LJUIButtonWipeOut10", (UnityEngine.Transform)null, true);
+            this._labelFightTitle = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUILabel>("LJUILabelFightTitle", (UnityEngine.Transform)null, true);
+            this._labelFightInfo = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUILabel>("LJUILabelFightInfo", (UnityEngine.Transform)null, true);
+            this._labelSpend = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUILabel>("LJUILabelSpend", (UnityEngine.Transform)null, true);
+            this._labelSpendInfo = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUILabel>("LJUILabelSpendInfo", (UnityEngine.Transform)null, true);
+            this._labelSurplus = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUILabel>("LJUILabelSurplus", (UnityEngine.Transform)null, true);
+            this._labelSurplusInfo = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUILabel>("LJUILabelSurplusInfo", (UnityEngine.Transform)null, true);
+            this._labelWipeScrollNum = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUILabel>("LJUILabelQuantity", (UnityEngine.Transform)null, true);
+            this._imgStar1 = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIImage>("LJUIImageStar1", (UnityEngine.Transform)null, true);
+            this._imgStar2 = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIImage>("LJUIImageStar2", (UnityEngine.Transform)null, true);
+            this._imgStar3 = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIImage>("LJUIImageStar3", (UnityEngine.Transform)null, true);
+            this._imgWipeIcon = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIImage>("LJUIImageTexture", (UnityEngine.Transform)null, true);
+            this._AllStarBtn = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIButton>("LJUIButtonFaction", (UnityEngine.Transform)null, true);
+            this._challengeLabel = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUILabel>("LJUILabelchallenge", (UnityEngine.Transform)null, true);
+            this._fighterImage = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIImage>("LJUIImageIcon9", (UnityEngine.Transform)null, true);
+            this._figherNameLabel = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUILabel>("LJUILabelName", (UnityEngine.Transform)null, true);
             this._AllStarBtn.AddMsgHandler(new Cymevel.Mercenary2.UI.Show.Widget.LJUIEventWidget.MessageListener(this.OnAllStarBtnClick));
             this.normalPveTran = FindChild("LJUIImageGather", this.cachedTransform, false);
             this.allianceTuitu1 = FindChild("LJUIImageFaction", this.cachedTransform, false);
@@ -891,7 +891,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
         private void OnEquipTipsBtnClick(object obj)
         {
             ushort curMissionId = 0;
-            if (LJUIHelperFight.Instance.FightType == LJFightType.MapFightMode)
+            if (LJUIHelperFight.Instance.FightType == LJFightType.PveFight)
             {
                 curMissionId = (ushort) LJMapManager.Instance.GetCurMissionId();
             }

@@ -1,9 +1,9 @@
 using Cymevel.Mercenary2.Data;
 using Cymevel.Mercenary2.UI.Utils;
+using Cymevel.Mercenary2.Logic.Guide;
 
 namespace Cymevel.Mercenary2.UI.Show.Panel
 {
-    using Logic.Guide;
     using Message;
     using Data;
     using UI.Show.Widget;

@@ -1,13 +1,9 @@
 using Cymevel.Mercenary2.Data;
 using Cymevel.Mercenary2.Message;
-using Cymevel.Mercenary2.Res;
 using Cymevel.Mercenary2.UI.Data;
-using Cymevel.Mercenary2.UI.Sequence;
-using Cymevel.Mercenary2.UI.Show.Atom;
 using Cymevel.Mercenary2.UI.Show.Widget;
 using Cymevel.Mercenary2.UI.Utils;
 using UnityEngine;
-using Cymevel.Mercenary2.Fight.Maps;
 using Cymevel.MercenarySoldier2.Protocols;
 
 
@@ -76,7 +72,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 // The evaluate flag is set only the first time a given normal map is shown;
                 // repeating the same id, or any other map type, clears it.
                 if (LJPlayerSetting.Instance.LastOpenMap != LJUIDataMap.Instance.NewOpenMapId
-                    && tab.MapType == (int)LJMapType.NormalMap)
+                    && tab.MapType == (int)LJMapType.General)
                 {
                     LJPlayerSetting.Instance.LastOpenMap = LJUIDataMap.Instance.NewOpenMapId;
                     LJUIDataMap.Instance.ShowEvaluatePanel = true;
@@ -90,7 +86,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 
         private void OnTweenFinish()
         {
-            LJUIUtils.Instance.HidePanel(PanelID.NewMapHint);
+            LJUIUtils.Instance.HidePanel((byte)LJUIDefine.PanelId.NewMapHint);
         }
     }
 }

@@ -4,8 +4,6 @@ using Cymevel.Mercenary2.UI.Data;
 using Cymevel.Mercenary2.Main;
 using Cymevel.Mercenary2.Main.Internal;
 using Cymevel.Mercenary2.Message;
-using Cymevel.MercenarySoldier2.Table;
-using Cymevel.Mercenary2.UI.Show.Equip.ExclusiveEquipEndless;
 using Cymevel.MercenarySoldier2.Protocols;
 namespace Cymevel.Mercenary2.UI.Show.Panel
 {

@@ -2,12 +2,9 @@ using System;
 using System.Collections.Generic;
 using Cymevel.Mercenary2.Data;
 using Cymevel.Mercenary2.Message;
-using Cymevel.Mercenary2.Net.Msg;
-using Cymevel.Mercenary2.UI.Audio;
 using Cymevel.Mercenary2.UI.Data;
 using Cymevel.Mercenary2.UI.Show.Widget;
 using Cymevel.Mercenary2.UI.Utils;
-using Cymevel.MercenarySoldier2.DataModel;
 using Cymevel.MercenarySoldier2.Domain;
 using Cymevel.MercenarySoldier2.Protocols;
 using UnityEngine;
@@ -107,11 +104,11 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 plunderRobable.Refresh = false;
             }
 
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((int)LJDataModel.Plunder, OnDataQuery, new LJDtQueryParam[] { qPExclusiveRefresh }));
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtAddChangeHandler((int)LJDataModel.PlayerMe, OnDataChange));
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((int)LJDataModel.HeroCfg, OnDataQuery, new LJDtQueryParam[] { new LJData.QPAll() }));
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((int)LJDataModel.PlayerMe, OnDataQuery, new LJDtQueryParam[] { new LJDtPlayer.QPBase() }));
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((int)LJDataModel.ItemCfg, OnDataQuery, new LJDtQueryParam[] { new LJData.QPAll() }));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtPlunder, OnDataQuery, new LJDtQueryParam[] { qPExclusiveRefresh }));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtAddChangeHandler(LJDataGlobal.IdDtPlayerMe, OnDataChange));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtCfgHero, OnDataQuery, new LJDtQueryParam[] { new LJData.QPAll() }));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe, OnDataQuery, new LJDtQueryParam[] { new LJDtPlayer.QPBase() }));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtCfgItem, OnDataQuery, new LJDtQueryParam[] { new LJData.QPAll() }));
         }
 
         private void OnHandMovementToggle(object obj)
@@ -135,7 +132,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 
         private void OnClosePanel(object obj)
         {
-            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((int)Panel.PlunderFightSelectHero));
+            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((int)LJUIDefine.PanelId.PlunderFightSelectHero));
         }
 
         private void ExclusiveRefresh()
@@ -158,7 +155,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             LJDtPlunder.QPExclusiveRefresh qPExclusiveRefresh = new LJDtPlunder.QPExclusiveRefresh();
             qPExclusiveRefresh.MaterialId = LJUIDataExclusiveEquip.Instance.clickMaterialFragmentId;
             qPExclusiveRefresh.Refresh = true;
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((int)LJDataModel.Plunder, OnDataQuery, new LJDtQueryParam[] { qPExclusiveRefresh }));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtPlunder, OnDataQuery, new LJDtQueryParam[] { qPExclusiveRefresh }));
         }
 
         public override void OnPanelShow()
@@ -551,7 +548,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             // The chosen fragment is copied into MaterialChipId because the fight panel reads it
             // from there.
             LJUIDataExclusiveEquip.Instance.MaterialChipId = LJUIDataExclusiveEquip.Instance.clickMaterialFragmentId;
-            LJUIUtils.Instance.ShowPanel((int)Panel.PlunderFight);
+            LJUIUtils.Instance.ShowPanel((int)LJUIDefine.PanelId.PlunderFight);
         }
 
         private void OnCallBackDialogForceCancelProtect(object obj)
@@ -570,7 +567,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 // Exactly one item is used per confirmation. The fight itself is not started here,
                 // so the player has to press the opponent again afterwards.
                 plunderUseItems.UseNum = 1;
-                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation((int)LJDataModel.Plunder, new LJDtOperationParam[] { plunderUseItems }));
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(LJDataGlobal.IdDtPlunder, new LJDtOperationParam[] { plunderUseItems }));
             }
         }
 
@@ -578,7 +575,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
         {
             if (LJUIDataDialog.Instance.operate == OperateType.Ok)
             {
-                LJUIUtils.Instance.ShowPanel((int)Panel.Shop);
+                LJUIUtils.Instance.ShowPanel((int)LJUIDefine.PanelId.Shop);
             }
         }
 
@@ -599,7 +596,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                                 // ChangeMoney keys are strings, so each key is parsed to compare
                                 // it with the stamina cost type. Only the stamina entry updates
                                 // the label and the cached StaminaPoint.
-                                if (int.Parse(pair.Key) == (int)COST_TYPE.COST_TYPE_STAMINA)
+                                if (int.Parse(pair.Key) == (int)LJMoneyTypeEnum.StaminaPoint)
                                 {
                                     labelEnergyPrice.SetText(pair.Value + "/" + playerMe.StaminaPointMax);
                                     // The cached value is updated as well, so that GoPlunderFight
@@ -648,7 +645,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 return;
             }
 
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtAddChangeHandler((int)LJDataModel.PlayerMe, OnDataChange));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtAddChangeHandler(LJDataGlobal.IdDtPlayerMe, OnDataChange));
             closeBtn = null;
             freshBtn = null;
             heroCfg = null;

@@ -7,7 +7,6 @@ using Cymevel.Mercenary2.Data;
 using Cymevel.Mercenary2.UI.Show.Widget;
 using Cymevel.MercenarySoldier2.Protocols;
 using Cymevel.Mercenary2.TalkingDataShareSdk;
-using Cymevel.Mercenary2.Log;
 
 namespace Cymevel.Mercenary2.UI.Show.Panel
 {
@@ -71,7 +70,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 
             // This bag change handler is removed again in Destroy.
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                new LJMsgDtAddChangeHandler((int)Proxy.LJSystemType.Bag,
+                new LJMsgDtAddChangeHandler(LJDataGlobal.IdDtPlayerMe,
                     OnDataChange));
         }
 
@@ -86,7 +85,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             // Player data and shop config are queried separately. Both replies come to
             // OnDataQuery.
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                 new LJMsgDtQuery((int)Proxy.LJSystemType.Bag,
+                 new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe,
                      OnDataQuery,
                      new LJDtQueryParam[]{
                          new LJDtPlayerMe.QPBag(), 
@@ -94,7 +93,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                      }));
 
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                 new LJMsgDtQuery((int)Proxy.LJSystemType.ShopSpecial, OnDataQuery,
+                 new LJMsgDtQuery(LJDataGlobal.IdDtCfgShopSpecial, OnDataQuery,
                      new LJDtQueryParam[] { new LJData.QPAll() }));
         }
 
@@ -110,7 +109,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 
             // The handler is removed before the widgets are released, so a later bag change cannot
             // redraw released widgets.
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtDelChangeHandler((int)Proxy.LJSystemType.Bag, OnDataChange));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtDelChangeHandler(LJDataGlobal.IdDtPlayerMe, OnDataChange));
 
             _scrollList = null;
             _tabGroup = null;
@@ -350,14 +349,14 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
         #region events
         private void OnClickBtnClose(object data)
         {
-            LJUIUtils.Instance.HidePanel((int)UIPanelID.PANEL_UI_PROPSCOMBINE);
+            LJUIUtils.Instance.HidePanel((int)LJUIDefine.PanelId.PANEL_UI_PROPSCOMBINE);
 
             // When this panel was opened from the props selection panel, closing returns to it and
             // clears the flag so later closes do not.
             if (LJUIDataProps.Instance.OpenFromPanelPropsSelect)
             {
                 LJUIDataProps.Instance.OpenFromPanelPropsSelect = false;
-                LJUIUtils.Instance.ShowPanel((int)UIPanelID.PANEL_UI_PROPS, true, true, false);
+                LJUIUtils.Instance.ShowPanel((int)LJUIDefine.PanelId.PANEL_UI_PROPS, true, true, false);
             }
         }
 
@@ -408,13 +407,13 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                     {
                         if (LJUIDataDialog.Instance.operate == OperateType.Ok)
                         {
-                            LJUIUtils.Instance.ShowPanel((int)UIPanelID.PANEL_UI_TRUCKUP, true, true, false);
+                            LJUIUtils.Instance.ShowPanel((int)LJUIDefine.PanelId.PANEL_UI_TRUCKUP, true, true, false);
                         }
                     }, false);
                 }
                 else
                 {
-                    LJUIUtils.Instance.ShowUIErrorInfo((int)ErrorCode.TruckUpHasNoOpen);
+                    LJUIUtils.Instance.ShowUIErrorInfo((int)LJUIErrorID.TruckUpHasNoOpen);
                 }
 
                 return;
@@ -519,7 +518,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                     {
                         if (LJUIDataDialog.Instance.operate == OperateType.Ok)
                         {
-                            LJUIUtils.Instance.ShowPanel((int)UIPanelID.PANEL_UI_VIPNAVI, true, true, false);
+                            LJUIUtils.Instance.ShowPanel((int)LJUIDefine.PanelId.PANEL_UI_VIPNAVI, true, true, false);
                         }
                     });
                 }
@@ -579,12 +578,12 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             param.EquipId = _activeItemId;
 
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                new LJMsgDtOperation((int)Proxy.LJSystemType.Bag,
+                new LJMsgDtOperation(LJDataGlobal.IdDtPlayerMe,
                     param));
 
             // The success notice is shown as soon as the request is sent, without waiting for the
             // data layer's result.
-            LJUIUtils.Instance.ShowUIErrorInfo((int)ErrorCode.FeedSuccess);
+            LJUIUtils.Instance.ShowUIErrorInfo((int)LJUIErrorID.FeedSuccess);
 
             LJDtPItemTab tab = LJUIUtils.Instance.GetItemTab(_activeItemId);
             // The coin cost of the recipe is reported as the purchase amount. Diamonds spent on
@@ -603,7 +602,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             info.totalCount = GetKeepNum(itemId);
 
             LJUIDataBag.Instance.curClickItem = info;
-            LJUIUtils.Instance.ShowPanel((int)UIPanelID.PANEL_UI_BATTLEDROP, true, true, false);
+            LJUIUtils.Instance.ShowPanel((int)LJUIDefine.PanelId.PANEL_UI_BATTLEDROP, true, true, false);
         }
         #endregion
 

@@ -2,7 +2,6 @@ using UnityEngine;
 using Cymevel.MercenarySoldier2.Protocols;
 using Cymevel.Mercenary2.Data;
 using Cymevel.Mercenary2.Message;
-using Cymevel.Mercenary2.Utils;
 using Cymevel.Mercenary2.UI.Data;
 using Cymevel.Mercenary2.UI.Utils;
 using Cymevel.Mercenary2.UI.Show.Widget;
@@ -130,7 +129,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             LJDtPItemTab itemTab = LJUIUtils.Instance.GetItemTab(dataBag.curClickItem.tab.Key);
             labelItemName.SetTextByKeyWord(itemTab.Name);
             labelItemNum.SetText(dataBag.curClickItem.totalCount.ToString());
-            labelFrom.SetTextByKeyWord(ELanguageID.ItemPatchBelong);
+            labelFrom.SetTextByKeyWord("ItemPatchBelong");
 
             imgIcon.SetIcon(itemTab.IconResId);
             // The glow sprite depends on both item type and quality, so two items of equal quality

@@ -118,7 +118,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
         public override void IntialValues()
         {
             _scrollList = FindWidget<LJUIScrollist>("ScrollPanel");
-            _goScrollList = FindChild("ScrollPanel", CachedTransform).gameObject;
+            _goScrollList = FindChild("ScrollPanel", cachedTransform).gameObject;
             _labelItemLabInfo = FindWidget<LJUILabel>("LJUILabelItemLabInfo");
             _btnSignInfo = FindWidget<LJUIButton>("LJUIButtonSignInfo");
 
@@ -159,7 +159,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             LJGame.Instance.SendMessage(this,
                                         MsgTarget.Data
                                         ,new LJMsgDtQuery(
-                                                          (int)(LJData.EDataType.PlayerMe)
+                                                          LJDataGlobal.IdDtPlayerMe
                                                           ,OnDataQuery,
                                                           new LJDtPlayer.QPBase(),
                                                           new LJDtPlayerMe.QPBag()
@@ -328,7 +328,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 
             DropsWrapper wrapper = new DropsWrapper();
 
-            Transform scrollListItemTrans = FindChild(ScrollItemName + groupIndex, CachedTransform);
+            Transform scrollListItemTrans = FindChild(ScrollItemName + groupIndex, cachedTransform);
             if (sign == 1)
             {
                 wrapper.Go = FindChild("1LJRankList", scrollListItemTrans).gameObject;
@@ -357,7 +357,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 
         private void HideScrollListItem(int groupIndex, int sign)
         {
-            Transform scrollListItemTrans = FindChild(ScrollItemName + groupIndex, CachedTransform);
+            Transform scrollListItemTrans = FindChild(ScrollItemName + groupIndex, cachedTransform);
             if (sign == 1)
             {
                 GameObject go = FindChild("1LJRankList", scrollListItemTrans).gameObject;
@@ -405,15 +405,15 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 LJUIDataProps.Instance.CurSelectProp2ItemId = itemId;
             }
 
-            LJUIUtils.Instance.HidePanel(LJUIDefine.PanelType.UIPanelPropsSelect);
+            LJUIUtils.Instance.HidePanel((byte)LJUIDefine.PanelId.UIPanelPropsSelect);
         }
 
         private void OnOpenPropsCombine(System.Object obj)
         {
             // The flag lets the combine panel know it was opened from this selection panel.
             LJUIDataProps.Instance.OpenFromPanelPropsSelect = true;
-            LJUIUtils.Instance.ShowPanel(LJUIDefine.PanelType.UIPanelPropsCombine, true, false, false);
-            LJUIUtils.Instance.HidePanel(LJUIDefine.PanelType.UIPanelPropsSelect);
+            LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.UIPanelPropsCombine, true, false, false);
+            LJUIUtils.Instance.HidePanel((byte)LJUIDefine.PanelId.UIPanelPropsSelect);
         }
     }
 

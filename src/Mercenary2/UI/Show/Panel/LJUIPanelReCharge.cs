@@ -1,7 +1,5 @@
-using Cymevel.Mercenary2.Common;
 using Cymevel.Mercenary2.Data.Net;
 using Cymevel.Mercenary2.UI.Data;
-using Cymevel.Mercenary2.UI.Show.Interface;
 using Cymevel.Mercenary2.UI.Show.Panel;
 using Cymevel.Mercenary2.UI.Show.Widget;
 using Cymevel.Mercenary2.UI.Utils;

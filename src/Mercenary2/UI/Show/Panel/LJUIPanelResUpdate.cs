@@ -183,7 +183,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             }
             else
             {
-                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((int)LJUIDefine.PanelType.UIPanelResUpdate));
+                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((int)LJUIDefine.PanelId.UIPanelResUpdate));
 				// The panel is hidden first, then RemoveReserve runs, then the completion callback
 				// passed in Show.
 				LJGame.Instance.ResUpdateManager.RemoveReserve();

@@ -55,7 +55,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 
         public override void IntialValues()
         {
-            _scrollMember = FindWidget<LJUIScrollist>(UITabName, null, true);
+            _scrollMember = FindWidget<LJUIScrollist>(UITabName, (UnityEngine.Transform)null, true);
         }
 
         public override bool Show(Message.LJMsgUIShow.MsgArg arg)

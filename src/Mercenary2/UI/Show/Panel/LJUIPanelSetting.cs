@@ -65,23 +65,23 @@ namespace Cymevel.Mercenary2.UI.Show.Panel {
         }
 
         public override void IntialValues() {
-            _imgPhoto = base.FindWidget<LJUIImage>("LJUIImageHeadIcon", null, true);
-            _imgSide = base.FindWidget<LJUIImage>("LJUIImageHeadSide", null, true);
-            _labelPlayerName = base.FindWidget<LJUILabel>("LJUILabelPeopleName", null, true);
-            _labelTeamLevel = base.FindWidget<LJUILabel>("LJUILabelLevelInfo", null, true);
-            _labelTeamExp = base.FindWidget<LJUILabel>("LJUILabelExpInfo", null, true);
-            _labelHeroMaxLevel = base.FindWidget<LJUILabel>("LJUILabelHeroLevelInfo", null, true);
-            _labelPlayerId = base.FindWidget<LJUILabel>("LJUILabelGameIdInfo", null, true);
-            _labelAllianceName = base.FindWidget<LJUILabel>("LJUILabelAllianceNameInfo", null, true);
-            _labelAllianceId = base.FindWidget<LJUILabel>("LJUILabelAllianceIdInfo", null, true);
-            _labelLanguageInfo = base.FindWidget<LJUILabel>("LJUILabelLanguageInfo", null, true);
-            _btnClose = this.FindWidget<LJUIButton>("LJUIButtonClose", null, true);
-            _btnChangeName = this.FindWidget<LJUIButton>("LJUIButtonChangeName", null, true);
-            _btnChangePhoto = this.FindWidget<LJUIButton>("LJUIButtonChangeIcon", null, true);
-            _btnGameSetting = this.FindWidget<LJUIButton>("LJUIButtonSystemSetting", null, true);
-            _btnLanuageSetting = this.FindWidget<LJUIButton>("LJUIButtonChangeLanguage", null, true);
-            _btnNotice = this.FindWidget<LJUIButton>("LJUIButtonNotice", null, true);
-            _btnHelp = this.FindWidget<LJUIButton>("LJUIButtonSystemHelp", null, true);
+            _imgPhoto = base.FindWidget<LJUIImage>("LJUIImageHeadIcon", (UnityEngine.Transform)null, true);
+            _imgSide = base.FindWidget<LJUIImage>("LJUIImageHeadSide", (UnityEngine.Transform)null, true);
+            _labelPlayerName = base.FindWidget<LJUILabel>("LJUILabelPeopleName", (UnityEngine.Transform)null, true);
+            _labelTeamLevel = base.FindWidget<LJUILabel>("LJUILabelLevelInfo", (UnityEngine.Transform)null, true);
+            _labelTeamExp = base.FindWidget<LJUILabel>("LJUILabelExpInfo", (UnityEngine.Transform)null, true);
+            _labelHeroMaxLevel = base.FindWidget<LJUILabel>("LJUILabelHeroLevelInfo", (UnityEngine.Transform)null, true);
+            _labelPlayerId = base.FindWidget<LJUILabel>("LJUILabelGameIdInfo", (UnityEngine.Transform)null, true);
+            _labelAllianceName = base.FindWidget<LJUILabel>("LJUILabelAllianceNameInfo", (UnityEngine.Transform)null, true);
+            _labelAllianceId = base.FindWidget<LJUILabel>("LJUILabelAllianceIdInfo", (UnityEngine.Transform)null, true);
+            _labelLanguageInfo = base.FindWidget<LJUILabel>("LJUILabelLanguageInfo", (UnityEngine.Transform)null, true);
+            _btnClose = this.FindWidget<LJUIButton>("LJUIButtonClose", (UnityEngine.Transform)null, true);
+            _btnChangeName = this.FindWidget<LJUIButton>("LJUIButtonChangeName", (UnityEngine.Transform)null, true);
+            _btnChangePhoto = this.FindWidget<LJUIButton>("LJUIButtonChangeIcon", (UnityEngine.Transform)null, true);
+            _btnGameSetting = this.FindWidget<LJUIButton>("LJUIButtonSystemSetting", (UnityEngine.Transform)null, true);
+            _btnLanuageSetting = this.FindWidget<LJUIButton>("LJUIButtonChangeLanguage", (UnityEngine.Transform)null, true);
+            _btnNotice = this.FindWidget<LJUIButton>("LJUIButtonNotice", (UnityEngine.Transform)null, true);
+            _btnHelp = this.FindWidget<LJUIButton>("LJUIButtonSystemHelp", (UnityEngine.Transform)null, true);
             _imgHelpShiftNotice = this.FindWidget<LJUIImage>("LJUIImageNotice", _btnHelp.cachedTransform, true);
             _imgHelpShiftNotice.Visible = false;
             _btnClose.AddMsgHandler(new LJUIEventWidget.MessageListener(OnCloseBtnClick));

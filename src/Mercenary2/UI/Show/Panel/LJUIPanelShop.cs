@@ -10,7 +10,6 @@ using Cymevel.MercenarySoldier2.Protocols;
 using UnityEngine;
 using Cymevel.Mercenary2.Behaviour;
 using Cymevel.Mercenary2;
-using Cymevel.Platform;
 
 namespace Cymevel.Mercenary2.UI.Show.Panel
 {
@@ -78,38 +77,38 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 			_btnBack.AddMsgHandler(OnBackBtnClick);
 			_btnRefresh.AddMsgHandler(OnRefreshBtnClick);
 			LJGame.Instance.SendMessage(this, MsgTarget.Data,
-				new LJMsgDtQuery((int)EnumData.PropItemCfg,
+				new LJMsgDtQuery(LJDataGlobal.IdDtCfgItem,
 				                 new DataQueryHandler(OnDataQuery),
 				                 new LJData.QPAll()));
 			LJGame.Instance.SendMessage(this, MsgTarget.Data,
-				new LJMsgDtQuery((int)EnumData.EquipCfg,
+				new LJMsgDtQuery(LJDataGlobal.IdDtCfgEquipment,
 				                 new DataQueryHandler(OnDataQuery),
 				                 new LJData.QPAll()));
 			LJGame.Instance.SendMessage(this, MsgTarget.Data,
-				new LJMsgDtQuery((int)EnumData.ShopGoodsCfg,
+				new LJMsgDtQuery(LJDataGlobal.IdDtCfgShopGoods,
 				                 new DataQueryHandler(OnDataQuery),
 				                 new LJData.QPAll()));
 			LJGame.Instance.SendMessage(this, MsgTarget.Data,
-				new LJMsgDtQuery((int)EnumData.ShopMatchCfg,
+				new LJMsgDtQuery(LJDataGlobal.IdDtCfgShopMatchs,
 				                 new DataQueryHandler(OnDataQuery),
 				                 new LJData.QPAll()));
 			LJGame.Instance.SendMessage(this, MsgTarget.Data,
-				new LJMsgDtQuery((int)EnumData.ShopExpeditionCfg,
+				new LJMsgDtQuery(LJDataGlobal.IdDtCfgShopExpedition,
 				                 new DataQueryHandler(OnDataQuery),
 				                 new LJData.QPAll()));
 			LJGame.Instance.SendMessage(this, MsgTarget.Data,
-				new LJMsgDtQuery((int)EnumData.ShopMysticCastleCfg,
+				new LJMsgDtQuery(LJDataGlobal.IdDtCfgShopMysticCastle,
 				                 new DataQueryHandler(OnDataQuery),
 				                 new LJData.QPAll()));
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                new LJMsgDtQuery((int)EnumData.ShopAllianceCfg,
+                new LJMsgDtQuery(LJDataGlobal.IdDtCfgShopAlliance,
                                  new DataQueryHandler(OnDataQuery),
                                  new LJData.QPAll()));
 			LJGame.Instance.SendMessage(this, MsgTarget.Data,
-				new LJMsgDtAddChangeHandler((int)EnumData.ShopStores,
+				new LJMsgDtAddChangeHandler(LJDataGlobal.IdDtShop,
 				                            new DataChangeHandler(OnDataChange)));
 			LJGame.Instance.SendMessage(this, MsgTarget.Data,
-				new LJMsgDtAddChangeHandler((int)EnumData.PlayerMe,
+				new LJMsgDtAddChangeHandler(LJDataGlobal.IdDtPlayerMe,
 				                            new DataChangeHandler(OnDataChange)));
 		}
 		public override void OnPanelShow ()
@@ -120,15 +119,15 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 			qpStartShop.IsPlayerRefreshShopStore = false;
 			qpStartShop.Refresh = false;
 			LJGame.Instance.SendMessage(this, MsgTarget.Data,
-			                                 new LJMsgDtQuery((int)EnumData.ShopStores,
+			                                 new LJMsgDtQuery(LJDataGlobal.IdDtShop,
 			                                                  new DataQueryHandler(OnDataQuery),
 			                                                  qpStartShop));
 			LJGame.Instance.SendMessage(this, MsgTarget.Data,
-			                                 new LJMsgDtQuery((int)EnumData.PlayerMe,
+			                                 new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe,
 			                                                  new DataQueryHandler(OnDataQuery),
 			                                                  new LJDtPlayer.QPBase()));
 			LJGame.Instance.SendMessage(this, MsgTarget.Data,
-			                                 new LJMsgDtQuery((int)EnumData.ShopSettingCfg,
+			                                 new LJMsgDtQuery(LJDataGlobal.IdDtCfgShopSetting,
 			                                                  new DataQueryHandler(OnDataQuery),
 			                                                  new LJData.QPAll()));
 
@@ -165,7 +164,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 				qpShop.IsPlayerRefreshShopStore = false;
 				qpShop.Refresh = true;
 				LJGame.Instance.SendMessage(this, MsgTarget.Data,
-				                            new LJMsgDtQuery((int)EnumData.ShopStores,
+				                            new LJMsgDtQuery(LJDataGlobal.IdDtShop,
 				                                             new DataQueryHandler(OnDataQuery),
 				                                             qpShop));
 			}
@@ -213,10 +212,10 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 			// The change handlers are removed first, so data changes no longer reach a panel whose
 			// fields are being cleared.
 			LJGame.Instance.SendMessage(this, MsgTarget.Data,
-			                            new LJMsgDtDelChangeHandler((int)EnumData.ShopStores,
+			                            new LJMsgDtDelChangeHandler(LJDataGlobal.IdDtShop,
 			                                                        new DataChangeHandler(OnDataChange)));
 			LJGame.Instance.SendMessage(this, MsgTarget.Data,
-			                            new LJMsgDtDelChangeHandler((int)EnumData.PlayerMe,
+			                            new LJMsgDtDelChangeHandler(LJDataGlobal.IdDtPlayerMe,
 			                                                        new DataChangeHandler(OnDataChange)));
 			_labelRefreshTime = null;
 			_btnBack = null;
@@ -470,7 +469,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 				qpShop.IsPlayerRefreshShopStore = false;
 				qpShop.Refresh = true;
 				LJGame.Instance.SendMessage(this, MsgTarget.Data,
-					new LJMsgDtQuery((int)EnumData.ShopStores,
+					new LJMsgDtQuery(LJDataGlobal.IdDtShop,
 						new DataQueryHandler(OnDataQuery),
 						qpShop));
 			}
@@ -483,7 +482,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 				qpShop.IsPlayerRefreshShopStore = false;
 				qpShop.Refresh = true;
 				LJGame.Instance.SendMessage(this, MsgTarget.Data,
-				                            new LJMsgDtQuery((int)EnumData.ShopStores,
+				                            new LJMsgDtQuery(LJDataGlobal.IdDtShop,
 				                                             new DataQueryHandler(OnDataQuery),
 				                                             qpShop));
 			}
@@ -515,7 +514,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 				bool has = CheckHasSellItem();
 				if (has)
 				{
-					LJUIUtils.Instance.ShowPanel((int)EnumPanel.PanelSellAll, true, false, false);
+					LJUIUtils.Instance.ShowPanel((int)LJUIDefine.PanelId.PanelSellAll, true, false, false);
 				}
 			}
 		}
@@ -816,7 +815,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 				qpShop.IsPlayerRefreshShopStore = true;
 				qpShop.Refresh = true;
 				LJGame.Instance.SendMessage(this, MsgTarget.Data,
-				                            new LJMsgDtQuery((int)EnumData.ShopStores, 
+				                            new LJMsgDtQuery(LJDataGlobal.IdDtShop, 
 				                                             new DataQueryHandler(OnDataQuery), 
 				                                             qpShop));
 				if (_refreshSound!=null)
@@ -833,7 +832,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 				LJMsgUIShow.MsgArg arg = new LJMsgUIShow.MsgArg();
 				arg.IsModel = true;
 				arg.IsCloseAuto = false;
-				LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((int)EnumPanel.PanelRecharge, arg));
+				LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((int)LJUIDefine.PanelId.PanelRecharge, arg));
 			}
 		}
 
@@ -844,7 +843,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 				LJMsgUIShow.MsgArg arg = new LJMsgUIShow.MsgArg();
 				arg.IsModel = true;
 				arg.IsCloseAuto = true;
-				LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((int)EnumPanel.PanelWishing, arg));
+				LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((int)LJUIDefine.PanelId.PanelWishing, arg));
 			}
 		}
 
@@ -869,7 +868,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 				LJMsgUIShow.MsgArg arg = new LJMsgUIShow.MsgArg();
 				arg.IsModel = true;
 				arg.IsCloseAuto = true;
-				LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((int)EnumPanel.ItemBuyInfoPanel, arg));
+				LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((int)LJUIDefine.PanelId.ItemBuyInfoPanel, arg));
 			}
 		}
 		

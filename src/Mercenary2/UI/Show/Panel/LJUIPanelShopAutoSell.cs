@@ -56,7 +56,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             for (int i = 1; i <= MaxItem; i++)
             {
                 ItemWrapper wrapper = new ItemWrapper();
-                wrapper.Go = FindChild("LJUIIcon" + i).gameObject;
+                wrapper.Go = FindChild("LJUIIcon" + i, cachedTransform).gameObject;
                 wrapper.ImgPhoto = FindWidget<LJUIImage>("LJUIImageEquipIcon" + i);
                 wrapper.ImgQuality = FindWidget<LJUIImage>("LJUIImageEquipSide" + i);
                 wrapper.LabelMoney = FindWidget<LJUILabel>("LJUILabelSumValue" + i);
@@ -72,7 +72,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             // The item config is queried once at init, while player data is requested on each
             // Show; FillData waits for both.
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
-               new LJMsgDtQuery(LJDataType.PALL, OnDataQuery, new LJData.QPAll()));
+               new LJMsgDtQuery(LJDataGlobal.IdDtCfgItem, OnDataQuery, new LJData.QPAll()));
         }
 
         public override bool Show(LJMsgUIShow.MsgArg arg)
@@ -84,7 +84,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             // Player base and bag data are fetched again on every Show so the list reflects the
             // current bag.
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                new LJMsgDtQuery(LJDataType.PLAYERME, OnDataQuery,
+                new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe, OnDataQuery,
                 new LJDtPlayer.QPBase(),
                 new LJDtPlayerMe.QPBag()));
             return true;
@@ -222,7 +222,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             op.ItemId = 0;
             op.Count = 0;
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                new LJMsgDtOperation(LJDataType.PLAYERME, op));
+                new LJMsgDtOperation(LJDataGlobal.IdDtPlayerMe, op));
 
             // The result dialog shows the total computed on the client, not a value returned by
             // the sell request.
@@ -234,14 +234,14 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                     // The panel hides only when the dialog reports Ok.
                     if (LJUIDataDialog.Instance.operate == OperateType.Ok)
                     {
-                        LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((ushort)UID.ShopAutoSellUI));
+                        LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((byte)LJUIDefine.PanelId.ShopAutoSellUI));
                     }
                 });
         }
 
         private void OnClickNoButton(object data)
         {
-            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((ushort)UID.ShopAutoSellUI));
+            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((byte)LJUIDefine.PanelId.ShopAutoSellUI));
         }
 
         /// <summary>

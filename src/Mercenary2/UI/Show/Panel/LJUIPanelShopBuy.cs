@@ -59,11 +59,11 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             // Item and equipment configs are loaded once; player data is reloaded on each Show.
             // FillData runs only after all three are present.
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                new LJMsgDtQuery(LJDataType.PALL, OnDataQuery,
+                new LJMsgDtQuery(LJDataGlobal.IdDtCfgItem, OnDataQuery,
                 new LJData.QPAll()));
 
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                new LJMsgDtQuery(LJDataType.EQUIPALL, OnDataQuery,
+                new LJMsgDtQuery(LJDataGlobal.IdDtCfgEquipment, OnDataQuery,
                 new LJData.QPAll()));
         }
 
@@ -75,7 +75,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             }
 
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                new LJMsgDtQuery(LJDataType.PLAYERME, OnDataQuery,
+                new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe, OnDataQuery,
                 new LJDtPlayer.QPBase(),
                 new LJDtPlayerMe.QPBag()));
 
@@ -145,7 +145,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 FillData();
             }
 
-            Transform buyItemTransform = FindChild("LJUIItem1");
+            Transform buyItemTransform = FindChild("LJUIItem1", cachedTransform);
             if (buyItemTransform != null)
             {
                 UIUtils.LayoutChild(buyItemTransform);
@@ -187,10 +187,10 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 {
                     i++;
                     var pair = enumerator.Current;
-                    // Attribute keys are treated as 1-based offsets from AttrEnum.FORCE. Example:
+                    // Attribute keys are treated as 1-based offsets from AttrEnum.StrengthTotal. Example:
                     // key 1 maps to FORCE and key 2 to the next enum value, so the enum order must
                     // match the config keys.
-                    AttrEnum attributeType = (AttrEnum)(pair.Key + (int)AttrEnum.FORCE - 1);
+                    AttrEnum attributeType = (AttrEnum)(pair.Key + (int)AttrEnum.StrengthTotal - 1);
                     // Every line except the last gets a trailing newline, so the text does not end
                     // with an empty line.
                     if (i == attributeCount)
@@ -301,7 +301,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                         LJUIUtils.Instance.ShowUIDialog(tips, ok, cancel, DialogStyle.OK_CLOSE,
                         OnCallBackDialogGold);
                     }
-                } else if (costType == (int)LJMoneyTypeEnum.DragonMoney)
+                } else if (costType == (int)LJMoneyTypeEnum.DragonCoin)
                 {
                     LJUIUtils.Instance.ShowUIErrorInfo(7);
                 }
@@ -309,11 +309,11 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 {
                     LJUIUtils.Instance.ShowUIErrorInfo(6);
                 }
-                else if (costType == (int)LJMoneyTypeEnum.MazeKey)
+                else if (costType == (int)LJMoneyTypeEnum.MysticCastleCoin)
                 {
                     LJUIUtils.Instance.ShowUIErrorInfo(141);
                 }
-                else if (costType == (int)LJMoneyTypeEnum.AllianceMoney) 
+                else if (costType == (int)LJMoneyTypeEnum.AllianceCoin) 
                 {
                     LJUIUtils.Instance.ShowUIErrorInfo(161);
                 }
@@ -326,7 +326,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 op.ShopItemIndex = LJUIDataShop.Instance.BuyShopItemIndex;
                 op.BuyNum = LJUIDataShop.Instance.BuyShopItemCount;
                 LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                    new LJMsgDtOperation(LJDataType.SHOP, op));
+                    new LJMsgDtOperation(LJDataGlobal.IdDtShop, op));
 
                 if (_buySound != null)
                 {
@@ -365,7 +365,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             {
                 enough = _playerMe.Gold >= costValue;
             }
-            else if (costType == (int)LJMoneyTypeEnum.DragonMoney)
+            else if (costType == (int)LJMoneyTypeEnum.DragonCoin)
             {
                 enough = _playerMe.DragonMoney >= costValue;
             }
@@ -373,11 +373,11 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             {
                 enough = _playerMe.RacePoint >= costValue;
             }
-            else if (costType == (int)LJMoneyTypeEnum.MazeKey)
+            else if (costType == (int)LJMoneyTypeEnum.MysticCastleCoin)
             {
                 enough = _playerMe.MazeMoney >= costValue;
             }
-            else if (costType == (int)LJMoneyTypeEnum.AllianceMoney)
+            else if (costType == (int)LJMoneyTypeEnum.AllianceCoin)
             {
                 enough = _playerMe.AllianceCoin >= costValue;
             }
@@ -394,7 +394,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 arg.IsModel = true;
                 arg.IsCloseAuto = false;
                 LJGame.Instance.SendMessage(this, MsgTarget.UI,
-                        new LJMsgUIShow((ushort)UID.DiamondBuyUI, arg));
+                        new LJMsgUIShow((byte)LJUIDefine.PanelId.DiamondBuyUI, arg));
             }
         }
 
@@ -406,7 +406,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 arg.IsModel = true;
                 arg.IsCloseAuto = true;
                 LJGame.Instance.SendMessage(this, MsgTarget.UI,
-                        new LJMsgUIShow((ushort)UID.GoldBuyUI, arg));
+                        new LJMsgUIShow((byte)LJUIDefine.PanelId.GoldBuyUI, arg));
             }
         }
     }

@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-
+using Cymevel.Mercenary2.Message;
 using Cymevel.Mercenary2.UI.Data;
 using Cymevel.Mercenary2.UI.Show.Widget;
 using Cymevel.Mercenary2.Data;
@@ -225,8 +225,8 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                         {
                             awardIcon.SetIcon(item.IconId);
                         }
-                        // A chip marker shows only for skill chip and item chip rewards.
-                        chipIcon.Visible = item.IconType == (byte)LJItemTypeEnum.tSkillChip || item.IconType == (byte)LJItemTypeEnum.tItemChip;
+                        // A chip marker shows only for hero fragment and item fragment rewards.
+                        chipIcon.Visible = item.IconType == (byte)LJItemTypeEnum.HeroFrag || item.IconType == (byte)LJItemTypeEnum.Frag;
                         //bg图
                         bgImage.SetSpriteByName(LJUIUtils.Instance.GetItemBIconByQuality((LJItemTypeEnum)item.IconType, item.ItemQuality));
 

@@ -91,19 +91,19 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 
             // The five config tables arrive asynchronously through OnDataQuery; UpdateSignGain
             // retries until most of them are loaded.
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new Message.LJMsgDtQuery((int)LJDataID.PROPERTY_CFG, OnDataQuery,
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new Message.LJMsgDtQuery(LJDataGlobal.IdDtCfgItem, OnDataQuery,
                 new[] { new LJData.QPAll() }));
 
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new Message.LJMsgDtQuery((int)LJDataID.PROPERTY_EQUIP_CFG, OnDataQuery,
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new Message.LJMsgDtQuery(LJDataGlobal.IdDtCfgEquipment, OnDataQuery,
                 new[] { new LJData.QPAll() }));
 
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new Message.LJMsgDtQuery((int)LJDataID.MODEL_CFG, OnDataQuery,
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new Message.LJMsgDtQuery(LJDataGlobal.IdDtCfgModel, OnDataQuery,
                 new[] { new LJData.QPAll() }));
 
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new Message.LJMsgDtQuery((int)LJDataID.MONSTER_CFG, OnDataQuery,
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new Message.LJMsgDtQuery(LJDataGlobal.IdDtCfgMonster, OnDataQuery,
                 new[] { new LJData.QPAll() }));
 
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new Message.LJMsgDtQuery((int)LJDataID.HERO_CFG, OnDataQuery,
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new Message.LJMsgDtQuery(LJDataGlobal.IdDtCfgHero, OnDataQuery,
             new[] { new LJData.QPAll() }));
 
             dataSign = LJUIDataSign.Instance;
@@ -299,9 +299,9 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 int i = 0;
                 foreach (var attr in attrs)
                 {
-                    // Attribute keys are 1-based offsets from AttrEnum.Start. Example: key 1 maps
-                    // to AttrEnum.Start, and key 3 to Start + 2.
-                    AttrEnum attrType = (AttrEnum)(ushort)(((ushort)attr.Key + (ushort)AttrEnum.Start) - 1);
+                    // Attribute keys are 1-based offsets from AttrEnum.StrengthTotal. Example: key 1 maps
+                    // to AttrEnum.StrengthTotal, and key 3 to Start + 2.
+                    AttrEnum attrType = (AttrEnum)(ushort)(((ushort)attr.Key + (ushort)AttrEnum.StrengthTotal) - 1);
 
                     // The last attribute gets no trailing newline, so the label ends without an
                     // empty line.

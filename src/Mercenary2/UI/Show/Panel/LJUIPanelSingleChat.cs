@@ -41,7 +41,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             labelLevel = FindWidget<LJUILabel>("LJUILabelLevelInfo");
 
             labelTargetName = FindWidget<LJUILabel>("LJUILabelArmyName");
-            goAllianceInfo = FindChild("LJUIInfo").gameObject;
+            goAllianceInfo = FindChild("LJUIInfo", cachedTransform).gameObject;
 
             labelAllianceName = FindWidget<LJUILabel>("LJUILabelAllianceName");
 

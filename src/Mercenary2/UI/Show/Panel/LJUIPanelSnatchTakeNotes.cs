@@ -1,4 +1,5 @@
 using Cymevel.Mercenary2.Data;
+using Cymevel.Mercenary2.Data.ProtectedData;
 using Cymevel.Mercenary2.Message;
 using Cymevel.Mercenary2.UI.Data;
 using Cymevel.Mercenary2.UI.Show.Widget;
@@ -28,7 +29,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 
         LJDtPlayerMe playerMe;
 
-        LJDtPlunder plunder;
+        LJPDtPlunder plunder;
 
         public List<LJRobRecodeInfo> RobRecodes;
 
@@ -50,9 +51,9 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             getRobRecodeQP.Refresh = true;
             // Three queries go out at once and answer through OnDataQuery, in any order; the list
             // fills only once all three have arrived.
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((int)DataType.Plunder, OnDataQuery, new LJDtQueryParam[] { getRobRecodeQP }));
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((int)DataType.PlayerMe, OnDataQuery, new LJDtQueryParam[] { new LJDtPlayer.QPBase() }));
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((int)DataType.ItemCfg, OnDataQuery, new LJDtQueryParam[] { new LJData.QPAll() }));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtPlunder, OnDataQuery, new LJDtQueryParam[] { getRobRecodeQP }));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe, OnDataQuery, new LJDtQueryParam[] { new LJDtPlayer.QPBase() }));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtCfgItem, OnDataQuery, new LJDtQueryParam[] { new LJData.QPAll() }));
         }
 
         public override void OnPanelShow()
@@ -167,7 +168,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             }
             if (data is LJDtPlunder)
             {
-                plunder = data as LJDtPlunder;
+                plunder = data as LJPDtPlunder;
             }
             // Any later answer with all three present rebuilds the whole list again.
             if (itemCfg != null && playerMe != null && plunder != null)
@@ -204,7 +205,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             if (LJUIDataExclusiveEquip.Instance.RePlayFightIndex < plunder.RobRecodes.Count)
             {
                 // The raid panel is hidden before switching to the fight replay.
-                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((int)PanelID.PanelGainTake));
+                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((int)LJUIDefine.PanelId.PanelGainTake));
                 LJRobRecodeInfo plunderInfo = plunder.RobRecodes[LJUIDataExclusiveEquip.Instance.RePlayFightIndex];
                 LJUIHelperFight.Instance.FighteEndBase = plunderInfo.OperateMsg;
                 LJUIDataExclusiveEquip.Instance.IsAutoWar = plunderInfo.IsAuto;

@@ -65,10 +65,10 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 			UIUtils.SetActive(_scrollListGo,false);
 
 			LJGame.Instance.SendMessage(this,MsgTarget.Data,
-			                            new LJMsgDtQuery((uint)Define.LJDataQueryIndex.TASK_CFG, OnDataQuery, new LJData.QPAll())
+			                            new LJMsgDtQuery(LJDataGlobal.IdDtCfgTaskDaily, OnDataQuery, new LJData.QPAll())
 			                            );
 			LJGame.Instance.SendMessage(this, MsgTarget.Data, 
-			                            new LJMsgDtAddChangeHandler((uint)Define.LJDataChangeType.TaskDaily, OnDataChange)
+			                            new LJMsgDtAddChangeHandler(LJDataGlobal.IdDtTask, OnDataChange)
 			                            );
 		}
 		
@@ -80,12 +80,12 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 		{
 			_scrollList.ResetPosition();
 			LJGame.Instance.SendMessage(this,MsgTarget.Data,
-			                            new LJMsgDtQuery((uint)Define.LJDataQueryIndex.TASK, 
+			                            new LJMsgDtQuery(LJDataGlobal.IdDtTask, 
 			                             OnDataQuery, 
 			                             new LJDtTask.QPTaskDailyInfo())
 			                            );
 			LJGame.Instance.SendMessage(this,MsgTarget.Data,
-			                            new LJMsgDtQuery((uint)Define.LJDataQueryIndex.PLAYER_ME, 
+			                            new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe, 
 			                             OnDataQuery, 
 			                             new LJDtPlayer.QPBase())
 			                            );
@@ -98,7 +98,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 				LJDtTask.QPTaskDailyInfo tqp = new LJDtTask.QPTaskDailyInfo();
 				tqp.Refresh = true;
 				LJGame.Instance.SendMessage(this,MsgTarget.Data,
-				                            new LJMsgDtQuery((uint)Define.LJDataQueryIndex.TASK, 
+				                            new LJMsgDtQuery(LJDataGlobal.IdDtTask, 
 				                             OnDataQuery, 
 				                             tqp)
 				                            );
@@ -118,7 +118,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 			}
 
 			LJGame.Instance.SendMessage(this, MsgTarget.Data, 
-			                            new LJMsgDtDelChangeHandler((uint)Define.LJDataChangeType.TaskDaily, OnDataChange)
+			                            new LJMsgDtDelChangeHandler(LJDataGlobal.IdDtTask, OnDataChange)
 			                            );
 
 			_scrollList = null;
@@ -171,10 +171,10 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 
 						// A completed quest plays the sound and opens the completion panel before
 						// the list is refreshed.
-						LJUIUtils.Instance.ShowPanel((int)Define.LJUIPanelIndex.TASK_COMPLETE, true, false,false);
+						LJUIUtils.Instance.ShowPanel((int)LJUIDefine.PanelId.TASK_COMPLETE, true, false,false);
 
 						LJGame.Instance.SendMessage(this,MsgTarget.Data,
-						                            new LJMsgDtQuery((uint)Define.LJDataQueryIndex.TASK, 
+						                            new LJMsgDtQuery(LJDataGlobal.IdDtTask, 
 						                             OnDataQuery, 
 						                             new LJDtTask.QPTaskDailyInfo())
 						                            );
@@ -182,7 +182,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 					if(cp is LJDtTask.OPTaskDailyMonitorRes)
 					{
 						LJGame.Instance.SendMessage(this,MsgTarget.Data,
-						                            new LJMsgDtQuery((uint)Define.LJDataQueryIndex.TASK, 
+						                            new LJMsgDtQuery(LJDataGlobal.IdDtTask, 
 						                             OnDataQuery, 
 						                             new LJDtTask.QPTaskDailyInfo())
 						                            );
@@ -411,7 +411,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 				LJDtTask.OPTaskDailyReward or = new LJDtTask.OPTaskDailyReward();
 				or.TaskId = _taskWrappers[index].TaskId;
 				LJGame.Instance.SendMessage(this,MsgTarget.Data,
-			                            new LJMsgDtOperation((uint)Define.LJDataChangeType.TaskDaily, or));
+			                            new LJMsgDtOperation(LJDataGlobal.IdDtTask, or));
 			}
 		}
 		
@@ -655,17 +655,17 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 				else if (EventType == LJTaskEventTypeEnum.BoxDraw)
 				{
 					HidePanel();
-					LJUIUtils.Instance.ShowPanel((int)Define.LJUIIndexs.LBOX,true,false,false);
+					LJUIUtils.Instance.ShowPanel((int)LJUIDefine.PanelId.LBOX,true,false,false);
 				}
 				else if (EventType == LJTaskEventTypeEnum.SkillUp)
 				{
 					HidePanel();
-					LJUIUtils.Instance.ShowPanel((int)Define.LJUIIndexs.LHERO_INFO,true,false,false);
+					LJUIUtils.Instance.ShowPanel((int)LJUIDefine.PanelId.LHERO_INFO,true,false,false);
 				}
 				else if (EventType == LJTaskEventTypeEnum.EquStrengthen)
 				{
 					HidePanel();
-					LJUIUtils.Instance.ShowPanel((int)Define.LJUIIndexs.LHERO_INFO,true,false,false);
+					LJUIUtils.Instance.ShowPanel((int)LJUIDefine.PanelId.LHERO_INFO,true,false,false);
 				}
 				else if (EventType == LJTaskEventTypeEnum.AwardXdl)
 				{
@@ -695,7 +695,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 				else if (EventType == LJTaskEventTypeEnum.FriendPresentXdl)
 				{
                     HidePanel();
-                    LJUIUtils.Instance.ShowPanel((int)Define.LJUIIndexs.LFRIEND, true, false, false);
+                    LJUIUtils.Instance.ShowPanel((int)LJUIDefine.PanelId.LFRIEND, true, false, false);
 				}
 				else if (EventType == LJTaskEventTypeEnum.Share)
 				{
@@ -704,7 +704,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 				else if (EventType == LJTaskEventTypeEnum.AllianceMap)
 				{
 					HidePanel();
-					LJUIUtils.Instance.ShowPanel((int)LJUIPanelIndex.ALLIANCE_MAP,true,false,true);
+					LJUIUtils.Instance.ShowPanel((int)LJUIDefine.PanelId.ALLIANCE_MAP,true,false,true);
 				}
 				else if (EventType == LJTaskEventTypeEnum.ExclusiveRob)
 				{
@@ -722,21 +722,21 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 			/// </summary>
 			public void HidePanel()
 			{
-				LJUIUtils.Instance.HidePanel((int)Define.LJUIIndexs.LUPGRADE);
-				LJUIUtils.Instance.HidePanel((int)Define.LJUIIndexs.LMALL);
-				LJUIUtils.Instance.HidePanel((int)Define.LJUIIndexs.LQUEST_VIP);
-				LJUIUtils.Instance.HidePanel((int)Define.LJUIIndexs.LEXCHANGE_1);
-				LJUIUtils.Instance.HidePanel((int)Define.LJUIIndexs.LGUILD_SHOP_EXCHANGE);
-				LJUIUtils.Instance.HidePanel((int)Define.LJUIIndexs.LGUILD_SHOP_MELT);
-				LJUIUtils.Instance.HidePanel((int)Define.LJUIIndexs.LGUILD_SHOP_RESONANCE);
-				LJUIUtils.Instance.HidePanel((int)Define.LJUIIndexs.LGUILD_PLUNDER);
-				LJUIUtils.Instance.HidePanel((int)Define.LJUIIndexs.LSIGNIN);
-				LJUIUtils.Instance.HidePanel((int)Define.LJUIIndexs.LlOGIN_16);
-				LJUIUtils.Instance.HidePanel((int)Define.LJUIIndexs.LlOGIN_17);
-				LJUIUtils.Instance.HidePanel((int)Define.LJUIIndexs.LlOGIN_18);
-				LJUIUtils.Instance.HidePanel((int)Define.LJUIIndexs.LlOGIN_19);
-				LJUIUtils.Instance.HidePanel((int)Define.LJUIIndexs.LlOGIN_20);
-				LJUIUtils.Instance.HidePanel((int)Define.LJUIIndexs.LlOGIN_21);
+				LJUIUtils.Instance.HidePanel((int)LJUIDefine.PanelId.LUPGRADE);
+				LJUIUtils.Instance.HidePanel((int)LJUIDefine.PanelId.LMALL);
+				LJUIUtils.Instance.HidePanel((int)LJUIDefine.PanelId.LQUEST_VIP);
+				LJUIUtils.Instance.HidePanel((int)LJUIDefine.PanelId.LEXCHANGE_1);
+				LJUIUtils.Instance.HidePanel((int)LJUIDefine.PanelId.LGUILD_SHOP_EXCHANGE);
+				LJUIUtils.Instance.HidePanel((int)LJUIDefine.PanelId.LGUILD_SHOP_MELT);
+				LJUIUtils.Instance.HidePanel((int)LJUIDefine.PanelId.LGUILD_SHOP_RESONANCE);
+				LJUIUtils.Instance.HidePanel((int)LJUIDefine.PanelId.LGUILD_PLUNDER);
+				LJUIUtils.Instance.HidePanel((int)LJUIDefine.PanelId.LSIGNIN);
+				LJUIUtils.Instance.HidePanel((int)LJUIDefine.PanelId.LlOGIN_16);
+				LJUIUtils.Instance.HidePanel((int)LJUIDefine.PanelId.LlOGIN_17);
+				LJUIUtils.Instance.HidePanel((int)LJUIDefine.PanelId.LlOGIN_18);
+				LJUIUtils.Instance.HidePanel((int)LJUIDefine.PanelId.LlOGIN_19);
+				LJUIUtils.Instance.HidePanel((int)LJUIDefine.PanelId.LlOGIN_20);
+				LJUIUtils.Instance.HidePanel((int)LJUIDefine.PanelId.LlOGIN_21);
 				LJUIUtils.Instance.HidePanel(57);
 				LJUIUtils.Instance.HidePanel(65);
 				LJUIUtils.Instance.HidePanel(84);

@@ -274,7 +274,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
         {
             _scrollList = FindWidget<LJUIScrollist>("ScrollPanel");
             _completeSound = FindWidget<LJUISound>("LJUITaskSound");
-            _scrollListGo = FindChild("LJUIScrollPanelLevelUp").gameObject;
+            _scrollListGo = FindChild("LJUIScrollPanelLevelUp", cachedTransform).gameObject;
             // The list stays hidden until the first FillData completes, so an empty or stale list
             // is not shown.
             UIUtils.SetActive(_scrollListGo, false);
@@ -348,7 +348,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                         }
 
                         LJUIUtils.Instance.ShowPanel(
-                            (int)LJUIPanelEnum.Tips_NewbieGuide,
+                            (int)LJUIDefine.PanelId.Tips_NewbieGuide,
                             true,
                             false,
                             false);
@@ -501,7 +501,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             }
             else
             {
-                LJUIUtils.Instance.ShowUIErrorInfo((int)LJUIErrorEnum.TaskNotComplete, string.Empty);
+                LJUIUtils.Instance.ShowUIErrorInfo((int)LJUIErrorID.TaskNotComplete, string.Empty);
             }
         }
 
@@ -509,7 +509,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
         {
             // The go button opens the events panel no matter which row it belongs to, and its
             // userData is not read.
-            LJUIUtils.Instance.ShowPanel((int)LJUIPanelEnum.Activities,true,false,false);
+            LJUIUtils.Instance.ShowPanel((int)LJUIDefine.PanelId.Activities,true,false,false);
         }
     }
 }

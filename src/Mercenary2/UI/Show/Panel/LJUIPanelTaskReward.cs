@@ -220,7 +220,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                     int iconId = itemData.IconResId;
                     int qaulity = itemData.Quality;
                     string name = itemData.Name;
-                    int needNum = LJUIUtils.Instance.GetVipTab(_playerMe.VipLevel).DailySweepNum;
+                    int needNum = LJUIUtils.Instance.GetVipTab((int)_playerMe.VipLevel).DailySweepNum;
 
                     LJItemTypeEnum itemType = (LJItemTypeEnum)itemData.Type;
                     int mask = LJUIUtils.Instance.GetFragIconByType(itemType);

@@ -7,7 +7,6 @@ using Cymevel.Mercenary2.Data;
 using Cymevel.Mercenary2.Message;
 using Cymevel.Mercenary2.UI.Show.Widget;
 using Cymevel.Mercenary2.UI.Utils;
-using DG.Tweening;
 using Cymevel.Mercenary2.Scene;
 using Cymevel.Mercenary2.Behaviour;
 using Cymevel.Mercenary2.UI.Data;

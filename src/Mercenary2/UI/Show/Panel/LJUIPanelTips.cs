@@ -48,7 +48,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
         public override void IntialValues()
         {
             // Puts the panel at the tip depth so notices draw above other panels.
-            SetPanelDepth((int)LJUIDepth.TIP);
+            SetPanelDepth((int)LJUIDefine.PanelDepth.ItemTips);
         }
 
         public override void OnUpdate()

@@ -4,16 +4,9 @@ using System.Collections.Generic;
 
 using Cymevel.Mercenary2.UI.Show.Widget;
 using Cymevel.Mercenary2.Message;
-using GCGame.Table;
-using Cymevel.Mercenary2.UI.Skill;
-using Cymevel.Mercenary2.UI.Item;
 using Cymevel.Mercenary2.UI.Data;
 using Cymevel.Mercenary2.UI.Utils;
-using Cymevel.Mercenary2.Skill;
 using Cymevel.Mercenary2.Data;
-using Cymevel.Mercenary2.Networks;
-using Cymevel.Mercenary2.Tasks;
-using Cymevel.Mercenary2.Manager;
 using Cymevel.Mercenary2.UI.Show;
 
 namespace Cymevel.Mercenary2.UI.Show.Panel

@@ -1,6 +1,5 @@
 using Cymevel.Mercenary2.UI.Show.Widget;
 using System.Collections.Generic;
-using LJ;
 using UnityEngine;
 using Cymevel.MercenarySoldier2.Protocols;
 
@@ -312,7 +311,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             {
                 return;
             }
-            if (curPrivileLevel == LJVipRankEnum.none)
+            if (curPrivileLevel == LJVipRankEnum.None)
             {
                 curPrivileLevel = LJVipRankEnum.Vip1;
             }

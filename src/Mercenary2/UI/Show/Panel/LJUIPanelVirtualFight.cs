@@ -148,9 +148,9 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             _goProps = FindChild("LJUIButtonProp", cachedTransform, false).gameObject;
             _goPause = FindChild("LJUIButtonFightStop", cachedTransform, false).gameObject;
             _goBoss = FindChild("LJUIImageTopBoss", cachedTransform, false).gameObject;
-            _labelTime = FindWidget<LJUILabel>("LJUILabelFightStop", null);
-            _btnPause = FindWidget<LJUIButton>("LJUIButtonFightStop", null);
-            _powerFullSound = FindWidget<LJUISound>("LJUIPowerFull", null);
+            _labelTime = FindWidget<LJUILabel>("LJUILabelFightStop", (UnityEngine.Transform)null);
+            _btnPause = FindWidget<LJUIButton>("LJUIButtonFightStop", (UnityEngine.Transform)null);
+            _powerFullSound = FindWidget<LJUISound>("LJUIPowerFull", (UnityEngine.Transform)null);
 
             _btnPause.AddMsgHandler(OnClickBtnPause);
 
@@ -176,29 +176,29 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 wrapper.GoClickPowerFrame = FindChild("TX_NuqiE" + i, cachedTransform, false).gameObject;
                 wrapper.GoBloodWorryFrame = FindChild("TX_hongse" + i, cachedTransform, false).gameObject;
                 wrapper.GoBloodWorryItem = FindChild("TX_hongsexuelianghigh" + i, cachedTransform, false).gameObject;
-                wrapper.IconPhoto = FindWidget<LJUIImage>("LJUIImageHeroIcon" + i, null);
-                wrapper.IconQuality = FindWidget<LJUIImage>("LJUIImageSide" + i, null);
-                wrapper.IconMpBg = FindWidget<LJUIImage>("LJUIImageForeMpBg" + i, null);
-                wrapper.BarHp = FindWidget<LJUIProgressBar>("LJUIProgressHeroHp" + i, null);
-                wrapper.BarMp = FindWidget<LJUIProgressBar>("LJUIProgressHeroMp" + i, null);
+                wrapper.IconPhoto = FindWidget<LJUIImage>("LJUIImageHeroIcon" + i, (UnityEngine.Transform)null);
+                wrapper.IconQuality = FindWidget<LJUIImage>("LJUIImageSide" + i, (UnityEngine.Transform)null);
+                wrapper.IconMpBg = FindWidget<LJUIImage>("LJUIImageForeMpBg" + i, (UnityEngine.Transform)null);
+                wrapper.BarHp = FindWidget<LJUIProgressBar>("LJUIProgressHeroHp" + i, (UnityEngine.Transform)null);
+                wrapper.BarMp = FindWidget<LJUIProgressBar>("LJUIProgressHeroMp" + i, (UnityEngine.Transform)null);
 
                 for (int j = 1; (j <= 5); j++)
                 {
                     // Star widget names put the star number first and the slot number last. For
                     // example, "3LJUIImageStar2" is star 3 of slot 2.
                     var imageName = (j + "LJUIImageStar" + i);
-                    wrapper.IconStar[j - 1] = FindWidget<LJUIImage>(imageName, null);
+                    wrapper.IconStar[j - 1] = FindWidget<LJUIImage>(imageName, (UnityEngine.Transform)null);
                 }
 
                 wrapper.TableName = "LJUIStar" + i;
                 _fightHeroWrapperList.Add(wrapper);
             }
 
-            var btnHero1 = FindWidget<LJUIButton>("LJUIButtonSelectHero1", null);
-            var btnHero2 = FindWidget<LJUIButton>("LJUIButtonSelectHero2", null);
-            var btnHero3 = FindWidget<LJUIButton>("LJUIButtonSelectHero3", null);
-            var btnHero4 = FindWidget<LJUIButton>("LJUIButtonSelectHero4", null);
-            var btnHero5 = FindWidget<LJUIButton>("LJUIButtonSelectHero5", null);
+            var btnHero1 = FindWidget<LJUIButton>("LJUIButtonSelectHero1", (UnityEngine.Transform)null);
+            var btnHero2 = FindWidget<LJUIButton>("LJUIButtonSelectHero2", (UnityEngine.Transform)null);
+            var btnHero3 = FindWidget<LJUIButton>("LJUIButtonSelectHero3", (UnityEngine.Transform)null);
+            var btnHero4 = FindWidget<LJUIButton>("LJUIButtonSelectHero4", (UnityEngine.Transform)null);
+            var btnHero5 = FindWidget<LJUIButton>("LJUIButtonSelectHero5", (UnityEngine.Transform)null);
 
             btnHero1.AddMsgHandler(OnClickBtnHero1);
             btnHero2.AddMsgHandler(OnClickBtnHero2);
@@ -214,16 +214,16 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
         {
             //  找左上角道具的图标与边框
             _props1.Go = FindChild("LJUIButtonProp1", cachedTransform, false).gameObject;
-            _props1.ImgIcon = FindWidget<LJUIImage>("LJUIImageCircle1", null);
-            _props1.ImgSide = FindWidget<LJUIImage>("LJUIImageFrame1", null);
+            _props1.ImgIcon = FindWidget<LJUIImage>("LJUIImageCircle1", (UnityEngine.Transform)null);
+            _props1.ImgSide = FindWidget<LJUIImage>("LJUIImageFrame1", (UnityEngine.Transform)null);
 
             //  找左上角道具的图标与边框
             _props2.Go = FindChild("LJUIButtonProp2", cachedTransform, false).gameObject;
-            _props2.ImgIcon = FindWidget<LJUIImage>("LJUIImageCircle2", null);
-            _props2.ImgSide = FindWidget<LJUIImage>("LJUIImageFrame2", null);
+            _props2.ImgIcon = FindWidget<LJUIImage>("LJUIImageCircle2", (UnityEngine.Transform)null);
+            _props2.ImgSide = FindWidget<LJUIImage>("LJUIImageFrame2", (UnityEngine.Transform)null);
 
-            var btnProps1 = FindWidget<LJUIButton>("LJUIButtonProp1", null);
-            var btnProps2 = FindWidget<LJUIButton>("LJUIButtonProp2", null);
+            var btnProps1 = FindWidget<LJUIButton>("LJUIButtonProp1", (UnityEngine.Transform)null);
+            var btnProps2 = FindWidget<LJUIButton>("LJUIButtonProp2", (UnityEngine.Transform)null);
             btnProps1.AddMsgHandler(OnClickBtnProps1);
             btnProps2.AddMsgHandler(OnClickBtnProps2);
 
@@ -244,9 +244,9 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
         private void FindBossWidget()
         {
             _boss.Go = FindChild("LJUIImageTopBoss", cachedTransform, false).gameObject;
-            _boss.LabelBossName = FindWidget<LJUILabel>("LJUILabelBossName", null);
-            _boss.LabelBossHp = FindWidget<LJUILabel>("LJUILabelLeftProgress", null);
-            _boss.BarBossHp = FindWidget<LJUIProgressBar>("LJUIProgressLeft", null);
+            _boss.LabelBossName = FindWidget<LJUILabel>("LJUILabelBossName", (UnityEngine.Transform)null);
+            _boss.LabelBossHp = FindWidget<LJUILabel>("LJUILabelLeftProgress", (UnityEngine.Transform)null);
+            _boss.BarBossHp = FindWidget<LJUIProgressBar>("LJUIProgressLeft", (UnityEngine.Transform)null);
         }
 
         #endregion
@@ -278,41 +278,41 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             }
 
             //pve战斗和联盟战斗的请求
-            if ((LJUIHelperFight.Instance.FightType == LJFightType.PVEFight) ||
+            if ((LJUIHelperFight.Instance.FightType == LJFightType.PveFight) ||
                 (LJUIHelperFight.Instance.FightType == LJFightType.AllianceFight))
             {
                 // The player data is queried in both modes because the lineup hero ids are
                 // resolved through _playerMe.
                 LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                    new LJMsgDtQuery((int)LJDataType.PlayerMe,
+                    new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe,
                        OnDataQuery, new LJDtPlayer.QPBase(),
                                     new LJDtPlayer.QPHero()));
 
                 //pve请求
-                if (LJUIHelperFight.Instance.FightType == LJFightType.PVEFight)
+                if (LJUIHelperFight.Instance.FightType == LJFightType.PveFight)
                 {
                     LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                                    new LJMsgDtQuery((int)LJDataType.PVEFight,
+                                    new LJMsgDtQuery(LJDataGlobal.IdDtPVEFight,
                                        OnDataQuery, new LJDtPVEFight.QPBegin()));
                 }
                 //联盟请求
                 else if (LJUIHelperFight.Instance.FightType == LJFightType.AllianceFight)
                 {
                     LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                                   new LJMsgDtQuery((int)LJDataType.AllianceTuitu,
+                                   new LJMsgDtQuery(LJDataGlobal.IdDtAllianceTuitu,
                                                      OnDataQuery, new LJDtAllianceTuitu.QPAllianceTuitu()));
                 }
 
                 LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                                    new LJMsgDtQuery((int)LJDataType.BattleSkillCfg,
+                                    new LJMsgDtQuery(LJDataGlobal.IdDtCfgBattleSkill,
                                        OnDataQuery, new LJData.QPAll()));
 
                 LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                                    new LJMsgDtQuery((int)LJDataType.MonsterCfg,
+                                    new LJMsgDtQuery(LJDataGlobal.IdDtCfgMonster,
                                        OnDataQuery, new LJData.QPAll()));
 
                 LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                                    new LJMsgDtQuery((int)LJDataType.ModelCfg,
+                                    new LJMsgDtQuery(LJDataGlobal.IdDtCfgModel,
                                        OnDataQuery, new LJData.QPAll()));
             }
         }
@@ -511,7 +511,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 FillVirtualBoss();
             }
 
-            if (LJUIHelperFight.Instance.FightType == LJFightType.PVEFight)
+            if (LJUIHelperFight.Instance.FightType == LJFightType.PveFight)
             {
                 NGUITools.SetActiveSelf(_goProps, true);
                 NGUITools.SetActiveSelf(_goBoss, true);
@@ -757,7 +757,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
         /// <param name="obj"></param>
         private void OnClickBtnPause(object obj)
         {
-            LJUIUtils.Instance.ShowPanel((int)LJUIPanelId.VirtualFightPause, true, false, false);
+            LJUIUtils.Instance.ShowPanel((int)LJUIDefine.PanelId.VirtualFightPause, true, false, false);
         }
 
         /// <summary>
@@ -1079,7 +1079,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                             LJUIDataHero.Instance.isBuffTips = true;
                             LJUIDataHero.Instance.skillTipsLocation = controller.Props.Go.transform.position;
                             LJUIDataHero.Instance.skillTipsOffset = NGUIMath.CalculateRelativeWidgetBounds(controller.Props.Go.transform).size;
-                            LJUIUtils.Instance.ShowPanel((int)LJUIPanelId.SkillTips, false, false, false);
+                            LJUIUtils.Instance.ShowPanel((int)LJUIDefine.PanelId.SkillTips, false, false, false);
                             //弹出提示面板
                             LJUIDataHero.Instance.skillTipsPanelShow = true;
                         }
@@ -1089,7 +1089,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             else
             {
                 LJUIDataHero.Instance.skillTipsPanelShow = false;
-                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((int)LJUIPanelId.SkillTips));
+                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((int)LJUIDefine.PanelId.SkillTips));
             }
         }
 
@@ -1698,7 +1698,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 {
                     // Releasing a buff also closes any open item tip and clears the flag, since
                     // the tip may belong to this icon.
-                    LJUIUtils.Instance.HidePanel((int)LJUIPanelId.SkillTips);
+                    LJUIUtils.Instance.HidePanel((int)LJUIDefine.PanelId.SkillTips);
                     LJUIDataHero.Instance.skillTipsPanelShow = false;
                     GameObject.Destroy(Props.Go);
                     Props.Release();

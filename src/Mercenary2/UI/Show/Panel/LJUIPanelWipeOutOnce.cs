@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Cymevel.Mercenary2.Data;
-using Cymevel.Mercenary2.fight;
-using Cymevel.Mercenary2.fight.Data;
 using Cymevel.Mercenary2.Message;
 using Cymevel.Mercenary2.UI.Data;
 using Cymevel.Mercenary2.UI.Show.Widget;
@@ -142,8 +140,8 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             _dataMap = LJUIDataMap.Instance;
             // Both configs arrive through OnDataQuery; UpdateWipeOncePanel reads them without a
             // null check, so they must be loaded before data is set.
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataID.PItemCfg, OnDataQuery, new LJData.QPAll()));
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataID.EquipCfg, OnDataQuery, new LJData.QPAll()));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtCfgItem, OnDataQuery, new LJData.QPAll()));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtCfgEquipment, OnDataQuery, new LJData.QPAll()));
 
             //获得的经验与金钱
             wipeOnceGainTab.labelGainExp = FindWidget<LJUILabel>("LJUILabelGain1");
@@ -242,7 +240,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 if ((LJTime.ServerTime - time).TotalSeconds > 0.3f)
                 {
                     LJUIDataSign.Instance.TipsShow = false;
-                    LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide(PanelID.ItemTips));
+                    LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((byte)LJUIDefine.PanelId.ItemTips));
                 }
             }
             base.OnUpdate();
@@ -536,7 +534,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                     LJUIDataSign.Instance.IconScreenPosition = UIUtils.ConvertLocationToScreen(cachedTransform,
                         LJUIDataSign.Instance.TipsPosition, false);
                     LJUIDataMap.Instance.showTips = tipsType.FightTips;
-                    LJUIUtils.Instance.ShowPanel(PanelID.ItemTips);
+                    LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.ItemTips);
                 }
             }
 

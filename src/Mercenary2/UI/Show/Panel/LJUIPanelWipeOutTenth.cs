@@ -153,8 +153,8 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
         public override void IntialValues()
         {
             dataMap = LJUIDataMap.Instance;
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((int)LJDataIndex.EquipCfgTab, OnDataQuery, new LJDtQueryParam[] { new LJData.QPAll() }));
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery((int)LJDataIndex.PItemCfgTab, OnDataQuery, new LJDtQueryParam[] { new LJData.QPAll() }));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtCfgEquipment, OnDataQuery, new LJDtQueryParam[] { new LJData.QPAll() }));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtCfgItem, OnDataQuery, new LJDtQueryParam[] { new LJData.QPAll() }));
             scrollPanel = FindChild("ScrollPanel", cachedTransform);
             boxCllider = FindChild("LJUIBoxCollider", cachedTransform).gameObject;
             boxCllider.SetActive(true);
@@ -537,7 +537,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 if ((LJTime.ServerTime - time).TotalSeconds > 0.3f)
                 {
                     LJUIDataSign.Instance.TipsShow = false;
-                    LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((int)LJPanelTypeEnum.DownButtonTips));
+                    LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((int)LJUIDefine.PanelId.DownButtonTips));
                 }
             }
 
@@ -637,7 +637,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                     LJUIDataSign.Instance.IconSize = NGUIMath.CalculateRelativeWidgetBounds(btn.cachedTransform).size;
                     LJUIDataSign.Instance.IconScreenPosition = UIUtils.ConvertLocationToScreen(cachedTransform, LJUIDataSign.Instance.TipsPosition);
                     LJUIDataMap.Instance.showTips = tipsType.FightTips;
-                    LJUIUtils.Instance.ShowPanel((int)LJPanelTypeEnum.DownButtonTips, false, false, false);
+                    LJUIUtils.Instance.ShowPanel((int)LJUIDefine.PanelId.DownButtonTips, false, false, false);
                 }
             }
         }

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Cymevel.Mercenary2.UI.Show.Panel;
 using Cymevel.Mercenary2.UI.Show.Widget;
-using Cymevel.Mercenary2.UI.Interface;
 using Cymevel.Mercenary2.UI.Utils;
 using Cymevel.Mercenary2.Message;
 using Cymevel.Mercenary2.UI.Data;

@@ -37,10 +37,10 @@ namespace Cymevel.Mercenary2.UI.Show.Panel {
 
         public override void IntialValues() {
 
-            this.wechatBtn = base.FindWidget<LJUIButton>("LJUIButtonWeiXin", null, true);
-            this.weiboBtn = base.FindWidget<LJUIButton>("LJUIButtonWeb", null, true);
-            this.shareText = base.FindWidget<LJUIInput>("LJUIShareInput", null, true);
-            this.shareImg = base.FindWidget<LJUIImage>("LJUIImagePhoto", null, true);
+            this.wechatBtn = base.FindWidget<LJUIButton>("LJUIButtonWeiXin", (UnityEngine.Transform)null, true);
+            this.weiboBtn = base.FindWidget<LJUIButton>("LJUIButtonWeb", (UnityEngine.Transform)null, true);
+            this.shareText = base.FindWidget<LJUIInput>("LJUIShareInput", (UnityEngine.Transform)null, true);
+            this.shareImg = base.FindWidget<LJUIImage>("LJUIImagePhoto", (UnityEngine.Transform)null, true);
 
             this.wechatBtn.AddMsgHandler(new LJUIEventWidget.MessageListener(OnShareWechat));
             this.weiboBtn.AddMsgHandler(new LJUIEventWidget.MessageListener(OnShareWeixin));

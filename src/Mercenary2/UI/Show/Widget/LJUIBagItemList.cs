@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Cymevel.Mercenary2.UI.MainMenu;
 using Cymevel.Mercenary2.UI.Utils;
 namespace Cymevel.Mercenary2.UI.Show.Widget
 {

@@ -1,11 +1,9 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Cymevel.Mercenary2.UI;
-using Cymevel.Mercenary2.UI.Wwise;
 using Cymevel.Mercenary2.Entity;
 using Cymevel.Mercenary2.UI.Utils;
 using Cymevel.Mercenary2.UI.Show;
-using Cymevel.Coffee;
 
 namespace Cymevel.Mercenary2.UI.Show.Widget
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Cymevel.Mercenary2.UI;
-using Cymevel.Mercenary2.UI.Wwise;
 
 namespace Cymevel.Mercenary2.UI.Show.Widget
 {

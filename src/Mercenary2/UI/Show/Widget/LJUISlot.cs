@@ -1,7 +1,6 @@
 using UnityEngine;
 using Cymevel.Mercenary2.Entity.UI;
 using Cymevel.Mercenary2.Entity;
-using Cymevel.Coffee;
 
 namespace Cymevel.Mercenary2.UI.Show.Widget
 {

@@ -1,0 +1,71 @@
+using System.Collections.Generic;
+
+
+namespace Cymevel.Mercenary2.Data.ProtectedData
+{	
+	/// <summary>
+	/// Protected wrapper for the LJDtHeroLevelCfg table. Queries, changes and listener calls go to the
+	/// shared table logic, and parsing goes to LJDtHeroLevelTab.
+	/// </summary>
+	public class LJPDtHeroLevelCfg : LJDtHeroLevelCfg, LJIPDtConfig, LJIProtectedData
+	{
+	
+		public LJPDtHeroLevelCfg()
+		{
+		}
+		
+		/// <summary>
+		/// The stored id selects which resource is loaded, so set it before the first query.
+		/// </summary>
+		public void SetResId(int resId)
+        {
+            this.resId = resId;
+		}
+		
+		public void Query(List<LJDtQueryParam> queryParams,
+		                  DataQueryHandler queryHandler)
+		{
+			QueryImp(queryParams, queryHandler);
+		}
+		
+		public void SetQueryResult(List<LJDtOperationParam> operationParams)
+		{
+			SetQueryResultImp(operationParams);
+		}
+		
+		public void Change(List<LJDtOperationParam> operationParams)
+		{
+			ChangeImp(operationParams);
+		}
+		
+		public void SetChangeResult(List<LJDtOperationParam> operationParams)
+		{
+			SetChangeResultImp(operationParams);
+		}
+		
+		public void AddChangeHandler(DataChangeHandler handler)
+		{
+			AddChangeHandlerImp(handler);
+		}
+		
+		public void DelChangeHandler(DataChangeHandler handler)
+		{
+			DelChangeHandlerImp(handler); 
+		}
+		
+        protected override bool ReadTitleInfos(string[] titleNames)
+		{
+            return LJDtHeroLevelTab.ReadTitleInfos(titleNames);
+		}
+
+		protected override void ReleaseTitleInfos()
+		{
+            LJDtHeroLevelTab.ReleaseTitleInfos();
+		}
+		
+        protected override LJDtConfigTab ReadInstance(string[] segments)
+        {
+            return LJDtHeroLevelTab.ReadInstance(segments, false);
+        }
+	}
+}

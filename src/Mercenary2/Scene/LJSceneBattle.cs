@@ -1,0 +1,12 @@
+namespace Cymevel.Mercenary2.Scene
+{
+    /// <summary>
+    /// Scene of a fight.
+    /// </summary>
+    public class LJSceneBattle : LJScene
+    {
+        public LJSceneBattle()
+        {
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace Cymevel.Mercenary2.Scene
+{
+    /// <summary>
+    /// Scene of the city (day or night).
+    /// </summary>
+    public class LJSceneCity : LJScene
+    {
+        public LJSceneCity()
+        {
+        }
+    }
+}

@@ -1,0 +1,76 @@
+// Stand-in for the game's server: the players it keeps in memory, one per account, made at the
+// account's first login with the account name as the character name.
+using System;
+using System.Collections.Generic;
+using Cymevel.MercenarySoldier2.Protocols;
+
+namespace GameServer
+{
+    public class Player
+    {
+        public string Account;
+        public string CharId;
+        public string Name;
+        public string HeadIcon = string.Empty;
+        public ushort Level = 1;
+        public uint Exp = 0;
+        public int Gold = 1000;
+        public int Diamond = 0;
+        public int CurStrength = 60;
+        public LJVipRankEnum VipLevel;
+        public int VipExp = 0;
+        public int SkillPoint = 10;
+        public DateTime ChangeNameTime = DateTime.MinValue;
+        public DateTime LastSigninTime = DateTime.MinValue;
+        public int SigninTimes = 0;
+        public string GuideFinishList = string.Empty;
+        public string StoryFinishList = string.Empty;
+        public int Language = 0;
+        public List<LJHeroInfo> Heroes = new List<LJHeroInfo>();
+        public List<LJMapInfo> Maps = new List<LJMapInfo>();
+        public List<LJMailItemProtocol> Mails = new List<LJMailItemProtocol>();
+        public List<LJBagItemDetailResult> Bag = new List<LJBagItemDetailResult>();
+    }
+
+    public class PlayerStore
+    {
+        private readonly Dictionary<string, Player> players = new Dictionary<string, Player>();
+        private int nextCharId = 10001;
+
+        public object SyncRoot
+        {
+            get { return players; }
+        }
+
+        /// <summary>
+        /// The player of an account; the first login makes it, named after the account, with a
+        /// welcome mail.
+        /// </summary>
+        public Player GetOrCreate(string account)
+        {
+            lock (players)
+            {
+                Player player;
+                if (!players.TryGetValue(account, out player))
+                {
+                    player = new Player();
+                    player.Account = account;
+                    player.CharId = (nextCharId++).ToString();
+                    player.Name = account;
+                    LJMailItemProtocol mail = new LJMailItemProtocol();
+                    mail.Id = "1";
+                    mail.TypeEnum = LJMailTypeEnum.System;
+                    mail.SendCharId = "0";
+                    mail.SendCharName = "System";
+                    mail.Title = "Welcome";
+                    mail.Content = "Welcome, " + account + ".";
+                    mail.CreateTime = DateTime.Now;
+                    player.Mails.Add(mail);
+                    players[account] = player;
+                    Console.WriteLine("new player " + player.CharId + " '" + account + "'");
+                }
+                return player;
+            }
+        }
+    }
+}

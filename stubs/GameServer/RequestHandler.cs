@@ -1,0 +1,385 @@
+// Stand-in for the game's server: answers each request code with the result code and result
+// protocol that the client reads, computed from the session's player and the request.
+using System;
+using System.Collections.Generic;
+using System.Text.Json;
+using Cymevel.MercenarySoldier2.Protocols;
+using Socket.Client;
+
+namespace GameServer
+{
+    public class Reply
+    {
+        public Reply(LJProtocolCode code, object body)
+        {
+            Code = (int)code;
+            Body = body == null ? new byte[0] : JsonBody.Serialize(body);
+        }
+
+        public int Code { get; private set; }
+        public byte[] Body { get; private set; }
+    }
+
+    /// <summary>
+    /// One per connection: the player logged in on it and the handlers by request code. A request
+    /// with no handler of its own gets an empty result under its result code (request code +
+    /// 100000) when that code exists; a purchase is always answered unpaid.
+    /// </summary>
+    public class RequestHandler
+    {
+        private const int ResultOffset = 100000;
+
+        private readonly PlayerStore store;
+        private readonly Dictionary<LJProtocolCode, Func<JsonElement, IEnumerable<Reply>>> handlers;
+        private Player player;
+
+        public RequestHandler(PlayerStore store)
+        {
+            this.store = store;
+            handlers = new Dictionary<LJProtocolCode, Func<JsonElement, IEnumerable<Reply>>>();
+            handlers[LJProtocolCode.LJHeartPackeage] = Heartbeat;
+            handlers[LJProtocolCode.LJClientLoginCmd] = Login;
+            handlers[LJProtocolCode.LJCaldalioClientLoginCmd] = CaldalioLogin;
+            handlers[LJProtocolCode.LJServerTimeQueryCmd] = ServerTime;
+            handlers[LJProtocolCode.LJCharInfoCmd] = CharInfo;
+            handlers[LJProtocolCode.LJCharRenameCmd] = CharRename;
+            handlers[LJProtocolCode.LJCharChangeIconCmd] = CharChangeIcon;
+            handlers[LJProtocolCode.LJCharChangeLanguageCmd] = CharChangeLanguage;
+            handlers[LJProtocolCode.LJCharSigninCmd] = CharSignin;
+            handlers[LJProtocolCode.LJCharGuideFinishCmd] = GuideFinish;
+            handlers[LJProtocolCode.LJCharStoryFinishCmd] = StoryFinish;
+            handlers[LJProtocolCode.LJHeroInfosCmd] = HeroInfos;
+            handlers[LJProtocolCode.LJMapInfosCmd] = MapInfos;
+            handlers[LJProtocolCode.LJCharBagInfosCmd] = BagInfos;
+            handlers[LJProtocolCode.LJMailListCmd] = MailList;
+            handlers[LJProtocolCode.LJMailReadCmd] = MailRead;
+            handlers[LJProtocolCode.LJMailReciveCmd] = MailRecive;
+            handlers[LJProtocolCode.LJGenerateOrderCmd] = GenerateOrder;
+            handlers[LJProtocolCode.LJRechargeVaildCmd] = RechargeVaild;
+            handlers[LJProtocolCode.LJPayVaildCmd] = RechargeVaild;
+        }
+
+        public IEnumerable<Reply> Handle(ServerSession session, int code, byte[] body)
+        {
+            JsonElement request;
+            try
+            {
+                request = body == null || body.Length == 0
+                    ? JsonDocument.Parse("{}").RootElement
+                    : JsonDocument.Parse(body).RootElement;
+            }
+            catch (JsonException e)
+            {
+                Console.WriteLine("request " + code + ": unreadable body: " + e.Message);
+                return new Reply[0];
+            }
+
+            LJProtocolCode protocol = (LJProtocolCode)code;
+            Func<JsonElement, IEnumerable<Reply>> handler;
+            if (handlers.TryGetValue(protocol, out handler))
+            {
+                if (player == null && protocol != LJProtocolCode.LJHeartPackeage &&
+                    protocol != LJProtocolCode.LJClientLoginCmd && protocol != LJProtocolCode.LJCaldalioClientLoginCmd &&
+                    protocol != LJProtocolCode.LJServerTimeQueryCmd)
+                {
+                    Console.WriteLine("request " + protocol + " before login: ignored");
+                    return new Reply[0];
+                }
+                lock (store.SyncRoot)
+                {
+                    return new List<Reply>(handler(request));
+                }
+            }
+
+            LJProtocolCode result = (LJProtocolCode)(code + ResultOffset);
+            if (code > 0 && Enum.IsDefined(typeof(LJProtocolCode), result))
+            {
+                Console.WriteLine("request " + protocol + ": empty " + result);
+                return new Reply[] { new Reply(result, new object()) };
+            }
+            Console.WriteLine("request " + code + ": no result code, not answered");
+            return new Reply[0];
+        }
+
+        #region requests
+
+        private IEnumerable<Reply> Heartbeat(JsonElement request)
+        {
+            yield return new Reply(LJProtocolCode.LJHeartPackeage, null);
+        }
+
+        private IEnumerable<Reply> Login(JsonElement request)
+        {
+            string account = GetString(request, "Account");
+            if (string.IsNullOrEmpty(account))
+            {
+                account = GetString(request, "LoginKey");
+            }
+            if (string.IsNullOrEmpty(account))
+            {
+                yield return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
+                yield break;
+            }
+            player = store.GetOrCreate(account);
+            LJClientLoginResultProtocol res = new LJClientLoginResultProtocol();
+            res.CharId = player.CharId;
+            yield return new Reply(LJProtocolCode.LJClientLoginResultCmd, res);
+        }
+
+        /// <summary>
+        /// The platform sign-in only acknowledges; the account login that follows picks the player.
+        /// </summary>
+        private IEnumerable<Reply> CaldalioLogin(JsonElement request)
+        {
+            if (string.IsNullOrEmpty(GetString(request, "LoginKey")))
+            {
+                yield return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
+                yield break;
+            }
+            yield return new Reply(LJProtocolCode.LJCaldalioClientLoginResultCmd, new LJCaldalioClientLoginResultProtocol());
+        }
+
+        private IEnumerable<Reply> ServerTime(JsonElement request)
+        {
+            LJServerTimeQueryResultProtocol res = new LJServerTimeQueryResultProtocol();
+            res.ServerTime = DateTime.Now.Ticks;
+            yield return new Reply(LJProtocolCode.LJServerTimeQueryResultCmd, res);
+        }
+
+        private IEnumerable<Reply> CharInfo(JsonElement request)
+        {
+            LJCharInfoResultProtocol res = new LJCharInfoResultProtocol();
+            res.CharId = player.CharId;
+            res.Name = player.Name;
+            res.HeadIcon = player.HeadIcon;
+            res.Level = player.Level;
+            res.Exp = player.Exp;
+            res.Gold = player.Gold;
+            res.Diamond = player.Diamond;
+            res.CurStrength = player.CurStrength;
+            res.VipLevel = player.VipLevel;
+            res.VipExp = player.VipExp;
+            res.SkillPoint = player.SkillPoint;
+            res.ChangeNameTime = player.ChangeNameTime;
+            res.LastSigninTime = player.LastSigninTime;
+            res.SigninTimes = player.SigninTimes;
+            res.GuideFinishList = player.GuideFinishList;
+            res.StoryFinishList = player.StoryFinishList;
+            res.Language = player.Language;
+            res.NextResetTime = DateTime.Today.AddDays(1);
+            res.UtcOffset = (int)TimeZoneInfo.Local.GetUtcOffset(DateTime.Now).TotalMinutes;
+            yield return new Reply(LJProtocolCode.LJCharInfoResultCmd, res);
+        }
+
+        private IEnumerable<Reply> CharRename(JsonElement request)
+        {
+            string name = GetString(request, "Name");
+            if (string.IsNullOrEmpty(name))
+            {
+                yield return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
+                yield break;
+            }
+            player.Name = name;
+            player.ChangeNameTime = DateTime.Now;
+            LJCharRenameResultProtocol res = new LJCharRenameResultProtocol();
+            res.NewName = player.Name;
+            res.ChangeNameTime = player.ChangeNameTime;
+            yield return new Reply(LJProtocolCode.LJCharRenameResultCmd, res);
+        }
+
+        private IEnumerable<Reply> CharChangeIcon(JsonElement request)
+        {
+            int heroId = (int)GetLong(request, "HeroId");
+            player.HeadIcon = heroId.ToString();
+            LJCharChangeIconResultProtocol res = new LJCharChangeIconResultProtocol();
+            res.NewIconId = heroId;
+            yield return new Reply(LJProtocolCode.LJCharChangeIconResultCmd, res);
+        }
+
+        private IEnumerable<Reply> CharChangeLanguage(JsonElement request)
+        {
+            player.Language = (int)GetLong(request, "Language");
+            LJCharChangeLanguageResultProtocol res = new LJCharChangeLanguageResultProtocol();
+            res.NewLanguage = player.Language;
+            yield return new Reply(LJProtocolCode.LJCharChangeLanguageResultCmd, res);
+        }
+
+        /// <summary>
+        /// One sign-in a day.
+        /// </summary>
+        private IEnumerable<Reply> CharSignin(JsonElement request)
+        {
+            if (player.LastSigninTime.Date == DateTime.Today)
+            {
+                yield return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
+                yield break;
+            }
+            player.LastSigninTime = DateTime.Now;
+            player.SigninTimes++;
+            LJCharSigninResultProtocol res = new LJCharSigninResultProtocol();
+            res.LastSigninTime = player.LastSigninTime;
+            res.SigninTimes = player.SigninTimes;
+            yield return new Reply(LJProtocolCode.LJCharSigninResultCmd, res);
+        }
+
+        /// <summary>
+        /// The finished guides are kept as a comma separated list.
+        /// </summary>
+        private IEnumerable<Reply> GuideFinish(JsonElement request)
+        {
+            string ids = GetString(request, "GuideIds") ?? string.Empty;
+            player.GuideFinishList = AppendIds(player.GuideFinishList, ids);
+            LJCharGuideFinishResultProtocol res = new LJCharGuideFinishResultProtocol();
+            res.GuideIds = ids;
+            yield return new Reply(LJProtocolCode.LJCharGuideFinishResultCmd, res);
+        }
+
+        private IEnumerable<Reply> StoryFinish(JsonElement request)
+        {
+            int storyId = (int)GetLong(request, "StoryId");
+            player.StoryFinishList = AppendIds(player.StoryFinishList, storyId.ToString());
+            LJCharStoryFinishResultProtocol res = new LJCharStoryFinishResultProtocol();
+            res.StoryId = storyId;
+            yield return new Reply(LJProtocolCode.LJCharStoryFinishResultCmd, res);
+        }
+
+        private IEnumerable<Reply> HeroInfos(JsonElement request)
+        {
+            LJHeroInfosResultProtocol res = new LJHeroInfosResultProtocol();
+            res.HeroInfos = player.Heroes;
+            yield return new Reply(LJProtocolCode.LJHeroInfosResultCmd, res);
+        }
+
+        private IEnumerable<Reply> MapInfos(JsonElement request)
+        {
+            LJMapInfosResultProtocol res = new LJMapInfosResultProtocol();
+            res.MapInfos = player.Maps;
+            yield return new Reply(LJProtocolCode.LJMapInfosResultCmd, res);
+        }
+
+        private IEnumerable<Reply> BagInfos(JsonElement request)
+        {
+            LJCharBagInfosResultProtocol res = new LJCharBagInfosResultProtocol();
+            res.Items = player.Bag;
+            yield return new Reply(LJProtocolCode.LJCharBagInfosResultCmd, res);
+        }
+
+        private IEnumerable<Reply> MailList(JsonElement request)
+        {
+            LJMailListResultProtocol res = new LJMailListResultProtocol();
+            res.List = player.Mails;
+            yield return new Reply(LJProtocolCode.LJMailListResultCmd, res);
+        }
+
+        /// <summary>
+        /// Reading a mail marks it read; the change goes back as a character change notice.
+        /// </summary>
+        private IEnumerable<Reply> MailRead(JsonElement request)
+        {
+            LJMailItemProtocol mail = FindMail(GetString(request, "MailId"));
+            if (mail == null)
+            {
+                yield return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
+                yield break;
+            }
+            mail.IsRead = true;
+            LJCharChangeResultProtocol res = new LJCharChangeResultProtocol();
+            res.Mails = new List<LJMailItemProtocol>() { mail };
+            yield return new Reply(LJProtocolCode.LJCharChangeResultCmd, res);
+        }
+
+        /// <summary>
+        /// Taking a mail's attachment marks it read and taken, once.
+        /// </summary>
+        private IEnumerable<Reply> MailRecive(JsonElement request)
+        {
+            LJMailItemProtocol mail = FindMail(GetString(request, "MailId"));
+            if (mail == null || mail.IsRecive)
+            {
+                yield return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
+                yield break;
+            }
+            mail.IsRead = true;
+            mail.IsRecive = true;
+            LJCharChangeResultProtocol res = new LJCharChangeResultProtocol();
+            res.Mails = new List<LJMailItemProtocol>() { mail };
+            yield return new Reply(LJProtocolCode.LJCharChangeResultCmd, res);
+        }
+
+        /// <summary>
+        /// Billing is not rebuilt: no order is made.
+        /// </summary>
+        private IEnumerable<Reply> GenerateOrder(JsonElement request)
+        {
+            LJRechargeOrderFailedProtocol res = new LJRechargeOrderFailedProtocol();
+            res.OrderId = string.Empty;
+            res.ErrorCode = 1;
+            res.Other = "billing unavailable";
+            yield return new Reply(LJProtocolCode.LJRechargeOrderFailedCmd, res);
+        }
+
+        /// <summary>
+        /// Billing is not rebuilt: every receipt answers unpaid.
+        /// </summary>
+        private IEnumerable<Reply> RechargeVaild(JsonElement request)
+        {
+            LJRechargeVaildResultProtocol res = new LJRechargeVaildResultProtocol();
+            res.Data = GetString(request, "Data") ?? string.Empty;
+            // 1 would be paid; 0 is unpaid.
+            res.Result = 0;
+            yield return new Reply(LJProtocolCode.LJRechargeVaildResultCmd, res);
+        }
+
+        #endregion
+
+        private static string AppendIds(string list, string ids)
+        {
+            if (string.IsNullOrEmpty(ids))
+            {
+                return list;
+            }
+            return string.IsNullOrEmpty(list) ? ids : list + "," + ids;
+        }
+
+        private LJMailItemProtocol FindMail(string id)
+        {
+            foreach (LJMailItemProtocol mail in player.Mails)
+            {
+                if (mail.Id == id)
+                {
+                    return mail;
+                }
+            }
+            return null;
+        }
+
+        private static string GetString(JsonElement request, string name)
+        {
+            JsonElement value;
+            if (request.ValueKind == JsonValueKind.Object && request.TryGetProperty(name, out value))
+            {
+                if (value.ValueKind == JsonValueKind.String)
+                {
+                    return value.GetString();
+                }
+                if (value.ValueKind == JsonValueKind.Number)
+                {
+                    return value.GetRawText();
+                }
+            }
+            return null;
+        }
+
+        private static long GetLong(JsonElement request, string name)
+        {
+            JsonElement value;
+            long result;
+            if (request.ValueKind == JsonValueKind.Object && request.TryGetProperty(name, out value) &&
+                value.ValueKind == JsonValueKind.Number && value.TryGetInt64(out result))
+            {
+                return result;
+            }
+            return 0;
+        }
+    }
+}

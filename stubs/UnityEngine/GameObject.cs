@@ -1,0 +1,293 @@
+// Stand-in for the Unity engine (not rebuilt here): a scene object with its components.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public sealed class GameObject : Object
+	{
+		internal readonly List<Component> components = new List<Component>();
+		internal bool keepOnLoad;
+		// A view that the project's art would give: a lookup of a child or a component that it
+		// lacks gives a new empty one.
+		internal bool placeholder;
+		// A loaded asset (a prefab), not part of the scene: Find does not see it, a scene load
+		// leaves it, and its scripts' life cycle waits for a copy made by Instantiate.
+		internal bool isAsset;
+		bool activeSelfFlag = true;
+		Transform trans;
+
+		public GameObject() : this("New Game Object") { }
+
+		public GameObject(string name)
+		{
+			this.name = name;
+			trans = new Transform();
+			trans.gameObjectRef = this;
+			components.Add(trans);
+			EngineLoop.Register(this);
+		}
+
+		public GameObject(string name, params Type[] components) : this(name)
+		{
+			foreach (Type t in components)
+			{
+				AddComponent(t);
+			}
+		}
+
+		public Transform transform { get { return trans; } }
+
+		public GameObject gameObject { get { return this; } }
+
+		public string tag { get; set; } = "Untagged";
+
+		public int layer { get; set; }
+
+		public bool activeSelf { get { return activeSelfFlag; } }
+
+		public bool activeInHierarchy
+		{
+			get { return activeSelfFlag && (trans.parent == null || trans.parent.gameObject.activeInHierarchy); }
+		}
+
+		public bool active
+		{
+			get { return activeInHierarchy; }
+			set { SetActive(value); }
+		}
+
+		public void SetActive(bool value)
+		{
+			if (activeSelfFlag == value)
+			{
+				return;
+			}
+			bool was = activeInHierarchy;
+			activeSelfFlag = value;
+			if (was != activeInHierarchy)
+			{
+				trans.NotifyActiveChanged(activeInHierarchy);
+			}
+		}
+
+		public static GameObject CreatePlaceholder(string name)
+		{
+			GameObject go = new GameObject(name);
+			go.placeholder = true;
+			return go;
+		}
+
+		internal static GameObject CreateAssetPlaceholder(string name)
+		{
+			GameObject go = CreatePlaceholder(name);
+			go.isAsset = true;
+			EngineLoop.Unregister(go);
+			return go;
+		}
+
+		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
+
+		public Component AddComponent(Type type)
+		{
+			foreach (object attr in type.GetCustomAttributes(typeof(RequireComponent), true))
+			{
+				Type need = ((RequireComponent)attr).m_Type0;
+				if (need != null && GetComponent(need) == null)
+				{
+					AddComponent(need);
+				}
+			}
+			Component c = (Component)Activator.CreateInstance(type, true);
+			c.gameObjectRef = this;
+			components.Add(c);
+			if (activeInHierarchy && !isAsset)
+			{
+				c.OnAttachedActive();
+			}
+			return c;
+		}
+
+		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
+
+		public Component GetComponent(Type type)
+		{
+			foreach (Component c in components)
+			{
+				if (!c.destroyed && type.IsInstanceOfType(c))
+				{
+					return c;
+				}
+			}
+			if (placeholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)
+			{
+				return AddComponent(type);
+			}
+			return null;
+		}
+
+		public Component GetComponent(string type)
+		{
+			foreach (Component c in components)
+			{
+				if (!c.destroyed && c.GetType().Name == type)
+				{
+					return c;
+				}
+			}
+			return null;
+		}
+
+		public T[] GetComponents<T>() { return trans.GetComponents<T>(); }
+
+		public T GetComponentInChildren<T>() { return trans.GetComponentInChildren<T>(); }
+
+		public T[] GetComponentsInChildren<T>() { return trans.GetComponentsInChildren<T>(false); }
+
+		public T[] GetComponentsInChildren<T>(bool includeInactive) { return trans.GetComponentsInChildren<T>(includeInactive); }
+
+		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
+
+		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
+
+		public void SendMessage(string methodName, object value, SendMessageOptions options)
+		{
+			foreach (Component c in components.ToArray())
+			{
+				if (c is MonoBehaviour)
+				{
+					((MonoBehaviour)c).Call(methodName, value);
+				}
+			}
+		}
+
+		public void BroadcastMessage(string methodName, object value, SendMessageOptions options)
+		{
+			SendMessage(methodName, value, options);
+			for (int i = 0; i < trans.childCount; i++)
+			{
+				trans.GetChild(i).gameObject.BroadcastMessage(methodName, value, options);
+			}
+		}
+
+		// Finds an active object by name, or by a slash path from a root object.
+		public static GameObject Find(string name)
+		{
+			if (string.IsNullOrEmpty(name))
+			{
+				return null;
+			}
+			string path = name.TrimStart('/');
+			int slash = path.IndexOf('/');
+			string first = slash < 0 ? path : path.Substring(0, slash);
+			foreach (GameObject go in EngineLoop.AllObjects())
+			{
+				if (!go.activeInHierarchy)
+				{
+					continue;
+				}
+				if (slash < 0)
+				{
+					if (go.name == first)
+					{
+						return go;
+					}
+				}
+				else if (go.trans.parent == null && go.name == first)
+				{
+					Transform t = go.trans.Find(path.Substring(slash + 1));
+					if (t != null && t.gameObject.activeInHierarchy)
+					{
+						return t.gameObject;
+					}
+				}
+			}
+			return null;
+		}
+
+		public static GameObject FindWithTag(string tag)
+		{
+			foreach (GameObject go in EngineLoop.AllObjects())
+			{
+				if (go.activeInHierarchy && go.tag == tag)
+				{
+					return go;
+				}
+			}
+			return null;
+		}
+
+		public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
+
+		public static GameObject[] FindGameObjectsWithTag(string tag)
+		{
+			return EngineLoop.AllObjects().FindAll(go => go.activeInHierarchy && go.tag == tag).ToArray();
+		}
+
+		// A deep copy: the object, its components' fields and its children. The copy at the top is
+		// named as in the engine, "(Clone)" after the original's name.
+		internal GameObject Clone(Transform parent)
+		{
+			GameObject copy = new GameObject(parent == null ? name + "(Clone)" : name);
+			copy.tag = tag;
+			copy.layer = layer;
+			copy.placeholder = placeholder;
+			copy.activeSelfFlag = activeSelfFlag;
+			copy.trans.CopyFrom(trans);
+			if (parent != null)
+			{
+				copy.trans.SetParent(parent, false);
+			}
+			foreach (Component c in components)
+			{
+				if (c is Transform || c.destroyed)
+				{
+					continue;
+				}
+				Component cc = c.CloneFor(copy);
+				copy.components.Add(cc);
+			}
+			for (int i = 0; i < trans.childCount; i++)
+			{
+				trans.GetChild(i).gameObject.Clone(copy.trans);
+			}
+			if (parent == null && copy.activeInHierarchy)
+			{
+				copy.trans.NotifyActiveChanged(true);
+			}
+			return copy;
+		}
+
+		internal override void DestroyNow()
+		{
+			if (destroyed)
+			{
+				return;
+			}
+			for (int i = trans.childCount - 1; i >= 0; i--)
+			{
+				trans.GetChild(i).gameObject.DestroyNow();
+			}
+			foreach (Component c in components.ToArray())
+			{
+				c.DestroyNow();
+			}
+			trans.SetParent(null);
+			base.DestroyNow();
+			EngineLoop.Unregister(this);
+		}
+
+		// The engine's component shortcuts.
+		public Animation animation { get { return GetComponent<Animation>(); } }
+		public Renderer renderer { get { return GetComponent<Renderer>(); } }
+		public Collider collider { get { return GetComponent<Collider>(); } }
+		public Camera camera { get { return GetComponent<Camera>(); } }
+		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
+	}
+
+	public enum SendMessageOptions
+	{
+		RequireReceiver = 0,
+		DontRequireReceiver = 1
+	}
+}

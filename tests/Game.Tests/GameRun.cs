@@ -1,0 +1,52 @@
+using System;
+using System.IO;
+using Cymevel.Mercenary2;
+using Cymevel.Mercenary2.Main.Internal;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// Starts the game as the host does, on a fresh scene and data folder, and runs its frames.
+	/// </summary>
+	public static class GameRun
+	{
+		public static void Start(bool editor = true)
+		{
+			EngineLoop.Reset();
+			string root = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+			Environment.SetEnvironmentVariable("UNITY_DATA_ROOT", root);
+			Environment.SetEnvironmentVariable("UNITY_IS_EDITOR", editor ? "1" : null);
+			Host.Program.Start();
+		}
+
+		public static void Frames(int count)
+		{
+			Host.Program.Run(count);
+		}
+
+		/// <summary>
+		/// Runs frames until the condition holds or the count runs out; returns whether it held.
+		/// </summary>
+		public static bool FramesUntil(Func<bool> condition, int maxFrames)
+		{
+			for (int i = 0; i < maxFrames; i++)
+			{
+				if (condition())
+				{
+					return true;
+				}
+				EngineLoop.Frame(Host.Program.FrameTime);
+			}
+			return condition();
+		}
+
+		public static LJMainState State
+		{
+			get { return LJGame.Instance.GetMain().GetRunState(); }
+		}
+	}
+}
