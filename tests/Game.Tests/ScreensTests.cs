@@ -49,6 +49,16 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheStartOpensTheLoginScreenWithTheServerOfTheConfiguration()
+		{
+			StartToLogin();
+			UILabel server = Child("LJUIPanelLoginMain", "LJUILabelServers").GetComponent<UILabel>();
+			// The login logic fills it from the game configuration's server list (name, status 1).
+			Assert.True(GameRun.FramesUntil(() => server.text.StartsWith("Local"), 60));
+			Assert.Contains(server.text, new[] { "Local 繁忙", "Local Busy" });
+		}
+
+		[Fact]
 		public void TheDialogShowsItsDataAndItsOkButtonAnswersTheCaller()
 		{
 			StartToLogin();
@@ -71,16 +81,6 @@ namespace Game.Tests
 			Assert.Equal(OperateType.Ok, LJUIDataDialog.Instance.operate);
 			Assert.False(IsShown(LJUIDefine.PanelId.Dialog));
 			Assert.True(GameRun.FramesUntil(() => View("LJUIPanelDialog") == null, 30));
-		}
-
-		[Fact]
-		public void TheStartOpensTheLoginScreenWithTheServerOfTheConfiguration()
-		{
-			StartToLogin();
-			UILabel server = Child("LJUIPanelLoginMain", "LJUILabelServers").GetComponent<UILabel>();
-			// The login logic fills it from the game configuration's server list (name, status 1).
-			Assert.True(GameRun.FramesUntil(() => server.text.StartsWith("Local"), 60));
-			Assert.Contains(server.text, new[] { "Local 繁忙", "Local Busy" });
 		}
 
 		[Fact]
