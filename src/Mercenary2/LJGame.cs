@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using Cymevel.Mercenary2.Behaviour;
 using Cymevel.Mercenary2.Data;
 using Cymevel.Mercenary2.Logic.Guide;
 using Cymevel.Mercenary2.Main;
@@ -44,6 +45,12 @@ namespace Cymevel.Mercenary2
 			Instance = this;
 			DontDestroyOnLoad(gameObject);
 			LJCoroutiner.SetCoroutiner(this);
+			Application.RegisterLogCallback(LJCatchCrash.OnPostException);
+			// 常驻对象: 延时调用和平台登录回调
+			GameObject delaySystem = new GameObject("DelaySystem");
+			DontDestroyOnLoad(delaySystem);
+			delaySystem.AddComponent<LJBhvDelaySystem>();
+			delaySystem.AddComponent<MfaceLoginMgr>();
 
 			resMgr = new LJResManager();
 			resMgr.Initialize();
