@@ -1,4 +1,7 @@
-using Cymevel.Mercenary2;
+using System.Collections.Generic;
+using Cymevel.Mercenary2.Character.Mercenary.Fighter;
+using Cymevel.Mercenary2.Logic.Battle;
+using LogicBattleTool;
 using UnityEngine;
 using Xunit;
 
@@ -7,11 +10,12 @@ namespace Game.Tests
 	public class BattleBehaviourTests
 	{
 		/// <summary>
-		/// A battle scene's load puts the time stop manager on the main camera; the battle's time
-		/// stop event then darkens the view for the pause (fade in, hold, fade out) and clears it.
+		/// A battle scene's load puts the time stop manager on the main camera; a pause of the
+		/// battle logic reaches it through the shown battle, darkens the view for the pause (fade
+		/// in, hold, fade out) on the frame loop, and clears it.
 		/// </summary>
 		[Fact]
-		public void TheTimeStopManagerOnTheBattleCameraDarkensTheViewForThePause()
+		public void ABattlesTimeStopDarkensTheViewForThePauseOnTheFrameLoop()
 		{
 			GameRun.Start();
 			GameObject camera = new GameObject("Main Camera");
@@ -19,12 +23,14 @@ namespace Game.Tests
 			camera.AddComponent<Camera>();
 			GameRun.Frames(1);
 			Camera.main.gameObject.AddComponent<LJTimeStopManager>();
-			Assert.NotNull(LJTimeStopManager.Instance);
 			GameObject plane = Camera.main.transform.Find("TimeStopPlane").gameObject;
 			Assert.False(plane.activeSelf);
+			LogicBattle logic = new LogicBattle(BattleType.NORMAL, new LogicBattleTool.Math.Random(1), BattleTool.Instance);
+			logic.SetItem(0, 0);
+			new LJSingleBattle(logic, new List<LJFighter>(), new List<LJFighter>(), new List<LJFighter>(), new GameObject("Node3.1").transform, false);
 
 			float start = Time.time;
-			LJTimeStopManager.Instance.TimeStop(0.5f);
+			logic.TimeStop(0.5f, 0, true);
 			Assert.True(plane.activeSelf);
 			Assert.True(GameRun.FramesUntil(() => Time.time - start > 0.6f, 100));
 			Assert.True(plane.activeSelf);
