@@ -127,5 +127,39 @@ namespace Game.Tests
 			Assert.True(actions[0] >= start + 2f);
 			Assert.Equal(new[] { true, false }, buffEvents);
 		}
-	}
+	
+		[Fact]
+		public void APauseFreezesEveryFighterButTheFinalSkillCastersForItsLength()
+		{
+			BattleTool tool = StartTool();
+			LogicBattle battle = TwoOnTwo(tool);
+			BattleResult result = BattleResult.NONE;
+			for (int i = 0; i < 20; i++)
+			{
+				battle.Update(ref result);
+			}
+			List<LogicFighter> all = new List<LogicFighter>(battle.LeftFighters);
+			all.AddRange(battle.RightFighters);
+			int hits = 0;
+			all.ForEach(f => f.OnFighterDemage += (d, c, t) => hits++);
+			List<string> before = all.ConvertAll(f => f.Position.x + "," + f.Position.y + "," + f.Hp);
+			float time = battle.Time;
+
+			battle.TimeStop(1f, 0, true);
+			for (int i = 0; i < 29; i++)
+			{
+				battle.Update(ref result);
+			}
+			Assert.Equal(before, all.ConvertAll(f => f.Position.x + "," + f.Position.y + "," + f.Hp));
+			Assert.Equal(0, hits);
+			Assert.Equal(time, battle.Time);
+
+			while (result == BattleResult.NONE && hits == 0)
+			{
+				battle.Update(ref result);
+			}
+			Assert.False(battle.IsTimeStop);
+			Assert.True(hits > 0);
+		}
+}
 }
