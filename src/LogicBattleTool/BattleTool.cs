@@ -13,7 +13,7 @@ namespace LogicBattleTool
     {
         private static BattleTool instance;
 
-        private bool queried;
+        private LJGame queriedGame;
         private LJDtSkillCfg skillCfg;
         private LJDtBattleSkillCfg battleSkillCfg;
         private LJDtBuffCfg buffCfg;
@@ -33,15 +33,16 @@ namespace LogicBattleTool
         }
 
         /// <summary>
-        /// Asks the data layer once for the five tables; each answer is kept by its type.
+        /// Asks the data layer of the running game once for the five tables; each answer is kept
+        /// by its type.
         /// </summary>
         private void QueryTables()
         {
-            if (queried || LJGame.Instance == null)
+            if (LJGame.Instance == null || queriedGame == LJGame.Instance)
             {
                 return;
             }
-            queried = true;
+            queriedGame = LJGame.Instance;
             byte[] ids = { LJDataGlobal.IdDtCfgSkill, LJDataGlobal.IdDtCfgBattleSkill, LJDataGlobal.IdDtCfgBuff, LJDataGlobal.IdDtCfgMonster, LJDataGlobal.IdDtCfgItem };
             for (int i = 0; i < ids.Length; i++)
             {
