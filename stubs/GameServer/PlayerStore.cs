@@ -1,5 +1,5 @@
 // Stand-in for the game's server: the players it keeps in memory, one per account, made at the
-// account's first login with the account name as the character name.
+// account's first login as a level-1 character without a name (the client then names it).
 using System;
 using System.Collections.Generic;
 using Cymevel.MercenarySoldier2.Protocols;
@@ -11,7 +11,8 @@ namespace GameServer
         public string Account;
         public string CharId;
         public string Name;
-        public string HeadIcon = string.Empty;
+        // the head icon is a hero id, sent as text
+        public string HeadIcon = "1001";
         public ushort Level = 1;
         public uint Exp = 0;
         public int Gold = 1000;
@@ -43,8 +44,8 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The player of an account; the first login makes it, named after the account, with a
-        /// welcome mail.
+        /// The player of an account; the first login makes it, with an empty name (so the client
+        /// goes to role creation) and a welcome mail.
         /// </summary>
         public Player GetOrCreate(string account)
         {
@@ -56,7 +57,7 @@ namespace GameServer
                     player = new Player();
                     player.Account = account;
                     player.CharId = (nextCharId++).ToString();
-                    player.Name = account;
+                    player.Name = string.Empty;
                     LJMailItemProtocol mail = new LJMailItemProtocol();
                     mail.Id = "1";
                     mail.TypeEnum = LJMailTypeEnum.System;

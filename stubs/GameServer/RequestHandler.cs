@@ -166,6 +166,11 @@ namespace GameServer
             res.GuideFinishList = player.GuideFinishList;
             res.StoryFinishList = player.StoryFinishList;
             res.Language = player.Language;
+            // no virtual first battle: a new character goes to role creation
+            res.IsOpenBogusWar = false;
+            res.PayTimes = new Dictionary<string, LJPayProduction>();
+            res.OperateList = new List<LJOperate>();
+            res.OperatingActivities = new List<LJOperatingActivity>();
             res.NextResetTime = DateTime.Today.AddDays(1);
             res.UtcOffset = (int)TimeZoneInfo.Local.GetUtcOffset(DateTime.Now).TotalMinutes;
             yield return new Reply(LJProtocolCode.LJCharInfoResultCmd, res);

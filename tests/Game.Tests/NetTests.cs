@@ -1,0 +1,211 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using Cymevel.Mercenary2;
+using Cymevel.Mercenary2.Data;
+using Cymevel.Mercenary2.Message;
+using Socket.Client;
+using Socket.Core.Error;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// The game server stand-in as a child process on a free 127.0.0.1 port.
+	/// </summary>
+	public sealed class GameServerProcess : IDisposable
+	{
+		private readonly Process process;
+
+		public int Port { get; private set; }
+
+		public GameServerProcess()
+		{
+			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			Port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+
+			string dll = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory,
+				"../../../../../stubs/GameServer/bin/Debug/net10.0/GameServer.dll"));
+			ProcessStartInfo info = new ProcessStartInfo("dotnet", "\"" + dll + "\" " + Port);
+			info.RedirectStandardOutput = true;
+			info.UseShellExecute = false;
+			process = Process.Start(info);
+			string line = process.StandardOutput.ReadLine();
+			Assert.True(line != null && line.Contains("listening"), "server did not start: " + line);
+			// the server's log is read on and dropped, so that it never blocks on a full pipe
+			Thread drain = new Thread(() => { while (process.StandardOutput.ReadLine() != null) { } });
+			drain.IsBackground = true;
+			drain.Start();
+		}
+
+		public void Dispose()
+		{
+			if (!process.HasExited)
+			{
+				process.Kill();
+				process.WaitForExit();
+			}
+			process.Dispose();
+		}
+	}
+
+	public class NetTests
+	{
+		/// <summary>
+		/// Starts the game as a player whose resources are up to date (the update flow's version file
+		/// is in the data folder) and runs it to the login, where the config tables have loaded.
+		/// </summary>
+		public static void StartToLogin()
+		{
+			GameRun.Start();
+			File.WriteAllText(Path.Combine(Application.persistentDataPath, "ResVersion"), "1");
+			Assert.True(GameRun.FramesUntil(() => GameRun.State is Cymevel.Mercenary2.Main.Internal.LJMSLogin, 300));
+		}
+
+		/// <summary>
+		/// Runs frames (with real time passing, for the network) until the condition holds.
+		/// </summary>
+		public static bool FramesUntil(Func<bool> condition, double seconds = 10)
+		{
+			DateTime end = DateTime.UtcNow.AddSeconds(seconds);
+			while (!condition())
+			{
+				if (DateTime.UtcNow > end)
+				{
+					return false;
+				}
+				GameRun.Frames(1);
+				Thread.Sleep(5);
+			}
+			return true;
+		}
+
+		public static T Query<T>(int dataId, LJDtQueryParam param) where T : LJData
+		{
+			LJData answer = null;
+			param.Refresh = true;
+			LJGame.Instance.SendMessage(LJGame.Instance, MsgTarget.Data, new LJMsgDtQuery(dataId, d => answer = d, param));
+			Assert.True(FramesUntil(() => answer != null), "no answer to " + param.GetType().Name);
+			return Assert.IsAssignableFrom<T>(answer);
+		}
+
+		/// <summary>
+		/// Connects and logs in through the login data, as the login screen does.
+		/// </summary>
+		public static LJDtLogin Login(GameServerProcess server, string account)
+		{
+			LJDtLogin.QPConnectState connect = new LJDtLogin.QPConnectState();
+			connect.ServerIp = "127.0.0.1";
+			connect.ServerPort = server.Port;
+			connect.ServerId = 1;
+			LJDtLogin login = Query<LJDtLogin>(LJDataGlobal.IdDtLogin, connect);
+			Assert.Equal(ConnectStateEnum.Connected, login.ConnectState);
+
+			LJDtLogin.QPLoginResult account1 = new LJDtLogin.QPLoginResult();
+			account1.Account = account;
+			account1.Password = "secret";
+			Assert.False(string.IsNullOrEmpty(Query<LJDtLogin>(LJDataGlobal.IdDtLogin, account1).CharId));
+
+			LJDtLogin.QPCheckServerTime time = new LJDtLogin.QPCheckServerTime();
+			time.ClientTime = DateTime.Now.Ticks;
+			Assert.NotEqual(0, Query<LJDtLogin>(LJDataGlobal.IdDtLogin, time).ServerTime);
+			return login;
+		}
+
+		[Fact]
+		public void ANewAccountLogsInWithoutANameAndIsRenamedThroughThePlayerData()
+		{
+			StartToLogin();
+			using (GameServerProcess server = new GameServerProcess())
+			{
+				Login(server, "first-" + Guid.NewGuid().ToString("N"));
+
+				LJDtPlayerMe me = Query<LJDtPlayerMe>(LJDataGlobal.IdDtPlayerMe, new LJDtPlayer.QPBase());
+				Assert.Equal(string.Empty, me.Name);
+				Assert.Equal(1, me.Level);
+				Assert.False(me.virtualBattleSwitch);
+
+				List<LJDtOperationParam> changes = null;
+				DataChangeHandler onChange = (d, p) => changes = p;
+				LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtAddChangeHandler(LJDataGlobal.IdDtPlayerMe, onChange));
+				LJDtPlayer.OPCharRename rename = new LJDtPlayer.OPCharRename();
+				rename.Name = "Aldric";
+				LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(LJDataGlobal.IdDtPlayerMe, rename));
+				Assert.True(FramesUntil(() => changes != null));
+				LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtDelChangeHandler(LJDataGlobal.IdDtPlayerMe, onChange));
+
+				Assert.Equal("Aldric", Assert.IsType<LJDtPlayer.OPCharRenameRes>(Assert.Single(changes)).Res.NewName);
+				Assert.Equal("Aldric", me.Name);
+			}
+		}
+
+		[Fact]
+		public void TheServerAnswersEachQueryOfTheLoginFlow()
+		{
+			StartToLogin();
+			using (GameServerProcess server = new GameServerProcess())
+			{
+				Login(server, "flow-" + Guid.NewGuid().ToString("N"));
+				Query<LJDtPlayerMe>(LJDataGlobal.IdDtPlayerMe, new LJDtPlayer.QPBase());
+				Query<LJDtPlayerMe>(LJDataGlobal.IdDtPlayerMe, new LJDtPlayer.QPHero());
+				Query<LJDtPlayerMe>(LJDataGlobal.IdDtPlayerMe, new LJDtPlayerMe.QPBag());
+				Query<LJDtPlayerMe>(LJDataGlobal.IdDtPlayerMe, new LJDtPlayerMe.QPChatInfo());
+				Query<LJDtPlayerMe>(LJDataGlobal.IdDtPlayerMe, new LJDtPlayerMe.QPPlunderMaterialBag());
+				LJDtPlayerMe me = Query<LJDtPlayerMe>(LJDataGlobal.IdDtPlayerMe, new LJDtPlayerMe.QPPVEMap());
+				Assert.NotNull(me.PVEMaps);
+			}
+		}
+
+		[Fact]
+		public void AShortFrameWaitsForItsRestAndABrokenHeadThrows()
+		{
+			PackageCommand package = new PackageCommand(new Socket.Core.Configuration.ClientConfig());
+			ClientSession session = new ClientSession(new System.Net.Sockets.Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp));
+			byte[] frame = new Message(200001, new byte[] { 1, 2, 3, 4, 5 }).GetSendBytes();
+
+			Assert.Empty(package.PartPackageCommand(session, frame, 0, 4));
+			Assert.Empty(package.PartPackageCommand(session, frame, 4, frame.Length - 5));
+			Socket.Core.IReceiveInfo info = Assert.Single(package.PartPackageCommand(session, frame, frame.Length - 1, 1));
+			Assert.Equal(200001, info.MethodCode);
+			Assert.Equal(new byte[] { 1, 2, 3, 4, 5 }, ((ReceiveInfo)info).GetBody());
+
+			byte[] broken = (byte[])frame.Clone();
+			broken[7] = 0x80; // negative body length
+			Assert.Throws<ClientException>(() => package.PartPackageCommand(session, broken, 0, broken.Length));
+		}
+
+		[Fact]
+		public void ABrokenFrameFromTheServerDisconnectsTheNetManager()
+		{
+			GameRun.Start();
+			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			try
+			{
+				LJDtLogin.QPConnectState connect = new LJDtLogin.QPConnectState();
+				connect.ServerIp = "127.0.0.1";
+				connect.ServerPort = ((IPEndPoint)listener.LocalEndpoint).Port;
+				LJDtLogin login = Query<LJDtLogin>(LJDataGlobal.IdDtLogin, connect);
+				Assert.Equal(ConnectStateEnum.Connected, login.ConnectState);
+				Cymevel.Mercenary2.Data.Net.LJNetManager netMgr = ((Cymevel.Mercenary2.Data.ProtectedData.LJPDtLogin)login).netMgr;
+
+				using (System.Net.Sockets.Socket peer = listener.AcceptSocket())
+				{
+					peer.Send(new byte[] { 1, 0, 0, 0, 0xff, 0xff, 0xff, 0xff, 0, 0 });
+					Assert.True(FramesUntil(() => netMgr.state == Cymevel.Mercenary2.Data.Net.LJNetManager.StateEnum.Disconnected));
+				}
+			}
+			finally
+			{
+				listener.Stop();
+			}
+		}
+	}
+}
