@@ -4,12 +4,16 @@ using UnityEngine;
 public static class NGUIMath
 {
 	// The box around every active widget under (and on) trans, in trans's own space; a zero box at
-	// the origin when there is none.
+	// the origin when there is none or no trans.
 	public static Bounds CalculateRelativeWidgetBounds(Transform trans)
 	{
 		bool found = false;
 		Vector3 min = Vector3.zero;
 		Vector3 max = Vector3.zero;
+		if (trans == null)
+		{
+			return new Bounds(min, max);
+		}
 		foreach (UIWidget w in trans.GetComponentsInChildren<UIWidget>(false))
 		{
 			if (!w.enabled)

@@ -21,6 +21,10 @@ namespace UnityEngine
 		public static void LoadLevel(string name)
 		{
 			EngineLoop.LoadScene();
+			// The scenes' art is not here: a loaded level holds only the camera each scene starts with.
+			GameObject camera = new GameObject("Main Camera");
+			camera.tag = "MainCamera";
+			camera.AddComponent<Camera>();
 			loadedLevelName = name;
 			Debug.Log("Application.LoadLevel: " + name);
 		}

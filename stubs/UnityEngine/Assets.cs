@@ -1,8 +1,8 @@
 // Stand-in for the Unity engine (not rebuilt here): how the engine's loaders turn a file into an
 // asset. Text and bytes files (.txt, .bytes, .json, .xml, .csv, .htm, .html, .yaml, .fnt) become a
 // TextAsset; art that is not written here comes back blank: a view (prefab) as a placeholder
-// object, a picture as a blank Texture2D, a font as a blank Font, any other asset as a blank one
-// of the asked type.
+// object (with the named children of its outline, a .view file, where there is one), a picture
+// as a blank Texture2D, a font as a blank Font, any other asset as a blank one of the asked type.
 using System;
 using System.IO;
 using System.Text;
@@ -43,7 +43,20 @@ namespace UnityEngine
 			{
 				return new Font { name = name };
 			}
-			return GameObject.CreateAssetPlaceholder(name);
+			GameObject view = GameObject.CreateAssetPlaceholder(name);
+			if (ext == ".view")
+			{
+				// A view's outline: a line per named child (a slash path under the view), made as
+				// placeholder children, so code that walks the view's children finds them.
+				foreach (string line in DecodeText(data).Split('\n'))
+				{
+					if (line.Trim().Length > 0)
+					{
+						view.transform.Find(line.Trim());
+					}
+				}
+			}
+			return view;
 		}
 
 		// The blank stand-in for missing art of the asked type; null for text, which has no stand-in.
