@@ -25,7 +25,7 @@ namespace Game.Tests
 		[Fact]
 		public void EachKindOfMessageReachesItsHandler()
 		{
-			NetTests.StartToLogin();
+			NetRun.StartToLogin();
 
 			LJData answer = null;
 			Send(MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtGameInfo, d => answer = d, new LJData.QPAll()));
@@ -43,10 +43,10 @@ namespace Game.Tests
 		[Fact]
 		public void AMessageReachesTheHandlersOfItsTargetValueOnly()
 		{
-			NetTests.StartToLogin();
+			NetRun.StartToLogin();
 			using (GameServerProcess server = new GameServerProcess())
 			{
-				NetTests.Login(server, "guide-" + Guid.NewGuid().ToString("N"));
+				NetRun.Login(server, "guide-" + Guid.NewGuid().ToString("N"));
 
 				// Guide (5) is not Data (1) and UI (4), Story (6) not Main (2) and UI.
 				bool answered = false;
@@ -61,14 +61,14 @@ namespace Game.Tests
 				// The login screen's message to the guide handler starts its loading.
 				LJUIGuideManager.Instance.Relogin();
 				Send(MsgTarget.Guide, null);
-				Assert.True(NetTests.FramesUntil(() => LJUIGuideManager.Instance.inited));
+				Assert.True(NetRun.FramesUntil(() => LJUIGuideManager.Instance.inited));
 			}
 		}
 
 		[Fact]
 		public void AScreenQueriesAConfigTableAndGetsTheRowsOfTheShippedFile()
 		{
-			NetTests.StartToLogin();
+			NetRun.StartToLogin();
 
 			LJData answer = null;
 			Send(MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtCfgHero, d => answer = d, new LJData.QPAll()));
@@ -85,7 +85,7 @@ namespace Game.Tests
 		[Fact]
 		public void AnOperationReachesTheChangeHandlersUntilTheyAreRemoved()
 		{
-			NetTests.StartToLogin();
+			NetRun.StartToLogin();
 
 			List<LJDtOperationParam> changes = null;
 			DataChangeHandler onChange = (d, p) => changes = p;
@@ -105,10 +105,10 @@ namespace Game.Tests
 		[Fact]
 		public void AHerosHealthComesFromTheCalculateTablesFormula()
 		{
-			NetTests.StartToLogin();
+			NetRun.StartToLogin();
 			using (GameServerProcess server = new GameServerProcess())
 			{
-				NetTests.Login(server, "hero-" + Guid.NewGuid().ToString("N"));
+				NetRun.Login(server, "hero-" + Guid.NewGuid().ToString("N"));
 
 				LJHeroInfo info = new LJHeroInfo();
 				info.HeroId = 1001;
@@ -118,7 +118,7 @@ namespace Game.Tests
 				LJPDtHero hero = new LJPDtHero();
 				bool prepared = false;
 				hero.Prepare(info, () => prepared = true);
-				Assert.True(NetTests.FramesUntil(() => prepared));
+				Assert.True(NetRun.FramesUntil(() => prepared));
 
 				// Calculate.txt 10001 HeroHp: StrengthM*18+100
 				Assert.True(hero.StrengthTotal > 0);

@@ -38,7 +38,11 @@ namespace Game.Tests
 			info.UseShellExecute = false;
 			process = Process.Start(info);
 			string line = process.StandardOutput.ReadLine();
-			Assert.True(line != null && line.Contains("listening"), "server did not start: " + line);
+			if (line == null || !line.Contains("listening"))
+			{
+				Dispose();
+				Assert.Fail("server did not start: " + line);
+			}
 			// the server's log is read on and dropped, so that it never blocks on a full pipe
 			Thread drain = new Thread(() => { while (process.StandardOutput.ReadLine() != null) { } });
 			drain.IsBackground = true;
@@ -56,7 +60,11 @@ namespace Game.Tests
 		}
 	}
 
-	public class NetTests
+	/// <summary>
+	/// Starting to the login, running frames while the network works, and logging in as the login
+	/// screen does.
+	/// </summary>
+	public static class NetRun
 	{
 		/// <summary>
 		/// Starts the game as a player whose resources are up to date (the update flow's version file
@@ -108,26 +116,29 @@ namespace Game.Tests
 			LJDtLogin login = Query<LJDtLogin>(LJDataGlobal.IdDtLogin, connect);
 			Assert.Equal(ConnectStateEnum.Connected, login.ConnectState);
 
-			LJDtLogin.QPLoginResult account1 = new LJDtLogin.QPLoginResult();
-			account1.Account = account;
-			account1.Password = "secret";
-			Assert.False(string.IsNullOrEmpty(Query<LJDtLogin>(LJDataGlobal.IdDtLogin, account1).CharId));
+			LJDtLogin.QPLoginResult credentials = new LJDtLogin.QPLoginResult();
+			credentials.Account = account;
+			credentials.Password = "secret";
+			Assert.False(string.IsNullOrEmpty(Query<LJDtLogin>(LJDataGlobal.IdDtLogin, credentials).CharId));
 
 			LJDtLogin.QPCheckServerTime time = new LJDtLogin.QPCheckServerTime();
 			time.ClientTime = DateTime.Now.Ticks;
 			Assert.NotEqual(0, Query<LJDtLogin>(LJDataGlobal.IdDtLogin, time).ServerTime);
 			return login;
 		}
+	}
 
+	public class NetTests
+	{
 		[Fact]
 		public void ANewAccountLogsInWithoutANameAndIsRenamedThroughThePlayerData()
 		{
-			StartToLogin();
+			NetRun.StartToLogin();
 			using (GameServerProcess server = new GameServerProcess())
 			{
-				Login(server, "first-" + Guid.NewGuid().ToString("N"));
+				NetRun.Login(server, "first-" + Guid.NewGuid().ToString("N"));
 
-				LJDtPlayerMe me = Query<LJDtPlayerMe>(LJDataGlobal.IdDtPlayerMe, new LJDtPlayer.QPBase());
+				LJDtPlayerMe me = NetRun.Query<LJDtPlayerMe>(LJDataGlobal.IdDtPlayerMe, new LJDtPlayer.QPBase());
 				Assert.Equal(string.Empty, me.Name);
 				Assert.Equal(1, me.Level);
 				Assert.False(me.virtualBattleSwitch);
@@ -138,7 +149,7 @@ namespace Game.Tests
 				LJDtPlayer.OPCharRename rename = new LJDtPlayer.OPCharRename();
 				rename.Name = "Aldric";
 				LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(LJDataGlobal.IdDtPlayerMe, rename));
-				Assert.True(FramesUntil(() => changes != null));
+				Assert.True(NetRun.FramesUntil(() => changes != null));
 				LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtDelChangeHandler(LJDataGlobal.IdDtPlayerMe, onChange));
 
 				Assert.Equal("Aldric", Assert.IsType<LJDtPlayer.OPCharRenameRes>(Assert.Single(changes)).Res.NewName);
@@ -149,16 +160,16 @@ namespace Game.Tests
 		[Fact]
 		public void TheServerAnswersEachQueryOfTheLoginFlow()
 		{
-			StartToLogin();
+			NetRun.StartToLogin();
 			using (GameServerProcess server = new GameServerProcess())
 			{
-				Login(server, "flow-" + Guid.NewGuid().ToString("N"));
-				Query<LJDtPlayerMe>(LJDataGlobal.IdDtPlayerMe, new LJDtPlayer.QPBase());
-				Query<LJDtPlayerMe>(LJDataGlobal.IdDtPlayerMe, new LJDtPlayer.QPHero());
-				Query<LJDtPlayerMe>(LJDataGlobal.IdDtPlayerMe, new LJDtPlayerMe.QPBag());
-				Query<LJDtPlayerMe>(LJDataGlobal.IdDtPlayerMe, new LJDtPlayerMe.QPChatInfo());
-				Query<LJDtPlayerMe>(LJDataGlobal.IdDtPlayerMe, new LJDtPlayerMe.QPPlunderMaterialBag());
-				LJDtPlayerMe me = Query<LJDtPlayerMe>(LJDataGlobal.IdDtPlayerMe, new LJDtPlayerMe.QPPVEMap());
+				NetRun.Login(server, "flow-" + Guid.NewGuid().ToString("N"));
+				NetRun.Query<LJDtPlayerMe>(LJDataGlobal.IdDtPlayerMe, new LJDtPlayer.QPBase());
+				NetRun.Query<LJDtPlayerMe>(LJDataGlobal.IdDtPlayerMe, new LJDtPlayer.QPHero());
+				NetRun.Query<LJDtPlayerMe>(LJDataGlobal.IdDtPlayerMe, new LJDtPlayerMe.QPBag());
+				NetRun.Query<LJDtPlayerMe>(LJDataGlobal.IdDtPlayerMe, new LJDtPlayerMe.QPChatInfo());
+				NetRun.Query<LJDtPlayerMe>(LJDataGlobal.IdDtPlayerMe, new LJDtPlayerMe.QPPlunderMaterialBag());
+				LJDtPlayerMe me = NetRun.Query<LJDtPlayerMe>(LJDataGlobal.IdDtPlayerMe, new LJDtPlayerMe.QPPVEMap());
 				Assert.NotNull(me.PVEMaps);
 			}
 		}
@@ -167,7 +178,8 @@ namespace Game.Tests
 		public void AShortFrameWaitsForItsRestAndABrokenHeadThrows()
 		{
 			PackageCommand package = new PackageCommand(new Socket.Core.Configuration.ClientConfig());
-			ClientSession session = new ClientSession(new System.Net.Sockets.Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp));
+			using System.Net.Sockets.Socket socket = new System.Net.Sockets.Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+			ClientSession session = new ClientSession(socket);
 			byte[] frame = new Message(200001, new byte[] { 1, 2, 3, 4, 5 }).GetSendBytes();
 
 			Assert.Empty(package.PartPackageCommand(session, frame, 0, 4));
@@ -192,14 +204,14 @@ namespace Game.Tests
 				LJDtLogin.QPConnectState connect = new LJDtLogin.QPConnectState();
 				connect.ServerIp = "127.0.0.1";
 				connect.ServerPort = ((IPEndPoint)listener.LocalEndpoint).Port;
-				LJDtLogin login = Query<LJDtLogin>(LJDataGlobal.IdDtLogin, connect);
+				LJDtLogin login = NetRun.Query<LJDtLogin>(LJDataGlobal.IdDtLogin, connect);
 				Assert.Equal(ConnectStateEnum.Connected, login.ConnectState);
 				Cymevel.Mercenary2.Data.Net.LJNetManager netMgr = ((Cymevel.Mercenary2.Data.ProtectedData.LJPDtLogin)login).netMgr;
 
 				using (System.Net.Sockets.Socket peer = listener.AcceptSocket())
 				{
 					peer.Send(new byte[] { 1, 0, 0, 0, 0xff, 0xff, 0xff, 0xff, 0, 0 });
-					Assert.True(FramesUntil(() => netMgr.state == Cymevel.Mercenary2.Data.Net.LJNetManager.StateEnum.Disconnected));
+					Assert.True(NetRun.FramesUntil(() => netMgr.state == Cymevel.Mercenary2.Data.Net.LJNetManager.StateEnum.Disconnected));
 				}
 			}
 			finally
