@@ -206,7 +206,7 @@ namespace Game.Tests
 				connect.ServerPort = ((IPEndPoint)listener.LocalEndpoint).Port;
 				LJDtLogin login = NetRun.Query<LJDtLogin>(LJDataGlobal.IdDtLogin, connect);
 				Assert.Equal(ConnectStateEnum.Connected, login.ConnectState);
-				Cymevel.Mercenary2.Data.Net.LJNetManager netMgr = ((Cymevel.Mercenary2.Data.ProtectedData.LJPDtLogin)login).netMgr;
+				Cymevel.Mercenary2.Data.Net.LJNetManager netMgr = login.netMgr;
 
 				using (System.Net.Sockets.Socket peer = listener.AcceptSocket())
 				{
