@@ -1,6 +1,8 @@
 // Stand-in for the game's server: listens on 127.0.0.1 at the port given on the command line and
-// answers the client's requests from a small in-memory player per account.
+// answers the client's requests from a small in-memory player per account; with an http port, also
+// serves the game configuration and resource updates (ResourceHttp) from a resource folder.
 using System;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -14,8 +16,15 @@ namespace GameServer
             int port;
             if (args.Length < 1 || !int.TryParse(args[0], out port) || port <= 0 || port > 65535)
             {
-                Console.Error.WriteLine("usage: GameServer <port>");
+                Console.Error.WriteLine("usage: GameServer <port> [<http port> [<resource folder>]]");
                 return 2;
+            }
+            int httpPort;
+            if (args.Length > 1 && int.TryParse(args[1], out httpPort))
+            {
+                string resources = args.Length > 2 ? args[2] : Path.Combine(AppContext.BaseDirectory, "Resources");
+                new ResourceHttp(resources, httpPort, port).Start();
+                Console.WriteLine("GameServer http on 127.0.0.1:" + httpPort + " from " + resources);
             }
 
             PlayerStore store = new PlayerStore();

@@ -23,6 +23,7 @@ namespace UnityEngine
 			EngineLoop.LoadScene();
 			loadedLevelName = name;
 			Debug.Log("Application.LoadLevel: " + name);
+			Levels.Load(name);
 		}
 
 		public static void Quit()

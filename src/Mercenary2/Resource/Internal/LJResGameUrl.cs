@@ -7,10 +7,12 @@ namespace Cymevel.Mercenary2.Resource.Internal
     /// Where the game configuration is read, from the resource file "GameUrl" (a table: a line
     /// skipped, a title line, one row): Url, its http address on a device; EditorUrl, its path
     /// under the project folder in the editor; ShowVersion, the version shown to the player.
+    /// The environment setting GAME_CONFIG_URL, when set, is the device address instead of Url.
     /// </summary>
     public static class LJResGameUrl
     {
         private const string SettingsName = "GameUrl";
+        private const string UrlSetting = "GAME_CONFIG_URL";
 
         public sealed class UrlInfo
         {
@@ -47,7 +49,10 @@ namespace Cymevel.Mercenary2.Resource.Internal
             get
             {
                 UrlInfo i = urlInfo;
-                return LJResGlobalInternal.IsEditor ? i.EditorUrl : i.Url;
+                if (LJResGlobalInternal.IsEditor)
+                    return i.EditorUrl;
+                string url = System.Environment.GetEnvironmentVariable(UrlSetting);
+                return string.IsNullOrEmpty(url) ? i.Url : url;
             }
         }
 

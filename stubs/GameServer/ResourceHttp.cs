@@ -1,0 +1,211 @@
+// Stand-in for the game's download server (the game configuration and the resource update files),
+// served over http on 127.0.0.1 from a resource folder laid out as the project's src/Resources.
+using System;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Net;
+using System.Text;
+using System.Text.Json.Nodes;
+using System.Threading;
+using SharpCompress.Compressors.LZMA;
+
+namespace GameServer
+{
+    /// <summary>
+    /// GET /GameConfig.txt: the game configuration of the resource folder, its addresses naming
+    /// this server (the http root and the socket port). GET /&lt;name&gt;.bundle: a packet folder
+    /// (e.g. Build/3/Primary_Config) as a zip of its files, LZMA-packed as the client unpacks it
+    /// (5 property bytes, the 8-byte little-endian unpacked length, the LZMA stream); a text file
+    /// (ResUpdateList.txt, ResVersion.txt) as is. Any other file of the folder as is; else 404.
+    /// </summary>
+    public sealed class ResourceHttp
+    {
+        public const string ConfigName = "GameConfig.txt";
+        public const string BundleExtension = ".bundle";
+
+        private readonly string root;
+        private readonly int httpPort;
+        private readonly int socketPort;
+        private readonly HttpListener listener = new HttpListener();
+
+        public ResourceHttp(string root, int httpPort, int socketPort)
+        {
+            this.root = Path.GetFullPath(root);
+            this.httpPort = httpPort;
+            this.socketPort = socketPort;
+            listener.Prefixes.Add("http://127.0.0.1:" + httpPort + "/");
+        }
+
+        public void Start()
+        {
+            listener.Start();
+            Thread thread = new Thread(Run);
+            thread.IsBackground = true;
+            thread.Start();
+        }
+
+        private void Run()
+        {
+            while (listener.IsListening)
+            {
+                HttpListenerContext context;
+                try
+                {
+                    context = listener.GetContext();
+                }
+                catch (HttpListenerException)
+                {
+                    return;
+                }
+                ThreadPool.QueueUserWorkItem(_ => Answer(context));
+            }
+        }
+
+        private void Answer(HttpListenerContext context)
+        {
+            HttpListenerResponse response = context.Response;
+            try
+            {
+                byte[] body = Find(Uri.UnescapeDataString(context.Request.Url.AbsolutePath).TrimStart('/'));
+                if (body == null)
+                {
+                    response.StatusCode = 404;
+                }
+                else
+                {
+                    response.ContentLength64 = body.Length;
+                    response.OutputStream.Write(body, 0, body.Length);
+                }
+            }
+            catch (Exception e)
+            {
+                Console.Error.WriteLine("http " + context.Request.Url + ": " + e.Message);
+                response.StatusCode = 500;
+            }
+            finally
+            {
+                response.Close();
+            }
+        }
+
+        /// <summary>
+        /// The answer to a path under the http root; null when there is none.
+        /// </summary>
+        public byte[] Find(string path)
+        {
+            string full = Path.GetFullPath(Path.Combine(root, path));
+            if (!full.StartsWith(root + Path.DirectorySeparatorChar, StringComparison.Ordinal))
+            {
+                return null;
+            }
+            if (string.Equals(path, ConfigName, StringComparison.OrdinalIgnoreCase) && File.Exists(full))
+            {
+                return Encoding.UTF8.GetBytes(Config(File.ReadAllText(full)));
+            }
+            if (full.EndsWith(BundleExtension, StringComparison.OrdinalIgnoreCase))
+            {
+                string name = full.Substring(0, full.Length - BundleExtension.Length);
+                if (Directory.Exists(name))
+                {
+                    return Pack(Zip(name));
+                }
+                if (File.Exists(name + ".txt"))
+                {
+                    return File.ReadAllBytes(name + ".txt");
+                }
+                return null;
+            }
+            return File.Exists(full) ? File.ReadAllBytes(full) : null;
+        }
+
+        /// <summary>
+        /// The configuration with each address of it at this server: the http addresses keep
+        /// their paths, the game servers are this machine at the socket port.
+        /// </summary>
+        private string Config(string json)
+        {
+            JsonObject config = JsonNode.Parse(json).AsObject();
+            JsonObject urls = config["GameUrls"] as JsonObject;
+            if (urls != null)
+            {
+                foreach (string key in urls.Select(pair => pair.Key).ToList())
+                {
+                    urls[key] = Here(urls[key]);
+                }
+            }
+            JsonArray servers = config["GameServerInfos"] as JsonArray;
+            if (servers != null)
+            {
+                foreach (JsonNode node in servers)
+                {
+                    JsonObject server = node as JsonObject;
+                    if (server == null)
+                    {
+                        continue;
+                    }
+                    server["GameServerIp"] = "127.0.0.1";
+                    server["Port"] = socketPort;
+                    server["BulltinServerUrl"] = Here(server["BulltinServerUrl"]);
+                }
+            }
+            return config.ToJsonString();
+        }
+
+        private JsonNode Here(JsonNode value)
+        {
+            Uri uri;
+            string text = value == null ? null : value.GetValue<string>();
+            if (string.IsNullOrEmpty(text) || !Uri.TryCreate(text, UriKind.Absolute, out uri))
+            {
+                return value == null ? null : JsonValue.Create(text);
+            }
+            return JsonValue.Create("http://127.0.0.1:" + httpPort + uri.PathAndQuery);
+        }
+
+        /// <summary>
+        /// A zip of the folder's files, each entry named by its path inside the folder.
+        /// </summary>
+        private static byte[] Zip(string folder)
+        {
+            using (MemoryStream ms = new MemoryStream())
+            {
+                using (ZipArchive zip = new ZipArchive(ms, ZipArchiveMode.Create, true))
+                {
+                    string[] files = Directory.GetFiles(folder, "*", SearchOption.AllDirectories);
+                    Array.Sort(files, StringComparer.Ordinal);
+                    foreach (string file in files)
+                    {
+                        string entry = Path.GetRelativePath(folder, file).Replace('\\', '/');
+                        zip.CreateEntryFromFile(file, entry);
+                    }
+                }
+                return ms.ToArray();
+            }
+        }
+
+        /// <summary>
+        /// 5 LZMA property bytes, the unpacked length as 8 little-endian bytes, then the stream.
+        /// </summary>
+        private static byte[] Pack(byte[] data)
+        {
+            using (MemoryStream packed = new MemoryStream())
+            {
+                byte[] properties;
+                using (MemoryStream stream = new MemoryStream())
+                {
+                    using (LzmaStream lzma = new LzmaStream(new LzmaEncoderProperties(), false, stream))
+                    {
+                        properties = lzma.Properties;
+                        lzma.Write(data, 0, data.Length);
+                    }
+                    packed.Write(properties, 0, 5);
+                    packed.Write(BitConverter.GetBytes((long)data.Length), 0, 8);
+                    byte[] body = stream.ToArray();
+                    packed.Write(body, 0, body.Length);
+                }
+                return packed.ToArray();
+            }
+        }
+    }
+}
