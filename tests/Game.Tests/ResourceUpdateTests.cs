@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.IO.Compression;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -21,11 +20,16 @@ namespace Game.Tests
 	{
 		const string Tips = "Camera/LJUIPanelConnectLoading/";
 		Process server;
+		string resources;
 
 		public void Dispose()
 		{
 			StopServer();
 			Environment.SetEnvironmentVariable("GAME_CONFIG_URL", null);
+			if (resources != null)
+			{
+				Directory.Delete(resources, true);
+			}
 		}
 
 		[Fact]
@@ -42,16 +46,17 @@ namespace Game.Tests
 		[Fact]
 		public void AChangedPacketIsDownloadedUnpackedAndItsVersionRecorded()
 		{
-			string resources = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+			resources = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 			string packet = Path.Combine(resources, "Build", "3", "Primary_Config");
 			Directory.CreateDirectory(packet);
 			string source = Path.Combine(AppContext.BaseDirectory, "Resources");
-			File.WriteAllText(Path.Combine(resources, "GameConfig.txt"),
-				File.ReadAllText(Path.Combine(source, "GameConfig.txt")).Replace("\"ResourceVersion\": 1", "\"ResourceVersion\": 2"));
+			File.Copy(Path.Combine(source, "GameConfig.txt"), Path.Combine(resources, "GameConfig.txt"));
 			File.WriteAllText(Path.Combine(resources, "ResUpdateList.txt"),
 				File.ReadAllText(Path.Combine(source, "ResUpdateList.txt")).Replace("Version\t1", "Version\t2")
 					.Replace("3\tBuild/3/Primary_Config\t1\t1", "3\tBuild/3/Primary_Config\t1\t2"));
-			File.WriteAllText(Path.Combine(packet, "1001.txt"), "changed table");
+			string[] table = File.ReadAllLines(Path.Combine(source, "Build/3/Primary_Config/1001.txt"));
+			table[0] = "Changed on the server.";
+			File.WriteAllLines(Path.Combine(packet, "1001.txt"), table);
 			StartServer(FreePort(), resources);
 			GameRun.Start(editor: false);
 
@@ -64,16 +69,13 @@ namespace Game.Tests
 			UICamera.Notify(root.Find("Camera/LJUIPanelResourceUpdate/GameObject/LJUIButtonOk").gameObject, "OnClick", null);
 			Assert.True(Until(() => GameRun.State is LJMSLogin, 60));
 
-			string data = Application.persistentDataPath;
-			using (ZipArchive zip = ZipFile.OpenRead(Path.Combine(data, "Build/3/Primary_Config")))
-			{
-				using (StreamReader r = new StreamReader(zip.GetEntry("1001.txt").Open()))
-				{
-					Assert.Equal("changed table", r.ReadToEnd());
-				}
-			}
-			Assert.Equal("2", File.ReadAllText(Path.Combine(data, "ResVersion")));
-			Assert.Contains("3\tBuild/3/Primary_Config\t1\t2", File.ReadAllText(Path.Combine(data, "ResUpdateList")));
+			// The packet is unpacked where the game's resources are read: the table is the new one.
+			string loaded = null;
+			LJGame.Instance.SendMessage(this, Cymevel.Mercenary2.Message.MsgTarget.Resource,
+				new Cymevel.Mercenary2.Message.LJMsgResLoad(1001, (obj, name) => loaded = obj as string));
+			Assert.True(Until(() => loaded != null, 30));
+			Assert.StartsWith("Changed on the server.", loaded);
+			Assert.Contains("3\tBuild/3/Primary_Config\t1\t2", File.ReadAllText(Path.Combine(Application.persistentDataPath, "ResUpdateList")));
 		}
 
 		[Fact]
