@@ -18,6 +18,8 @@ namespace GameServer
     /// (e.g. Build/3/Primary_Config) as a zip of its files, LZMA-packed as the client unpacks it
     /// (5 property bytes, the 8-byte little-endian unpacked length, the LZMA stream); a text file
     /// (ResUpdateList.txt, ResVersion.txt) as is. Any other file of the folder as is; else 404.
+    /// POST to the configuration's LogUrl: a client's crash report (form field "exception"),
+    /// written to the console.
     /// </summary>
     public sealed class ResourceHttp
     {
@@ -67,6 +69,11 @@ namespace GameServer
             HttpListenerResponse response = context.Response;
             try
             {
+                if (context.Request.HttpMethod == "POST")
+                {
+                    response.StatusCode = Report(context.Request) ? 200 : 404;
+                    return;
+                }
                 byte[] body = Find(Uri.UnescapeDataString(context.Request.Url.AbsolutePath).TrimStart('/'));
                 if (body == null)
                 {
@@ -117,6 +124,39 @@ namespace GameServer
                 return null;
             }
             return File.Exists(full) ? File.ReadAllBytes(full) : null;
+        }
+
+        /// <summary>
+        /// Takes a crash report posted to the path of the configuration's LogUrl.
+        /// </summary>
+        private bool Report(HttpListenerRequest request)
+        {
+            string config = Path.Combine(root, ConfigName);
+            if (!File.Exists(config))
+            {
+                return false;
+            }
+            JsonObject urls = JsonNode.Parse(File.ReadAllText(config))["GameUrls"] as JsonObject;
+            Uri logUrl;
+            if (urls == null || urls["LogUrl"] == null
+                || !Uri.TryCreate(urls["LogUrl"].GetValue<string>(), UriKind.Absolute, out logUrl)
+                || logUrl.AbsolutePath != request.Url.AbsolutePath)
+            {
+                return false;
+            }
+            string form;
+            using (StreamReader reader = new StreamReader(request.InputStream, Encoding.UTF8))
+            {
+                form = reader.ReadToEnd();
+            }
+            foreach (string field in form.Split('&'))
+            {
+                if (field.StartsWith("exception=", StringComparison.Ordinal))
+                {
+                    Console.WriteLine("client crash report: " + WebUtility.UrlDecode(field.Substring("exception=".Length)));
+                }
+            }
+            return true;
         }
 
         /// <summary>
