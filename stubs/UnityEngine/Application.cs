@@ -27,6 +27,7 @@ namespace UnityEngine
 			camera.AddComponent<Camera>();
 			loadedLevelName = name;
 			Debug.Log("Application.LoadLevel: " + name);
+			Levels.Load(name);
 		}
 
 		public static void Quit()
