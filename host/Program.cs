@@ -2,7 +2,9 @@
 // behaviour (found by its name, as the engine finds a scene's scripts) and runs frames until the
 // count on the command line runs out or the game quits.
 using System;
+using System.Diagnostics;
 using System.Globalization;
+using System.Threading;
 using UnityEngine;
 
 namespace Host
@@ -16,7 +18,17 @@ namespace Host
 		{
 			int frames = args.Length > 0 ? int.Parse(args[0], CultureInfo.InvariantCulture) : 600;
 			Start();
-			Run(frames);
+			// The player's frames take their time: downloads and the server answer in real time.
+			Stopwatch clock = Stopwatch.StartNew();
+			for (int i = 0; i < frames && !EngineLoop.QuitRequested; i++)
+			{
+				EngineLoop.Frame(FrameTime);
+				int wait = (int)((i + 1) * FrameTime * 1000 - clock.ElapsedMilliseconds);
+				if (wait > 0)
+				{
+					Thread.Sleep(wait);
+				}
+			}
 			return 0;
 		}
 
