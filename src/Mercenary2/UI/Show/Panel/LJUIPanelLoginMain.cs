@@ -327,8 +327,8 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             {
                 // Credentials are read from player settings; the account counts as signed in only
                 // when both the name and password are non-empty.
-                string userName = LJPlayerSetting.Instance.GetField<string>("userName");
-                string userPassword = LJPlayerSetting.Instance.GetField<string>("userPassword");
+                string userName = LJPlayerSetting.Instance.GetField<string>("userName", false);
+                string userPassword = LJPlayerSetting.Instance.GetField<string>("userPassword", false);
 
                 if (string.IsNullOrEmpty(userName) || string.IsNullOrEmpty(userPassword))
                 {

@@ -1,0 +1,134 @@
+using System.Collections;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using Cymevel.Mercenary2;
+using Cymevel.Mercenary2.Data;
+using Cymevel.Mercenary2.Main.Internal;
+using Cymevel.Mercenary2.UI;
+using Cymevel.Mercenary2.UI.Data;
+using Cymevel.Mercenary2.UI.Logic;
+using Cymevel.Mercenary2.UI.Manager;
+using Cymevel.Mercenary2.UI.Utils;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// The game's flow around the screens: login, role creation, the city.
+	/// </summary>
+	public class FlowTests
+	{
+		private const byte LoginMain = (byte)LJUIDefine.PanelId.LoginMain;
+		private const byte LoginAccount = (byte)LJUIDefine.PanelId.LoginAccount;
+		private const byte NamePanel = (byte)LJUIDefine.PanelId.Name;
+		private const byte Dialog = (byte)LJUIDefine.PanelId.Dialog;
+
+		/// <summary>
+		/// A widget of a shown panel, by name, anywhere under the panel.
+		/// </summary>
+		private static GameObject Widget(byte panelId, string name)
+		{
+			object manager = typeof(LJUIManager).GetField("panelManager", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+			IDictionary logics = (IDictionary)manager.GetType().GetField("logics", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(manager);
+			GameObject found = Find(((LJUILogic)logics[panelId]).Panel.cachedTransform, name);
+			Assert.True(found != null, name + " not on panel " + panelId);
+			return found;
+		}
+
+		private static GameObject Find(Transform t, string name)
+		{
+			if (t.name == name)
+			{
+				return t.gameObject;
+			}
+			for (int i = 0; i < t.childCount; i++)
+			{
+				GameObject found = Find(t.GetChild(i), name);
+				if (found != null)
+				{
+					return found;
+				}
+			}
+			return null;
+		}
+
+		private static void Type(byte panelId, string input, string text)
+		{
+			UICamera.Notify(Widget(panelId, input), "OnInput", text + "\n");
+		}
+
+		private static void Click(byte panelId, string button)
+		{
+			UICamera.Notify(Widget(panelId, button), "OnClick", null);
+		}
+
+		private static bool Shown(byte panelId)
+		{
+			return LJUIManager.IsPanelShow(panelId);
+		}
+
+		/// <summary>
+		/// Starts to the login screen; the server list (the game config) names the server to use,
+		/// and the player's choice is pointed at this test's port.
+		/// </summary>
+		private static void StartToLoginScreen(int port)
+		{
+			LJGlobal.SaveServerIp = string.Empty;
+			NetTests.StartToLogin();
+			Assert.True(NetTests.FramesUntil(() => Shown(LoginMain) && LJGlobal.SaveServerIp != string.Empty), "no login screen");
+			Assert.Equal("127.0.0.1", LJGlobal.SaveServerIp);
+			LJGlobal.SaveServerPort = port;
+		}
+
+		/// <summary>
+		/// Types the account into the account screen that the start button opens, then starts.
+		/// </summary>
+		private static void LogIn(string account, string password)
+		{
+			Click(LoginMain, "LJUIButtonStart");
+			Assert.True(NetTests.FramesUntil(() => Shown(LoginAccount)), "no account screen");
+			Type(LoginAccount, "LJUIInputAccount", account);
+			Type(LoginAccount, "LJUIInputPassword", password);
+			Click(LoginAccount, "LJUIButtonSignIn");
+			Assert.True(NetTests.FramesUntil(() => !Shown(LoginAccount)), "the account screen stays");
+			Click(LoginMain, "LJUIButtonStart");
+		}
+
+		[Fact]
+		public void ANewAccountTypedAtLoginNamesItsCharacterAndReachesTheCity()
+		{
+			using (GameServerProcess server = new GameServerProcess())
+			{
+				StartToLoginScreen(server.Port);
+				LogIn("flowtester", "secret");
+
+				Assert.True(NetTests.FramesUntil(() => GameRun.State is LJMSCreateRole && Shown(NamePanel), 20), "no role creation");
+				Type(NamePanel, "LJUIInputSignName", "FlowHero");
+				Click(NamePanel, "LJUIButtonOk");
+
+				Assert.True(NetTests.FramesUntil(() => GameRun.State is LJMSCity, 30), "no city");
+				LJDtPlayerMe me = NetTests.Query<LJDtPlayerMe>(LJDataGlobal.IdDtPlayerMe, new LJDtPlayer.QPBase());
+				Assert.Equal("FlowHero", me.Name);
+				Assert.Equal("flowtester", LJUIDataLoginAccount.Instance.account);
+			}
+		}
+
+		[Fact]
+		public void LoggingInToAServerThatIsNotThereShowsTheConnectFailedDialog()
+		{
+			TcpListener closed = new TcpListener(IPAddress.Loopback, 0);
+			closed.Start();
+			int port = ((IPEndPoint)closed.LocalEndpoint).Port;
+			closed.Stop();
+
+			StartToLoginScreen(port);
+			LogIn("nobody", "secret");
+
+			Assert.True(NetTests.FramesUntil(() => Shown(Dialog), 20), "no dialog");
+			Assert.Equal(LJUIUtils.Instance.GetString("ConnectServersFail"), LJUIDataDialog.Instance.info);
+			Assert.IsType<LJMSLogin>(GameRun.State);
+		}
+	}
+}
