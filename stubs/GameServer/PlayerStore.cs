@@ -47,6 +47,21 @@ namespace GameServer
         /// The player of an account; the first login makes it, with an empty name (so the client
         /// goes to role creation) and a welcome mail.
         /// </summary>
+        /// <summary>
+        /// flow: the hero a new character starts with, the first of the hero table.
+        /// </summary>
+        private static LJHeroInfo StarterHero()
+        {
+            LJHeroInfo hero = new LJHeroInfo();
+            hero.HeroId = 1001;
+            hero.Level = 1;
+            hero.Quality = LJQualityEnum.White;
+            hero.Star = LJStarEnum.One;
+            hero.EquipInfos = new Dictionary<string, LJHeroEquipInfo>();
+            hero.SkillInfos = new Dictionary<string, LJHeroSkillInfo>();
+            return hero;
+        }
+
         public Player GetOrCreate(string account)
         {
             lock (players)
@@ -67,6 +82,9 @@ namespace GameServer
                     mail.Content = "Welcome, " + account + ".";
                     mail.CreateTime = DateTime.Now;
                     player.Mails.Add(mail);
+                    // flow: a new character starts with one hero (the guide starts only for a
+                    // player with heroes)
+                    player.Heroes.Add(StarterHero());
                     players[account] = player;
                     Console.WriteLine("new player " + player.CharId + " '" + account + "'");
                 }

@@ -168,6 +168,8 @@ namespace GameServer
             res.Language = player.Language;
             // no virtual first battle: a new character goes to role creation
             res.IsOpenBogusWar = false;
+            // flow: the new-player guide is on
+            res.IsOpenGuide = true;
             res.PayTimes = new Dictionary<string, LJPayProduction>();
             res.OperateList = new List<LJOperate>();
             res.OperatingActivities = new List<LJOperatingActivity>();

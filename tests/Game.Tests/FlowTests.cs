@@ -5,6 +5,7 @@ using System.Reflection;
 using Cymevel.Mercenary2;
 using Cymevel.Mercenary2.Data;
 using Cymevel.Mercenary2.Main.Internal;
+using Cymevel.Mercenary2.Message;
 using Cymevel.Mercenary2.UI;
 using Cymevel.Mercenary2.UI.Data;
 using Cymevel.Mercenary2.UI.Logic;
@@ -24,6 +25,7 @@ namespace Game.Tests
 		private const byte LoginAccount = (byte)LJUIDefine.PanelId.LoginAccount;
 		private const byte NamePanel = (byte)LJUIDefine.PanelId.Name;
 		private const byte Dialog = (byte)LJUIDefine.PanelId.Dialog;
+		private const byte GuidePanel = 75;
 
 		/// <summary>
 		/// A widget of a shown panel, by name, anywhere under the panel.
@@ -96,22 +98,64 @@ namespace Game.Tests
 			Click(LoginMain, "LJUIButtonStart");
 		}
 
+		/// <summary>
+		/// A new account logs in, names its character on the name screen and enters the city.
+		/// </summary>
+		private static void NewAccountToCity(int port, string account, string name)
+		{
+			StartToLoginScreen(port);
+			LogIn(account, "secret");
+
+			Assert.True(NetTests.FramesUntil(() => GameRun.State is LJMSCreateRole && Shown(NamePanel), 20), "no role creation");
+			Type(NamePanel, "LJUIInputSignName", name);
+			Click(NamePanel, "LJUIButtonOk");
+
+			Assert.True(NetTests.FramesUntil(() => GameRun.State is LJMSCity, 30), "no city");
+		}
+
 		[Fact]
 		public void ANewAccountTypedAtLoginNamesItsCharacterAndReachesTheCity()
 		{
 			using (GameServerProcess server = new GameServerProcess())
 			{
-				StartToLoginScreen(server.Port);
-				LogIn("flowtester", "secret");
-
-				Assert.True(NetTests.FramesUntil(() => GameRun.State is LJMSCreateRole && Shown(NamePanel), 20), "no role creation");
-				Type(NamePanel, "LJUIInputSignName", "FlowHero");
-				Click(NamePanel, "LJUIButtonOk");
-
-				Assert.True(NetTests.FramesUntil(() => GameRun.State is LJMSCity, 30), "no city");
+				NewAccountToCity(server.Port, "flowtester", "FlowHero");
 				LJDtPlayerMe me = NetTests.Query<LJDtPlayerMe>(LJDataGlobal.IdDtPlayerMe, new LJDtPlayer.QPBase());
 				Assert.Equal("FlowHero", me.Name);
 				Assert.Equal("flowtester", LJUIDataLoginAccount.Instance.account);
+			}
+		}
+
+		/// <summary>
+		/// Entering the city triggers the guides of that trigger; the first whose conditions hold
+		/// (guide 2: player level 1 or more; guide 1 wants level 99) starts and shows the guide
+		/// screen with its step.
+		/// </summary>
+		[Fact]
+		public void EnteringTheCityStartsTheGuideWhoseConditionsHold()
+		{
+			int started = -1;
+			DataChangeHandler onGuide = (data, changes) =>
+			{
+				foreach (LJDtOperationParam change in changes)
+				{
+					if (change is LJDtGuide.OPGuideNotice)
+					{
+						started = ((LJDtGuide.OPGuideNotice)change).guideId;
+					}
+				}
+			};
+			using (GameServerProcess server = new GameServerProcess())
+			{
+				StartToLoginScreen(server.Port);
+				LJGame.Instance.SendMessage(LJGame.Instance, MsgTarget.Data, new LJMsgDtAddChangeHandler(LJDataGlobal.IdDtGuide, onGuide));
+				LogIn("guided", "secret");
+				Assert.True(NetTests.FramesUntil(() => GameRun.State is LJMSCreateRole && Shown(NamePanel), 20), "no role creation");
+				Type(NamePanel, "LJUIInputSignName", "Guided");
+				Click(NamePanel, "LJUIButtonOk");
+
+				Assert.True(NetTests.FramesUntil(() => started != -1, 30), "no guide started");
+				Assert.Equal(2, started);
+				Assert.True(NetTests.FramesUntil(() => Shown(GuidePanel)), "no guide screen");
 			}
 		}
 
