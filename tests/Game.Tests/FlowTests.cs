@@ -66,6 +66,11 @@ namespace Game.Tests
 			UICamera.Notify(Widget(panelId, button), "OnClick", null);
 		}
 
+		private static LJDataManager DataManager()
+		{
+			return (LJDataManager)typeof(LJGame).GetField("dataMgr", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(LJGame.Instance);
+		}
+
 		private static bool Shown(byte panelId)
 		{
 			return LJUIManager.IsPanelShow(panelId);
@@ -156,6 +161,58 @@ namespace Game.Tests
 				Assert.True(NetTests.FramesUntil(() => started != -1, 30), "no guide started");
 				Assert.Equal(2, started);
 				Assert.True(NetTests.FramesUntil(() => Shown(GuidePanel)), "no guide screen");
+			}
+		}
+
+		/// <summary>
+		/// A purchase from the city: the platform's editor payment (its pay.txt, this test's own
+		/// doing) claims it paid, the order goes to the server to be checked, and the server's billing
+		/// answers it unpaid: neither diamonds nor VIP experience are credited.
+		/// </summary>
+		[Fact]
+		public void APurchaseTheServerAnswersUnpaidIsNotCredited()
+		{
+			string payFile = System.IO.Path.Combine(System.Environment.CurrentDirectory, "pay.txt");
+			using (GameServerProcess server = new GameServerProcess())
+			{
+				try
+				{
+					NewAccountToCity(server.Port, "buyer", "Buyer");
+					LJDtPlayerMe me = NetTests.Query<LJDtPlayerMe>(LJDataGlobal.IdDtPlayerMe, new LJDtPlayer.QPBase());
+					int diamond = me.Diamond;
+					int vipExp = me.VipExp;
+
+					// the platform's object in the scene, signed in
+					new GameObject("DelaySystem").AddComponent<MfaceLoginMgr>();
+					LJUIDataLoginMain.Instance.mfaceAcount = new LoginAccountData { data = new LoginBaseInfo { MemberIDN = "7", Token = "t" } };
+					System.IO.File.WriteAllText(payFile, "paid");
+
+					GenerateOrderArg order = new GenerateOrderArg();
+					order.productCount = 1;
+					order.productId = "1";
+					order.productName = "Diamonds";
+					order.total = 600;
+					order.totalDollar = 99;
+					LJGame.Instance.SendMessage(LJGame.Instance, MsgTarget.Regcharge, new LJMsgGenerateOrder(order));
+
+					// the order the platform paid goes to the server, which answers it unpaid
+					string orderId = MfaceLoginMgr.Instance.mOriderID;
+					Assert.False(string.IsNullOrEmpty(orderId), "no order");
+					LJDtVipPay pay = (LJDtVipPay)DataManager().GetData(LJDataGlobal.IdDtVipPay);
+					Assert.True(NetTests.FramesUntil(() => pay.rechargeVaildNotice.Data.StartsWith(orderId), 10), "the order was not checked");
+					Assert.Equal(0, pay.rechargeVaildNotice.result);
+					// a second more, for any credit that would follow the answer
+					NetTests.FramesUntil(() => false, 1);
+
+					me = NetTests.Query<LJDtPlayerMe>(LJDataGlobal.IdDtPlayerMe, new LJDtPlayer.QPBase());
+					Assert.Equal(diamond, me.Diamond);
+					Assert.Equal(vipExp, me.VipExp);
+				}
+				finally
+				{
+					System.IO.File.Delete(payFile);
+					LJUIDataLoginMain.Instance.mfaceAcount = null;
+				}
 			}
 		}
 
