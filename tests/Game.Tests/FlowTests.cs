@@ -1,0 +1,235 @@
+using System.Collections;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using Cymevel.Mercenary2;
+using Cymevel.Mercenary2.Data;
+using Cymevel.Mercenary2.Main.Internal;
+using Cymevel.Mercenary2.Message;
+using Cymevel.Mercenary2.UI;
+using Cymevel.Mercenary2.UI.Data;
+using Cymevel.Mercenary2.UI.Logic;
+using Cymevel.Mercenary2.UI.Manager;
+using Cymevel.Mercenary2.UI.Utils;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// The game's flow around the screens: login, role creation, the city.
+	/// </summary>
+	public class FlowTests
+	{
+		private const byte LoginMain = (byte)LJUIDefine.PanelId.LoginMain;
+		private const byte LoginAccount = (byte)LJUIDefine.PanelId.LoginAccount;
+		private const byte NamePanel = (byte)LJUIDefine.PanelId.Name;
+		private const byte Dialog = (byte)LJUIDefine.PanelId.Dialog;
+		private const byte GuidePanel = 75;
+
+		/// <summary>
+		/// A widget of a shown panel, by name, anywhere under the panel.
+		/// </summary>
+		private static GameObject Widget(byte panelId, string name)
+		{
+			object manager = typeof(LJUIManager).GetField("panelManager", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+			IDictionary logics = (IDictionary)manager.GetType().GetField("logics", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(manager);
+			GameObject found = Find(((LJUILogic)logics[panelId]).Panel.cachedTransform, name);
+			Assert.True(found != null, name + " not on panel " + panelId);
+			return found;
+		}
+
+		private static GameObject Find(Transform t, string name)
+		{
+			if (t.name == name)
+			{
+				return t.gameObject;
+			}
+			for (int i = 0; i < t.childCount; i++)
+			{
+				GameObject found = Find(t.GetChild(i), name);
+				if (found != null)
+				{
+					return found;
+				}
+			}
+			return null;
+		}
+
+		private static void Type(byte panelId, string input, string text)
+		{
+			UICamera.Notify(Widget(panelId, input), "OnInput", text + "\n");
+		}
+
+		private static void Click(byte panelId, string button)
+		{
+			UICamera.Notify(Widget(panelId, button), "OnClick", null);
+		}
+
+		private static LJDataManager DataManager()
+		{
+			return (LJDataManager)typeof(LJGame).GetField("dataMgr", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(LJGame.Instance);
+		}
+
+		private static bool Shown(byte panelId)
+		{
+			return LJUIManager.IsPanelShow(panelId);
+		}
+
+		/// <summary>
+		/// Starts to the login screen; the server list (the game config) names the server to use,
+		/// and the player's choice is pointed at this test's port.
+		/// </summary>
+		private static void StartToLoginScreen(int port)
+		{
+			LJGlobal.SaveServerIp = string.Empty;
+			NetTests.StartToLogin();
+			Assert.True(NetTests.FramesUntil(() => Shown(LoginMain) && LJGlobal.SaveServerIp != string.Empty), "no login screen");
+			Assert.Equal("127.0.0.1", LJGlobal.SaveServerIp);
+			LJGlobal.SaveServerPort = port;
+		}
+
+		/// <summary>
+		/// Types the account into the account screen that the start button opens, then starts.
+		/// </summary>
+		private static void LogIn(string account, string password)
+		{
+			Click(LoginMain, "LJUIButtonStart");
+			Assert.True(NetTests.FramesUntil(() => Shown(LoginAccount)), "no account screen");
+			Type(LoginAccount, "LJUIInputAccount", account);
+			Type(LoginAccount, "LJUIInputPassword", password);
+			Click(LoginAccount, "LJUIButtonSignIn");
+			Assert.True(NetTests.FramesUntil(() => !Shown(LoginAccount)), "the account screen stays");
+			Click(LoginMain, "LJUIButtonStart");
+		}
+
+		/// <summary>
+		/// A new account logs in, names its character on the name screen and enters the city.
+		/// </summary>
+		private static void NewAccountToCity(int port, string account, string name)
+		{
+			StartToLoginScreen(port);
+			LogIn(account, "secret");
+
+			Assert.True(NetTests.FramesUntil(() => GameRun.State is LJMSCreateRole && Shown(NamePanel), 20), "no role creation");
+			Type(NamePanel, "LJUIInputSignName", name);
+			Click(NamePanel, "LJUIButtonOk");
+
+			Assert.True(NetTests.FramesUntil(() => GameRun.State is LJMSCity, 30), "no city");
+		}
+
+		[Fact]
+		public void ANewAccountTypedAtLoginNamesItsCharacterAndReachesTheCity()
+		{
+			using (GameServerProcess server = new GameServerProcess())
+			{
+				NewAccountToCity(server.Port, "flowtester", "FlowHero");
+				LJDtPlayerMe me = NetTests.Query<LJDtPlayerMe>(LJDataGlobal.IdDtPlayerMe, new LJDtPlayer.QPBase());
+				Assert.Equal("FlowHero", me.Name);
+				Assert.Equal("flowtester", LJUIDataLoginAccount.Instance.account);
+			}
+		}
+
+		/// <summary>
+		/// Entering the city triggers the guides of that trigger; the first whose conditions hold
+		/// (guide 2: player level 1 or more; guide 1 wants level 99) starts and shows the guide
+		/// screen with its step.
+		/// </summary>
+		[Fact]
+		public void EnteringTheCityStartsTheGuideWhoseConditionsHold()
+		{
+			int started = -1;
+			DataChangeHandler onGuide = (data, changes) =>
+			{
+				foreach (LJDtOperationParam change in changes)
+				{
+					if (change is LJDtGuide.OPGuideNotice)
+					{
+						started = ((LJDtGuide.OPGuideNotice)change).guideId;
+					}
+				}
+			};
+			using (GameServerProcess server = new GameServerProcess())
+			{
+				StartToLoginScreen(server.Port);
+				LJGame.Instance.SendMessage(LJGame.Instance, MsgTarget.Data, new LJMsgDtAddChangeHandler(LJDataGlobal.IdDtGuide, onGuide));
+				LogIn("guided", "secret");
+				Assert.True(NetTests.FramesUntil(() => GameRun.State is LJMSCreateRole && Shown(NamePanel), 20), "no role creation");
+				Type(NamePanel, "LJUIInputSignName", "Guided");
+				Click(NamePanel, "LJUIButtonOk");
+
+				Assert.True(NetTests.FramesUntil(() => started != -1, 30), "no guide started");
+				Assert.Equal(2, started);
+				Assert.True(NetTests.FramesUntil(() => Shown(GuidePanel)), "no guide screen");
+			}
+		}
+
+		/// <summary>
+		/// A purchase from the city: the platform's editor payment (its pay.txt, this test's own
+		/// doing) claims it paid, the order goes to the server to be checked, and the server's billing
+		/// answers it unpaid: neither diamonds nor VIP experience are credited.
+		/// </summary>
+		[Fact]
+		public void APurchaseTheServerAnswersUnpaidIsNotCredited()
+		{
+			string payFile = System.IO.Path.Combine(System.Environment.CurrentDirectory, "pay.txt");
+			using (GameServerProcess server = new GameServerProcess())
+			{
+				try
+				{
+					NewAccountToCity(server.Port, "buyer", "Buyer");
+					LJDtPlayerMe me = NetTests.Query<LJDtPlayerMe>(LJDataGlobal.IdDtPlayerMe, new LJDtPlayer.QPBase());
+					int diamond = me.Diamond;
+					int vipExp = me.VipExp;
+
+					// the platform's object in the scene, signed in
+					new GameObject("DelaySystem").AddComponent<MfaceLoginMgr>();
+					LJUIDataLoginMain.Instance.mfaceAcount = new LoginAccountData { data = new LoginBaseInfo { MemberIDN = "7", Token = "t" } };
+					System.IO.File.WriteAllText(payFile, "paid");
+
+					GenerateOrderArg order = new GenerateOrderArg();
+					order.productCount = 1;
+					order.productId = "1";
+					order.productName = "Diamonds";
+					order.total = 600;
+					order.totalDollar = 99;
+					LJGame.Instance.SendMessage(LJGame.Instance, MsgTarget.Regcharge, new LJMsgGenerateOrder(order));
+
+					// the order the platform paid goes to the server, which answers it unpaid
+					string orderId = MfaceLoginMgr.Instance.mOriderID;
+					Assert.False(string.IsNullOrEmpty(orderId), "no order");
+					LJDtVipPay pay = (LJDtVipPay)DataManager().GetData(LJDataGlobal.IdDtVipPay);
+					Assert.True(NetTests.FramesUntil(() => pay.rechargeVaildNotice.Data.StartsWith(orderId), 10), "the order was not checked");
+					Assert.Equal(0, pay.rechargeVaildNotice.result);
+					// a second more, for any credit that would follow the answer
+					NetTests.FramesUntil(() => false, 1);
+
+					me = NetTests.Query<LJDtPlayerMe>(LJDataGlobal.IdDtPlayerMe, new LJDtPlayer.QPBase());
+					Assert.Equal(diamond, me.Diamond);
+					Assert.Equal(vipExp, me.VipExp);
+				}
+				finally
+				{
+					System.IO.File.Delete(payFile);
+					LJUIDataLoginMain.Instance.mfaceAcount = null;
+				}
+			}
+		}
+
+		[Fact]
+		public void LoggingInToAServerThatIsNotThereShowsTheConnectFailedDialog()
+		{
+			TcpListener closed = new TcpListener(IPAddress.Loopback, 0);
+			closed.Start();
+			int port = ((IPEndPoint)closed.LocalEndpoint).Port;
+			closed.Stop();
+
+			StartToLoginScreen(port);
+			LogIn("nobody", "secret");
+
+			Assert.True(NetTests.FramesUntil(() => Shown(Dialog), 20), "no dialog");
+			Assert.Equal(LJUIUtils.Instance.GetString("ConnectServersFail"), LJUIDataDialog.Instance.info);
+			Assert.IsType<LJMSLogin>(GameRun.State);
+		}
+	}
+}
