@@ -83,8 +83,8 @@ namespace Game.Tests
 		private static void StartToLoginScreen(int port)
 		{
 			LJGlobal.SaveServerIp = string.Empty;
-			NetTests.StartToLogin();
-			Assert.True(NetTests.FramesUntil(() => Shown(LoginMain) && LJGlobal.SaveServerIp != string.Empty), "no login screen");
+			NetRun.StartToLogin();
+			Assert.True(NetRun.FramesUntil(() => Shown(LoginMain) && LJGlobal.SaveServerIp != string.Empty), "no login screen");
 			Assert.Equal("127.0.0.1", LJGlobal.SaveServerIp);
 			LJGlobal.SaveServerPort = port;
 		}
@@ -95,11 +95,11 @@ namespace Game.Tests
 		private static void LogIn(string account, string password)
 		{
 			Click(LoginMain, "LJUIButtonStart");
-			Assert.True(NetTests.FramesUntil(() => Shown(LoginAccount)), "no account screen");
+			Assert.True(NetRun.FramesUntil(() => Shown(LoginAccount)), "no account screen");
 			Type(LoginAccount, "LJUIInputAccount", account);
 			Type(LoginAccount, "LJUIInputPassword", password);
 			Click(LoginAccount, "LJUIButtonSignIn");
-			Assert.True(NetTests.FramesUntil(() => !Shown(LoginAccount)), "the account screen stays");
+			Assert.True(NetRun.FramesUntil(() => !Shown(LoginAccount)), "the account screen stays");
 			Click(LoginMain, "LJUIButtonStart");
 		}
 
@@ -111,11 +111,11 @@ namespace Game.Tests
 			StartToLoginScreen(port);
 			LogIn(account, "secret");
 
-			Assert.True(NetTests.FramesUntil(() => GameRun.State is LJMSCreateRole && Shown(NamePanel), 20), "no role creation");
+			Assert.True(NetRun.FramesUntil(() => GameRun.State is LJMSCreateRole && Shown(NamePanel), 20), "no role creation");
 			Type(NamePanel, "LJUIInputSignName", name);
 			Click(NamePanel, "LJUIButtonOk");
 
-			Assert.True(NetTests.FramesUntil(() => GameRun.State is LJMSCity, 30), "no city");
+			Assert.True(NetRun.FramesUntil(() => GameRun.State is LJMSCity, 30), "no city");
 		}
 
 		[Fact]
@@ -124,7 +124,7 @@ namespace Game.Tests
 			using (GameServerProcess server = new GameServerProcess())
 			{
 				NewAccountToCity(server.Port, "flowtester", "FlowHero");
-				LJDtPlayerMe me = NetTests.Query<LJDtPlayerMe>(LJDataGlobal.IdDtPlayerMe, new LJDtPlayer.QPBase());
+				LJDtPlayerMe me = NetRun.Query<LJDtPlayerMe>(LJDataGlobal.IdDtPlayerMe, new LJDtPlayer.QPBase());
 				Assert.Equal("FlowHero", me.Name);
 				Assert.Equal("flowtester", LJUIDataLoginAccount.Instance.account);
 			}
@@ -154,13 +154,13 @@ namespace Game.Tests
 				StartToLoginScreen(server.Port);
 				LJGame.Instance.SendMessage(LJGame.Instance, MsgTarget.Data, new LJMsgDtAddChangeHandler(LJDataGlobal.IdDtGuide, onGuide));
 				LogIn("guided", "secret");
-				Assert.True(NetTests.FramesUntil(() => GameRun.State is LJMSCreateRole && Shown(NamePanel), 20), "no role creation");
+				Assert.True(NetRun.FramesUntil(() => GameRun.State is LJMSCreateRole && Shown(NamePanel), 20), "no role creation");
 				Type(NamePanel, "LJUIInputSignName", "Guided");
 				Click(NamePanel, "LJUIButtonOk");
 
-				Assert.True(NetTests.FramesUntil(() => started != -1, 30), "no guide started");
+				Assert.True(NetRun.FramesUntil(() => started != -1, 30), "no guide started");
 				Assert.Equal(2, started);
-				Assert.True(NetTests.FramesUntil(() => Shown(GuidePanel)), "no guide screen");
+				Assert.True(NetRun.FramesUntil(() => Shown(GuidePanel)), "no guide screen");
 			}
 		}
 
@@ -178,7 +178,7 @@ namespace Game.Tests
 				try
 				{
 					NewAccountToCity(server.Port, "buyer", "Buyer");
-					LJDtPlayerMe me = NetTests.Query<LJDtPlayerMe>(LJDataGlobal.IdDtPlayerMe, new LJDtPlayer.QPBase());
+					LJDtPlayerMe me = NetRun.Query<LJDtPlayerMe>(LJDataGlobal.IdDtPlayerMe, new LJDtPlayer.QPBase());
 					int diamond = me.Diamond;
 					int vipExp = me.VipExp;
 
@@ -199,12 +199,12 @@ namespace Game.Tests
 					string orderId = MfaceLoginMgr.Instance.mOriderID;
 					Assert.False(string.IsNullOrEmpty(orderId), "no order");
 					LJDtVipPay pay = (LJDtVipPay)DataManager().GetData(LJDataGlobal.IdDtVipPay);
-					Assert.True(NetTests.FramesUntil(() => pay.rechargeVaildNotice.Data.StartsWith(orderId), 10), "the order was not checked");
+					Assert.True(NetRun.FramesUntil(() => pay.rechargeVaildNotice.Data.StartsWith(orderId), 10), "the order was not checked");
 					Assert.Equal(0, pay.rechargeVaildNotice.result);
 					// a second more, for any credit that would follow the answer
-					NetTests.FramesUntil(() => false, 1);
+					NetRun.FramesUntil(() => false, 1);
 
-					me = NetTests.Query<LJDtPlayerMe>(LJDataGlobal.IdDtPlayerMe, new LJDtPlayer.QPBase());
+					me = NetRun.Query<LJDtPlayerMe>(LJDataGlobal.IdDtPlayerMe, new LJDtPlayer.QPBase());
 					Assert.Equal(diamond, me.Diamond);
 					Assert.Equal(vipExp, me.VipExp);
 				}
@@ -227,7 +227,7 @@ namespace Game.Tests
 			StartToLoginScreen(port);
 			LogIn("nobody", "secret");
 
-			Assert.True(NetTests.FramesUntil(() => Shown(Dialog), 20), "no dialog");
+			Assert.True(NetRun.FramesUntil(() => Shown(Dialog), 20), "no dialog");
 			Assert.Equal(LJUIUtils.Instance.GetString("ConnectServersFail"), LJUIDataDialog.Instance.info);
 			Assert.IsType<LJMSLogin>(GameRun.State);
 		}
