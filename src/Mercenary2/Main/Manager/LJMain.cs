@@ -197,7 +197,8 @@ namespace Cymevel.Mercenary2.Main.Manager
 			}
 
 			// 下一状态
-			this.nextState = nextState;		
+			this.nextState = nextState;
+			UnityEngine.Debug.Log("LJMain: " + curStr + " -> " + lastStr);
 		}
 
 		// 创建下一状态(枚举 状态 类名)
