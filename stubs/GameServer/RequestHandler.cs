@@ -57,6 +57,8 @@ namespace GameServer
             handlers[LJProtocolCode.LJGenerateOrderCmd] = GenerateOrder;
             handlers[LJProtocolCode.LJRechargeVaildCmd] = RechargeVaild;
             handlers[LJProtocolCode.LJPayVaildCmd] = RechargeVaild;
+            handlers[LJProtocolCode.LJPVEFightePrepareCmd] = PVEFightPrepare;
+            handlers[LJProtocolCode.LJPVEFighteEndCmd] = PVEFightEnd;
         }
 
         public IEnumerable<Reply> Handle(ServerSession session, int code, byte[] body)
@@ -335,6 +337,95 @@ namespace GameServer
             // 1 would be paid; 0 is unpaid.
             res.Result = 0;
             yield return new Reply(LJProtocolCode.LJRechargeVaildResultCmd, res);
+        }
+
+        /// <summary>
+        /// A PVE fight starts: a seed for the client's battle, no drops, and the player's side as
+        /// the record text the client parses (LJStringConvertPlayer's layout, version 0): the
+        /// character, then each lined-up hero the player owns.
+        /// </summary>
+        private IEnumerable<Reply> PVEFightPrepare(JsonElement request)
+        {
+            List<string> heroes = new List<string>();
+            List<string> details = new List<string>();
+            JsonElement lineup;
+            if (request.TryGetProperty("LineupHeroIds", out lineup) && lineup.ValueKind == JsonValueKind.Array)
+            {
+                foreach (JsonElement id in lineup.EnumerateArray())
+                {
+                    LJHeroInfo hero = player.Heroes.Find(h => h.HeroId == id.GetInt32());
+                    if (hero == null)
+                    {
+                        continue;
+                    }
+                    heroes.Add(string.Join("|", hero.HeroId, (int)hero.Star, (int)hero.Quality, hero.Level, 0, 0));
+                    details.Add(hero.HeroId + "@@" + (int)LJSkillTypeEnum.Common + "|1");
+                }
+            }
+            if (heroes.Count == 0)
+            {
+                yield return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
+                yield break;
+            }
+            LJPVEFightePrepareResultProtocol res = new LJPVEFightePrepareResultProtocol();
+            res.RandomSpeed = new Random().Next();
+            res.FightItems = new List<List<LJFightDropItem>>();
+            res.DrownItems = new List<LJGoodsInfo>();
+            res.Challenger = string.Join("#", 0, (int)LJCharType.Player,
+                string.Join("|", player.CharId, player.Name, player.Level, 0, 0),
+                string.Join("&", heroes), string.Join("&", details));
+            Console.WriteLine("pve prepare: map " + GetLong(request, "MapId") + " mission " + GetLong(request, "MissionId"));
+            yield return new Reply(LJProtocolCode.LJPVEFightePrepareResultCmd, res);
+        }
+
+        /// <summary>
+        /// A PVE fight ends with the rank the client sends: a star rank is a win, recorded on the
+        /// mission (its best rank kept); none or a timeout is a loss.
+        /// </summary>
+        private IEnumerable<Reply> PVEFightEnd(JsonElement request)
+        {
+            int mapId = (int)GetLong(request, "MapId");
+            int missionId = (int)GetLong(request, "MissionId");
+            LJWarRankEnum rank = (LJWarRankEnum)GetLong(request, "WarRank");
+            bool won = rank >= LJWarRankEnum.One && rank <= LJWarRankEnum.Three;
+
+            LJMapInfo map = player.Maps.Find(m => m.MapId == mapId);
+            if (map == null)
+            {
+                map = new LJMapInfo();
+                map.MapId = mapId;
+                map.AlreadyStarsAward = new List<int>();
+                map.MissionInfos = new List<LJMissionInfo>();
+                player.Maps.Add(map);
+            }
+            LJMissionInfo mission = map.MissionInfos.Find(m => m.MissionId == missionId);
+            if (mission == null)
+            {
+                mission = new LJMissionInfo();
+                mission.MissionId = missionId;
+                map.MissionInfos.Add(mission);
+            }
+            mission.LastFightTime = DateTime.Now;
+            mission.DayFightCount++;
+            if (won)
+            {
+                mission.IsPass = true;
+                mission.LastWinFightTime = mission.LastFightTime;
+                mission.DayWinFightCount++;
+                if (rank > mission.WarRank)
+                {
+                    mission.WarRank = rank;
+                }
+            }
+
+            LJPVEFighteEndResultProtocol res = new LJPVEFighteEndResultProtocol();
+            res.MapId = mapId;
+            res.MissionId = missionId;
+            res.Info = mission;
+            res.WarResult = won ? LJWarResult.Success : LJWarResult.Fail;
+            res.WarRank = won ? rank : LJWarRankEnum.None;
+            Console.WriteLine("pve end: map " + mapId + " mission " + missionId + " rank " + rank + " " + res.WarResult);
+            yield return new Reply(LJProtocolCode.LJPVEFighteEndResultCmd, res);
         }
 
         #endregion

@@ -106,7 +106,7 @@ namespace Game.Tests
 		/// <summary>
 		/// A new account logs in, names its character on the name screen and enters the city.
 		/// </summary>
-		private static void NewAccountToCity(int port, string account, string name)
+		internal static void NewAccountToCity(int port, string account, string name)
 		{
 			StartToLoginScreen(port);
 			LogIn(account, "secret");
