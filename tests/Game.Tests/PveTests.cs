@@ -43,14 +43,17 @@ namespace Game.Tests
 				byte win = (byte)LJUIDefine.PanelId.PanelFightWin;
 				byte lose = (byte)LJUIDefine.PanelId.PanelFightLose;
 				Assert.True(NetRun.FramesUntil(() => LJUIManager.IsPanelShow(win) || LJUIManager.IsPanelShow(lose), 120), "no result screen");
-				bool won = LJUIManager.IsPanelShow(win);
 
-				Assert.Equal(won ? LJWarResult.Success : LJWarResult.Fail, fight.WarResult);
+				// the hero (496 health, 54 a strike) beats the goblin (200 health, 31 a strike)
+				// without dying: three stars, sent as rank Three and recorded so by the server
+				Assert.True(LJUIManager.IsPanelShow(win));
+				Assert.Equal(LJWarResult.Success, fight.WarResult);
+				Assert.Equal(3, fight.StarCount);
 				LJDtPlayerMe me = NetRun.Query<LJDtPlayerMe>(LJDataGlobal.IdDtPlayerMe, new LJDtPlayerMe.QPPVEMap());
 				LJDtMission mission = me.GetMission(TrialMap, TrialMission);
 				Assert.Equal(1, mission.DayFightCount);
-				Assert.Equal(won, mission.IsPass);
-				Assert.Equal(fight.StarCount, mission.StarCount);
+				Assert.True(mission.IsPass);
+				Assert.Equal(3, mission.StarCount);
 
 				UICamera.Notify(GameObject.Find("LJUIButtonQuit"), "OnClick", null);
 				Assert.True(NetRun.FramesUntil(() => GameRun.State is LJMSCity, 20), "still in the battle");
