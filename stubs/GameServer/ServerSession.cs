@@ -2,7 +2,6 @@
 // (Socket.Client.PackageCommand / Message).
 using System;
 using System.Collections.Generic;
-using System.Net;
 using System.Net.Sockets;
 using Socket.Client;
 using Socket.Core;
@@ -17,41 +16,21 @@ namespace GameServer
     {
     }
 
-    public class ServerSession : ISession
+    /// <summary>
+    /// One client connection on the server's side: the client's own session (sending, release),
+    /// with the server's receive loop that answers each request.
+    /// </summary>
+    public class ServerSession : ClientSession
     {
-        private readonly object sendLock = new object();
         private readonly System.Net.Sockets.Socket socket;
         private readonly RequestHandler handler;
         private readonly PackageCommand package;
-        private bool released;
 
-        public ServerSession(System.Net.Sockets.Socket socket, RequestHandler handler)
+        public ServerSession(System.Net.Sockets.Socket socket, RequestHandler handler) : base(socket)
         {
             this.socket = socket;
             this.handler = handler;
             package = new PackageCommand(new ServerConfig());
-            UserToken = new UserToken();
-            SessionId = GetSessionId();
-            IPEndPoint ep = socket.RemoteEndPoint as IPEndPoint;
-            RemoteIp = ep != null ? ep.Address.ToString() : string.Empty;
-            RemoteEndPoint = socket.RemoteEndPoint != null ? socket.RemoteEndPoint.ToString() : string.Empty;
-        }
-
-        public event EventHandler Released;
-
-        public string SessionId { get; private set; }
-        public UserToken UserToken { get; private set; }
-        public object SAEAOrEndPoint
-        {
-            get { return socket; }
-        }
-        public string RemoteIp { get; private set; }
-        public string RemoteEndPoint { get; private set; }
-        public IReceiveInfo ReceiveData { get; set; }
-
-        public bool IsConnected
-        {
-            get { return !released && socket.Connected; }
         }
 
         public void Run()
@@ -93,80 +72,6 @@ namespace GameServer
             }
             Release();
             Console.WriteLine("client disconnected: " + RemoteEndPoint);
-        }
-
-        public bool Send(IMessage command)
-        {
-            if (!IsConnected)
-            {
-                return false;
-            }
-            byte[] bytes = command.GetSendBytes();
-            try
-            {
-                lock (sendLock)
-                {
-                    int sent = 0;
-                    while (sent < bytes.Length)
-                    {
-                        sent += socket.Send(bytes, sent, bytes.Length - sent, SocketFlags.None);
-                    }
-                }
-                return true;
-            }
-            catch (SocketException)
-            {
-                return false;
-            }
-            catch (ObjectDisposedException)
-            {
-                return false;
-            }
-        }
-
-        public void Release()
-        {
-            lock (sendLock)
-            {
-                if (released)
-                {
-                    return;
-                }
-                released = true;
-            }
-            try
-            {
-                socket.Shutdown(SocketShutdown.Both);
-            }
-            catch (SocketException)
-            {
-            }
-            socket.Close();
-            InitReceive();
-            EventHandler h = Released;
-            if (h != null)
-            {
-                h(this, EventArgs.Empty);
-            }
-        }
-
-        public string GetSessionId()
-        {
-            return Guid.NewGuid().ToString("N");
-        }
-
-        public void InitReceive()
-        {
-            if (ReceiveData != null)
-            {
-                ReceiveData.Dispose();
-            }
-            ReceiveData = null;
-        }
-
-        public void Dispose()
-        {
-            Release();
         }
     }
 }

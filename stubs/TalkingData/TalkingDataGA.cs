@@ -7,10 +7,6 @@ public static class TalkingDataGA
 	{
 	}
 
-	public static void OnEnd()
-	{
-	}
-
 	public static void OnEvent(string actionId, Dictionary<string, object> parameters)
 	{
 	}

@@ -205,25 +205,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public static GameObject FindWithTag(string tag)
-		{
-			foreach (GameObject go in EngineLoop.AllObjects())
-			{
-				if (go.activeInHierarchy && go.tag == tag)
-				{
-					return go;
-				}
-			}
-			return null;
-		}
-
-		public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
-
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			return EngineLoop.AllObjects().FindAll(go => go.activeInHierarchy && go.tag == tag).ToArray();
-		}
-
 		// A deep copy: the object, its components' fields and its children. The copy at the top is
 		// named as in the engine, "(Clone)" after the original's name.
 		internal GameObject Clone(Transform parent)

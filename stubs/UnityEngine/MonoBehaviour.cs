@@ -79,8 +79,6 @@ namespace UnityEngine
 
 		public void CancelInvoke(string methodName) { invokes.RemoveAll(i => i.method == methodName); }
 
-		public bool IsInvoking(string methodName) { return invokes.Exists(i => i.method == methodName); }
-
 		// Calls a method of this script by name, as the engine's messages do; a missing one is skipped.
 		internal object Call(string methodName, object value)
 		{

@@ -102,18 +102,6 @@ namespace UnityEngine
 
 		public Transform FindChild(string name) { return Find(name); }
 
-		public bool IsChildOf(Transform other)
-		{
-			for (Transform t = this; t != null; t = t.parentTrans)
-			{
-				if (t == other)
-				{
-					return true;
-				}
-			}
-			return false;
-		}
-
 		public Vector3 localPosition { get { return localPos; } set { localPos = value; } }
 
 		public Quaternion localRotation { get { return localRot; } set { localRot = value; } }
@@ -176,8 +164,6 @@ namespace UnityEngine
 			return new Vector3(s.x == 0f ? 0f : p.x / s.x, s.y == 0f ? 0f : p.y / s.y, s.z == 0f ? 0f : p.z / s.z);
 		}
 
-		public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
-
 		public void LookAt(Transform target) { LookAt(target.position); }
 
 		public void LookAt(Vector3 worldPosition)
@@ -189,19 +175,9 @@ namespace UnityEngine
 			}
 		}
 
-		public void Translate(Vector3 translation) { localPos += localRot * translation; }
-
 		public void Rotate(Vector3 eulerAngles) { localRot = localRot * Quaternion.Euler(eulerAngles); }
 
 		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
-
-		public void DetachChildren()
-		{
-			foreach (Transform c in children.ToArray())
-			{
-				c.SetParent(null);
-			}
-		}
 
 		public T[] GetComponents<T>()
 		{
