@@ -18,6 +18,8 @@ namespace Host
 		// The player's touches and keys, read from standard input, one a line: "click NAME" touches
 		// the active object of that name, "type NAME TEXT" types TEXT and Enter into it. Each waits
 		// until its object has been on screen for a second, as a player reads before touching.
+		// "look" waits a second too, then prints what is on screen: each shown panel and under it
+		// its active widgets with their text and sprite, indented by depth.
 		static readonly Queue<string[]> input = new Queue<string[]>();
 		static int seenFrames;
 
@@ -58,6 +60,17 @@ namespace Host
 				return;
 			}
 			string[] command = input.Peek();
+			if (command[0] == "look")
+			{
+				if (++seenFrames >= 30)
+				{
+					seenFrames = 0;
+					input.Dequeue();
+					Console.WriteLine("> look");
+					Look();
+				}
+				return;
+			}
 			GameObject target = command.Length > 1 ? GameObject.Find(command[1]) : null;
 			if (target == null)
 			{
@@ -78,6 +91,53 @@ namespace Host
 			else
 			{
 				UICamera.Notify(target, "OnClick", null);
+			}
+		}
+
+		public static void Look()
+		{
+			foreach (GameObject root in EngineLoop.SceneRoots())
+			{
+				Look(root.transform, -1);
+			}
+		}
+
+		// A shown panel is a line; under it each active widget (labels and inputs with their text,
+		// sprites with their sprite), a level deeper than the panel or widget above it. Objects
+		// without a widget and widgets outside a panel are left out.
+		static void Look(Transform t, int depth)
+		{
+			GameObject go = t.gameObject;
+			if (!go.activeInHierarchy)
+			{
+				return;
+			}
+			string line = null;
+			if (go.GetComponents<UIPanel>().Length > 0)
+			{
+				line = "[" + go.name + "]";
+			}
+			else if (depth >= 0)
+			{
+				foreach (UIWidget widget in go.GetComponents<UIWidget>())
+				{
+					UILabel label = widget as UILabel;
+					UISprite sprite = widget as UISprite;
+					line = (line ?? go.name) + (label != null ? " \"" + label.text + "\"" : sprite != null ? " (" + sprite.spriteName + ")" : "");
+				}
+				foreach (UIInput field in go.GetComponents<UIInput>())
+				{
+					line = (line ?? go.name) + " [" + field.value + "]";
+				}
+			}
+			if (line != null)
+			{
+				depth = Math.Max(depth, -1) + 1;
+				Console.WriteLine(new string(' ', depth * 2) + line);
+			}
+			for (int i = 0; i < t.childCount; i++)
+			{
+				Look(t.GetChild(i), depth);
 			}
 		}
 

@@ -1,13 +1,16 @@
 // Stand-in for the game's server: the players it keeps in memory, one per account, made at the
-// account's first login as a level-1 character without a name (the client then names it).
+// account's first login as a level-1 character without a name (the client then names it). Each
+// job area keeps its own state on the player in a part of Player of its own.
 using System;
 using System.Collections.Generic;
 using Cymevel.MercenarySoldier2.Protocols;
 
 namespace GameServer
 {
-    public class Player
+    public partial class Player
     {
+        // the connection the player is logged in on; null when offline
+        public ServerSession Session;
         public string Account;
         public string CharId;
         public string Name;
@@ -36,6 +39,7 @@ namespace GameServer
     public class PlayerStore
     {
         private readonly Dictionary<string, Player> players = new Dictionary<string, Player>();
+        private readonly List<Player> order = new List<Player>();
         private int nextCharId = 10001;
 
         public object SyncRoot
@@ -44,9 +48,18 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The player of an account; the first login makes it, with an empty name (so the client
-        /// goes to role creation) and a welcome mail.
+        /// Every player on the server, in the order they were made (under SyncRoot).
         /// </summary>
+        public IEnumerable<Player> All
+        {
+            get { return order; }
+        }
+
+        public Player FindByCharId(string charId)
+        {
+            return order.Find(p => p.CharId == charId);
+        }
+
         /// <summary>
         /// flow: the hero a new character starts with, the first of the hero table.
         /// </summary>
@@ -62,6 +75,10 @@ namespace GameServer
             return hero;
         }
 
+        /// <summary>
+        /// The player of an account; the first login makes it, with an empty name (so the client
+        /// goes to role creation) and a welcome mail.
+        /// </summary>
         public Player GetOrCreate(string account)
         {
             lock (players)
@@ -86,6 +103,7 @@ namespace GameServer
                     // player with heroes)
                     player.Heroes.Add(StarterHero());
                     players[account] = player;
+                    order.Add(player);
                     Console.WriteLine("new player " + player.CharId + " '" + account + "'");
                 }
                 return player;

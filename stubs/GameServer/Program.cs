@@ -19,10 +19,14 @@ namespace GameServer
                 Console.Error.WriteLine("usage: GameServer <port> [<http port> [<resource folder>]]");
                 return 2;
             }
+            if (args.Length > 2)
+            {
+                ConfigTable.Folder = args[2];
+            }
             int httpPort;
             if (args.Length > 1 && int.TryParse(args[1], out httpPort))
             {
-                string resources = args.Length > 2 ? args[2] : Path.Combine(AppContext.BaseDirectory, "Resources");
+                string resources = ConfigTable.Folder;
                 new ResourceHttp(resources, httpPort, port).Start();
                 Console.WriteLine("GameServer http on 127.0.0.1:" + httpPort + " from " + resources);
             }

@@ -23,15 +23,18 @@ namespace GameServer
     /// <summary>
     /// One per connection: the player logged in on it and the handlers by request code. A request
     /// with no handler of its own gets an empty result under its result code (request code +
-    /// 100000) when that code exists; a purchase is always answered unpaid.
+    /// 100000) when that code exists; a purchase is always answered unpaid. Each job area's
+    /// handlers stand in a file of their own (a part of this class), registered by its Register
+    /// method here.
     /// </summary>
-    public class RequestHandler
+    public partial class RequestHandler
     {
         private const int ResultOffset = 100000;
 
         private readonly PlayerStore store;
         private readonly Dictionary<LJProtocolCode, Func<JsonElement, IEnumerable<Reply>>> handlers;
         private Player player;
+        private ServerSession session;
 
         public RequestHandler(PlayerStore store)
         {
@@ -59,6 +62,57 @@ namespace GameServer
             handlers[LJProtocolCode.LJPayVaildCmd] = RechargeVaild;
             handlers[LJProtocolCode.LJPVEFightePrepareCmd] = PVEFightPrepare;
             handlers[LJProtocolCode.LJPVEFighteEndCmd] = PVEFightEnd;
+            RegisterCity();
+            RegisterPve();
+            RegisterEquipment();
+            RegisterHeroes();
+            RegisterShops();
+            RegisterTasks();
+            RegisterSocial();
+            RegisterArena();
+            RegisterDungeons();
+            RegisterPlunder();
+            RegisterMaze();
+            RegisterAlliance();
+        }
+
+        partial void RegisterCity();
+        partial void RegisterPve();
+        partial void RegisterEquipment();
+        partial void RegisterHeroes();
+        partial void RegisterShops();
+        partial void RegisterTasks();
+        partial void RegisterSocial();
+        partial void RegisterArena();
+        partial void RegisterDungeons();
+        partial void RegisterPlunder();
+        partial void RegisterMaze();
+        partial void RegisterAlliance();
+
+        /// <summary>
+        /// The connection closed: its player is no longer online on it.
+        /// </summary>
+        public void Closed(ServerSession closed)
+        {
+            lock (store.SyncRoot)
+            {
+                if (player != null && player.Session == closed)
+                {
+                    player.Session = null;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Sends a reply to another player's connection, when that player is online.
+        /// </summary>
+        protected static void Push(Player target, Reply reply)
+        {
+            ServerSession session = target.Session;
+            if (session != null)
+            {
+                session.Send(new Message(reply.Code, reply.Body));
+            }
         }
 
         public IEnumerable<Reply> Handle(ServerSession session, int code, byte[] body)
@@ -76,6 +130,7 @@ namespace GameServer
                 return new Reply[0];
             }
 
+            this.session = session;
             LJProtocolCode protocol = (LJProtocolCode)code;
             Func<JsonElement, IEnumerable<Reply>> handler;
             if (handlers.TryGetValue(protocol, out handler))
@@ -123,6 +178,7 @@ namespace GameServer
                 yield break;
             }
             player = store.GetOrCreate(account);
+            player.Session = session;
             LJClientLoginResultProtocol res = new LJClientLoginResultProtocol();
             res.CharId = player.CharId;
             yield return new Reply(LJProtocolCode.LJClientLoginResultCmd, res);
@@ -466,6 +522,11 @@ namespace GameServer
                 }
             }
             return null;
+        }
+
+        private static int GetInt(JsonElement request, string name)
+        {
+            return (int)GetLong(request, name);
         }
 
         private static long GetLong(JsonElement request, string name)

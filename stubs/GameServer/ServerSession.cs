@@ -71,6 +71,7 @@ namespace GameServer
                 Console.WriteLine("broken frame from " + RemoteEndPoint + ": " + e.Message);
             }
             Release();
+            handler.Closed(this);
             Console.WriteLine("client disconnected: " + RemoteEndPoint);
         }
     }

@@ -24,6 +24,9 @@ namespace UnityEngine
 
 		internal static List<GameObject> AllObjects() { return new List<GameObject>(objects); }
 
+		// The scene's root objects, for the player's view of what is on screen.
+		public static List<GameObject> SceneRoots() { return objects.FindAll(go => go.transform.parent == null); }
+
 		internal static void AtFrameEnd(Action a) { frameEnd.Add(a); }
 
 		internal static void After(float seconds, Action a) { timed.Add(new KeyValuePair<float, Action>(Time.time + seconds, a)); }

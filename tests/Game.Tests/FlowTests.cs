@@ -30,7 +30,7 @@ namespace Game.Tests
 		/// <summary>
 		/// A widget of a shown panel, by name, anywhere under the panel.
 		/// </summary>
-		private static GameObject Widget(byte panelId, string name)
+		internal static GameObject Widget(byte panelId, string name)
 		{
 			object manager = typeof(LJUIManager).GetField("panelManager", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
 			IDictionary logics = (IDictionary)manager.GetType().GetField("logics", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(manager);
@@ -56,22 +56,22 @@ namespace Game.Tests
 			return null;
 		}
 
-		private static void Type(byte panelId, string input, string text)
+		internal static void Type(byte panelId, string input, string text)
 		{
 			UICamera.Notify(Widget(panelId, input), "OnInput", text + "\n");
 		}
 
-		private static void Click(byte panelId, string button)
+		internal static void Click(byte panelId, string button)
 		{
 			UICamera.Notify(Widget(panelId, button), "OnClick", null);
 		}
 
-		private static LJDataManager DataManager()
+		internal static LJDataManager DataManager()
 		{
 			return (LJDataManager)typeof(LJGame).GetField("dataMgr", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(LJGame.Instance);
 		}
 
-		private static bool Shown(byte panelId)
+		internal static bool Shown(byte panelId)
 		{
 			return LJUIManager.IsPanelShow(panelId);
 		}
@@ -80,7 +80,7 @@ namespace Game.Tests
 		/// Starts to the login screen; the server list (the game config) names the server to use,
 		/// and the player's choice is pointed at this test's port.
 		/// </summary>
-		private static void StartToLoginScreen(int port)
+		internal static void StartToLoginScreen(int port)
 		{
 			LJGlobal.SaveServerIp = string.Empty;
 			NetRun.StartToLogin();
@@ -92,7 +92,7 @@ namespace Game.Tests
 		/// <summary>
 		/// Types the account into the account screen that the start button opens, then starts.
 		/// </summary>
-		private static void LogIn(string account, string password)
+		internal static void LogIn(string account, string password)
 		{
 			Click(LoginMain, "LJUIButtonStart");
 			Assert.True(NetRun.FramesUntil(() => Shown(LoginAccount)), "no account screen");
