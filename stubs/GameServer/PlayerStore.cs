@@ -19,7 +19,8 @@ namespace GameServer
         public ushort Level = 1;
         public uint Exp = 0;
         public int Gold = 1000;
-        public int Diamond = 0;
+        // flow: a new character starts with some diamonds to spend in the shops
+        public int Diamond = 200;
         public int CurStrength = 60;
         public LJVipRankEnum VipLevel;
         public int VipExp = 0;

@@ -232,6 +232,7 @@ namespace GameServer
             res.OperateList = new List<LJOperate>();
             res.OperatingActivities = new List<LJOperatingActivity>();
             res.NextResetTime = DateTime.Today.AddDays(1);
+            res.ExchangeMoney = player.ExchangeMoneyText();
             res.UtcOffset = (int)TimeZoneInfo.Local.GetUtcOffset(DateTime.Now).TotalMinutes;
             yield return new Reply(LJProtocolCode.LJCharInfoResultCmd, res);
         }

@@ -405,6 +405,7 @@ namespace Cymevel.Mercenary2.UI.Logic
         /// </summary>
         private void HidePanel()
         {
+            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((byte)LJUIDefine.PanelId.ExchangeGold));
         }
 
         /// <summary>
@@ -434,6 +435,10 @@ namespace Cymevel.Mercenary2.UI.Logic
         {
             if (this.CheckMax())
             {
+                LJMsgUIShow.MsgArg arg = new LJMsgUIShow.MsgArg();
+                arg.IsModel = true;
+                arg.IsCloseAuto = true;
+                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((byte)LJUIDefine.PanelId.ExchangeGoldTips, arg));
             }
         }
 

@@ -120,6 +120,7 @@ namespace Cymevel.Mercenary2.UI.Logic
         /// </summary>
         private void HidePanel()
         {
+            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((byte)LJUIDefine.PanelId.ExchangeGoldTips));
         }
     }
 }
