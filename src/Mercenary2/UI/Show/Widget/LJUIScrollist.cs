@@ -287,7 +287,9 @@ namespace Cymevel.Mercenary2.UI.Show.Widget
             // Caches the transform under this widget's name field, not under itemName.
             CacheTran(name,tran);
 			
-            t = FindWidget<T>( ctrlName, tran );
+            // Every row holds the same names, so the widget is made from this row (cpItems keeps it),
+            // not taken from the container's by-name cache.
+            t = FindWidget<T>( ctrlName, tran, false );
 
             if( cpItems.ContainsKey( itemName ) )
             {
