@@ -265,6 +265,10 @@ namespace Game.Tests
 					Assert.Equal(180, me.Diamond);
 					// VIP 0 opens one round a day: the open button goes off
 					Assert.True(NetRun.FramesUntil(() => !FlowTests.Widget(Pan, "LJUIButtonOpen").GetComponent<UIButton>().isEnabled), "still open");
+
+					// the wheel's charge button puts the energy screen over it
+					FlowTests.Click(Pan, "LJUIButtonCharge");
+					Assert.True(NetRun.FramesUntil(() => FlowTests.Shown((byte)LJUIDefine.PanelId.Excharge) && Text(FlowTests.Widget((byte)LJUIDefine.PanelId.Excharge, "LJUILabelAllianceType")) == "5/5"), "no energy screen");
 				}
 				finally
 				{
