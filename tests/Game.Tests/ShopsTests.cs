@@ -354,7 +354,8 @@ namespace Game.Tests
 
 		/// <summary>
 		/// The server checks as the screens do, for a client that does not: beyond the day's count,
-		/// a sold-out slot, the mall's limit and a purse too light are refused and change nothing.
+		/// a sold-out slot, items not held, the mall's limit and a purse too light are refused and
+		/// change nothing.
 		/// </summary>
 		[Fact]
 		public void TheServerRefusesWhatTheDayOrThePurseDoesNotAllow()
@@ -374,6 +375,14 @@ namespace Game.Tests
 				client.Send(LJProtocolCode.LJShopBuyGoodsCmd, slot);
 				Assert.Equal(0, client.Receive<LJShopBuyGoodsResultProtocol>(LJProtocolCode.LJShopBuyGoodsResultCmd).Num);
 				client.Send(LJProtocolCode.LJShopBuyGoodsCmd, slot);
+				client.Receive<object>(LJProtocolCode.LJProcessErrorCmd);
+
+				// the two scrolls (quality 3) go into the wheel as the number table's third Energy
+				// each; they are gone after that
+				LJExchangeAddEnergyProtocol energy = new LJExchangeAddEnergyProtocol { EnergyItems = new System.Collections.Generic.List<LJEnergyItem> { new LJEnergyItem { ConfigId = 21102, Number = 2 } } };
+				client.Send(LJProtocolCode.LJExchangeAddEnergyCmd, energy);
+				Assert.Equal(60, client.Receive<LJExchangeAddEnergyResultProtocol>(LJProtocolCode.LJExchangeAddEnergyResultCmd).CurrentValue);
+				client.Send(LJProtocolCode.LJExchangeAddEnergyCmd, energy);
 				client.Receive<object>(LJProtocolCode.LJProcessErrorCmd);
 
 				// 170 diamonds left: three boxes cost 30 + 50 + 50, a fourth is past the day's limit
