@@ -463,6 +463,7 @@ namespace GameServer
             }
             mission.LastFightTime = DateTime.Now;
             mission.DayFightCount++;
+            player.TaskEvent(LJTaskEventTypeEnum.FightPVE, 1);
             if (won)
             {
                 mission.IsPass = true;

@@ -1,0 +1,110 @@
+// Stand-in for the game's server: the player's part for tasks, sign-in, activities and boxes:
+// what the player did that tasks count, the awards taken, and the goods of a box draw that wait
+// in their boxes to be taken.
+using System;
+using System.Collections.Generic;
+using Cymevel.MercenarySoldier2.Protocols;
+using Socket.Client;
+
+namespace GameServer
+{
+    public partial class Player
+    {
+        // what the player did, by task event type: all told (main tasks) and today (daily tasks)
+        public Dictionary<int, int> TasksDone = new Dictionary<int, int>();
+        public Dictionary<int, int> TasksDoneToday = new Dictionary<int, int>();
+        public DateTime TasksDay = DateTime.Today;
+        public List<int> MainTasksAwarded = new List<int>();
+        public List<int> DailyTasksAwarded = new List<int>();
+
+        // a ten-box draw's goods, each waiting in its box until taken (null: none waiting)
+        public List<LJGoodsInfo> BoxGoods;
+        public LJBoxTypeEnum BoxGoodsType;
+        public List<int> BoxGoodsTaken = new List<int>();
+        // the gold box's next free draw
+        public DateTime GoldBoxFreeTime = DateTime.Today.AddDays(1);
+
+        /// <summary>
+        /// Something the tasks count was done (a PVE battle fought, a box drawn): the progress of
+        /// the tasks of that event goes to the player's client as a character change.
+        /// </summary>
+        public void TaskEvent(LJTaskEventTypeEnum type, int count)
+        {
+            NewTasksDay();
+            int done;
+            TasksDone.TryGetValue((int)type, out done);
+            TasksDone[(int)type] = done + count;
+            TasksDoneToday.TryGetValue((int)type, out done);
+            TasksDoneToday[(int)type] = done + count;
+
+            LJCharChangeResultProtocol change = new LJCharChangeResultProtocol();
+            change.MasterTaskChanges = TaskChanges("TaskMain", false, type);
+            change.DailyTaskChanges = TaskChanges("TaskDaily", true, type);
+            if (Session != null)
+            {
+                Reply reply = new Reply(LJProtocolCode.LJCharChangeResultCmd, change);
+                Session.Send(new Message(reply.Code, reply.Body));
+            }
+        }
+
+        private Dictionary<string, LJTaskInfo> TaskChanges(string table, bool daily, LJTaskEventTypeEnum type)
+        {
+            Dictionary<string, LJTaskInfo> changes = new Dictionary<string, LJTaskInfo>();
+            foreach (ConfigRow row in ConfigTable.Get(table).Rows)
+            {
+                if (row.Int("EventType") == (int)type)
+                {
+                    changes[row.Text("Id")] = Tasks(table, daily).Find(t => t.TaskId == row.Int("Id"));
+                }
+            }
+            return changes;
+        }
+
+        /// <summary>
+        /// Every task of the table (TaskMain, TaskDaily) with the player's progress on it.
+        /// </summary>
+        public List<LJTaskInfo> Tasks(string table, bool daily)
+        {
+            List<LJTaskInfo> tasks = new List<LJTaskInfo>();
+            foreach (ConfigRow row in ConfigTable.Get(table).Rows)
+            {
+                LJTaskInfo task = new LJTaskInfo();
+                task.TaskId = row.Int("Id");
+                task.CurrentValue = TaskProgress(row.Int("EventType"), daily);
+                task.IsComplete = task.CurrentValue >= row.Int("CompleteValue");
+                task.IsAward = (daily ? DailyTasksAwarded : MainTasksAwarded).Contains(task.TaskId);
+                tasks.Add(task);
+            }
+            return tasks;
+        }
+
+        /// <summary>
+        /// A task's progress: the team level for a level task, else how often its event was done
+        /// (today, for a daily task).
+        /// </summary>
+        private int TaskProgress(int eventType, bool daily)
+        {
+            if (eventType == (int)LJTaskEventTypeEnum.CharLevelUp)
+            {
+                return Level;
+            }
+            NewTasksDay();
+            int done;
+            (daily ? TasksDoneToday : TasksDone).TryGetValue(eventType, out done);
+            return done;
+        }
+
+        /// <summary>
+        /// A new day starts the daily tasks over.
+        /// </summary>
+        private void NewTasksDay()
+        {
+            if (TasksDay != DateTime.Today)
+            {
+                TasksDay = DateTime.Today;
+                TasksDoneToday.Clear();
+                DailyTasksAwarded.Clear();
+            }
+        }
+    }
+}

@@ -1,0 +1,311 @@
+// Stand-in for the game's server: the tasks, sign-in, activities and boxes area's requests. The
+// tasks, their awards, the prices and the prizes come from the config tables the client reads
+// (TaskMain, TaskDaily, DropBag, Box); what a box draw gives comes, by weight, from BoxDrop.
+using System;
+using System.Collections.Generic;
+using System.Text.Json;
+using Cymevel.MercenarySoldier2.Protocols;
+
+namespace GameServer
+{
+    public partial class RequestHandler
+    {
+        private static readonly Random tasksRandom = new Random();
+
+        partial void RegisterTasks()
+        {
+            handlers[LJProtocolCode.LJGetMasterTasksCmd] = MasterTasks;
+            handlers[LJProtocolCode.LJGetMasterTaskAwardCmd] = MasterTaskAward;
+            handlers[LJProtocolCode.LJGetDailyTasksCmd] = DailyTasks;
+            handlers[LJProtocolCode.LJGetDailyTaskAwardCmd] = DailyTaskAward;
+            handlers[LJProtocolCode.LJCharBoxInfosCmd] = BoxInfos;
+            handlers[LJProtocolCode.LJCharBoxDrawCmd] = BoxDraw;
+            handlers[LJProtocolCode.LJCharBoxAcquireGoodsCmd] = BoxAcquireGoods;
+        }
+
+        #region tasks
+
+        private IEnumerable<Reply> MasterTasks(JsonElement request)
+        {
+            LJGetMasterTasksResultProtocol res = new LJGetMasterTasksResultProtocol();
+            res.TaskInfos = player.Tasks("TaskMain", false);
+            yield return new Reply(LJProtocolCode.LJGetMasterTasksResultCmd, res);
+        }
+
+        private IEnumerable<Reply> DailyTasks(JsonElement request)
+        {
+            LJGetDailyTaskInfosResultProtocol res = new LJGetDailyTaskInfosResultProtocol();
+            res.TaskInfos = player.Tasks("TaskDaily", true);
+            yield return new Reply(LJProtocolCode.LJGetDailyTasksResultCmd, res);
+        }
+
+        /// <summary>
+        /// A finished task's award (its AwardId, a DropBag row), once; the gains go to the player
+        /// as a character change. Null when the task is unknown, unfinished or already awarded.
+        /// </summary>
+        private List<LJGoodsInfo> TaskAward(string table, bool daily, int taskId, LJCharChangeResultProtocol change)
+        {
+            LJTaskInfo task = player.Tasks(table, daily).Find(t => t.TaskId == taskId);
+            if (task == null || !task.IsComplete || task.IsAward)
+            {
+                return null;
+            }
+            (daily ? player.DailyTasksAwarded : player.MainTasksAwarded).Add(taskId);
+            List<LJGoodsInfo> goods = TasksDropBag(ConfigTable.Get(table).Row(taskId).Int("AwardId"));
+            TasksGive(goods, change);
+            return goods;
+        }
+
+        private IEnumerable<Reply> MasterTaskAward(JsonElement request)
+        {
+            LJCharChangeResultProtocol change = new LJCharChangeResultProtocol();
+            List<LJGoodsInfo> goods = TaskAward("TaskMain", false, GetInt(request, "TaskId"), change);
+            if (goods == null)
+            {
+                yield return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
+                yield break;
+            }
+            yield return new Reply(LJProtocolCode.LJCharChangeResultCmd, change);
+            LJGetMasterTaskAwardResultProtocol res = new LJGetMasterTaskAwardResultProtocol();
+            res.TaskList = player.Tasks("TaskMain", false);
+            LJTaskInfo next = res.TaskList.Find(t => !t.IsComplete);
+            res.TaskId = next == null ? 0 : next.TaskId;
+            res.GoodsInfos = goods;
+            yield return new Reply(LJProtocolCode.LJGetMasterTaskAwardResultCmd, res);
+        }
+
+        private IEnumerable<Reply> DailyTaskAward(JsonElement request)
+        {
+            int taskId = GetInt(request, "TaskId");
+            LJCharChangeResultProtocol change = new LJCharChangeResultProtocol();
+            if (TaskAward("TaskDaily", true, taskId, change) == null)
+            {
+                yield return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
+                yield break;
+            }
+            yield return new Reply(LJProtocolCode.LJCharChangeResultCmd, change);
+            LJGetDailyTaskAwardResultProtocol res = new LJGetDailyTaskAwardResultProtocol();
+            res.TaskId = taskId;
+            yield return new Reply(LJProtocolCode.LJGetDailyTaskAwardResultCmd, res);
+        }
+
+        #endregion
+
+        #region boxes
+
+        private LJCharBoxInfo TasksBoxInfo(int type)
+        {
+            LJCharBoxInfo box = new LJCharBoxInfo();
+            box.BoxType = (LJBoxTypeEnum)type;
+            // no free silver draws; the gold box's one free draw comes at its free time
+            box.FreeTimes = 0;
+            box.NextFreeTime = box.BoxType == LJBoxTypeEnum.BoxGold ? player.GoldBoxFreeTime : DateTime.Now;
+            box.NextResetTime = DateTime.Today.AddDays(1);
+            return box;
+        }
+
+        /// <summary>
+        /// The box types of the Box table, and the goods of the last ten-box draw still waiting.
+        /// </summary>
+        private IEnumerable<Reply> BoxInfos(JsonElement request)
+        {
+            LJCharBoxInfosResultProtocol res = new LJCharBoxInfosResultProtocol();
+            res.CharBoxInfos = new List<LJCharBoxInfo>();
+            foreach (ConfigRow row in ConfigTable.Get("Box").Rows)
+            {
+                res.CharBoxInfos.Add(TasksBoxInfo(row.Int("Type")));
+            }
+            if (player.BoxGoods != null)
+            {
+                res.GoodsInfos = player.BoxGoods;
+                res.DropBoxType = player.BoxGoodsType;
+                res.AcquiredGoodsIndex = player.BoxGoodsTaken;
+            }
+            yield return new Reply(LJProtocolCode.LJCharBoxInfosResultCmd, res);
+        }
+
+        /// <summary>
+        /// A draw of one or ten boxes at the Box table's price ("money type|amount"; one gold box
+        /// is free once its free time has come, and the next comes a day later), each box's goods
+        /// chosen by weight among its type's BoxDrop rows. One box goes to the bag at once; ten
+        /// wait in their boxes until taken (what an earlier draw left in them goes to the bag).
+        /// </summary>
+        private IEnumerable<Reply> BoxDraw(JsonElement request)
+        {
+            int type = GetInt(request, "BoxType");
+            int times = GetInt(request, "Times");
+            ConfigRow box = ConfigTable.Get("Box").Rows.Find(r => r.Int("Type") == type);
+            List<ConfigRow> drops = ConfigTable.Get("BoxDrop").Rows.FindAll(r => r.Int("BoxType") == type);
+            LJCharChangeResultProtocol change = new LJCharChangeResultProtocol();
+            bool free = type == (int)LJBoxTypeEnum.BoxGold && times == 1 && player.GoldBoxFreeTime <= DateTime.Now;
+            if (box == null || drops.Count == 0 || (times != 1 && times != 10) ||
+                !(free || TasksPay(box.Text(times == 1 ? "OneMoney" : "TenMoney"), change)))
+            {
+                yield return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
+                yield break;
+            }
+            if (free)
+            {
+                player.GoldBoxFreeTime = DateTime.Now.AddDays(1);
+            }
+            int total = 0;
+            drops.ForEach(r => total += r.Int("Weight"));
+            List<LJGoodsInfo> goods = new List<LJGoodsInfo>();
+            for (int i = 0; i < times; i++)
+            {
+                int roll = tasksRandom.Next(total);
+                ConfigRow drop = drops.Find(r => (roll -= r.Int("Weight")) < 0);
+                LJGoodsInfo good = new LJGoodsInfo();
+                good.TypeEnum = (LJDropDownEnum)drop.Int("DropType");
+                good.ConfigId = drop.Int("ItemId");
+                good.Num = drop.Int("Num");
+                goods.Add(good);
+            }
+            if (player.BoxGoods != null)
+            {
+                TasksGive(player.BoxGoods.FindAll(g => !player.BoxGoodsTaken.Contains(player.BoxGoods.IndexOf(g))), change);
+                player.BoxGoods = null;
+            }
+            if (times == 1)
+            {
+                TasksGive(goods, change);
+            }
+            else
+            {
+                player.BoxGoods = goods;
+                player.BoxGoodsType = (LJBoxTypeEnum)type;
+                player.BoxGoodsTaken = new List<int>();
+            }
+            player.TaskEvent(LJTaskEventTypeEnum.BoxDraw, 1);
+            yield return new Reply(LJProtocolCode.LJCharChangeResultCmd, change);
+            LJCharBoxDrawResultProtocol res = new LJCharBoxDrawResultProtocol();
+            res.CharBoxInfo = TasksBoxInfo(type);
+            res.GoodsInfos = goods;
+            yield return new Reply(LJProtocolCode.LJCharBoxDrawResultCmd, res);
+        }
+
+        /// <summary>
+        /// Takes one waiting box's goods (its index), or all that wait (-1), into the bag.
+        /// </summary>
+        private IEnumerable<Reply> BoxAcquireGoods(JsonElement request)
+        {
+            int index = GetInt(request, "Index");
+            List<LJGoodsInfo> goods = player.BoxGoods;
+            if (goods == null || index < -1 || index >= goods.Count || player.BoxGoodsTaken.Contains(index))
+            {
+                yield return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
+                yield break;
+            }
+            List<LJGoodsInfo> taken = new List<LJGoodsInfo>();
+            for (int i = 0; i < goods.Count; i++)
+            {
+                if ((index == -1 || index == i) && !player.BoxGoodsTaken.Contains(i))
+                {
+                    taken.Add(goods[i]);
+                    player.BoxGoodsTaken.Add(i);
+                }
+            }
+            if (player.BoxGoodsTaken.Count == goods.Count)
+            {
+                player.BoxGoods = null;
+            }
+            LJCharChangeResultProtocol change = new LJCharChangeResultProtocol();
+            TasksGive(taken, change);
+            yield return new Reply(LJProtocolCode.LJCharChangeResultCmd, change);
+            LJCharBoxAcquireGoodsResultProtocol res = new LJCharBoxAcquireGoodsResultProtocol();
+            res.Index = (short)index;
+            yield return new Reply(LJProtocolCode.LJCharBoxAcquireGoodsResultCmd, res);
+        }
+
+        #endregion
+
+        #region goods
+
+        /// <summary>
+        /// A DropBag row's goods: its ShowList, "item id|drop type|count" entries.
+        /// </summary>
+        private static List<LJGoodsInfo> TasksDropBag(int id)
+        {
+            List<LJGoodsInfo> goods = new List<LJGoodsInfo>();
+            ConfigRow row = ConfigTable.Get("DropBag").Row(id);
+            if (row != null)
+            {
+                foreach (string entry in row.Text("ShowList").Split(','))
+                {
+                    string[] parts = entry.Split('|');
+                    LJGoodsInfo good = new LJGoodsInfo();
+                    good.ConfigId = int.Parse(parts[0]);
+                    good.TypeEnum = (LJDropDownEnum)int.Parse(parts[1]);
+                    good.Num = int.Parse(parts[2]);
+                    goods.Add(good);
+                }
+            }
+            return goods;
+        }
+
+        /// <summary>
+        /// Gives the goods to the player (gold, diamonds, items into the bag) and notes the new
+        /// totals and bag slots in the change the client is sent (money keys as the client reads
+        /// them: 10 gold, 4 diamonds).
+        /// </summary>
+        private void TasksGive(List<LJGoodsInfo> goods, LJCharChangeResultProtocol change)
+        {
+            foreach (LJGoodsInfo good in goods)
+            {
+                switch (good.TypeEnum)
+                {
+                    case LJDropDownEnum.Gold:
+                        player.Gold += good.Num;
+                        break;
+                    case LJDropDownEnum.Diamond:
+                    case LJDropDownEnum.Diamond2:
+                        player.Diamond += good.Num;
+                        break;
+                    case LJDropDownEnum.Item:
+                    case LJDropDownEnum.Equipment:
+                        LJBagItemDetailResult slot = player.AddItem(good.ConfigId, good.Num);
+                        change.ChangeBags = change.ChangeBags ?? new Dictionary<string, LJBagItemDetailResult>();
+                        change.ChangeBags[slot.Pos.ToString()] = slot;
+                        continue;
+                    default:
+                        continue;
+                }
+                TasksMoneys(change);
+            }
+        }
+
+        private void TasksMoneys(LJCharChangeResultProtocol change)
+        {
+            change.Moneys = change.Moneys ?? new Dictionary<string, int>();
+            change.Moneys["10"] = player.Gold;
+            change.Moneys["4"] = player.Diamond;
+        }
+
+        /// <summary>
+        /// Takes a price, "money type|amount" (LJMoneyTypeEnum: 10 gold, 1 to 4 diamonds); false,
+        /// taking nothing, when the player has too little.
+        /// </summary>
+        private bool TasksPay(string price, LJCharChangeResultProtocol change)
+        {
+            string[] parts = price.Split('|');
+            LJMoneyTypeEnum type = (LJMoneyTypeEnum)int.Parse(parts[0]);
+            int amount = int.Parse(parts[1]);
+            if (type == LJMoneyTypeEnum.Gold && player.Gold >= amount)
+            {
+                player.Gold -= amount;
+            }
+            else if (type >= LJMoneyTypeEnum.Diamond && type <= LJMoneyTypeEnum.DiamondTotal && player.Diamond >= amount)
+            {
+                player.Diamond -= amount;
+            }
+            else
+            {
+                return false;
+            }
+            TasksMoneys(change);
+            return true;
+        }
+
+        #endregion
+    }
+}
