@@ -3,6 +3,7 @@
 // in their boxes to be taken.
 using System;
 using System.Collections.Generic;
+using System.Text.Json;
 using Cymevel.MercenarySoldier2.Protocols;
 using Socket.Client;
 
@@ -23,6 +24,10 @@ namespace GameServer
         public List<int> BoxGoodsTaken = new List<int>();
         // the gold box's next free draw
         public DateTime GoldBoxFreeTime = DateTime.Today.AddDays(1);
+        // the day signed twice (a VIP's double sign-in)
+        public int SigninDouble = 0;
+        // the operating activities' reward tiers taken, as "activity id|tier index"
+        public List<string> ActivityRewardsTaken = new List<string>();
 
         /// <summary>
         /// Something the tasks count was done (a PVE battle fought, a box drawn): the progress of
@@ -105,6 +110,54 @@ namespace GameServer
                 TasksDoneToday.Clear();
                 DailyTasksAwarded.Clear();
             }
+        }
+
+        /// <summary>
+        /// The operating activities of the OperatingActivity table, each tier's state in its content
+        /// as the activity screen reads it: 1 taken, 2 its level not reached, 3 to be taken.
+        /// </summary>
+        public List<LJOperatingActivity> OperatingActivities()
+        {
+            List<LJOperatingActivity> activities = new List<LJOperatingActivity>();
+            foreach (ConfigRow row in ConfigTable.Get("OperatingActivity").Rows)
+            {
+                if (activities.Exists(a => a.Id == row.Int("ActivityId")))
+                {
+                    continue;
+                }
+                LJOperatingActivity activity = new LJOperatingActivity();
+                activity.Id = row.Int("ActivityId");
+                activity.TypeEnum = (LJOperatingActivityTypeEnum)row.Int("Type");
+                activity.OrderId = row.Int("OrderId");
+                activity.Title = row.Text("Title");
+                activity.BeginTime = DateTime.Today;
+                LJOperatingActivitySingleList tiers = ActivityTiers(activity.Id);
+                activity.Content = JsonSerializer.Serialize(tiers);
+                activity.ShowRedDot = tiers.Items.Exists(t => t.State == 3);
+                activities.Add(activity);
+            }
+            return activities;
+        }
+
+        public LJOperatingActivitySingleList ActivityTiers(long activityId)
+        {
+            LJOperatingActivitySingleList tiers = new LJOperatingActivitySingleList();
+            tiers.Items = new List<LJOperatingActivitySingleItem>();
+            foreach (ConfigRow row in ConfigTable.Get("OperatingActivity").Rows)
+            {
+                if (row.Int("ActivityId") != activityId)
+                {
+                    continue;
+                }
+                LJOperatingActivitySingleItem tier = new LJOperatingActivitySingleItem();
+                tier.Index = row.Int("Index");
+                tier.Value = row.Int("Value");
+                tier.Rewards = row.Text("Rewards");
+                int level = row.Int("Type") == (int)LJOperatingActivityTypeEnum.Vip ? (int)VipLevel : Level;
+                tier.State = ActivityRewardsTaken.Contains(activityId + "|" + tier.Index) ? 1 : level >= tier.Value ? 3 : 2;
+                tiers.Items.Add(tier);
+            }
+            return tiers;
         }
     }
 }

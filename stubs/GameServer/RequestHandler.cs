@@ -48,7 +48,6 @@ namespace GameServer
             handlers[LJProtocolCode.LJCharRenameCmd] = CharRename;
             handlers[LJProtocolCode.LJCharChangeIconCmd] = CharChangeIcon;
             handlers[LJProtocolCode.LJCharChangeLanguageCmd] = CharChangeLanguage;
-            handlers[LJProtocolCode.LJCharSigninCmd] = CharSignin;
             handlers[LJProtocolCode.LJCharGuideFinishCmd] = GuideFinish;
             handlers[LJProtocolCode.LJCharStoryFinishCmd] = StoryFinish;
             handlers[LJProtocolCode.LJHeroInfosCmd] = HeroInfos;
@@ -221,6 +220,7 @@ namespace GameServer
             res.ChangeNameTime = player.ChangeNameTime;
             res.LastSigninTime = player.LastSigninTime;
             res.SigninTimes = player.SigninTimes;
+            res.SigninDouble = player.SigninDouble;
             res.GuideFinishList = player.GuideFinishList;
             res.StoryFinishList = player.StoryFinishList;
             res.Language = player.Language;
@@ -230,7 +230,7 @@ namespace GameServer
             res.IsOpenGuide = true;
             res.PayTimes = new Dictionary<string, LJPayProduction>();
             res.OperateList = new List<LJOperate>();
-            res.OperatingActivities = new List<LJOperatingActivity>();
+            res.OperatingActivities = player.OperatingActivities();
             res.NextResetTime = DateTime.Today.AddDays(1);
             res.UtcOffset = (int)TimeZoneInfo.Local.GetUtcOffset(DateTime.Now).TotalMinutes;
             yield return new Reply(LJProtocolCode.LJCharInfoResultCmd, res);
@@ -267,24 +267,6 @@ namespace GameServer
             LJCharChangeLanguageResultProtocol res = new LJCharChangeLanguageResultProtocol();
             res.NewLanguage = player.Language;
             yield return new Reply(LJProtocolCode.LJCharChangeLanguageResultCmd, res);
-        }
-
-        /// <summary>
-        /// One sign-in a day.
-        /// </summary>
-        private IEnumerable<Reply> CharSignin(JsonElement request)
-        {
-            if (player.LastSigninTime.Date == DateTime.Today)
-            {
-                yield return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
-                yield break;
-            }
-            player.LastSigninTime = DateTime.Now;
-            player.SigninTimes++;
-            LJCharSigninResultProtocol res = new LJCharSigninResultProtocol();
-            res.LastSigninTime = player.LastSigninTime;
-            res.SigninTimes = player.SigninTimes;
-            yield return new Reply(LJProtocolCode.LJCharSigninResultCmd, res);
         }
 
         /// <summary>

@@ -1,6 +1,7 @@
 // Stand-in for the game's server: the tasks, sign-in, activities and boxes area's requests. The
 // tasks, their awards, the prices and the prizes come from the config tables the client reads
-// (TaskMain, TaskDaily, DropBag, Box); what a box draw gives comes, by weight, from BoxDrop.
+// (TaskMain, TaskDaily, DropBag, Box, Sign); what a box draw gives comes, by weight, from BoxDrop,
+// and the operating activities from OperatingActivity, tables of the stand-in's own.
 using System;
 using System.Collections.Generic;
 using System.Text.Json;
@@ -21,6 +22,8 @@ namespace GameServer
             handlers[LJProtocolCode.LJCharBoxInfosCmd] = BoxInfos;
             handlers[LJProtocolCode.LJCharBoxDrawCmd] = BoxDraw;
             handlers[LJProtocolCode.LJCharBoxAcquireGoodsCmd] = BoxAcquireGoods;
+            handlers[LJProtocolCode.LJCharSigninCmd] = Signin;
+            handlers[LJProtocolCode.LJOperatingActivityReceiveCmd] = ActivityReceive;
         }
 
         #region tasks
@@ -215,6 +218,96 @@ namespace GameServer
             LJCharBoxAcquireGoodsResultProtocol res = new LJCharBoxAcquireGoodsResultProtocol();
             res.Index = (short)index;
             yield return new Reply(LJProtocolCode.LJCharBoxAcquireGoodsResultCmd, res);
+        }
+
+        #endregion
+
+        #region sign-in and activities
+
+        /// <summary>
+        /// The day's sign-in, SignTimes the month's count after it: the next day of the month,
+        /// once a day, with its Sign row's award (row (month - 1) * 31 + day, the month as the
+        /// client counts it, five hours back); twice over for a VIP of the row's DoubleLevel. A
+        /// day signed already signs again, once, when the player has since reached that level.
+        /// </summary>
+        private IEnumerable<Reply> Signin(JsonElement request)
+        {
+            int times = GetInt(request, "SignTimes");
+            DateTime month = DateTime.Now.AddHours(-5);
+            if (player.LastSigninTime == DateTime.MinValue || player.LastSigninTime.AddHours(-5).Month != month.Month ||
+                player.LastSigninTime.AddHours(-5).Year != month.Year)
+            {
+                player.SigninTimes = 0;
+                player.SigninDouble = 0;
+            }
+            ConfigRow row = ConfigTable.Get("Sign").Row((month.Month - 1) * 31 + times);
+            bool signed = player.LastSigninTime.Date == DateTime.Today;
+            bool vip = row != null && row.Int("DoubleLevel") != 0 && (int)player.VipLevel >= row.Int("DoubleLevel");
+            bool first = !signed && times == player.SigninTimes + 1;
+            if (row == null || !(first || (signed && vip && times == player.SigninTimes && player.SigninDouble != times)))
+            {
+                yield return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
+                yield break;
+            }
+            LJGoodsInfo award = new LJGoodsInfo();
+            award.TypeEnum = (LJDropDownEnum)row.Int("AwardType");
+            award.ConfigId = row.Int("AwardID");
+            award.Num = row.Int("AwardNum") * (first && vip ? 2 : 1);
+            if (first)
+            {
+                player.SigninTimes = times;
+                player.LastSigninTime = DateTime.Now;
+            }
+            if (vip)
+            {
+                player.SigninDouble = times;
+            }
+            LJCharChangeResultProtocol change = new LJCharChangeResultProtocol();
+            TasksGive(new List<LJGoodsInfo>() { award }, change);
+            yield return new Reply(LJProtocolCode.LJCharChangeResultCmd, change);
+            LJCharSigninResultProtocol res = new LJCharSigninResultProtocol();
+            res.LastSigninTime = player.LastSigninTime;
+            res.SigninTimes = player.SigninTimes;
+            res.SigninDouble = player.SigninDouble;
+            yield return new Reply(LJProtocolCode.LJCharSigninResultCmd, res);
+        }
+
+        /// <summary>
+        /// Takes an operating activity's reward tier (Id, Index) once its level is reached, once;
+        /// the answer carries the activity's new content.
+        /// </summary>
+        private IEnumerable<Reply> ActivityReceive(JsonElement request)
+        {
+            long id = GetLong(request, "Id");
+            int index = GetInt(request, "Index");
+            LJOperatingActivitySingleItem tier = player.ActivityTiers(id).Items.Find(t => t.Index == index);
+            if (tier == null || tier.State != 3)
+            {
+                yield return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
+                yield break;
+            }
+            player.ActivityRewardsTaken.Add(id + "|" + index);
+            List<LJGoodsInfo> goods = new List<LJGoodsInfo>();
+            foreach (string entry in tier.Rewards.Split(','))
+            {
+                string[] parts = entry.Split('|');
+                LJGoodsInfo good = new LJGoodsInfo();
+                good.TypeEnum = (LJDropDownEnum)int.Parse(parts[0]);
+                good.ConfigId = int.Parse(parts[1]);
+                good.Num = int.Parse(parts[2]);
+                goods.Add(good);
+            }
+            LJCharChangeResultProtocol change = new LJCharChangeResultProtocol();
+            TasksGive(goods, change);
+            yield return new Reply(LJProtocolCode.LJCharChangeResultCmd, change);
+            LJOperatingActivityReceiveResultProtocol res = new LJOperatingActivityReceiveResultProtocol();
+            res.Id = id;
+            res.Index = index;
+            res.GoodsInfo = goods;
+            res.Changes = new LJOperatingActivityChange();
+            res.Changes.Changes = new Dictionary<string, string>();
+            res.Changes.Changes[id.ToString()] = JsonSerializer.Serialize(player.ActivityTiers(id));
+            yield return new Reply(LJProtocolCode.LJOperatingActivityReceiveResultCmd, res);
         }
 
         #endregion

@@ -99,6 +99,8 @@ namespace Cymevel.Mercenary2.Logic.City
             uiShowMsgArg.IsModel = false;
             uiShowMsgArg.IsCloseAuto = false;
             LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((int)LJUIDefine.PanelId.Main, uiShowMsgArg));
+            // the main screen's assist panel (sign-in, activities, VIP) stands beside it
+            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((int)LJUIDefine.PanelId.Assist, uiShowMsgArg));
 
             Singleton<LJGuideEventManager>.GetSingleton.OnEnterCity();
 
@@ -182,6 +184,7 @@ namespace Cymevel.Mercenary2.Logic.City
         public void Unload()
         {
             LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((int)LJUIDefine.PanelId.Main));
+            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((int)LJUIDefine.PanelId.Assist));
             LJMapManager.Instance.Release();
             if (scene != null)
             {
