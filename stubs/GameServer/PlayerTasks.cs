@@ -1,6 +1,6 @@
 // Stand-in for the game's server: the player's part for tasks, sign-in, activities and boxes:
-// what the player did that tasks count, the awards taken, and the goods of a box draw that wait
-// in their boxes to be taken.
+// what the player did that tasks count, the awards, activity rewards and gift codes taken, and
+// the goods of a box draw that wait in their boxes to be taken.
 using System;
 using System.Collections.Generic;
 using System.Text.Json;
@@ -28,6 +28,8 @@ namespace GameServer
         public int SigninDouble = 0;
         // the operating activities' reward tiers taken, as "activity id|tier index"
         public List<string> ActivityRewardsTaken = new List<string>();
+        // the gift codes taken
+        public List<string> GiftCodesUsed = new List<string>();
 
         /// <summary>
         /// Something the tasks count was done (a PVE battle fought, a box drawn): the progress of

@@ -1,7 +1,8 @@
 // Stand-in for the game's server: the tasks, sign-in, activities and boxes area's requests. The
 // tasks, their awards, the prices and the prizes come from the config tables the client reads
 // (TaskMain, TaskDaily, DropBag, Box, Sign); what a box draw gives comes, by weight, from BoxDrop,
-// and the operating activities from OperatingActivity, tables of the stand-in's own.
+// the operating activities from OperatingActivity and the gift codes from GiftCode, tables of the
+// stand-in's own.
 using System;
 using System.Collections.Generic;
 using System.Text.Json;
@@ -12,6 +13,9 @@ namespace GameServer
     public partial class RequestHandler
     {
         private static readonly Random tasksRandom = new Random();
+        // the lottery's chest and the key that opens it (the lottery screen's items)
+        private const int LotteryChest = 21002;
+        private const int LotteryKey = 21001;
 
         partial void RegisterTasks()
         {
@@ -24,6 +28,12 @@ namespace GameServer
             handlers[LJProtocolCode.LJCharBoxAcquireGoodsCmd] = BoxAcquireGoods;
             handlers[LJProtocolCode.LJCharSigninCmd] = Signin;
             handlers[LJProtocolCode.LJOperatingActivityReceiveCmd] = ActivityReceive;
+            handlers[LJProtocolCode.LJCharDrawGiftCmd] = DrawGift;
+            // the lottery chest opens here; any other item's use goes where it went before
+            Func<JsonElement, IEnumerable<Reply>> useItem;
+            handlers.TryGetValue(LJProtocolCode.LJWarehouseUseItemCmd, out useItem);
+            handlers[LJProtocolCode.LJWarehouseUseItemCmd] = request => GetInt(request, "ItemId") == LotteryChest ? LotteryOpen(request)
+                : useItem != null ? useItem(request) : new Reply[] { new Reply(LJProtocolCode.LJWarehouseUseItemResultCmd, new object()) };
         }
 
         #region tasks
@@ -151,19 +161,7 @@ namespace GameServer
             {
                 player.GoldBoxFreeTime = DateTime.Now.AddDays(1);
             }
-            int total = 0;
-            drops.ForEach(r => total += r.Int("Weight"));
-            List<LJGoodsInfo> goods = new List<LJGoodsInfo>();
-            for (int i = 0; i < times; i++)
-            {
-                int roll = tasksRandom.Next(total);
-                ConfigRow drop = drops.Find(r => (roll -= r.Int("Weight")) < 0);
-                LJGoodsInfo good = new LJGoodsInfo();
-                good.TypeEnum = (LJDropDownEnum)drop.Int("DropType");
-                good.ConfigId = drop.Int("ItemId");
-                good.Num = drop.Int("Num");
-                goods.Add(good);
-            }
+            List<LJGoodsInfo> goods = TasksDraw(drops, times);
             if (player.BoxGoods != null)
             {
                 TasksGive(player.BoxGoods.FindAll(g => !player.BoxGoodsTaken.Contains(player.BoxGoods.IndexOf(g))), change);
@@ -185,6 +183,55 @@ namespace GameServer
             res.CharBoxInfo = TasksBoxInfo(type);
             res.GoodsInfos = goods;
             yield return new Reply(LJProtocolCode.LJCharBoxDrawResultCmd, res);
+        }
+
+        /// <summary>
+        /// Each draw's goods, chosen by weight among the rows.
+        /// </summary>
+        private static List<LJGoodsInfo> TasksDraw(List<ConfigRow> drops, int times)
+        {
+            int total = 0;
+            drops.ForEach(r => total += r.Int("Weight"));
+            List<LJGoodsInfo> goods = new List<LJGoodsInfo>();
+            for (int i = 0; i < times; i++)
+            {
+                int roll = tasksRandom.Next(total);
+                ConfigRow drop = drops.Find(r => (roll -= r.Int("Weight")) < 0);
+                LJGoodsInfo good = new LJGoodsInfo();
+                good.TypeEnum = (LJDropDownEnum)drop.Int("DropType");
+                good.ConfigId = drop.Int("ItemId");
+                good.Num = drop.Int("Num");
+                goods.Add(good);
+            }
+            return goods;
+        }
+
+        /// <summary>
+        /// Opens lottery chests (1 to 10, Num), each with a key, both taken from the bag; each
+        /// chest gives a draw of the chest's BoxDrop rows, into the bag.
+        /// </summary>
+        private IEnumerable<Reply> LotteryOpen(JsonElement request)
+        {
+            int count = GetInt(request, "Num");
+            List<ConfigRow> drops = ConfigTable.Get("BoxDrop").Rows.FindAll(r => r.Int("BoxType") == LotteryChest);
+            if (count < 1 || count > 10 || drops.Count == 0 || player.ItemCount(LotteryChest) < count || player.ItemCount(LotteryKey) < count)
+            {
+                yield return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
+                yield break;
+            }
+            LJCharChangeResultProtocol change = new LJCharChangeResultProtocol();
+            change.ChangeBags = new Dictionary<string, LJBagItemDetailResult>();
+            foreach (int item in new int[] { LotteryChest, LotteryKey })
+            {
+                LJBagItemDetailResult slot = player.TakeItem(item, count);
+                change.ChangeBags[slot.Pos.ToString()] = slot.Number == 0 ? null : slot;
+            }
+            List<LJGoodsInfo> goods = TasksDraw(drops, count);
+            TasksGive(goods, change);
+            yield return new Reply(LJProtocolCode.LJCharChangeResultCmd, change);
+            LJWarehouseUseItemResultProtocol res = new LJWarehouseUseItemResultProtocol();
+            res.DrownItems = goods;
+            yield return new Reply(LJProtocolCode.LJWarehouseUseItemResultCmd, res);
         }
 
         /// <summary>
@@ -287,16 +334,7 @@ namespace GameServer
                 yield break;
             }
             player.ActivityRewardsTaken.Add(id + "|" + index);
-            List<LJGoodsInfo> goods = new List<LJGoodsInfo>();
-            foreach (string entry in tier.Rewards.Split(','))
-            {
-                string[] parts = entry.Split('|');
-                LJGoodsInfo good = new LJGoodsInfo();
-                good.TypeEnum = (LJDropDownEnum)int.Parse(parts[0]);
-                good.ConfigId = int.Parse(parts[1]);
-                good.Num = int.Parse(parts[2]);
-                goods.Add(good);
-            }
+            List<LJGoodsInfo> goods = TasksRewards(tier.Rewards);
             LJCharChangeResultProtocol change = new LJCharChangeResultProtocol();
             TasksGive(goods, change);
             yield return new Reply(LJProtocolCode.LJCharChangeResultCmd, change);
@@ -310,9 +348,49 @@ namespace GameServer
             yield return new Reply(LJProtocolCode.LJOperatingActivityReceiveResultCmd, res);
         }
 
+        /// <summary>
+        /// A gift code of the GiftCode table gives its rewards, once a player.
+        /// </summary>
+        private IEnumerable<Reply> DrawGift(JsonElement request)
+        {
+            string code = GetString(request, "GiftCode");
+            ConfigRow row = ConfigTable.Get("GiftCode").Rows.Find(r => r.Text("Code") == code);
+            if (row == null || player.GiftCodesUsed.Contains(code))
+            {
+                yield return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
+                yield break;
+            }
+            player.GiftCodesUsed.Add(code);
+            LJCharChangeResultProtocol change = new LJCharChangeResultProtocol();
+            List<LJGoodsInfo> goods = TasksRewards(row.Text("Rewards"));
+            TasksGive(goods, change);
+            yield return new Reply(LJProtocolCode.LJCharChangeResultCmd, change);
+            LJCharDrawGiftResultProtocol res = new LJCharDrawGiftResultProtocol();
+            res.GoodsInfo = goods;
+            yield return new Reply(LJProtocolCode.LJCharDrawGiftResultCmd, res);
+        }
+
         #endregion
 
         #region goods
+
+        /// <summary>
+        /// Rewards written "drop type|id|count", comma-separated (the activity screen's form).
+        /// </summary>
+        private static List<LJGoodsInfo> TasksRewards(string rewards)
+        {
+            List<LJGoodsInfo> goods = new List<LJGoodsInfo>();
+            foreach (string entry in rewards.Split(','))
+            {
+                string[] parts = entry.Split('|');
+                LJGoodsInfo good = new LJGoodsInfo();
+                good.TypeEnum = (LJDropDownEnum)int.Parse(parts[0]);
+                good.ConfigId = int.Parse(parts[1]);
+                good.Num = int.Parse(parts[2]);
+                goods.Add(good);
+            }
+            return goods;
+        }
 
         /// <summary>
         /// A DropBag row's goods: its ShowList, "item id|drop type|count" entries.

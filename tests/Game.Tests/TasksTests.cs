@@ -3,6 +3,7 @@ using Cymevel.Mercenary2;
 using Cymevel.Mercenary2.Data;
 using Cymevel.Mercenary2.UI;
 using Cymevel.Mercenary2.UI.Data;
+using Cymevel.Mercenary2.UI.Utils;
 using Cymevel.MercenarySoldier2.Protocols;
 using UnityEngine;
 using Xunit;
@@ -25,6 +26,10 @@ namespace Game.Tests
 		private const byte SignGain = (byte)LJUIDefine.PanelId.SignGain;
 		private const byte ActivityMain = (byte)LJUIDefine.PanelId.ActivityMain;
 		private const byte ActivityAwards = (byte)LJUIDefine.PanelId.Activity4Awards;
+		private const byte Active = (byte)LJUIDefine.PanelId.Active;
+		private const byte LotteryMain = (byte)LJUIDefine.PanelId.LotteryMain;
+		private const byte LotteryOpen = (byte)LJUIDefine.PanelId.LotteryOpen;
+		private const byte LotteryAward = (byte)LJUIDefine.PanelId.LotteryGainSingle;
 
 		private static LJDtPlayerMe Me()
 		{
@@ -240,10 +245,11 @@ namespace Game.Tests
 
 		/// <summary>
 		/// The assist panel's activity button opens the activities; the team activity's first tier
-		/// (team level 1: 200 gold and a lottery chest) is taken and shown on the award screen.
+		/// (team level 1: 200 gold, a lottery chest and its key) is taken and shown on the award
+		/// screen; the lottery then opens the chest.
 		/// </summary>
 		[Fact]
-		public void AnActivitysReachedRewardIsTakenAndShown()
+		public void AnActivitysRewardIsTakenAndItsChestOpensInTheLottery()
 		{
 			using (GameServerProcess server = new GameServerProcess())
 			{
@@ -259,6 +265,51 @@ namespace Game.Tests
 					Assert.True(Shows(ActivityAwards, "LJUILabelAwardNum1", "Gold x200"));
 					Assert.Equal(1200, Me().Gold);
 					Assert.Equal(1, BagCount(21002));
+
+					// the lottery opens the chest with the key (nothing in the first commit opens the
+					// lottery screen: it is shown as a caller would)
+					LJUIUtils.Instance.ShowPanel(LotteryMain, true, false, false);
+					Assert.True(Shows(LotteryMain, "LJULabelCount", "1"), "no lottery");
+					Open(LotteryMain, "LJUIButtonOpen", LotteryOpen);
+					Assert.True(Shows(LotteryOpen, "LJUILabelSellSum", "1"));
+					FlowTests.Click(LotteryOpen, "LJUIButtonSell");
+					Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(LotteryAward), 20), "no lottery award");
+					LJGoodsInfo prize = Assert.Single(LJUIDataLottery.Instance.MallBoxRewardItems);
+					Assert.True(Shows(LotteryAward, "LJUILabelAwardName", prize.ConfigId == 21001 ? "Lottery key" : "Hero crystal"));
+					Assert.Equal(0, BagCount(21002));
+					Assert.Equal(prize.ConfigId == 21001 ? prize.Num : 0, BagCount(21001));
+					Assert.Equal(prize.ConfigId == 22001 ? prize.Num : 0, BagCount(22001));
+				}
+				finally
+				{
+					LJGame.Instance.ReLogin();
+				}
+			}
+		}
+
+		/// <summary>
+		/// A gift code typed into the gift screen (shown as the game settings' gift button shows it)
+		/// gives its rewards (GiftCode WELCOME: 300 gold, two lottery keys), once; an empty code is
+		/// refused by the client.
+		/// </summary>
+		[Fact]
+		public void AGiftCodeGivesItsRewardsOnce()
+		{
+			using (GameServerProcess server = new GameServerProcess())
+			{
+				try
+				{
+					FlowTests.NewAccountToCity(server.Port, "gifted", "Gifted");
+					LJUIUtils.Instance.ShowPanel(Active, false, true, false);
+					Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Active) && LJUIDataSetting.Instance.OnEnableGiftPanel != null), "no gift screen");
+					FlowTests.Click(Active, "LJUIButtonOk");
+					Assert.True(NetRun.FramesUntil(() => FlowTests.Shown((byte)LJUIDefine.PanelId.Err)), "no error");
+
+					FlowTests.Type(Active, "LJUIInputSignNumber", "WELCOME");
+					FlowTests.Click(Active, "LJUIButtonOk");
+					Assert.True(NetRun.FramesUntil(() => !FlowTests.Shown(Active)), "the gift screen stays");
+					Assert.Equal(1300, Me().Gold);
+					Assert.Equal(2, BagCount(21001));
 				}
 				finally
 				{
@@ -269,8 +320,8 @@ namespace Game.Tests
 
 		/// <summary>
 		/// The server refuses, changing nothing: an unfinished task's award, an award taken twice, a
-		/// second sign-in the same day, an activity tier not reached, and a gold box without
-		/// diamonds.
+		/// second sign-in the same day, an activity tier not reached, a gold box without diamonds,
+		/// an unknown gift code and a lottery chest the player lacks.
 		/// </summary>
 		[Fact]
 		public void TheServerRefusesWhatTheRulesForbidAndChangesNothing()
@@ -293,6 +344,11 @@ namespace Game.Tests
 				client.Send(LJProtocolCode.LJOperatingActivityReceiveCmd, new LJOperatingActivityReceiveProtocol { Id = 22001, Index = 2 });
 				client.Receive<object>(LJProtocolCode.LJProcessErrorCmd);
 				client.Send(LJProtocolCode.LJCharBoxDrawCmd, new LJCharBoxDrawProtocol { BoxType = LJBoxTypeEnum.BoxGold, Times = 10 });
+				client.Receive<object>(LJProtocolCode.LJProcessErrorCmd);
+
+				client.Send(LJProtocolCode.LJCharDrawGiftCmd, new LJCharDrawGiftProtocol { GiftCode = "NOSUCHCODE" });
+				client.Receive<object>(LJProtocolCode.LJProcessErrorCmd);
+				client.Send(LJProtocolCode.LJWarehouseUseItemCmd, new LJWarehouseUseItemProtocol { ItemId = 21002, Num = 1 });
 				client.Receive<object>(LJProtocolCode.LJProcessErrorCmd);
 
 				client.Send(LJProtocolCode.LJCharInfoCmd, new LJEmptyProtocol());

@@ -163,8 +163,6 @@ namespace Cymevel.Mercenary2.UI.Utils
             LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(15, OnQueryOk, new LJData.QPAll()));
             // 怪物组表
             LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(14, OnQueryOk, new LJData.QPAll()));
-            // 错误提示: the error data takes ShowUIErrorInfo's errors only once it has been queried
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtError, null, new LJData.QPAll()));
         }
 
         /// <summary>
@@ -584,6 +582,8 @@ namespace Cymevel.Mercenary2.UI.Utils
             opArg.ErrorId = errorId;
             opArg.ErrorType = LJDtError.TypeEnum.Client;
             opArg.param = param;
+            // the error data takes an error only once it has been queried
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(186, null, new LJData.QPAll()));
             LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(186, opArg));
         }
 
@@ -592,6 +592,7 @@ namespace Cymevel.Mercenary2.UI.Utils
             LJDtError.OPError opArg = new LJDtError.OPError();
             opArg.ErrorType = LJDtError.TypeEnum.ClientStr;
             opArg.param = str;
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(186, null, new LJData.QPAll()));
             LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(186, opArg));
         }
 
