@@ -117,7 +117,8 @@ namespace Game.Tests
 
 					// an unfinished task is not taken: the client shows why
 					FlowTests.Click(TaskMain, "LJUIButtonTask0");
-					Assert.True(NetRun.FramesUntil(() => FlowTests.Shown((byte)LJUIDefine.PanelId.Err)), "no error");
+					Assert.True(NetRun.FramesUntil(() => FlowTests.Shown((byte)LJUIDefine.PanelId.Err) &&
+						FlowTests.Widget((byte)LJUIDefine.PanelId.Err, "LJUITips1").GetComponentInChildren<UILabel>().text == "The task is not finished yet"), "no error");
 					Assert.Equal(1100, Me().Gold);
 				}
 				finally
@@ -303,7 +304,8 @@ namespace Game.Tests
 					LJUIUtils.Instance.ShowPanel(Active, false, true, false);
 					Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Active) && LJUIDataSetting.Instance.OnEnableGiftPanel != null), "no gift screen");
 					FlowTests.Click(Active, "LJUIButtonOk");
-					Assert.True(NetRun.FramesUntil(() => FlowTests.Shown((byte)LJUIDefine.PanelId.Err)), "no error");
+					Assert.True(NetRun.FramesUntil(() => FlowTests.Shown((byte)LJUIDefine.PanelId.Err) &&
+						FlowTests.Widget((byte)LJUIDefine.PanelId.Err, "LJUITips1").GetComponentInChildren<UILabel>().text == "Enter a gift code"), "no error");
 
 					FlowTests.Type(Active, "LJUIInputSignNumber", "WELCOME");
 					FlowTests.Click(Active, "LJUIButtonOk");
