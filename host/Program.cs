@@ -18,8 +18,9 @@ namespace Host
 		// The player's touches and keys, read from standard input, one a line: "click NAME" touches
 		// the active object of that name, "type NAME TEXT" types TEXT and Enter into it. Each waits
 		// until its object has been on screen for a second, as a player reads before touching.
-		// "look" waits a second too, then prints what is on screen: each shown panel and under it
-		// its active widgets with their text and sprite, indented by depth.
+		// "look" waits half a second (the answers have come, a tip still floats), then prints what
+		// is on screen: each shown panel and under it its active widgets with their text and
+		// sprite, indented by depth.
 		static readonly Queue<string[]> input = new Queue<string[]>();
 		static int seenFrames;
 
@@ -62,7 +63,7 @@ namespace Host
 			string[] command = input.Peek();
 			if (command[0] == "look")
 			{
-				if (++seenFrames >= 30)
+				if (++seenFrames >= 15)
 				{
 					seenFrames = 0;
 					input.Dequeue();

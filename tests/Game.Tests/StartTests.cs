@@ -34,8 +34,8 @@ namespace Game.Tests
 			FlowTests.Click(account, "LJUIButtonSignIn");
 			Assert.True(NetRun.FramesUntil(() => FlowTests.Shown((byte)LJUIDefine.PanelId.Dialog)), "no dialog");
 
-			// a second on screen, as the host waits before it looks
-			NetRun.FramesUntil(() => false, 1);
+			// half a second, as the host waits before it looks
+			NetRun.FramesUntil(() => false, 0.5);
 			TextWriter console = Console.Out;
 			StringWriter shown = new StringWriter();
 			Console.SetOut(shown);
