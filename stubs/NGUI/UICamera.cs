@@ -2,7 +2,8 @@
 // them to the touched object as the kit's messages (OnPress(bool), OnClick(), OnDrag(Vector2),
 // OnDrop(GameObject)). Nothing is drawn or touched here: the host or a test touches an object with
 // Notify, the kit's own call, e.g. UICamera.Notify(button.gameObject, "OnClick", null); a press
-// (Notify(go, "OnPress", true)) lasts until Notify(go, "OnPress", false).
+// (Notify(go, "OnPress", true)) lasts until Notify(go, "OnPress", false). The kit's generic event
+// handler gets a copy of every message, with the touched object as hoveredObject.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -10,6 +11,11 @@ public class UICamera : MonoBehaviour
 {
 	static readonly List<UICamera> list = new List<UICamera>();
 	static GameObject pressedObject;
+
+	public static GameObject genericEventHandler;
+
+	// The object under the touch in progress.
+	public static GameObject hoveredObject;
 
 	void OnEnable()
 	{
@@ -74,6 +80,11 @@ public class UICamera : MonoBehaviour
 		{
 			pressedObject = obj is bool && (bool)obj ? go : null;
 		}
+		hoveredObject = go;
 		go.SendMessage(funcName, obj, SendMessageOptions.DontRequireReceiver);
+		if (genericEventHandler != null && genericEventHandler != go)
+		{
+			genericEventHandler.SendMessage(funcName, obj, SendMessageOptions.DontRequireReceiver);
+		}
 	}
 }

@@ -1,11 +1,11 @@
 // Stand-in for the Unity engine (not rebuilt here): draws nothing; keeps its materials. Reading
 // material gives the renderer its own copy of the shared material, as in the engine; a renderer
-// starts with a blank shared material.
+// starts with a blank shared material (of the engine's default shader).
 namespace UnityEngine
 {
 	public class Renderer : Component
 	{
-		Material[] shared = { new Material((Shader)null) };
+		Material[] shared = { new Material(Shader.Find("Diffuse")) };
 		bool ownCopies;
 
 		public bool enabled { get; set; } = true;

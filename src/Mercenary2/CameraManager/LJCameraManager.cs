@@ -17,6 +17,7 @@ namespace Cymevel.Mercenary2.CameraManager
 		void Awake()
 		{
 			Instance = this;
+			UICamera.genericEventHandler = gameObject;
 		}
 
 		void OnDestroy()
@@ -24,6 +25,10 @@ namespace Cymevel.Mercenary2.CameraManager
 			if (Instance == this)
 			{
 				Instance = null;
+			}
+			if (UICamera.genericEventHandler == gameObject)
+			{
+				UICamera.genericEventHandler = null;
 			}
 		}
 
@@ -87,6 +92,26 @@ namespace Cymevel.Mercenary2.CameraManager
 				if (Physics.Raycast(camera.ScreenPointToRay(Input.mousePosition), out hit))
 				{
 					pair.Value(hit.collider.gameObject);
+				}
+			}
+		}
+
+		/// <summary>
+		/// 界面相机(通用事件)送来的点击: 点中的是场景物体(不在界面面板下)时, 交给开着的相机登记的回调
+		/// </summary>
+		void OnClick()
+		{
+			GameObject go = UICamera.hoveredObject;
+			if (go == null || NGUITools.FindInParents<UIPanel>(go) != null)
+			{
+				return;
+			}
+			foreach (KeyValuePair<string, ClickHandler> pair in new List<KeyValuePair<string, ClickHandler>>(clickEvents))
+			{
+				Camera camera = FindCamera(pair.Key);
+				if (camera != null && camera.enabled && pair.Value != null)
+				{
+					pair.Value(go);
 				}
 			}
 		}

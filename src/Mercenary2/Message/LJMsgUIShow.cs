@@ -9,6 +9,7 @@ namespace Cymevel.Mercenary2.Message
 		{
 			public MsgArg()
 			{
+				IsShowFullBack = true;
 			}
 
 			// 模态面板
