@@ -1,10 +1,11 @@
+using System;
 using Cymevel.Mercenary2;
 using Cymevel.Mercenary2.Data;
 using Cymevel.Mercenary2.Main.Internal;
 using Cymevel.Mercenary2.Message;
 using Cymevel.Mercenary2.UI;
 using Cymevel.Mercenary2.UI.Data;
-using Cymevel.Mercenary2.UI.Manager;
+using Cymevel.Mercenary2.UI.Utils;
 using Cymevel.MercenarySoldier2.Protocols;
 using UnityEngine;
 using Xunit;
@@ -12,53 +13,31 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// A PVE battle from the city against the server stand-in.
+	/// The PVE campaign from the city against the server stand-in. Nothing on the main screen opens
+	/// the world map (a city building would); the tests open it as the daily tasks' go button does.
+	/// Chapter 1 holds mission 901 (one goblin, 3 energy, drops 10 sweep tickets and 100 gold) and
+	/// boss mission 18002 after it (3 wins a day); its star awards open at 2, 4 and 6 stars.
 	/// </summary>
 	public class PveTests
 	{
-		private const int TrialMap = 9;
-		private const int TrialMission = 901;
+		private const byte Map = (byte)LJUIDefine.PanelId.FightMap;
+		private const byte Info = (byte)LJUIDefine.PanelId.MissionInfo;
+		private const byte Select = (byte)LJUIDefine.PanelId.FightSelect;
+		private const byte Field = (byte)LJUIDefine.PanelId.FightField;
+		private const byte Win = (byte)LJUIDefine.PanelId.FightWin;
+		private const byte Dialog = (byte)LJUIDefine.PanelId.Dialog;
+		private const int Ticket = 18100;
 
-		/// <summary>
-		/// The city starts mission 901 (one goblin) with the saved lineup, as the fight screen's
-		/// start button does: the fight-prepare answer starts the battle, the battle runs on the
-		/// frames to its end, the fight-end request carries the result to the server, which
-		/// records it on the mission, and the result screen's quit button leaves for the city.
-		/// </summary>
-		[Fact]
-		public void APveBattleFromTheCityRunsToItsEndAndTheServerRecordsItsResult()
+		private static void InTheCampaign(Action job)
 		{
 			using (GameServerProcess server = new GameServerProcess())
 			{
 				try
 				{
-					FlowTests.NewAccountToCity(server.Port, "fighter", "Fighter");
-					LJPlayerSetting.Instance.SaveFightHeroId(1001, -1, -1, -1, -1);
-					LJUIHelperFight.Instance.FightType = LJFightType.PveFight;
-					LJMapManager.Instance.SetMissionId(TrialMission);
-					LJUIHelperFight.Instance.OnFightBegin();
-					Assert.True(NetRun.FramesUntil(() => GameRun.State is LJMSPveBattle, 20), "no battle");
-
-					LJDtPVEFight fight = null;
-					LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtPVEFight, d => fight = (LJDtPVEFight)d, new LJDtPVEFight.QPBegin()));
-					Assert.Equal(TrialMission, fight.MissionId);
-					byte win = (byte)LJUIDefine.PanelId.PanelFightWin;
-					byte lose = (byte)LJUIDefine.PanelId.PanelFightLose;
-					Assert.True(NetRun.FramesUntil(() => LJUIManager.IsPanelShow(win) || LJUIManager.IsPanelShow(lose), 120), "no result screen");
-
-					// the hero (496 health, 54 a strike) beats the goblin (200 health, 31 a strike)
-					// without dying: three stars, sent as rank Three and recorded so by the server
-					Assert.True(LJUIManager.IsPanelShow(win));
-					Assert.Equal(LJWarResult.Success, fight.WarResult);
-					Assert.Equal(3, fight.StarCount);
-					LJDtPlayerMe me = NetRun.Query<LJDtPlayerMe>(LJDataGlobal.IdDtPlayerMe, new LJDtPlayerMe.QPPVEMap());
-					LJDtMission mission = me.GetMission(TrialMap, TrialMission);
-					Assert.Equal(1, mission.DayFightCount);
-					Assert.True(mission.IsPass);
-					Assert.Equal(3, mission.StarCount);
-
-					UICamera.Notify(GameObject.Find("LJUIButtonQuit"), "OnClick", null);
-					Assert.True(NetRun.FramesUntil(() => GameRun.State is LJMSCity, 20), "still in the battle");
+					FlowTests.NewAccountToCity(server.Port, "campaigner", "Campaigner");
+					LJMapManager.Instance.ShortcutMap(LJMapType.General);
+					Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Map) && GameObject.Find("Mission901") != null), "no map");
+					job();
 				}
 				finally
 				{
@@ -68,6 +47,114 @@ namespace Game.Tests
 					LJUIDataFight.Instance.Reset();
 				}
 			}
+		}
+
+		private static string Label(byte panel, string name)
+		{
+			return FlowTests.Widget(panel, name).GetComponent<UILabel>().text;
+		}
+
+		private static LJDtPlayerMe Me()
+		{
+			return NetRun.Query<LJDtPlayerMe>(LJDataGlobal.IdDtPlayerMe, new LJDtPlayerMe.QPPVEMap());
+		}
+
+		/// <summary>
+		/// The mission's 3D figure on the map opens its info; its start button the fight select,
+		/// where the first hero is seated on a new player's first fight; its start the battle.
+		/// </summary>
+		private static void StartFromTheMap(string mission, bool seatHero)
+		{
+			UICamera.Notify(GameObject.Find(mission), "OnClick", null);
+			Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Info)), "no mission info");
+			FlowTests.Click(Info, "LJUIButtonStart");
+			Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Select)), "no fight select");
+			if (seatHero)
+			{
+				FlowTests.Click(Select, "LJUIButtonSelectHero0");
+			}
+			FlowTests.Click(Select, "LJUIButtonStart");
+			Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Field), 20), "no battle");
+		}
+
+		/// <summary>
+		/// A won battle's result screen, whose quit button leaves for the city and the map.
+		/// </summary>
+		private static void WinFromTheMap(string mission, bool seatHero)
+		{
+			StartFromTheMap(mission, seatHero);
+			Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Win), 120), "no win");
+			FlowTests.Click(Win, "LJUIButtonQuit");
+			Assert.True(NetRun.FramesUntil(() => GameRun.State is LJMSCity && FlowTests.Shown(Map) && GameObject.Find(mission) != null, 30), "not back on the map");
+		}
+
+		private static void OpenInfo(string mission)
+		{
+			UICamera.Notify(GameObject.Find(mission), "OnClick", null);
+			Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Info)), "no mission info");
+		}
+
+		/// <summary>
+		/// Map, mission info, fight select, battle, the win screen with the mission's drops and
+		/// stars, and back to the map: the server took the energy, gave the drops and recorded the
+		/// three stars, which the map counts.
+		/// </summary>
+		[Fact]
+		public void AMissionFoughtFromTheMapGivesItsDropsAndStarsAndLeadsBackToTheMap()
+		{
+			InTheCampaign(() =>
+			{
+				OpenInfo("Mission901");
+				Assert.Equal("Goblin Camp", Label(Info, "LJUILabelFightTitle"));
+				Assert.Equal("3", Label(Info, "LJUILabelSpendInfo"));
+				FlowTests.Click(Info, "LJUIButtonClose");
+				StartFromTheMap("Mission901", true);
+				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Win), 120), "no win");
+				Assert.Equal("+100", Label(Win, "LJUILabelMoney"));
+				Assert.Equal("10", Label(Win, "LJUILabelEquipSum1"));
+
+				FlowTests.Click(Win, "LJUIButtonQuit");
+				Assert.True(NetRun.FramesUntil(() => GameRun.State is LJMSCity && FlowTests.Shown(Map) && Label(Map, "LJUILabelStarValue") == "3/6", 30), "not back on the map");
+				LJDtPlayerMe me = Me();
+				LJDtMission mission = me.GetMission(1, 901);
+				Assert.True(mission.IsPass);
+				Assert.Equal(3, mission.StarCount);
+				Assert.Equal(1100, me.Gold);
+				Assert.Equal(57, me.CurStrength);
+				Assert.Equal(10, me.GetBagItem(Ticket).Number);
+			});
+		}
+
+		/// <summary>
+		/// A mission won with three stars is swept once, then ten times: each sweep takes its 3
+		/// energy and a ticket and gives its drops. Ten more sweeps want 30 energy of the 24 left:
+		/// the low-energy dialog shows and nothing is sent.
+		/// </summary>
+		[Fact]
+		public void AMissionWonWithThreeStarsIsSweptOnceAndTenTimesWhileTheEnergyLasts()
+		{
+			InTheCampaign(() =>
+			{
+				WinFromTheMap("Mission901", true);
+				OpenInfo("Mission901");
+				FlowTests.Click(Info, "LJUIButtonWipeOut1");
+				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown((byte)LJUIDefine.PanelId.WipeOutOnce) && Label((byte)LJUIDefine.PanelId.WipeOutOnce, "LJUILabelGain2") == "+100"), "no sweep");
+				Assert.Equal(1200, Me().Gold);
+				Assert.Equal(54, Me().CurStrength);
+				Assert.Equal(19, Me().GetBagItem(Ticket).Number);
+
+				FlowTests.Click(Info, "LJUIButtonWipeOut10");
+				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown((byte)LJUIDefine.PanelId.WipeOutTenth) && Me().Gold == 2200), "no ten sweeps");
+				Assert.Equal(24, Me().CurStrength);
+				Assert.Equal(109, Me().GetBagItem(Ticket).Number);
+				Assert.Equal("109", Label(Info, "LJUILabelQuantity"));
+
+				FlowTests.Click(Info, "LJUIButtonWipeOut10");
+				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Dialog) && Label(Dialog, "LJUILabelInfo") == LJUIUtils.Instance.GetString("LowPhysical")), "no low-energy dialog");
+				NetRun.FramesUntil(() => false, 1);
+				Assert.Equal(24, Me().CurStrength);
+				Assert.Equal(2200, Me().Gold);
+			});
 		}
 	}
 }

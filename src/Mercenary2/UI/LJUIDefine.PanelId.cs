@@ -50,7 +50,7 @@ namespace Cymevel.Mercenary2.UI
             BookHeroGroup = 38,
             Shop = 39,
             Sign = 40,
-            BoxGift = 41,
+            BoxGift = 102,
             ShopBuy = 44,
             ArenaPlayerInfo = 45,
             BoxMain = 46,
