@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Cymevel.Mercenary2;
 using Cymevel.Mercenary2.Data;
 using Cymevel.Mercenary2.Main.Internal;
@@ -155,6 +156,121 @@ namespace Game.Tests
 				Assert.Equal(24, Me().CurStrength);
 				Assert.Equal(2200, Me().Gold);
 			});
+		}
+
+		/// <summary>
+		/// The map's star box shows the chapter's three awards; the first (2 stars, 20 diamonds)
+		/// opens with the 3 stars of mission 901 and is taken once, the second (4 stars) stays shut.
+		/// </summary>
+		[Fact]
+		public void AChaptersStarAwardOpensWithItsStarsAndIsTakenOnce()
+		{
+			InTheCampaign(() =>
+			{
+				WinFromTheMap("Mission901", true);
+				FlowTests.Click(Map, "LJUIButtonCase");
+				byte box = (byte)LJUIDefine.PanelId.FightMapBoxGift;
+				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(box) && Label(box, "LJUILabelAwardNum1") == "x20"), "no star box");
+				Assert.False(FlowTests.Widget(box, "LJUIButtonGet2").activeSelf);
+				FlowTests.Click(box, "LJUIButtonGet1");
+				Assert.True(NetRun.FramesUntil(() => !FlowTests.Widget(box, "LJUIButtonGet1").activeSelf), "no award");
+				Assert.Equal(20, Me().Diamond);
+				Assert.Contains(1, Me().GetMap(1).AlreadyGetedGift);
+			});
+		}
+
+		/// <summary>
+		/// Boss mission 18002 opens once 901 is passed. Won once and swept for its 2 chances left,
+		/// it has none: its reset button asks for the first reset's 10 diamonds (of the star
+		/// award's 20), and the reset gives the day's 3 wins again.
+		/// </summary>
+		[Fact]
+		public void AMissionsDailyCountIsResetForDiamonds()
+		{
+			InTheCampaign(() =>
+			{
+				WinFromTheMap("Mission901", true);
+				FlowTests.Click(Map, "LJUIButtonCase");
+				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown((byte)LJUIDefine.PanelId.FightMapBoxGift)), "no star box");
+				FlowTests.Click((byte)LJUIDefine.PanelId.FightMapBoxGift, "LJUIButtonGet1");
+				WinFromTheMap("Mission18002", false);
+				OpenInfo("Mission18002");
+				FlowTests.Click(Info, "LJUIButtonWipeOut10");
+				Assert.True(NetRun.FramesUntil(() => Label(Info, "LJUILabelSurplusInfo") == "0 / 3" && FlowTests.Widget(Info, "LJUIButtonBuy").activeSelf), "chances left");
+
+				FlowTests.Click(Info, "LJUIButtonBuy");
+				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Dialog) && Label(Dialog, "LJUILabelInfo") == LJUIUtils.Instance.GetString("ResetMission", "10", "1", "1")), "no reset dialog");
+				FlowTests.Click(Dialog, "LJUIButtonOk");
+				Assert.True(NetRun.FramesUntil(() => Label(Info, "LJUILabelSurplusInfo") == "3 / 3"), "not reset");
+				Assert.Equal(10, Me().Diamond);
+				Assert.Equal(1, Me().GetMission(1, 18002).ResetNumber);
+			});
+		}
+
+		/// <summary>
+		/// The battle's stop button pauses it (the game's time stands) under the pause screen; its
+		/// continue goes on, its quit leaves for the city and the map with the mission not won and
+		/// only the fight's entry cost taken.
+		/// </summary>
+		[Fact]
+		public void ABattleIsPausedAndQuitBackToTheMap()
+		{
+			InTheCampaign(() =>
+			{
+				StartFromTheMap("Mission901", true);
+				byte pause = (byte)LJUIDefine.PanelId.FightPause;
+				FlowTests.Click(Field, "LJUIButtonFightStop");
+				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(pause) && Time.timeScale == 0f), "no pause");
+				FlowTests.Click(pause, "LJUIButtonContinue");
+				Assert.Equal(1f, Time.timeScale);
+				FlowTests.Click(Field, "LJUIButtonFightStop");
+				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(pause)), "no pause");
+				FlowTests.Click(pause, "LJUIButtonBack");
+				Assert.True(NetRun.FramesUntil(() => GameRun.State is LJMSCity && FlowTests.Shown(Map), 30), "not back on the map");
+				Assert.Equal(1f, Time.timeScale);
+				Assert.Null(Me().GetMission(1, 901));
+				Assert.Equal(59, Me().CurStrength);
+			});
+		}
+
+		/// <summary>
+		/// The server keeps the campaign's rules and changes nothing where they forbid: boss
+		/// mission 18002 is locked before 901 is passed; 901 won with two stars is not swept; its
+		/// two stars open the first award (20 diamonds) once and not the second (4 stars); a
+		/// mission with its chances left is not reset.
+		/// </summary>
+		[Fact]
+		public void TheServerRefusesWhatTheCampaignsRulesForbid()
+		{
+			using (GameServerProcess server = new GameServerProcess())
+			using (RawClient player = new RawClient(server.Port, "ruler", "Ruler"))
+			{
+				List<int> lineup = new List<int>() { 1001 };
+				player.Send(LJProtocolCode.LJPVEFightePrepareCmd, new LJPVEFightePrepareProtocol { MapId = 1, MissionId = 18002, LineupHeroIds = lineup });
+				player.Receive<object>(LJProtocolCode.LJProcessErrorCmd);
+				player.Send(LJProtocolCode.LJPVEFightePrepareCmd, new LJPVEFightePrepareProtocol { MapId = 1, MissionId = 901, LineupHeroIds = lineup });
+				player.Receive<LJPVEFightePrepareResultProtocol>(LJProtocolCode.LJPVEFightePrepareResultCmd);
+				player.Send(LJProtocolCode.LJPVEFighteEndCmd, new LJPVEFighteEndProtocol { MapId = 1, MissionId = 901, WarRank = LJWarRankEnum.Two });
+				player.Receive<LJPVEFighteEndResultProtocol>(LJProtocolCode.LJPVEFighteEndResultCmd);
+
+				player.Send(LJProtocolCode.LJSweepCmd, new LJSweepProtocol { MissionId = 901, SweepType = LJSweepType.One });
+				player.Receive<object>(LJProtocolCode.LJProcessErrorCmd);
+				player.Send(LJProtocolCode.LJPVEGetMapStarAwardCmd, new LJPVEGetMapStarAwardProtocol { MapId = 1, Index = 1 });
+				Assert.Equal(1, player.Receive<LJPVEGetMapStarAwardResultProtocol>(LJProtocolCode.LJPVEGetMapStarAwardResultCmd).Index);
+				foreach (int index in new int[] { 1, 2 })
+				{
+					player.Send(LJProtocolCode.LJPVEGetMapStarAwardCmd, new LJPVEGetMapStarAwardProtocol { MapId = 1, Index = index });
+					player.Receive<object>(LJProtocolCode.LJProcessErrorCmd);
+				}
+				player.Send(LJProtocolCode.LJPVEResetMissionCmd, new LJPVEResetMissionProtocol { MissionId = 901 });
+				player.Receive<object>(LJProtocolCode.LJProcessErrorCmd);
+
+				player.Send(LJProtocolCode.LJCharInfoCmd, new object());
+				LJCharInfoResultProtocol me = player.Receive<LJCharInfoResultProtocol>(LJProtocolCode.LJCharInfoResultCmd);
+				Assert.Equal(20, me.Diamond);
+				Assert.Equal(1100, me.Gold);
+				Assert.Equal(57, me.CurStrength);
+			}
 		}
 	}
 }
