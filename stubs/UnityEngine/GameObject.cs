@@ -9,7 +9,7 @@ namespace UnityEngine
 		internal readonly List<Component> components = new List<Component>();
 		internal bool keepOnLoad;
 		// A view that the project's art would give: a lookup of a child or a component that it
-		// lacks gives a new empty one.
+		// lacks gives a new empty one (a collider as the box collider of the kit's widgets).
 		internal bool placeholder;
 		// A loaded asset (a prefab), not part of the scene: Find does not see it, a scene load
 		// leaves it, and its scripts' life cycle waits for a copy made by Instantiate.
@@ -121,7 +121,7 @@ namespace UnityEngine
 			}
 			if (placeholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)
 			{
-				return AddComponent(type);
+				return AddComponent(type == typeof(Collider) ? typeof(BoxCollider) : type);
 			}
 			return null;
 		}

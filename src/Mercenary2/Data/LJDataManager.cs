@@ -68,6 +68,9 @@ namespace Cymevel.Mercenary2.Data
 
             InitConfigs();
             InitDatas();
+            // The error data answers any query at once and takes errors only once queried, so it
+            // is queried here, for the errors to reach their screen.
+            datas[LJDataGlobal.IdDtError].Query(new List<LJDtQueryParam>() { new LJData.QPAll() }, null);
 
             initializing = false;
             inited = true;

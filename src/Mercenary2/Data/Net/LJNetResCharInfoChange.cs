@@ -4,7 +4,8 @@ using Cymevel.Mercenary2.Message.ProtectedData;
 namespace Cymevel.Mercenary2.Data.Net
 {
     /// <summary>
-    /// Character field change notice; forwarded to PlayerMe as a change.
+    /// Character field change notice; each part that it carries is forwarded to PlayerMe as a
+    /// change: the moneys, the changed bag slots, the heroes gained and the VIP change.
     /// </summary>
     public class LJNetResCharInfoChange : LJCharChangeResultProtocol, LJINetResponse
     {
@@ -15,9 +16,30 @@ namespace Cymevel.Mercenary2.Data.Net
 
         public void ProcessMessage()
         {
-            LJDtPlayerMe.OPVipChange param = new LJDtPlayerMe.OPVipChange();
-            param.Res = this;
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOpSetChangeResult(LJDataGlobal.IdDtPlayerMe, param));
+            if (Moneys != null)
+            {
+                LJDtPlayerMe.OpMoney money = new LJDtPlayerMe.OpMoney();
+                money.ChangeMoney = Moneys;
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOpSetChangeResult(LJDataGlobal.IdDtPlayerMe, money));
+            }
+            if (ChangeBags != null)
+            {
+                LJDtPlayerMe.OPBagChangeRes bag = new LJDtPlayerMe.OPBagChangeRes();
+                bag.ChangeBags = ChangeBags;
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOpSetChangeResult(LJDataGlobal.IdDtPlayerMe, bag));
+            }
+            if (HeroAllInfos != null)
+            {
+                LJDtPlayerMe.OPHeroChangeNotice heroes = new LJDtPlayerMe.OPHeroChangeNotice();
+                heroes.Res = HeroAllInfos;
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOpSetChangeResult(LJDataGlobal.IdDtPlayerMe, heroes));
+            }
+            if (CharVipChange != null)
+            {
+                LJDtPlayerMe.OPVipChange param = new LJDtPlayerMe.OPVipChange();
+                param.Res = this;
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOpSetChangeResult(LJDataGlobal.IdDtPlayerMe, param));
+            }
         }
     }
 }

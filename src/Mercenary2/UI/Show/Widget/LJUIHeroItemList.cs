@@ -196,7 +196,7 @@ namespace Cymevel.Mercenary2.UI.Show.Widget
             if (item != null)
             {
                 CacheTran(itemName, item);
-                elem = this.FindWidget<T>(ctrlName, item);
+                elem = this.FindWidget<T>(ctrlName, item, false);
                 if (cpItems.ContainsKey(itemName))
                 {
                     cpItems[itemName].Add(ctrlName, elem);
