@@ -218,6 +218,7 @@ namespace GameServer
             res.VipLevel = player.VipLevel;
             res.VipExp = player.VipExp;
             res.SkillPoint = player.SkillPoint;
+            res.BuySkillPointTimes = player.BuySkillPointTimes;
             res.ChangeNameTime = player.ChangeNameTime;
             res.LastSigninTime = player.LastSigninTime;
             res.SigninTimes = player.SigninTimes;
