@@ -6,7 +6,8 @@ namespace Cymevel.Mercenary2.Data.Net
 {
     /// <summary>
     /// Character field change notice; each part it carries goes as a change to the data that
-    /// keeps it: moneys, bag, level and VIP to PlayerMe, task progress to the task data.
+    /// keeps it: moneys, bag, level, heroes gained and VIP to PlayerMe, task progress to the task
+    /// data.
     /// </summary>
     public class LJNetResCharInfoChange : LJCharChangeResultProtocol, LJINetResponse
     {
@@ -25,6 +26,10 @@ namespace Cymevel.Mercenary2.Data.Net
             if (ChangeBags != null)
             {
                 changes.Add(new LJDtPlayerMe.OPBagChangeRes() { ChangeBags = ChangeBags });
+            }
+            if (HeroAllInfos != null)
+            {
+                changes.Add(new LJDtPlayerMe.OPHeroChangeNotice() { Res = HeroAllInfos });
             }
             if (Char != null)
             {

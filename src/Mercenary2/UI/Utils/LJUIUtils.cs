@@ -582,8 +582,6 @@ namespace Cymevel.Mercenary2.UI.Utils
             opArg.ErrorId = errorId;
             opArg.ErrorType = LJDtError.TypeEnum.Client;
             opArg.param = param;
-            // the error data takes an error only once it has been queried
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(186, null, new LJData.QPAll()));
             LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(186, opArg));
         }
 
@@ -592,7 +590,6 @@ namespace Cymevel.Mercenary2.UI.Utils
             LJDtError.OPError opArg = new LJDtError.OPError();
             opArg.ErrorType = LJDtError.TypeEnum.ClientStr;
             opArg.param = str;
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(186, null, new LJData.QPAll()));
             LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(186, opArg));
         }
 
