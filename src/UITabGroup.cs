@@ -14,8 +14,30 @@ public class UITabGroup : UIWidgetContainer
 	const int TabWidth = 120;
 	const int TabHeight = 50;
 
-	readonly List<GameObject> tabs = new List<GameObject>();
+	List<GameObject> tabs = new List<GameObject>();
 	int selectedIndex = -1;
+
+	/// <summary>
+	/// The tabs that the view holds, its children Tab0, Tab1, ..., are the group's first tabs; a
+	/// copy of the view takes its own.
+	/// </summary>
+	void OnEnable()
+	{
+		if (tabs.Count > 0 && tabs[0].transform.parent == transform)
+		{
+			return;
+		}
+		tabs = new List<GameObject>();
+		for (int i = 0; i < transform.childCount; i++)
+		{
+			GameObject child = transform.GetChild(i).gameObject;
+			if (child.name == "Tab" + tabs.Count)
+			{
+				child.GetComponent<UIButton>().AddMessageListener(this, OnTabClick);
+				tabs.Add(child);
+			}
+		}
+	}
 
 	public void AddTab(string name, string spriteName)
 	{

@@ -77,7 +77,7 @@ namespace GameServer
 
         /// <summary>
         /// The player of an account; the first login makes it, with an empty name (so the client
-        /// goes to role creation) and a welcome mail.
+        /// goes to role creation), a welcome mail and the mails of the mail table for new characters.
         /// </summary>
         public Player GetOrCreate(string account)
         {
@@ -99,6 +99,7 @@ namespace GameServer
                     mail.Content = "Welcome, " + account + ".";
                     mail.CreateTime = DateTime.Now;
                     player.Mails.Add(mail);
+                    player.AddCreateMails();
                     // flow: a new character starts with one hero (the guide starts only for a
                     // player with heroes)
                     player.Heroes.Add(StarterHero());

@@ -354,7 +354,7 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Taking a mail's attachment marks it read and taken, once.
+        /// Taking a mail's attachment gives it, once: the mail goes.
         /// </summary>
         private IEnumerable<Reply> MailRecive(JsonElement request)
         {
@@ -367,7 +367,9 @@ namespace GameServer
             mail.IsRead = true;
             mail.IsRecive = true;
             LJCharChangeResultProtocol res = new LJCharChangeResultProtocol();
-            res.Mails = new List<LJMailItemProtocol>() { mail };
+            GiveAttachment(mail, res);
+            player.Mails.Remove(mail);
+            res.DeleteMails = new List<string>() { mail.Id };
             yield return new Reply(LJProtocolCode.LJCharChangeResultCmd, res);
         }
 

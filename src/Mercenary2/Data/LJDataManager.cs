@@ -157,6 +157,9 @@ namespace Cymevel.Mercenary2.Data
             AddData(LJDataGlobal.IdDtPlayerMe, new LJPDtPlayerMe());
             AddData(LJDataGlobal.IdDtPVEFight, new LJPDtPVEFight());
             AddData(LJDataGlobal.IdDtError, new LJPDtError());
+            // the error data answers its query at once and takes errors only once queried: it is
+            // queried here, so the errors the screens raise are shown from the start
+            datas[LJDataGlobal.IdDtError].Query(new List<LJDtQueryParam>() { new LJData.QPAll() }, null);
             AddData(LJDataGlobal.IdDtShop, new LJPDtShop());
             AddData(LJDataGlobal.IdDtArena, new LJPDtArena());
             AddData(LJDataGlobal.IdDtTask, new LJPDtTask());

@@ -99,6 +99,8 @@ namespace Cymevel.Mercenary2.Logic.City
             uiShowMsgArg.IsModel = false;
             uiShowMsgArg.IsCloseAuto = false;
             LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((int)LJUIDefine.PanelId.Main, uiShowMsgArg));
+            // the city's head-up panel: the player's head, chat and friends
+            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((int)LJUIDefine.PanelId.Hud, uiShowMsgArg));
 
             Singleton<LJGuideEventManager>.GetSingleton.OnEnterCity();
 
@@ -182,6 +184,7 @@ namespace Cymevel.Mercenary2.Logic.City
         public void Unload()
         {
             LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((int)LJUIDefine.PanelId.Main));
+            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((int)LJUIDefine.PanelId.Hud));
             LJMapManager.Instance.Release();
             if (scene != null)
             {

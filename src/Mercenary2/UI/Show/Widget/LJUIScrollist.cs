@@ -287,7 +287,9 @@ namespace Cymevel.Mercenary2.UI.Show.Widget
             // Caches the transform under this widget's name field, not under itemName.
             CacheTran(name,tran);
 			
-            t = FindWidget<T>( ctrlName, tran );
+            // Each row gets its own widget: the rows' controls share names, so the container's
+            // cache by name would hand every row the first row's.
+            t = FindWidget<T>( ctrlName, tran, false );
 
             if( cpItems.ContainsKey( itemName ) )
             {
