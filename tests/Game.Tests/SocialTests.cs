@@ -26,6 +26,9 @@ namespace Game.Tests
 		private const byte ChatMain = (byte)LJUIDefine.PanelId.ChatMain;
 		private const byte SingleChat = (byte)LJUIDefine.PanelId.SingleChat;
 		private const byte ChatBlackList = (byte)LJUIDefine.PanelId.ChatBlackList;
+		private const byte FriendApplyInfo = (byte)LJUIDefine.PanelId.FriendApplyInfo;
+		private const byte FriendOpt = (byte)LJUIDefine.PanelId.FriendOpt;
+		private const byte FriendChangeName = (byte)LJUIDefine.PanelId.FriendChangeName;
 
 		/// <summary>
 		/// Runs a job from the city of a new account, logging the account out at the end.
@@ -82,6 +85,16 @@ namespace Game.Tests
 		{
 			other.Send(LJProtocolCode.LJChatSubscribeChannelCmd, new LJChatSubscribeChannelProtocol { Channel = LJChatChannelTypeEnum.World });
 			other.Receive<LJChatSubscribeChannelResultProtocol>(LJProtocolCode.LJChatSubscribeChannelResultCmd);
+		}
+
+		/// <summary>
+		/// Touches the icon of the newest world message the player sent (its row has the
+		/// message's index).
+		/// </summary>
+		private static void ClickWorldIcon(string charId)
+		{
+			int row = LJUIDataChat.Instance.worldChatList.FindLastIndex(m => m.Sender.CharId == charId);
+			UICamera.Notify(FlowTests.Widget(ChatMain, "LJUIItemWorld" + row).transform.Find("LJUIButtonIcon").gameObject, "OnClick", null);
 		}
 
 		private static bool InTheWorldList(string text)
@@ -200,7 +213,7 @@ namespace Game.Tests
 					other.Send(LJProtocolCode.LJChatSendMessageCmd, new LJChatSendMessageProtocol { Content = "null\n1\nnull\nnull\none" });
 					Assert.True(NetRun.FramesUntil(() => InTheWorldList("one")), "not heard");
 
-					Click("LJUIButtonIcon");
+					ClickWorldIcon(other.CharId);
 					Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(SingleChat)), "no chat info");
 					FlowTests.Click(SingleChat, "LJUIButtonToBlack");
 					Assert.True(NetRun.FramesUntil(() => LJUIDataChat.Instance.BlackList.Count == 1 && !InTheWorldList("one")), "not black-listed");
@@ -216,6 +229,88 @@ namespace Game.Tests
 					Assert.True(NetRun.FramesUntil(() => LJUIDataChat.Instance.BlackList.Count == 0), "not removed");
 					other.Send(LJProtocolCode.LJChatSendMessageCmd, new LJChatSendMessageProtocol { Content = "null\n1\nnull\nnull\nthree" });
 					Assert.True(NetRun.FramesUntil(() => InTheWorldList("three")), "not heard again");
+				}
+			});
+		}
+
+		/// <summary>
+		/// A request answered on its own: the request row's info screen accepts it; the friend
+		/// row's screen gives the friend a remark name (the player's own, the friend's name stays
+		/// for others) and deletes it, on both sides.
+		/// </summary>
+		[Fact]
+		public void AFriendIsAcceptedRenamedAndDeleted()
+		{
+			FromTheCity("keeper", server =>
+			{
+				using (RawClient other = new RawClient(server.Port, "kept", "Kept"))
+				{
+					other.Send(LJProtocolCode.LJFriendRequestCmd, new LJFriendRequestProtocol { RequestId = Me().CharId, Message = "me" });
+					other.Receive<LJFriendRequestResultProtocol>(LJProtocolCode.LJFriendRequestResultCmd);
+					OpenFriends(0, 1, 3, "LJUIButtonCheck");
+					Click("LJUIButtonCheck");
+					Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(FriendApplyInfo) && FlowTests.Widget(FriendApplyInfo, "LJUILabelMessage").GetComponent<UILabel>().text == "me"), "no request info");
+					FlowTests.Click(FriendApplyInfo, "LJUIButtonAccept");
+					Assert.True(NetRun.FramesUntil(() => !FlowTests.Shown(FriendApplyInfo) && Friends().Friends.Count == 1), "not accepted");
+
+					Click("Tab0");
+					Assert.True(NetRun.FramesUntil(() => GameObject.Find("LJUIButtonMyFriendsAll0") != null), "no friend row");
+					Click("LJUIButtonMyFriendsAll0");
+					Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(FriendOpt)), "no friend screen");
+					FlowTests.Click(FriendOpt, "LJUIButtonChangeName");
+					Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(FriendChangeName)), "no rename screen");
+					FlowTests.Type(FriendChangeName, "LJUIInputName", "Buddy");
+					FlowTests.Click(FriendChangeName, "LJUIButtonOk");
+					Assert.True(NetRun.FramesUntil(() => Friends().Friends[0].Name == "Buddy"), "not renamed");
+					Assert.Equal("Buddy", NetRun.Query<LJDtFriends>(LJDataGlobal.IdDtFriends, new LJDtFriends.QPFriends()).Friends[0].Name);
+
+					Click("LJUIButtonMyFriendsAll0");
+					Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(FriendOpt)), "no friend screen");
+					FlowTests.Click(FriendOpt, "LJUIButtonDelete");
+					Assert.True(NetRun.FramesUntil(() => Friends().Friends.Count == 0), "not deleted");
+					Assert.Empty(FriendsOf(other));
+				}
+			});
+		}
+
+		/// <summary>
+		/// A chatting player's info starts the single chat: the chat turns to the private channel,
+		/// and a message typed there reaches that player alone, whose answer shows in the
+		/// private list.
+		/// </summary>
+		[Fact]
+		public void APrivateMessageReachesItsPlayer()
+		{
+			FromTheCity("whisperer", server =>
+			{
+				using (RawClient other = new RawClient(server.Port, "secret", "Secret"))
+				using (RawClient third = new RawClient(server.Port, "third", "Third"))
+				{
+					FlowTests.Click(Hud, "LJUIButtonChatOpen");
+					Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(ChatMain) && Me().Channel == LJChatChannelTypeEnum.World), "no chat");
+					ListenToTheWorld(other);
+					ListenToTheWorld(third);
+					other.Send(LJProtocolCode.LJChatSendMessageCmd, new LJChatSendMessageProtocol { Content = "null\n1\nnull\nnull\nhi" });
+					Assert.True(NetRun.FramesUntil(() => InTheWorldList("hi")), "not heard");
+					ClickWorldIcon(other.CharId);
+					Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(SingleChat)), "no chat info");
+					FlowTests.Click(SingleChat, "LJUIButtonStartChat");
+					Assert.True(NetRun.FramesUntil(() => Me().Channel == LJChatChannelTypeEnum.Privacy), "not private");
+
+					FlowTests.Type(ChatMain, "LJUIInputAccountPrivate", "psst");
+					FlowTests.Click(ChatMain, "LJUIButtonSell");
+					LJChatSendMessageNotifyProtocol heard = other.Receive<LJChatSendMessageNotifyProtocol>(LJProtocolCode.LJChatSendMessageNotifyCmd);
+					while (heard.Channel != LJChatChannelTypeEnum.Privacy)
+					{
+						heard = other.Receive<LJChatSendMessageNotifyProtocol>(LJProtocolCode.LJChatSendMessageNotifyCmd);
+					}
+					Assert.Equal(other.CharId, heard.TargetInfo);
+					Assert.EndsWith("\npsst", heard.Content);
+					third.Send(LJProtocolCode.LJChatSubscribeChannelCmd, new LJChatSubscribeChannelProtocol { Channel = LJChatChannelTypeEnum.Privacy });
+					Assert.Empty(third.Receive<LJChatSubscribeChannelResultProtocol>(LJProtocolCode.LJChatSubscribeChannelResultCmd).HistoryMessage);
+
+					other.Send(LJProtocolCode.LJChatSendMessageCmd, new LJChatSendMessageProtocol { PrivacyCharId = Me().CharId, PrivacyCharName = "whisperer", Content = "null\n1\nnull\nnull\nok" });
+					Assert.True(NetRun.FramesUntil(() => LJUIDataChat.Instance.privateChatList.Exists(m => m.Content.EndsWith("ok"))), "no answer");
 				}
 			});
 		}
