@@ -28,7 +28,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 
         public override void OnPanelShow()
         {
-            _inputName.SetText(LJUIDataFriend.Instance.Name);
+            _inputName.ClearText();
         }
 
         public override void Destroy()
