@@ -6,7 +6,7 @@ namespace Cymevel.Mercenary2.Data.Net
 {
     /// <summary>
     /// Character field change notice; each part it carries goes as a change to the data that
-    /// keeps it: moneys, bag, level, heroes gained and VIP to PlayerMe, task progress to the task
+    /// keeps it: moneys, bag, level, heroes gained, mails added or deleted and VIP to PlayerMe, task progress to the task
     /// data.
     /// </summary>
     public class LJNetResCharInfoChange : LJCharChangeResultProtocol, LJINetResponse
@@ -30,6 +30,14 @@ namespace Cymevel.Mercenary2.Data.Net
             if (HeroAllInfos != null)
             {
                 changes.Add(new LJDtPlayerMe.OPHeroChangeNotice() { Res = HeroAllInfos });
+            }
+            if (Mails != null)
+            {
+                changes.Add(new LJDtPlayerMe.OPMailAdd() { MailList = Mails });
+            }
+            if (DeleteMails != null)
+            {
+                changes.Add(new LJDtPlayerMe.OPMailDel() { Mail = DeleteMails });
             }
             if (Char != null)
             {

@@ -101,6 +101,8 @@ namespace Cymevel.Mercenary2.Logic.City
             LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((int)LJUIDefine.PanelId.Main, uiShowMsgArg));
             // the main screen's assist panel (sign-in, activities, VIP) stands beside it
             LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((int)LJUIDefine.PanelId.Assist, uiShowMsgArg));
+            // the city's head-up panel: the player's head, chat and friends
+            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((int)LJUIDefine.PanelId.Hud, uiShowMsgArg));
 
             Singleton<LJGuideEventManager>.GetSingleton.OnEnterCity();
 
@@ -185,6 +187,7 @@ namespace Cymevel.Mercenary2.Logic.City
         {
             LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((int)LJUIDefine.PanelId.Main));
             LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((int)LJUIDefine.PanelId.Assist));
+            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((int)LJUIDefine.PanelId.Hud));
             LJMapManager.Instance.Release();
             if (scene != null)
             {
