@@ -222,7 +222,7 @@ namespace Cymevel.Mercenary2.UI
             PanelArenaRule = ArenaRule,
             PanelArenaShare = ArenaShare,
             PanelStory = Story,
-            PanelTeam = Team,
+            PanelTeam = FightSelect,
             Props = PropsCombine,
             UIPanelActive = Active,
             UIPanelMallMysteryBoxResult = 197,

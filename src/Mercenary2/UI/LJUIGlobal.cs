@@ -27,6 +27,9 @@ namespace Cymevel.Mercenary2.UI
             (byte)LJUIDefine.PanelId.FightDrop,
             (byte)LJUIDefine.PanelId.FightWin,
             (byte)LJUIDefine.PanelId.FightLose,
+            (byte)LJUIDefine.PanelId.ArenaFight,
+            (byte)LJUIDefine.PanelId.ArenaFightResult,
+            (byte)LJUIDefine.PanelId.ArenaHistoryRank,
         };
     }
 }

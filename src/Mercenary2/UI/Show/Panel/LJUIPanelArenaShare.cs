@@ -68,7 +68,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             // Two separate queries answer through OnDataQuery, in either order; FillData waits for
             // both.
             LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtArena, OnDataQuery,
-                new LJDtArena.QPArenaBase()));
+                new LJDtArena.QPArenaBase(), new LJDtArena.QPArenaReplay()));
             return true;
         }
 
