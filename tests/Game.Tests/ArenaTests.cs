@@ -27,7 +27,7 @@ namespace Game.Tests
 
 		/// <summary>
 		/// Bob opened the arena first: Alice is second, offered Bob above her; the ranking lists
-		/// both, and Bob's row opens his info.
+		/// both, and Bob's picture opens his info.
 		/// </summary>
 		[Fact]
 		public void TheArenaShowsTheRankTheOpponentAboveAndTheRanking()
@@ -48,7 +48,8 @@ namespace Game.Tests
 					Assert.Equal("Bob", Label(24, "1LJRankList0", "LJUILabelArmyName"));
 					Assert.Equal("Alice", Label(24, "1LJRankList1", "LJUILabelArmyName"));
 
-					UICamera.Notify(Row(24, "1LJRankList0", "LJUIButtonTouch"), "OnClick", null);
+					LJUIUtils.Instance.HidePanel(24);
+					FlowTests.Click(Main, "LJUIButtonChaHeroIcon1");
 					Assert.True(NetRun.FramesUntil(() => FlowTests.Shown((byte)LJUIDefine.PanelId.ArenaPlayerInfo) && Label((byte)LJUIDefine.PanelId.ArenaPlayerInfo, "LJUILabelArmyName") == "Bob"), "no info");
 					Assert.Equal("1", Label((byte)LJUIDefine.PanelId.ArenaPlayerInfo, "LJUILabelRankInfo"));
 				}

@@ -315,7 +315,7 @@ namespace Cymevel.Mercenary2.UI
             UIBookMain = 211,
             UIEquipBookInfoAccess = BookEquipInfo,
             FightPropChoice = MazeFightChoice,
-            HeroHornor = 212,
+            HeroHornor = ArenaPlayerInfo,
             MazeShowMission = MazeShowList,
             Recharge = ReCharge,
             GetReward = Activity4Awards,
