@@ -91,7 +91,7 @@ namespace GameServer
         {
             LJHeroInfo hero = player.Heroes.Find(h => h.HeroId == GetInt(request, "HeroId"));
             int level;
-            if (hero == null || (int)hero.Quality >= ConfigTable.Get("GameMaster").Rows[0].Int("HeroMaxQuality") ||
+            if (hero == null || (int)hero.Quality >= GameMaster().Int("HeroMaxQuality") ||
                 !HeroPairs(ConfigTable.Get("Hero").Row(hero.HeroId).Text("QualityLevel")).TryGetValue((int)hero.Quality + 1, out level) ||
                 hero.Level < level || hero.EquipInfos == null || hero.EquipInfos.Count < 6)
             {
@@ -123,7 +123,7 @@ namespace GameServer
                 hero.SkillInfos.TryGetValue(key, out skill);
             }
             int skillLevel = skill == null ? 1 : skill.Level;
-            string[] opens = ConfigTable.Get("GameMaster").Rows[0].Text("QualityOpenSkill").Split('|');
+            string[] opens = GameMaster().Text("QualityOpenSkill").Split('|');
             ConfigRow cap = hero == null ? null : ConfigTable.Get("HeroLevel").Rows.Find(r => r.Int("Level") == hero.Level);
             ConfigRow cost = HeroNumberRow(skillLevel);
             if (hero == null || type < (int)LJSkillTypeEnum.Active || type > (int)LJSkillTypeEnum.Skill3 || player.Level < 5 ||
@@ -173,7 +173,7 @@ namespace GameServer
                     price = int.Parse(tier[1]);
                 }
             }
-            ConfigRow vip = ConfigTable.Get("Vip").Rows.Find(r => r.Int("VipLevel") == (int)player.VipLevel);
+            ConfigRow vip = VipRow();
             if (price < 0 || vip == null || player.BuySkillPointTimes >= vip.Int("SkillBuyLimit") || player.Diamond < price)
             {
                 yield return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
@@ -181,7 +181,7 @@ namespace GameServer
             }
             player.Diamond -= price;
             player.BuySkillPointTimes++;
-            player.SkillPoint += ConfigTable.Get("GameMaster").Rows[0].Int("SkillBuyNum");
+            player.SkillPoint += GameMaster().Int("SkillBuyNum");
             LJCharChangeResultProtocol change = new LJCharChangeResultProtocol();
             change.Moneys = new Dictionary<string, int>() { { HeroMoneyDiamond, player.Diamond } };
             yield return new Reply(LJProtocolCode.LJCharChangeResultCmd, change);

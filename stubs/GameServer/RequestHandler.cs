@@ -381,6 +381,36 @@ namespace GameServer
 
         #endregion
 
+        // shared by the job areas' handlers: money types (LJMoneyTypeEnum) as the prices and the change
+        // notice name them
+        private const int MoneyDiamond = 1;
+        private const int MoneyDiamondTotal = 4;
+        private const int MoneyGold = 10;
+        private const int MoneyStrength = 11;
+
+        private ConfigRow VipRow()
+        {
+            return ConfigTable.Get("Vip").Rows.Find(r => r.Int("VipLevel") == (int)player.VipLevel);
+        }
+
+        private static ConfigRow NumberRow(int num)
+        {
+            return ConfigTable.Get("NumberSetting").Rows.Find(r => r.Int("Num") == num);
+        }
+
+        private static ConfigRow GameMaster()
+        {
+            return ConfigTable.Get("GameMaster").Rows[0];
+        }
+
+        /// <summary>
+        /// The "a|b|c" numbers of a cell; empty when the cell is.
+        /// </summary>
+        private static int[] Numbers(string cell)
+        {
+            return string.IsNullOrEmpty(cell) ? new int[0] : Array.ConvertAll(cell.Split('|', ','), int.Parse);
+        }
+
         private static string AppendIds(string list, string ids)
         {
             if (string.IsNullOrEmpty(ids))

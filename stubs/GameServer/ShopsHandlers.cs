@@ -9,11 +9,6 @@ namespace GameServer
 {
     public partial class RequestHandler
     {
-        // money types (LJMoneyTypeEnum) as the prices and the change notice name them
-        private const int MoneyDiamond = 1;
-        private const int MoneyDiamondTotal = 4;
-        private const int MoneyGold = 10;
-        private const int MoneyStrength = 11;
         private const int WheelSlots = 8;
 
         private static readonly Random random = new Random();
@@ -30,24 +25,6 @@ namespace GameServer
             handlers[LJProtocolCode.LJExchangeGoldCmd] = PanSpin;
             handlers[LJProtocolCode.LJExchangeGetAwardCmd] = PanAward;
             handlers[LJProtocolCode.LJExchangeAddEnergyCmd] = PanAddEnergy;
-        }
-
-        private ConfigRow VipRow()
-        {
-            return ConfigTable.Get("Vip").Rows.Find(r => r.Int("VipLevel") == (int)player.VipLevel);
-        }
-
-        private static ConfigRow NumberRow(int num)
-        {
-            return ConfigTable.Get("NumberSetting").Rows.Find(r => r.Int("Num") == num);
-        }
-
-        /// <summary>
-        /// The "a|b|c" numbers of a cell; empty when the cell is.
-        /// </summary>
-        private static int[] Numbers(string cell)
-        {
-            return string.IsNullOrEmpty(cell) ? new int[0] : Array.ConvertAll(cell.Split('|', ','), int.Parse);
         }
 
         private bool CanPay(int moneyType, int cost)
@@ -426,11 +403,6 @@ namespace GameServer
         {
             ConfigRow vip = VipRow();
             return Math.Max(0, (vip == null ? 0 : vip.Int("GoldBuy")) - player.PanOpens);
-        }
-
-        private static ConfigRow GameMaster()
-        {
-            return ConfigTable.Get("GameMaster").Rows[0];
         }
 
         private IEnumerable<Reply> PanOpen(JsonElement request)

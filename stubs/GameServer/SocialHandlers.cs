@@ -476,7 +476,7 @@ namespace GameServer
             {
                 // past the VIP level's free world messages (-1: no limit) each costs the game
                 // master's WorldMoney ("type|amount"), paid in diamonds
-                ConfigRow vip = ConfigTable.Get("Vip").Rows.Find(r => r.Int("VipLevel") == (int)player.VipLevel);
+                ConfigRow vip = VipRow();
                 if (vip != null && vip.Int("WorldChatFreeNum") >= 0 && player.WorldChatUsedTimes >= vip.Int("WorldChatFreeNum"))
                 {
                     int cost = int.Parse(GameMaster().Text("WorldMoney").Split('|')[1]);
