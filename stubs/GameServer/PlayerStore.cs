@@ -61,6 +61,25 @@ namespace GameServer
         }
 
         /// <summary>
+        /// A platform switch: the account plays this player from now on; the account's old player
+        /// and the player's old account are let go.
+        /// </summary>
+        public void Rebind(string account, Player player)
+        {
+            lock (players)
+            {
+                Player old;
+                if (players.TryGetValue(account, out old) && old != player)
+                {
+                    order.Remove(old);
+                }
+                players.Remove(player.Account);
+                player.Account = account;
+                players[account] = player;
+            }
+        }
+
+        /// <summary>
         /// flow: the hero a new character starts with, the first of the hero table.
         /// </summary>
         private static LJHeroInfo StarterHero()

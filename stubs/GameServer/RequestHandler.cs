@@ -137,7 +137,8 @@ namespace GameServer
             {
                 if (player == null && protocol != LJProtocolCode.LJHeartPackeage &&
                     protocol != LJProtocolCode.LJClientLoginCmd && protocol != LJProtocolCode.LJCaldalioClientLoginCmd &&
-                    protocol != LJProtocolCode.LJServerTimeQueryCmd)
+                    protocol != LJProtocolCode.LJServerTimeQueryCmd && protocol != LJProtocolCode.LJPlatformSwitchQueryCmd &&
+                    protocol != LJProtocolCode.LJPlatformSwitchCmd)
                 {
                     Console.WriteLine("request " + protocol + " before login: ignored");
                     return new Reply[0];
@@ -224,6 +225,7 @@ namespace GameServer
             res.GuideFinishList = player.GuideFinishList;
             res.StoryFinishList = player.StoryFinishList;
             res.Language = player.Language;
+            res.CityBoxCount = player.CityBoxCount;
             // no virtual first battle: a new character goes to role creation
             res.IsOpenBogusWar = false;
             // flow: the new-player guide is on
@@ -252,12 +254,21 @@ namespace GameServer
             yield return new Reply(LJProtocolCode.LJCharRenameResultCmd, res);
         }
 
+        /// <summary>
+        /// The head icon becomes the icon (Hero table IconResId) of a hero the player owns.
+        /// </summary>
         private IEnumerable<Reply> CharChangeIcon(JsonElement request)
         {
             int heroId = (int)GetLong(request, "HeroId");
-            player.HeadIcon = heroId.ToString();
+            ConfigRow hero = ConfigTable.Get("Hero").Row(heroId);
+            if (hero == null || !player.Heroes.Exists(h => h.HeroId == heroId))
+            {
+                yield return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
+                yield break;
+            }
+            player.HeadIcon = hero.Int("IconResId").ToString();
             LJCharChangeIconResultProtocol res = new LJCharChangeIconResultProtocol();
-            res.NewIconId = heroId;
+            res.NewIconId = hero.Int("IconResId");
             yield return new Reply(LJProtocolCode.LJCharChangeIconResultCmd, res);
         }
 

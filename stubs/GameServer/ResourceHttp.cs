@@ -19,7 +19,7 @@ namespace GameServer
     /// (5 property bytes, the 8-byte little-endian unpacked length, the LZMA stream); a text file
     /// (ResUpdateList.txt, ResVersion.txt) as is. Any other file of the folder as is; else 404.
     /// POST to the configuration's LogUrl: a client's crash report (form field "exception"),
-    /// written to the console.
+    /// written to the console. POST to its CaldaLioSwitchCodeConfirmUrl: a switch code to confirm.
     /// </summary>
     public sealed class ResourceHttp
     {
@@ -71,6 +71,12 @@ namespace GameServer
             {
                 if (context.Request.HttpMethod == "POST")
                 {
+                    byte[] confirmed = ConfirmSwitchCode(context.Request);
+                    if (confirmed != null)
+                    {
+                        response.OutputStream.Write(confirmed, 0, confirmed.Length);
+                        return;
+                    }
                     response.StatusCode = Report(context.Request) ? 200 : 404;
                     return;
                 }
@@ -160,6 +166,54 @@ namespace GameServer
         }
 
         /// <summary>
+        /// The account server's part: a switch code posted (form field "code") to the path of the
+        /// configuration's CaldaLioSwitchCodeConfirmUrl is confirmed with errorcode 1, the code's
+        /// switch info (content, as JSON) and this game server's address, while a player has it;
+        /// else errorcode 0. Null for a post to another path.
+        /// </summary>
+        private byte[] ConfirmSwitchCode(HttpListenerRequest request)
+        {
+            string config = Path.Combine(root, ConfigName);
+            JsonObject json = File.Exists(config) ? JsonNode.Parse(File.ReadAllText(config)).AsObject() : null;
+            Uri confirmUrl;
+            if (json == null || json["CaldaLioSwitchCodeConfirmUrl"] == null
+                || !Uri.TryCreate(json["CaldaLioSwitchCodeConfirmUrl"].GetValue<string>(), UriKind.Absolute, out confirmUrl)
+                || confirmUrl.AbsolutePath != request.Url.AbsolutePath)
+            {
+                return null;
+            }
+            string code = null;
+            using (StreamReader reader = new StreamReader(request.InputStream, Encoding.UTF8))
+            {
+                foreach (string field in reader.ReadToEnd().Split('&'))
+                {
+                    if (field.StartsWith("code=", StringComparison.Ordinal))
+                    {
+                        code = WebUtility.UrlDecode(field.Substring("code=".Length));
+                    }
+                }
+            }
+            JsonObject answer = new JsonObject();
+            Player player = RequestHandler.FindSwitchCode(code);
+            if (player == null)
+            {
+                answer["errorcode"] = "0";
+            }
+            else
+            {
+                JsonObject info = new JsonObject();
+                info["UserId"] = long.Parse(player.CharId);
+                info["ServerId"] = json["GameServerInfos"][0]["GameServerId"].GetValue<int>();
+                info["Code"] = code;
+                answer["errorcode"] = "1";
+                answer["content"] = info.ToJsonString();
+                answer["serverip"] = "127.0.0.1";
+                answer["serverport"] = socketPort.ToString();
+            }
+            return Encoding.UTF8.GetBytes(answer.ToJsonString());
+        }
+
+        /// <summary>
         /// The configuration with each address of it at this server: the http addresses keep
         /// their paths, the game servers are this machine at the socket port.
         /// </summary>
@@ -172,6 +226,13 @@ namespace GameServer
                 foreach (string key in urls.Select(pair => pair.Key).ToList())
                 {
                     urls[key] = Here(urls[key]);
+                }
+            }
+            foreach (string key in new[] { "NoticeUrl", "CaldaLioSwitchCodeConfirmUrl" })
+            {
+                if (config[key] != null)
+                {
+                    config[key] = Here(config[key]);
                 }
             }
             JsonArray servers = config["GameServerInfos"] as JsonArray;

@@ -232,11 +232,57 @@ namespace UnityEngine
 			{
 				trans.GetChild(i).gameObject.Clone(copy.trans);
 			}
-			if (parent == null && copy.activeInHierarchy)
+			if (parent == null)
 			{
-				copy.trans.NotifyActiveChanged(true);
+				Dictionary<Object, Object> copies = new Dictionary<Object, Object>();
+				Pair(this, copy, copies);
+				foreach (Object made in copies.Values)
+				{
+					if (made is MonoBehaviour)
+					{
+						Retarget((MonoBehaviour)made, copies);
+					}
+				}
+				if (copy.activeInHierarchy)
+				{
+					copy.trans.NotifyActiveChanged(true);
+				}
 			}
 			return copy;
+		}
+
+		// Each object and component of an original with its copy, as Clone made them.
+		static void Pair(GameObject original, GameObject copy, Dictionary<Object, Object> copies)
+		{
+			copies[original] = copy;
+			List<Component> from = original.components.FindAll(c => !c.destroyed);
+			for (int i = 0; i < from.Count && i < copy.components.Count; i++)
+			{
+				copies[from[i]] = copy.components[i];
+			}
+			for (int i = 0; i < original.trans.childCount && i < copy.trans.childCount; i++)
+			{
+				Pair(original.trans.GetChild(i).gameObject, copy.trans.GetChild(i).gameObject, copies);
+			}
+		}
+
+		// As in the engine, a copied script's fields that named objects inside the original name
+		// their copies.
+		static void Retarget(MonoBehaviour script, Dictionary<Object, Object> copies)
+		{
+			for (Type t = script.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+			{
+				foreach (System.Reflection.FieldInfo field in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public
+					| System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+				{
+					Object value = typeof(Object).IsAssignableFrom(field.FieldType) ? field.GetValue(script) as Object : null;
+					Object made;
+					if (value != null && copies.TryGetValue(value, out made))
+					{
+						field.SetValue(script, made);
+					}
+				}
+			}
 		}
 
 		internal override void DestroyNow()

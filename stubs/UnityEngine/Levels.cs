@@ -3,7 +3,8 @@
 // names its objects, a slash path a line ("UI Root/Camera"), made as placeholder objects (a
 // placeholder makes any further child it is asked for). After the path, tab-separated, a line may
 // place the object ("position=x,y,z") and give it the behaviours the level's art holds
-// ("+TypeName", then "field=value" for that behaviour's public fields).
+// ("+TypeName", then "field=value" for that behaviour's public fields; a field that holds an object
+// takes the level's object of that path, or its component).
 using System;
 using System.Globalization;
 using System.IO;
@@ -55,6 +56,13 @@ namespace UnityEngine
 					{
 						FieldInfo field = component.GetType().GetField(part.Substring(0, eq));
 						string value = part.Substring(eq + 1);
+						if (typeof(Object).IsAssignableFrom(field.FieldType))
+						{
+							// an object of the level by its path, or its component of the field's type
+							GameObject named = GameObject.Find(value);
+							field.SetValue(component, field.FieldType == typeof(GameObject) ? (object)named : named.GetComponent(field.FieldType));
+							continue;
+						}
 						field.SetValue(component, field.FieldType.IsEnum ? Enum.Parse(field.FieldType, value)
 							: Convert.ChangeType(value, field.FieldType, CultureInfo.InvariantCulture));
 					}

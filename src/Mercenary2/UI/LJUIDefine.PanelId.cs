@@ -353,7 +353,7 @@ namespace Cymevel.Mercenary2.UI
             ID_SHOW_FRIEND_APPLY_INFO = FriendApplyInfo,
             ID_SHOW_FRIEND_OPERATION = FriendOpt,
             ID_SHOW_FRIEND_PLAYER_INFO = FriendShow,
-            CharState = Head,
+            CharState = Setting,
             Chat = ChatMain,
             FriendInfo = FriendShow,
             goodFeelMini = 223,
@@ -440,7 +440,7 @@ namespace Cymevel.Mercenary2.UI
             REWARD_SHOW = 251,
             Language = 247,
             BgLogin = 248,
-            BindAccount = 249,
+            BindAccount = CrossPlatform,
             Dealer = 250
         }
     }

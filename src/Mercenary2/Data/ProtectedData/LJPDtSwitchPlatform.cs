@@ -1,10 +1,11 @@
 using System.Collections.Generic;
 using Cymevel.Mercenary2.Data.Net;
+using Cymevel.Mercenary2.UI.Data;
 
 namespace Cymevel.Mercenary2.Data.ProtectedData
 {
     /// <summary>
-    /// 切换平台数据: QPBase 立即应答; 各操作向服务器请求, 回应交给变化处理器.
+    /// 切换平台数据: QPBase 立即应答; 各操作向服务器请求 (带本机登录的账号), 回应交给变化处理器.
     /// </summary>
     public class LJPDtSwitchPlatform : LJDtSwitchPlatform, LJIPDtNet, LJIProtectedData
     {
@@ -75,11 +76,14 @@ namespace Cymevel.Mercenary2.Data.ProtectedData
                 {
                     LJNetReqSwitchPlatform netReq = new LJNetReqSwitchPlatform();
                     netReq.Code = (param as OPSwitchPlatform).code;
+                    netReq.LoginKey = LJUIDataLoginAccount.Instance.account;
                     pData.netMgr.SendRequest(netReq);
                 }
                 else if (param is OPSwitchPlatformQuery)
                 {
-                    pData.netMgr.SendRequest(new LJNetReqSwitchPlatformQuery());
+                    LJNetReqSwitchPlatformQuery netReq = new LJNetReqSwitchPlatformQuery();
+                    netReq.Account = LJUIDataLoginAccount.Instance.account;
+                    pData.netMgr.SendRequest(netReq);
                 }
                 else if (param is OPSwitchPlatformGetCode)
                 {

@@ -11,8 +11,8 @@ namespace Cymevel.Mercenary2.Logic.City
 {
     /// <summary>
     /// The city: loads the day or night city scene by the game master's CityChangeTime, puts the
-    /// city behaviours on the city camera, shows the main panel, tells the guide the city was
-    /// entered and runs the follow-up the player picked when the last fight ended.
+    /// city behaviours on the city camera, shows the main panel and the head bar (which tells the
+    /// guide the city was entered) and runs the follow-up the player picked when the last fight ended.
     /// </summary>
     public class LJCity
     {
@@ -99,8 +99,8 @@ namespace Cymevel.Mercenary2.Logic.City
             uiShowMsgArg.IsModel = false;
             uiShowMsgArg.IsCloseAuto = false;
             LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((int)LJUIDefine.PanelId.Main, uiShowMsgArg));
-
-            Singleton<LJGuideEventManager>.GetSingleton.OnEnterCity();
+            // The head bar tells the guide the city was entered once it shows.
+            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((int)LJUIDefine.PanelId.Hud, uiShowMsgArg));
 
             RunFightFollowUp();
         }
@@ -182,6 +182,7 @@ namespace Cymevel.Mercenary2.Logic.City
         public void Unload()
         {
             LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((int)LJUIDefine.PanelId.Main));
+            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((int)LJUIDefine.PanelId.Hud));
             LJMapManager.Instance.Release();
             if (scene != null)
             {
