@@ -1,3 +1,4 @@
+using System.Linq;
 using Cymevel.Mercenary2;
 using Cymevel.Mercenary2.Data;
 using Cymevel.Mercenary2.Message;
@@ -21,6 +22,8 @@ namespace Game.Tests
 		private const byte Photo = (byte)LJUIDefine.PanelId.Photo;
 		private const byte GameSetting = (byte)LJUIDefine.PanelId.GameSetting;
 		private const byte Vip = (byte)LJUIDefine.PanelId.Vip;
+		private const byte CityBox = (byte)LJUIDefine.PanelId.CityBox;
+		private const byte TeamLevelUp = (byte)LJUIDefine.PanelId.TeamLevelUp;
 
 		private static void Open(byte from, string button, byte panel)
 		{
@@ -28,9 +31,14 @@ namespace Game.Tests
 			Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(panel)), "panel " + panel + " did not open");
 		}
 
+		/// <summary>
+		/// A label's text; a path names a label under a row of a list.
+		/// </summary>
 		private static string Text(byte panel, string label)
 		{
-			return FlowTests.Widget(panel, label).GetComponent<UILabel>().text;
+			string[] path = label.Split('/');
+			GameObject found = FlowTests.Widget(panel, path[0]);
+			return (path.Length > 1 ? found.transform.Find(path[1]).gameObject : found).GetComponent<UILabel>().text;
 		}
 
 		private static LJDtPlayerMe Me()
@@ -65,6 +73,171 @@ namespace Game.Tests
 					UICamera.Notify(GameObject.Find("LJUIHerosIcon0").transform.Find("LJUIButtonHeros").gameObject, "OnClick", null);
 					Assert.True(NetRun.FramesUntil(() => Me().HeadIconResId == 150001), "the icon did not change");
 					Assert.False(FlowTests.Shown(Photo));
+				}
+				finally
+				{
+					LJGame.Instance.ReLogin();
+				}
+			}
+		}
+		/// <summary>
+		/// The city shows a box for each one the player has left (one a place of the game master's
+		/// CityBoxPositions); a touched box opens its lid for a second, then the server gives its
+		/// drop bag (DropBag 17001: 500 gold and 100 team experience), the reward screen lists it,
+		/// and the experience raises the team to level 2, which the level-up screen shows.
+		/// </summary>
+		[Fact]
+		public void APickedCityBoxGivesItsDropBagAndRaisesTheTeamLevel()
+		{
+			using (GameServerProcess server = new GameServerProcess())
+			{
+				try
+				{
+					FlowTests.NewAccountToCity(server.Port, "boxer", "Boxer");
+					Assert.True(NetRun.FramesUntil(() => GameObject.Find("CityBox(Clone)") != null), "no city box");
+					int gold = Me().Gold;
+					UICamera.Notify(GameObject.Find("CityBox(Clone)"), "OnClick", null);
+
+					Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(CityBox) && Text(CityBox, "LJUILabelAwardNum1") != ""), "no reward screen");
+					Assert.Equal("Gold x500", Text(CityBox, "LJUILabelAwardNum1"));
+					Assert.Equal("Team experience x100", Text(CityBox, "LJUILabelAwardNum2"));
+					Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(TeamLevelUp) && Text(TeamLevelUp, "LJUILabelAfter1") != ""), "no level-up screen");
+					Assert.Equal("2", Text(TeamLevelUp, "LJUILabelAfter1"));
+					LJDtPlayerMe me = Me();
+					Assert.Equal(gold + 500, me.Gold);
+					Assert.Equal(2, me.Level);
+					Assert.Equal((gold + 500).ToString(), Text(Main, "LJUILabelGold"));
+				}
+				finally
+				{
+					LJGame.Instance.ReLogin();
+				}
+			}
+		}
+
+		/// <summary>
+		/// A player has as many boxes as the game master's positions (3); a pick past them is
+		/// refused and gives nothing.
+		/// </summary>
+		[Fact]
+		public void TheServerRefusesACityBoxWhenNoneIsLeft()
+		{
+			using (GameServerProcess server = new GameServerProcess())
+			using (RawClient player = new RawClient(server.Port, "picker", "Picker"))
+			{
+				for (int i = 0; i < 3; i++)
+				{
+					player.Send(LJProtocolCode.LJCharPickCityBoxCmd, new LJCharPickCityBoxProtocol());
+					Assert.Equal(2, player.Receive<LJCharPickCityBoxResultProtocol>(LJProtocolCode.LJCharPickCityBoxResultCmd).CityBoxes.Count);
+				}
+				player.Send(LJProtocolCode.LJCharPickCityBoxCmd, new LJCharPickCityBoxProtocol());
+				player.Receive<object>(LJProtocolCode.LJProcessErrorCmd);
+				player.Send(LJProtocolCode.LJCharInfoCmd, new LJEmptyProtocol());
+				LJCharInfoResultProtocol info = player.Receive<LJCharInfoResultProtocol>(LJProtocolCode.LJCharInfoResultCmd);
+				Assert.Equal(1000 + 3 * 500, info.Gold);
+				Assert.Equal(0, info.CityBoxCount);
+			}
+		}
+		/// <summary>
+		/// The main screen's diamond button opens the VIP screen: the player's level (0), the
+		/// experience to the next (Vip table: 100 for level 1) and the recharge offers (VipPay); its
+		/// privilege button shows the privileges of level 1, and the arrow those of the next level.
+		/// </summary>
+		[Fact]
+		public void TheVipScreenShowsTheLevelsAndTheirPrivileges()
+		{
+			using (GameServerProcess server = new GameServerProcess())
+			{
+				try
+				{
+					FlowTests.NewAccountToCity(server.Port, "patron", "Patron");
+					Open(Main, "LJUIButtonJewel", Vip);
+					Assert.True(NetRun.FramesUntil(() => Text(Vip, "LJUILabelVipValue") == "0/100"), "no VIP level");
+					Assert.Equal("0", Text(Vip, "LJUILabelVipLevel1"));
+					Assert.Equal("100", Text(Vip, "LJUILabelVipLead1Info"));
+					string[] offers = { Text(Vip, "LJUIButtonSelect0/LJUILabelAmount"), Text(Vip, "LJUIButtonSelect1/LJUILabelAmount"), Text(Vip, "LJUIButtonSelect2/LJUILabelAmount") };
+					Assert.Equal(new[] { "$25", "$30", "$6" }, offers.OrderBy(o => o));
+
+					FlowTests.Click(Vip, "LJUIButtonPrivilege");
+					Assert.Equal("1", Text(Vip, "LJUILabelPrivilegeVip"));
+					Assert.Equal("Auto fight", Text(Vip, "LJUILabelVipFunction"));
+					FlowTests.Click(Vip, "LJUIButtonRight");
+					Assert.Equal("2", Text(Vip, "LJUILabelPrivilegeVip"));
+					Assert.Equal("Auto fight, quick activities", Text(Vip, "LJUILabelVipFunction"));
+				}
+				finally
+				{
+					LJGame.Instance.ReLogin();
+				}
+			}
+		}
+		/// <summary>
+		/// A recharge offer of the VIP screen (60 diamonds for $6) makes an order, which the
+		/// platform claims paid (its editor payment, pay.txt, is this test's own doing); the server's
+		/// billing answers it unpaid, and neither diamonds nor VIP experience are credited.
+		/// </summary>
+		[Fact]
+		public void ARechargeOfferOfTheVipScreenStaysUnpaid()
+		{
+			string payFile = System.IO.Path.Combine(System.Environment.CurrentDirectory, "pay.txt");
+			using (GameServerProcess server = new GameServerProcess())
+			{
+				try
+				{
+					FlowTests.NewAccountToCity(server.Port, "spender", "Spender");
+					new GameObject("DelaySystem").AddComponent<MfaceLoginMgr>();
+					LJUIDataLoginMain.Instance.mfaceAcount = new LoginAccountData { data = new LoginBaseInfo { MemberIDN = "7", Token = "t" } };
+					System.IO.File.WriteAllText(payFile, "paid");
+					Open(Main, "LJUIButtonJewel", Vip);
+					Assert.True(NetRun.FramesUntil(() => Text(Vip, "LJUILabelVipValue") == "0/100"), "no VIP level");
+
+					string row = new[] { "LJUIButtonSelect0", "LJUIButtonSelect1", "LJUIButtonSelect2" }.First(r => Text(Vip, r + "/LJUILabelAmount") == "$6");
+					FlowTests.Click(Vip, row);
+					string orderId = MfaceLoginMgr.Instance.mOriderID;
+					Assert.False(string.IsNullOrEmpty(orderId), "no order");
+					LJDtVipPay pay = (LJDtVipPay)FlowTests.DataManager().GetData(LJDataGlobal.IdDtVipPay);
+					Assert.True(NetRun.FramesUntil(() => pay.rechargeVaildNotice.Data.StartsWith(orderId)), "the order was not checked");
+					Assert.Equal(0, pay.rechargeVaildNotice.result);
+					NetRun.FramesUntil(() => false, 1);
+					LJDtPlayerMe me = Me();
+					Assert.Equal(0, me.Diamond);
+					Assert.Equal(0, me.VipExp);
+					Assert.Equal("0/100", Text(Vip, "LJUILabelVipValue"));
+				}
+				finally
+				{
+					System.IO.File.Delete(payFile);
+					LJUIDataLoginMain.Instance.mfaceAcount = null;
+					LJGame.Instance.ReLogin();
+				}
+			}
+		}
+		/// <summary>
+		/// An order the platform took but the server never confirmed is polled each day; past three
+		/// days of polls it is given up: the failed-recharge log goes to the server, whose answer
+		/// names the order, and the order leaves the player's order file.
+		/// </summary>
+		[Fact]
+		public void AnOrderUnconfirmedForDaysIsLoggedAsFailed()
+		{
+			using (GameServerProcess server = new GameServerProcess())
+			{
+				try
+				{
+					FlowTests.StartToLoginScreen(server.Port);
+					// the order file of the server's first character (10001): an order polled for
+					// three days, the last yesterday
+					string orders = System.IO.Path.Combine(Application.persistentDataPath, LJGlobal.SaveServerId + "_10001.dat");
+					string yesterday = System.DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd HH:mm:ss");
+					System.IO.File.WriteAllText(orders, string.Join("\t", "order17", 3, yesterday, 0, yesterday, 1, "1", "receipt") + "\n");
+					FlowTests.LogIn("waiter", "secret");
+					Assert.True(NetRun.FramesUntil(() => FlowTests.Shown((byte)LJUIDefine.PanelId.Name), 20), "no role creation");
+					FlowTests.Type((byte)LJUIDefine.PanelId.Name, "LJUIInputSignName", "Waiter");
+					FlowTests.Click((byte)LJUIDefine.PanelId.Name, "LJUIButtonOk");
+
+					LJDtVipPay pay = (LJDtVipPay)FlowTests.DataManager().GetData(LJDataGlobal.IdDtVipPay);
+					Assert.True(NetRun.FramesUntil(() => pay.rechargeFaildLog != null && pay.rechargeFaildLog.FaildOrderId == "order17", 20), "no failed-recharge log");
+					Assert.True(NetRun.FramesUntil(() => !System.IO.File.Exists(orders)), "the order is still kept");
 				}
 				finally
 				{

@@ -287,7 +287,8 @@ namespace Cymevel.Mercenary2.UI.Show.Widget
             // Caches the transform under this widget's name field, not under itemName.
             CacheTran(name,tran);
 			
-            t = FindWidget<T>( ctrlName, tran );
+            // Not through the name cache, which would give every row the first row's control.
+            t = FindWidget<T>( ctrlName, tran, false );
 
             if( cpItems.ContainsKey( itemName ) )
             {
