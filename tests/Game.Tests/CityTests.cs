@@ -5,6 +5,7 @@ using Cymevel.Mercenary2.Message;
 using Cymevel.Mercenary2.UI;
 using Cymevel.Mercenary2.UI.Data;
 using Cymevel.Mercenary2.UI.Show.Panel;
+using Cymevel.Mercenary2.UI.Utils;
 using Cymevel.MercenarySoldier2.Protocols;
 using UnityEngine;
 using Xunit;
@@ -39,6 +40,24 @@ namespace Game.Tests
 			string[] path = label.Split('/');
 			GameObject found = FlowTests.Widget(panel, path[0]);
 			return (path.Length > 1 ? found.transform.Find(path[1]).gameObject : found).GetComponent<UILabel>().text;
+		}
+
+		/// <summary>
+		/// Logs in from the login screen after a log-out: the account screen still holds the last
+		/// account, which is cleared before typing.
+		/// </summary>
+		private static void LogInAgain(string account)
+		{
+			byte loginAccount = (byte)LJUIDefine.PanelId.LoginAccount;
+			Assert.True(NetRun.FramesUntil(() => FlowTests.Shown((byte)LJUIDefine.PanelId.LoginMain), 20), "no login screen");
+			Open((byte)LJUIDefine.PanelId.LoginMain, "LJUIButtonStart", loginAccount);
+			FlowTests.Widget(loginAccount, "LJUIInputAccount").GetComponent<UIInput>().value = string.Empty;
+			FlowTests.Widget(loginAccount, "LJUIInputPassword").GetComponent<UIInput>().value = string.Empty;
+			FlowTests.Type(loginAccount, "LJUIInputAccount", account);
+			FlowTests.Type(loginAccount, "LJUIInputPassword", "secret");
+			FlowTests.Click(loginAccount, "LJUIButtonSignIn");
+			Assert.True(NetRun.FramesUntil(() => !FlowTests.Shown(loginAccount)), "the account screen stays");
+			FlowTests.Click((byte)LJUIDefine.PanelId.LoginMain, "LJUIButtonStart");
 		}
 
 		private static LJDtPlayerMe Me()
@@ -238,6 +257,72 @@ namespace Game.Tests
 					LJDtVipPay pay = (LJDtVipPay)FlowTests.DataManager().GetData(LJDataGlobal.IdDtVipPay);
 					Assert.True(NetRun.FramesUntil(() => pay.rechargeFaildLog != null && pay.rechargeFaildLog.FaildOrderId == "order17", 20), "no failed-recharge log");
 					Assert.True(NetRun.FramesUntil(() => !System.IO.File.Exists(orders)), "the order is still kept");
+				}
+				finally
+				{
+					LJGame.Instance.ReLogin();
+				}
+			}
+		}
+		/// <summary>
+		/// The player screen's setting button opens the game settings, whose sound toggle turns the
+		/// sound off (kept in the player's settings and applied at once) and on again; closing
+		/// returns to the player screen.
+		/// </summary>
+		[Fact]
+		public void TheGameSettingsTurnTheSoundOffAndOn()
+		{
+			using (GameServerProcess server = new GameServerProcess())
+			{
+				try
+				{
+					FlowTests.NewAccountToCity(server.Port, "listener", "Listener");
+					Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Hud)), "no head bar");
+					Open(Hud, "LJUIButtonHeadInfo", Setting);
+					Open(Setting, "LJUIButtonSystemSetting", GameSetting);
+					Assert.False(FlowTests.Shown(Setting));
+					Assert.True(LJPlayerSetting.Instance.ToggleVoice);
+
+					FlowTests.Click(GameSetting, "LJUIToggleVoice");
+					Assert.False(LJPlayerSetting.Instance.ToggleVoice);
+					Assert.False(Cymevel.Mercenary2.Sound.LJSound.SoundOn);
+					FlowTests.Click(GameSetting, "LJUIToggleVoice");
+					Assert.True(LJPlayerSetting.Instance.ToggleVoice);
+					Assert.True(Cymevel.Mercenary2.Sound.LJSound.SoundOn);
+
+					Open(GameSetting, "LJUIButtonClose", Setting);
+				}
+				finally
+				{
+					LJGame.Instance.ReLogin();
+				}
+			}
+		}
+
+		/// <summary>
+		/// A first login sends the language the game took from the system (here English, 1) and the
+		/// server keeps it; a later login with another local language offers to switch back, and
+		/// its yes sets the server's language and logs in again.
+		/// </summary>
+		[Fact]
+		public void TheServerKeepsTheLanguageAndALoginWithAnotherOffersIt()
+		{
+			using (GameServerProcess server = new GameServerProcess())
+			{
+				try
+				{
+					FlowTests.NewAccountToCity(server.Port, "speaker", "Speaker");
+					int language = LJLanguageSetting.Instance.GetLanguage();
+					Assert.Equal((int)LJLanguageSetting.Language.English, language);
+					LJGame.Instance.ReLogin();
+					Assert.True(NetRun.FramesUntil(() => GameRun.State is Cymevel.Mercenary2.Main.Internal.LJMSLogin), "no login");
+
+					LJLanguageSetting.Instance.SetLanguage(LJLanguageSetting.Language.Chinese);
+					LogInAgain("speaker");
+					Assert.True(NetRun.FramesUntil(() => FlowTests.Shown((byte)LJUIDefine.PanelId.Dialog), 20), "no language dialog");
+					Assert.Equal(LJUIUtils.Instance.GetString("ChangeLanguageTips"), LJUIDataDialog.Instance.info);
+					FlowTests.Click((byte)LJUIDefine.PanelId.Dialog, "LJUIButtonOk");
+					Assert.Equal(language, LJLanguageSetting.Instance.GetLanguage());
 				}
 				finally
 				{

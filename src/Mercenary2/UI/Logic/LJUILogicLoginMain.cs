@@ -622,9 +622,11 @@ namespace Cymevel.Mercenary2.UI.Logic
                 return;
             }
             LJTime.SetServerTime(DateTime.FromBinary(dtLogin.ServerTime));
+            // Read again at every login: after a relogin the character may be another one.
+            LJDtPlayer.QPBase charInfo = new LJDtPlayer.QPBase();
+            charInfo.Refresh = true;
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                                        new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe, OnGetCharInfo,
-                                                         new LJDtPlayer.QPBase()));
+                                        new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe, OnGetCharInfo, charInfo));
         }
 
         private void OnLogined(LJData data)
