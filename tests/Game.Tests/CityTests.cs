@@ -25,6 +25,7 @@ namespace Game.Tests
 		private const byte Vip = (byte)LJUIDefine.PanelId.Vip;
 		private const byte CityBox = (byte)LJUIDefine.PanelId.CityBox;
 		private const byte TeamLevelUp = (byte)LJUIDefine.PanelId.TeamLevelUp;
+		private const byte CrossPlatform = (byte)LJUIDefine.PanelId.CrossPlatform;
 
 		private static void Open(byte from, string button, byte panel)
 		{
@@ -58,6 +59,19 @@ namespace Game.Tests
 			FlowTests.Click(loginAccount, "LJUIButtonSignIn");
 			Assert.True(NetRun.FramesUntil(() => !FlowTests.Shown(loginAccount)), "the account screen stays");
 			FlowTests.Click((byte)LJUIDefine.PanelId.LoginMain, "LJUIButtonStart");
+		}
+
+		/// <summary>
+		/// The account switch from the city: the head, the game settings, the device button, as a
+		/// player signed in with a platform account (as the platform's sign-in leaves the game).
+		/// </summary>
+		private static void ToCrossPlatform()
+		{
+			LJGlobal.notLoginAccount = false;
+			Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Hud)), "no head bar");
+			Open(Hud, "LJUIButtonHeadInfo", Setting);
+			Open(Setting, "LJUIButtonSystemSetting", GameSetting);
+			Open(GameSetting, "LJUIButtonDevice", CrossPlatform);
 		}
 
 		private static LJDtPlayerMe Me()
@@ -326,6 +340,103 @@ namespace Game.Tests
 				}
 				finally
 				{
+					LJGame.Instance.ReLogin();
+				}
+			}
+		}
+		/// <summary>
+		/// The game settings' device button opens the account switch for a player signed in with a
+		/// platform account; the old device's way gives a switch code from the server, shown with
+		/// its time, and a second account that sends the code before its login plays the code's
+		/// character from then on.
+		/// </summary>
+		[Fact]
+		public void ASwitchCodeMovesTheCharacterToTheAccountThatUsesIt()
+		{
+			using (GameServerProcess server = new GameServerProcess())
+			{
+				try
+				{
+					FlowTests.NewAccountToCity(server.Port, "olddevice", "Keeper");
+					ToCrossPlatform();
+					FlowTests.Click(CrossPlatform, "LJUIButtonOldDevice");
+					FlowTests.Click(CrossPlatform, "LJUIButtonLinkDifTypeDevice");
+					Assert.True(NetRun.FramesUntil(() => Text(CrossPlatform, "LabelShowCode") != ""), "no switch code");
+					Assert.True(LJUIDataCrossPlatform.Instance.expireTime > LJTime.ServerTime);
+
+					using (RawClient other = new RawClient(server.Port, "newdevice", "Other"))
+					{
+						other.Send(LJProtocolCode.LJPlatformSwitchCmd, new LJPlatformSwitchProtocol { Code = Text(CrossPlatform, "LabelShowCode"), LoginKey = "newdevice" });
+						Assert.Equal(0, other.Receive<LJPlatformSwitchResultProtocol>(LJProtocolCode.LJPlatformSwitchResultCmd).ErrorCode);
+					}
+					using (RawClient moved = new RawClient(server.Port, "newdevice", "Keeper"))
+					{
+						Assert.Equal(Me().CharId, moved.CharId);
+					}
+				}
+				finally
+				{
+					LJGlobal.notLoginAccount = true;
+					LJGame.Instance.ReLogin();
+				}
+			}
+		}
+
+		/// <summary>
+		/// On the new device's way the entered code goes to the account server (the server
+		/// stand-in's http): an empty code and a wrong one show the code's error; a good one logs in
+		/// again, the device's own character is named in a dialog, and its yes moves the code's
+		/// character to this account, which the game then plays.
+		/// </summary>
+		[Fact]
+		public void AnEnteredSwitchCodeLogsInToItsCharacterAndAWrongOneIsRefused()
+		{
+			string tip = null;
+			DataChangeHandler onError = (data, changes) =>
+			{
+				foreach (LJDtOperationParam change in changes)
+				{
+					if (change is LJDtError.OPErrorNotice)
+					{
+						tip = ((LJDtError.OPErrorNotice)change).Content;
+					}
+				}
+			};
+			using (GameServerProcess server = new GameServerProcess(true))
+			using (RawClient old = new RawClient(server.Port, "tablet", "Tablet"))
+			{
+				try
+				{
+					old.Send(LJProtocolCode.LJGeneratePlatformSwitchCodeCmd, new LJEmptyProtocol());
+					string code = old.Receive<LJGeneratePlatformSwitchCodeResultProtocol>(LJProtocolCode.LJGeneratePlatformSwitchCodeResultCmd).Code;
+					FlowTests.NewAccountToCity(server.Port, "phone", "Phone");
+					LJGlobal.CaldaLioGetSwitchCodeUrl = "http://127.0.0.1:" + server.HttpPort + "/SwitchCode";
+					LJGame.Instance.SendMessage(LJGame.Instance, MsgTarget.Data, new LJMsgDtAddChangeHandler(LJDataGlobal.IdDtError, onError));
+					ToCrossPlatform();
+					FlowTests.Click(CrossPlatform, "LJUIButtonNewDevice");
+
+					FlowTests.Click(CrossPlatform, "LJUIButtonEnterCodeConfirm");
+					Assert.Equal("The switch code is wrong", tip);
+					tip = null;
+					FlowTests.Type(CrossPlatform, "LJUIInputSignName", "123");
+					FlowTests.Click(CrossPlatform, "LJUIButtonEnterCodeConfirm");
+					Assert.True(NetRun.FramesUntil(() => tip != null), "no error for a wrong code");
+					Assert.Equal("Phone", Me().Name);
+
+					FlowTests.Widget(CrossPlatform, "LJUIInputSignName").GetComponent<UIInput>().value = code;
+					FlowTests.Click(CrossPlatform, "LJUIButtonEnterCodeConfirm");
+					Assert.True(NetRun.FramesUntil(() => FlowTests.Shown((byte)LJUIDefine.PanelId.Dialog), 20), "no switch dialog");
+					Assert.Equal(LJUIUtils.Instance.GetString("NoChargeSameServer"), LJUIDataDialog.Instance.info);
+					FlowTests.Click((byte)LJUIDefine.PanelId.Dialog, "LJUIButtonOk");
+					Assert.True(NetRun.FramesUntil(() => GameRun.State is Cymevel.Mercenary2.Main.Internal.LJMSCity, 20), "no city");
+					Assert.Equal(old.CharId, Me().CharId);
+					Assert.Equal("Tablet", Me().Name);
+				}
+				finally
+				{
+					LJGame.Instance.SendMessage(LJGame.Instance, MsgTarget.Data, new LJMsgDtDelChangeHandler(LJDataGlobal.IdDtError, onError));
+					LJGlobal.notLoginAccount = true;
+					LJGlobal.SwitchPlatform = false;
 					LJGame.Instance.ReLogin();
 				}
 			}

@@ -24,20 +24,25 @@ namespace Game.Tests
 
 		public int Port { get; private set; }
 
-		public GameServerProcess()
+		// with http, the server's http port (0 without)
+		public int HttpPort { get; private set; }
+
+		public GameServerProcess(bool http = false)
 		{
-			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			Port = ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
+			Port = FreePort();
+			HttpPort = http ? FreePort() : 0;
 
 			string dll = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory,
 				"../../../../../stubs/GameServer/bin/Debug/net10.0/GameServer.dll"));
-			ProcessStartInfo info = new ProcessStartInfo("dotnet", "\"" + dll + "\" " + Port);
+			ProcessStartInfo info = new ProcessStartInfo("dotnet", "\"" + dll + "\" " + Port + (http ? " " + HttpPort : ""));
 			info.RedirectStandardOutput = true;
 			info.UseShellExecute = false;
 			process = Process.Start(info);
 			string line = process.StandardOutput.ReadLine();
+			if (http && line != null)
+			{
+				line = process.StandardOutput.ReadLine();
+			}
 			if (line == null || !line.Contains("listening"))
 			{
 				Dispose();
@@ -47,6 +52,15 @@ namespace Game.Tests
 			Thread drain = new Thread(() => { while (process.StandardOutput.ReadLine() != null) { } });
 			drain.IsBackground = true;
 			drain.Start();
+		}
+
+		private static int FreePort()
+		{
+			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			return port;
 		}
 
 		public void Dispose()

@@ -483,13 +483,16 @@ namespace Cymevel.Mercenary2.UI.Logic
                     dataLoginMain.selData = dataLoginServer.serversData[0];
                     dataLoginMain.selServerIndex = 0;
                 }
-                // 本地帐号登录连接选中服务器的地址
-                GameServerInfo info = gameInfo.GameServerInfos[dataLoginMain.selServerIndex];
-                LJGlobal.SaveServerId = info.GameServerId;
-                LJGlobal.SaveServerIp = info.GameServerIp;
-                LJGlobal.SaveServerPort = info.Port;
-                LJGlobal.SaveserverName = info.GameServerName;
-                LJGlobal.SaveServerState = info.Status;
+                // 本地帐号登录连接选中服务器的地址; a platform switch keeps the address its code named
+                if (!LJGlobal.SwitchPlatform)
+                {
+                    GameServerInfo info = gameInfo.GameServerInfos[dataLoginMain.selServerIndex];
+                    LJGlobal.SaveServerId = info.GameServerId;
+                    LJGlobal.SaveServerIp = info.GameServerIp;
+                    LJGlobal.SaveServerPort = info.Port;
+                    LJGlobal.SaveserverName = info.GameServerName;
+                    LJGlobal.SaveServerState = info.Status;
+                }
             }
             else
             {

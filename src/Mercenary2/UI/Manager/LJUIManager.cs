@@ -129,6 +129,8 @@ namespace Cymevel.Mercenary2.UI.Manager
 
 
             LJUIUtils.Init();
+            // 错误提示: the error data takes the errors that LJUIUtils.ShowUIErrorInfo sends once it is queried
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(Cymevel.Mercenary2.Data.LJDataGlobal.IdDtError, null, new Cymevel.Mercenary2.Data.LJData.QPAll()));
             //加载语言资源
             LJLanguageSetting.Instance.LoadLanguageRes();
 

@@ -163,8 +163,6 @@ namespace Cymevel.Mercenary2.UI.Utils
             LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(15, OnQueryOk, new LJData.QPAll()));
             // 怪物组表
             LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(14, OnQueryOk, new LJData.QPAll()));
-            // 错误提示: the error data takes the errors that ShowUIErrorInfo sends once it is queried
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(186, null, new LJData.QPAll()));
         }
 
         /// <summary>
