@@ -3,6 +3,7 @@ using Cymevel.Mercenary2;
 using Cymevel.Mercenary2.Data;
 using Cymevel.Mercenary2.Message;
 using Cymevel.Mercenary2.UI;
+using Cymevel.Mercenary2.UI.Manager;
 using Cymevel.Mercenary2.UI.Data;
 using Cymevel.Mercenary2.UI.Show.Panel;
 using Cymevel.Mercenary2.UI.Utils;
@@ -26,6 +27,12 @@ namespace Game.Tests
 		private const byte CityBox = (byte)LJUIDefine.PanelId.CityBox;
 		private const byte TeamLevelUp = (byte)LJUIDefine.PanelId.TeamLevelUp;
 		private const byte CrossPlatform = (byte)LJUIDefine.PanelId.CrossPlatform;
+		private const byte GameNotice = (byte)LJUIDefine.PanelId.GameNotice;
+		private const byte Story = (byte)LJUIDefine.PanelId.Story;
+		private const byte FirstMovie = (byte)LJUIDefine.PanelId.FirstMovie;
+		private const byte DialogTitle = (byte)LJUIDefine.PanelId.DialogTitle;
+		private const byte DialogEx = (byte)LJUIDefine.PanelId.DialogEx;
+		private const byte Connect = (byte)LJUIDefine.PanelId.Connect;
 
 		private static void Open(byte from, string button, byte panel)
 		{
@@ -437,6 +444,136 @@ namespace Game.Tests
 					LJGame.Instance.SendMessage(LJGame.Instance, MsgTarget.Data, new LJMsgDtDelChangeHandler(LJDataGlobal.IdDtError, onError));
 					LJGlobal.notLoginAccount = true;
 					LJGlobal.SwitchPlatform = false;
+					LJGame.Instance.ReLogin();
+				}
+			}
+		}
+		/// <summary>
+		/// The player screen's notice button opens the game notice (NoticeState 3 of the game
+		/// configuration: shown when asked for), whose web view loads the notice address with the
+		/// language and the server; its button closes it.
+		/// </summary>
+		[Fact]
+		public void TheNoticeButtonShowsTheGameNotice()
+		{
+			using (GameServerProcess server = new GameServerProcess())
+			{
+				try
+				{
+					FlowTests.NewAccountToCity(server.Port, "reader", "Reader");
+					Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Hud)), "no head bar");
+					Open(Hud, "LJUIButtonHeadInfo", Setting);
+					Open(Setting, "LJUIButtonNotice", GameNotice);
+					Assert.Equal("Notice", Text(GameNotice, "LJUILabelNotice"));
+					Assert.Equal("http://127.0.0.1:8081/Notice.htm?l=1&pt=0&sid=" + LJGlobal.SaveServerId, GameObject.Find("UniWebView").GetComponent<UniWebView>().url);
+					Assert.True(NetRun.FramesUntil(() => !FlowTests.Widget(GameNotice, "LJUILabelLoading").activeSelf), "the notice did not load");
+
+					FlowTests.Click(GameNotice, "LJUIButtonNotice");
+					Assert.False(FlowTests.Shown(GameNotice));
+					Assert.True(LJUIDataGameNotice.Instance.alreadyStart);
+				}
+				finally
+				{
+					LJUIDataGameNotice.Instance.alreadyStart = false;
+					LJGame.Instance.ReLogin();
+				}
+			}
+		}
+
+		/// <summary>
+		/// The story table's story of mission 901 starts when its battle is entered: the story
+		/// screen stops the battle's time and shows its talk; its button first ends the typing, then
+		/// closes the screen and lets the battle go on; the finished story is kept for the player.
+		/// </summary>
+		[Fact]
+		public void TheStoryOfAMissionShowsWhenItsBattleIsEntered()
+		{
+			using (GameServerProcess server = new GameServerProcess())
+			{
+				try
+				{
+					FlowTests.NewAccountToCity(server.Port, "listener", "Listener");
+					LJPlayerSetting.Instance.SaveFightHeroId(1001, -1, -1, -1, -1);
+					LJUIHelperFight.Instance.FightType = LJFightType.PveFight;
+					LJMapManager.Instance.SetMissionId(901);
+					LJUIHelperFight.Instance.OnFightBegin();
+
+					Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Story) && Time.timeScale == 0, 30), "no story");
+					Assert.Equal("Captain", Text(Story, "LJUILabelNameLeft"));
+					// the first touch ends the typing, the second goes on
+					FlowTests.Click(Story, "LJUIButtonOk");
+					Assert.Equal("Goblins ahead. Hold the line and strike when they come.", Text(Story, "LJUILabelInfoLeft"));
+					FlowTests.Click(Story, "LJUIButtonOk");
+
+					Assert.True(NetRun.FramesUntil(() => !FlowTests.Shown(Story) && Time.timeScale == 1), "the story stays");
+					Assert.Equal("1", LJPlayerSetting.Instance.GetField<string>(Cymevel.Mercenary2.Story.LJStoryManager.OverStoryIDs, true));
+				}
+				finally
+				{
+					Time.timeScale = 1;
+					LJGame.Instance.ReLogin();
+					LJUIDataFight.Instance.Reset();
+				}
+			}
+		}
+
+		/// <summary>
+		/// The login screen's play button (which the login screen hides) shows the opening movie
+		/// screen, which goes back to the login screen when no video plays.
+		/// </summary>
+		[Fact]
+		public void TheOpeningMovieGoesBackToTheLoginScreen()
+		{
+			using (GameServerProcess server = new GameServerProcess())
+			{
+				byte login = (byte)LJUIDefine.PanelId.LoginMain;
+				FlowTests.StartToLoginScreen(server.Port);
+				// as the play button does, which the login screen keeps hidden
+				LJUIUtils.isPlayedVideo = false;
+				LJUIUtils.Instance.HidePanel(login);
+				LJUIUtils.Instance.ShowPanel(FirstMovie);
+				Assert.True(FlowTests.Shown(FirstMovie));
+				Assert.Equal("The opening movie", Text(FirstMovie, "TipsLabel"));
+				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(login) && !FlowTests.Shown(FirstMovie)), "no way back to the login");
+			}
+		}
+
+		/// <summary>
+		/// The dialogs other screens raise: the yes/no dialog whose words are on its art (188)
+		/// answers its caller's callback, the dialog with a "don't remind me" toggle (130) keeps the
+		/// toggle and answers its callback, and the reconnect screen (58) opens.
+		/// </summary>
+		[Fact]
+		public void TheCommonDialogsAnswerTheirCallers()
+		{
+			using (GameServerProcess server = new GameServerProcess())
+			{
+				try
+				{
+					FlowTests.NewAccountToCity(server.Port, "asker", "Asker");
+					OperateType answer = OperateType.Close;
+					LJUIUtils.Instance.ShowUIDialogTileYesNo(data => answer = LJUIDataDialog.Instance.operate);
+					Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(DialogTitle)), "no titled dialog");
+					FlowTests.Click(DialogTitle, "LJUIButtonAffirm");
+					Assert.Equal(OperateType.Ok, answer);
+					Assert.False(FlowTests.Shown(DialogTitle));
+
+					LJUIUtils.Instance.ShowPanel(DialogEx, true, false);
+					LJUIPanelDialogEx.SetCallBack(() => answer = LJUIPanelDialogEx.Operate);
+					Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(DialogEx)), "no dialog with a toggle");
+					FlowTests.Click(DialogEx, "LJUIToggleNotice");
+					FlowTests.Click(DialogEx, "LJUIButtonClose");
+					Assert.Equal(OperateType.Close, answer);
+					Assert.True(LJUIPanelDialogEx.ToggleState);
+
+					LJUIUtils.Instance.ShowPanel(Connect, true, false);
+					Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Connect)), "no reconnect screen");
+					Assert.True(LJUIDataRelogin.Instance.bshow);
+				}
+				finally
+				{
+					LJUIPanelDialogEx.ToggleState = false;
+					LJUIDataRelogin.Instance.bshow = false;
 					LJGame.Instance.ReLogin();
 				}
 			}

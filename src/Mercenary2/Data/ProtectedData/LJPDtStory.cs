@@ -4,7 +4,7 @@ using Cymevel.Mercenary2.Data.Net;
 namespace Cymevel.Mercenary2.Data.ProtectedData
 {
     /// <summary>
-    /// 剧情数据: QPAll 立即应答; 播放剧情的操作作为 OPStoryNotice 通知变化处理器.
+    /// 剧情数据: QPAll 立即应答; 播放剧情的操作打开剧情界面, 作为 OPStoryNotice 通知变化处理器.
     /// </summary>
     public class LJPDtStory : LJDtStory, LJIPDtNet, LJIProtectedData
     {
@@ -84,6 +84,11 @@ namespace Cymevel.Mercenary2.Data.ProtectedData
                 {
                     return;
                 }
+                // The story screen opens first, so its logic is there to take the notice.
+                Message.LJMsgUIShow.MsgArg arg = new Message.LJMsgUIShow.MsgArg();
+                arg.IsModel = true;
+                arg.IsCloseAuto = false;
+                LJGame.Instance.SendMessage(this, Message.MsgTarget.UI, new Message.LJMsgUIShow((byte)UI.LJUIDefine.PanelId.Story, arg));
                 OPStoryNotice notice = new OPStoryNotice();
                 notice.id = op.id;
                 OnSetChangeResult(new List<LJDtOperationParam>() { notice });
