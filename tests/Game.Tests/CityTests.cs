@@ -481,9 +481,10 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// The story table's story of mission 901 starts when its battle is entered: the story
-		/// screen stops the battle's time and shows its talk; its button first ends the typing, then
-		/// closes the screen and lets the battle go on; the finished story is kept for the player.
+		/// The story table's story of mission 901 starts when its battle is entered by a player who
+		/// has won it once today (its condition): the story screen stops the battle's time and shows
+		/// its talk; its button first ends the typing, then closes the screen and lets the battle go
+		/// on; the finished story is kept for the player.
 		/// </summary>
 		[Fact]
 		public void TheStoryOfAMissionShowsWhenItsBattleIsEntered()
@@ -492,7 +493,15 @@ namespace Game.Tests
 			{
 				try
 				{
-					FlowTests.NewAccountToCity(server.Port, "listener", "Listener");
+					// the win of the day, recorded by the server as a battle's end is
+					using (RawClient earlier = new RawClient(server.Port, "storied", "Storied"))
+					{
+						earlier.Send(LJProtocolCode.LJPVEFighteEndCmd, new LJPVEFighteEndProtocol { MapId = 9, MissionId = 901, WarRank = LJWarRankEnum.Three });
+						earlier.Receive<object>(LJProtocolCode.LJPVEFighteEndResultCmd);
+					}
+					FlowTests.StartToLoginScreen(server.Port);
+					FlowTests.LogIn("storied", "secret");
+					Assert.True(NetRun.FramesUntil(() => GameRun.State is Cymevel.Mercenary2.Main.Internal.LJMSCity, 30), "no city");
 					LJPlayerSetting.Instance.SaveFightHeroId(1001, -1, -1, -1, -1);
 					LJUIHelperFight.Instance.FightType = LJFightType.PveFight;
 					LJMapManager.Instance.SetMissionId(901);
