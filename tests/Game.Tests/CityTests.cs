@@ -89,7 +89,8 @@ namespace Game.Tests
 		/// <summary>
 		/// The main screen's toggle opens its menu; the head bar's head opens the player screen with
 		/// the character's name and id; its icon button lists the heroes' portraits, and picking
-		/// one makes the hero's icon (Hero table, 150001 for hero 1001) the head icon.
+		/// one makes the hero's icon (Hero table, 150001 for hero 1001) the head icon; its name
+		/// button renames the character.
 		/// </summary>
 		[Fact]
 		public void TheHeadBarOpensThePlayerScreenWhosePortraitBecomesTheHeadIcon()
@@ -113,6 +114,15 @@ namespace Game.Tests
 					UICamera.Notify(GameObject.Find("LJUIHerosIcon0").transform.Find("LJUIButtonHeros").gameObject, "OnClick", null);
 					Assert.True(NetRun.FramesUntil(() => Me().HeadIconResId == 150001), "the icon did not change");
 					Assert.False(FlowTests.Shown(Photo));
+
+					// its name button renames the character on the name screen
+					byte name = (byte)LJUIDefine.PanelId.Name;
+					Open(Setting, "LJUIButtonChangeName", name);
+					FlowTests.Widget(name, "LJUIInputSignName").GetComponent<UIInput>().value = string.Empty;
+					FlowTests.Type(name, "LJUIInputSignName", "Renamed");
+					FlowTests.Click(name, "LJUIButtonOk");
+					Assert.True(NetRun.FramesUntil(() => Text(Setting, "LJUILabelPeopleName") == "Renamed"), "no new name");
+					Assert.Equal("Renamed", Text(Hud, "LJUILabelName"));
 				}
 				finally
 				{
