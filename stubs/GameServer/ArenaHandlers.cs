@@ -17,7 +17,6 @@ namespace GameServer
         private const int ArenaOpponentCount = 3;
         private const int ArenaTopCount = 50;
 
-        private static readonly Random arenaRandom = new Random();
         private static int nextArenaRecordId = 1;
         // when the ranking last changed, the ranking list's time
         private static long arenaRankTime = DateTime.Now.Ticks;
@@ -66,7 +65,7 @@ namespace GameServer
             int step = Math.Max(1, ArenaRewardRow(player.ArenaRank).Int("Challenge"));
             List<Player> opponents = store.All
                 .Where(p => p.ArenaRank > 0 && p.ArenaRank < player.ArenaRank && p.ArenaRank >= player.ArenaRank - 10 * step)
-                .OrderBy(p => arenaRandom.Next()).Take(ArenaOpponentCount).OrderBy(p => p.ArenaRank).ToList();
+                .OrderBy(p => random.Next()).Take(ArenaOpponentCount).OrderBy(p => p.ArenaRank).ToList();
             LJArenaChangeDefenderResultProtocol res = new LJArenaChangeDefenderResultProtocol();
             res.Defenders = ArenaOffer(opponents);
             yield return new Reply(LJProtocolCode.LJArenaChangeDefenderResultCmd, res);
@@ -154,7 +153,7 @@ namespace GameServer
             record.DefenderVip = defender.VipLevel;
             record.DefenderWarCharInfo = WarCharInfo(defender, defender.ArenaLineup);
             record.WinerId = won ? player.CharId : defender.CharId;
-            record.RandomSpeed = arenaRandom.Next();
+            record.RandomSpeed = random.Next();
             ArenaKeep(player, record);
             ArenaKeep(defender, record);
             Console.WriteLine("arena: " + player.CharId + " challenges " + defender.CharId + ", winner " + record.WinerId);

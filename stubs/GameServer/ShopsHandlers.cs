@@ -11,7 +11,6 @@ namespace GameServer
     {
         private const int WheelSlots = 8;
 
-        private static readonly Random random = new Random();
 
         partial void RegisterShops()
         {

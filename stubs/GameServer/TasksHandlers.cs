@@ -12,7 +12,6 @@ namespace GameServer
 {
     public partial class RequestHandler
     {
-        private static readonly Random tasksRandom = new Random();
         // the lottery's chest and the key that opens it (the lottery screen's items)
         private const int LotteryChest = 21002;
         private const int LotteryKey = 21001;
@@ -195,7 +194,7 @@ namespace GameServer
             List<LJGoodsInfo> goods = new List<LJGoodsInfo>();
             for (int i = 0; i < times; i++)
             {
-                int roll = tasksRandom.Next(total);
+                int roll = random.Next(total);
                 ConfigRow drop = drops.Find(r => (roll -= r.Int("Weight")) < 0);
                 LJGoodsInfo good = new LJGoodsInfo();
                 good.TypeEnum = (LJDropDownEnum)drop.Int("DropType");

@@ -483,13 +483,16 @@ namespace Cymevel.Mercenary2.UI.Logic
                     dataLoginMain.selData = dataLoginServer.serversData[0];
                     dataLoginMain.selServerIndex = 0;
                 }
-                // 本地帐号登录连接选中服务器的地址
-                GameServerInfo info = gameInfo.GameServerInfos[dataLoginMain.selServerIndex];
-                LJGlobal.SaveServerId = info.GameServerId;
-                LJGlobal.SaveServerIp = info.GameServerIp;
-                LJGlobal.SaveServerPort = info.Port;
-                LJGlobal.SaveserverName = info.GameServerName;
-                LJGlobal.SaveServerState = info.Status;
+                // 本地帐号登录连接选中服务器的地址; a platform switch keeps the address its code named
+                if (!LJGlobal.SwitchPlatform)
+                {
+                    GameServerInfo info = gameInfo.GameServerInfos[dataLoginMain.selServerIndex];
+                    LJGlobal.SaveServerId = info.GameServerId;
+                    LJGlobal.SaveServerIp = info.GameServerIp;
+                    LJGlobal.SaveServerPort = info.Port;
+                    LJGlobal.SaveserverName = info.GameServerName;
+                    LJGlobal.SaveServerState = info.Status;
+                }
             }
             else
             {
@@ -622,9 +625,11 @@ namespace Cymevel.Mercenary2.UI.Logic
                 return;
             }
             LJTime.SetServerTime(DateTime.FromBinary(dtLogin.ServerTime));
+            // Read again at every login: after a relogin the character may be another one.
+            LJDtPlayer.QPBase charInfo = new LJDtPlayer.QPBase();
+            charInfo.Refresh = true;
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                                        new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe, OnGetCharInfo,
-                                                         new LJDtPlayer.QPBase()));
+                                        new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe, OnGetCharInfo, charInfo));
         }
 
         private void OnLogined(LJData data)
