@@ -11,6 +11,9 @@ namespace UnityEngine
 		// A view that the project's art would give: a lookup of a child or a component that it
 		// lacks gives a new empty one (a collider as the box collider of the kit's widgets).
 		internal bool placeholder;
+		// A placeholder of a level's art (its outline): it makes the engine's and the kit's
+		// components it is asked for, not the game's own behaviours, which the outline names.
+		internal bool levelObject;
 		// A loaded asset (a prefab), not part of the scene: Find does not see it, a scene load
 		// leaves it, and its scripts' life cycle waits for a copy made by Instantiate.
 		internal bool isAsset;
@@ -119,7 +122,8 @@ namespace UnityEngine
 					return c;
 				}
 			}
-			if (placeholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)
+			if (placeholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract &&
+				(!levelObject || type.Assembly == typeof(GameObject).Assembly))
 			{
 				return AddComponent(type == typeof(Collider) ? typeof(BoxCollider) : type);
 			}
@@ -213,6 +217,7 @@ namespace UnityEngine
 			copy.tag = tag;
 			copy.layer = layer;
 			copy.placeholder = placeholder;
+			copy.levelObject = levelObject;
 			copy.activeSelfFlag = activeSelfFlag;
 			copy.trans.CopyFrom(trans);
 			if (parent != null)

@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine (not rebuilt here): the objects a loaded level starts with. The
 // levels' art is not here; a level's outline, Resources/Levels/<level>.level where there is one,
 // names its objects, a slash path a line ("UI Root/Camera"), made as placeholder objects (a
-// placeholder makes any further child it is asked for). After the path, tab-separated, a line may
+// placeholder makes any further child it is asked for, and the engine's and the kit's components,
+// but not the game's behaviours). After the path, tab-separated, a line may
 // place the object ("position=x,y,z") and give it the behaviours the level's art holds
 // ("+TypeName", then "field=value" for that behaviour's public fields; a field that holds an object
 // takes the level's object of that path, or its component).
@@ -36,6 +37,7 @@ namespace UnityEngine
 				if (root == null || root.transform.parent != null)
 				{
 					root = GameObject.CreatePlaceholder(rootName);
+					root.levelObject = true;
 				}
 				Transform target = slash >= 0 ? root.transform.Find(path.Substring(slash + 1)) : root.transform;
 				object component = null;

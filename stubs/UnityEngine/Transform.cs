@@ -88,6 +88,7 @@ namespace UnityEngine
 				if (next == null && cur.gameObject.placeholder)
 				{
 					GameObject made = cur.gameObject.isAsset ? GameObject.CreateAssetPlaceholder(part) : GameObject.CreatePlaceholder(part);
+					made.levelObject = cur.gameObject.levelObject;
 					made.transform.SetParent(cur, false);
 					next = made.transform;
 				}

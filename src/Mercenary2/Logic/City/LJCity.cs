@@ -1,9 +1,11 @@
+using Cymevel.Mercenary2.Behaviour;
 using Cymevel.Mercenary2.CameraManager;
 using Cymevel.Mercenary2.Data;
 using Cymevel.Mercenary2.Message;
 using Cymevel.Mercenary2.Scene;
 using Cymevel.Mercenary2.UI;
 using Cymevel.Mercenary2.UI.Data;
+using Cymevel.Mercenary2.UI.Utils;
 using UnityEngine;
 
 namespace Cymevel.Mercenary2.Logic.City
@@ -84,6 +86,7 @@ namespace Cymevel.Mercenary2.Logic.City
                 {
                     cityCamera.AddComponent<LJCameraManager>();
                 }
+                cityCamera.GetComponent<LJCameraManager>().Register3DUIClickEvent(CityCameraName, OnBuildingClick);
                 if (cityCamera.GetComponent<LJBhvCityController>() == null)
                 {
                     cityCamera.AddComponent<LJBhvCityController>();
@@ -105,6 +108,48 @@ namespace Cymevel.Mercenary2.Logic.City
             LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((int)LJUIDefine.PanelId.Hud, uiShowMsgArg));
 
             RunFightFollowUp();
+        }
+
+        /// <summary>
+        /// A touch on a building of the city (the names LJBhvEarthController gives them) opens its
+        /// mode: a fight mode's menu through the fight helper, the shop and the mall through the
+        /// shop data, the box draws and the mail list.
+        /// </summary>
+        private void OnBuildingClick(GameObject building)
+        {
+            switch (building.name)
+            {
+                case LJBhvEarthController.StrBuildingPve:
+                    LJUIHelperFight.Instance.GoToFight(LJFightType.PveFight);
+                    break;
+                case LJBhvEarthController.StrBuildingFuBen:
+                    LJUIHelperFight.Instance.GoToFight(LJFightType.ActivityFgiht);
+                    break;
+                case LJBhvEarthController.StrBuildingArena:
+                    LJUIHelperFight.Instance.GoToFight(LJFightType.PvpFight);
+                    break;
+                case LJBhvEarthController.StrBuildingExpedition:
+                    LJUIHelperFight.Instance.GoToFight(LJFightType.ExpeditionFight);
+                    break;
+                case LJBhvEarthController.StrBuildingMaze:
+                    LJUIHelperFight.Instance.GoToFight(LJFightType.MazeFight);
+                    break;
+                case LJBhvEarthController.StrBuildingPlunder:
+                    LJUIHelperFight.Instance.GoToFight(LJFightType.PlunderFight);
+                    break;
+                case LJBhvEarthController.StrBuildingShop:
+                    LJUIDataShop.Instance.GoToShop(LJShopType.ShopGoods);
+                    break;
+                case LJBhvEarthController.StrBuildingMall:
+                    LJUIDataShop.Instance.GoToMall();
+                    break;
+                case LJBhvEarthController.StrBuildingMagicBox:
+                    LJUIUtils.Instance.ShowPanel((int)LJUIDefine.PanelId.LBOX, true, false, false);
+                    break;
+                case LJBhvEarthController.StrBuildingMail:
+                    LJUIUtils.Instance.ShowPanel((int)LJUIDefine.PanelId.Mail, true, false, false);
+                    break;
+            }
         }
 
         /// <summary>
