@@ -335,14 +335,23 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// The head-up panel's friend button opens the friend screen; once its lists have come
-		/// (so many friends and strangers), the tab is picked (the screen keeps the last one)
-		/// and the shown object waited for.
+		/// The head-up panel's friend button opens the friend screen; once the lists that the
+		/// screen asks for as it shows have come (so many friends and strangers), the tab is
+		/// picked (the screen keeps the last one) and the shown object waited for. The lists
+		/// that the head-up panel asked for earlier do not count: the screen's own answers pick
+		/// its first tab, and a request sent while they are on their way is dropped.
 		/// </summary>
 		private static void OpenFriends(int friends, int strangers, int tab, string shown)
 		{
 			FlowTests.Click(Hud, "LJUIButtonFriendOpen");
-			Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Friend) && Friends().Friends != null && Friends().Friends.Count == friends && Friends().Recommends != null && Friends().Recommends.Count == strangers), "no friend screen");
+			// the screen shows a group once it has asked for its lists and the player's data is there
+			string[] groups = { "LJUIFriendAll", "LJUIRecommendAll", "LJUIGetAll", "LJUIApplyAll" };
+			Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Friend) && Array.Exists(groups, g => FlowTests.Widget(Friend, g).activeSelf)), "no friend screen");
+			// a query of the same lists is answered when the ones asked for have come
+			bool answered = false;
+			LJGame.Instance.SendMessage(LJGame.Instance, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtFriends, data => answered = true,
+				new LJDtFriends.QPFriends(), new LJDtFriends.QPRecommends(), new LJDtFriends.QPRewards(), new LJDtFriends.QPRequests()));
+			Assert.True(NetRun.FramesUntil(() => answered && Friends().Friends.Count == friends && Friends().Recommends.Count == strangers), "no friend lists");
 			FlowTests.Click(Friend, "Tab" + tab);
 			Assert.True(NetRun.FramesUntil(() => GameObject.Find(shown) != null), shown + " not shown");
 		}

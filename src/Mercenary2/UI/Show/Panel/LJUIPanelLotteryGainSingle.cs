@@ -95,7 +95,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             this._imgQuality.SetSpriteByName(qualityBGSpt);
             this._imgIcon.SetIcon(iconId);
             this._labelInfo.SetText(desc, 0);
-            this._labelName.SetText(GoodsMsg, 0);
+            this._labelName.SetTextByKeyWord(GoodsMsg);
         }
 
         public override void IntialValues()
