@@ -102,6 +102,7 @@ namespace GameServer
                     // flow: a new character starts with one hero (the guide starts only for a
                     // player with heroes)
                     player.Heroes.Add(StarterHero());
+                    player.AddStarterItems();
                     players[account] = player;
                     order.Add(player);
                     Console.WriteLine("new player " + player.CharId + " '" + account + "'");

@@ -218,7 +218,7 @@ namespace Cymevel.Mercenary2.UI.Show.Widget
             item = FindChild(itemName, cachedTransform);
             if (item != null)
             {
-                elem = this.FindWidget<T>(ctrlName, item);
+                elem = this.FindWidget<T>(ctrlName, item, false);
                 if (cpItems.ContainsKey(itemName))
                 {
                     // When the row key exists but the control key does not, Add is safe because

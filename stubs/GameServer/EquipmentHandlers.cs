@@ -1,0 +1,79 @@
+// Stand-in for the game's server: the equipment and bag requests (sell, use, compose; put on,
+// put on the best, strengthen), computed from the player's bag and heroes and the config tables.
+using System.Collections.Generic;
+using System.Text.Json;
+using Cymevel.MercenarySoldier2.Protocols;
+
+namespace GameServer
+{
+    public partial class RequestHandler
+    {
+        // the client's money kinds in a character change (LJPDtPlayerMe's Money constants)
+        private const string MoneyGold = "10";
+
+        partial void RegisterEquipment()
+        {
+            handlers[LJProtocolCode.LJWarehouseSellGoodsCmd] = SellGoods;
+        }
+
+        /// <summary>
+        /// Sells a count of one item for the price its table row gives (SellMoneys: money kind|price);
+        /// item 0 and count 0 sell every gold-kind item (the auto-sell screen). Nothing to sell is
+        /// refused.
+        /// </summary>
+        private IEnumerable<Reply> SellGoods(JsonElement request)
+        {
+            int itemId = GetInt(request, "ConfigId");
+            int num = GetInt(request, "Num");
+            List<LJBagItemDetailResult> sold = new List<LJBagItemDetailResult>();
+            if (itemId == 0 && num == 0)
+            {
+                sold = player.Bag.FindAll(i => i.ResType == LJItemTypeEnum.Gold);
+            }
+            else if (num > 0 && player.ItemCount(itemId) >= num)
+            {
+                sold.Add(player.Bag.Find(i => i.ItemId == itemId));
+            }
+            if (sold.Count == 0)
+            {
+                yield return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
+                yield break;
+            }
+            List<LJBagItemDetailResult> changed = new List<LJBagItemDetailResult>();
+            foreach (LJBagItemDetailResult slot in sold)
+            {
+                int count = num == 0 ? slot.Number : num;
+                player.Gold += SellPrice(slot) * count;
+                changed.Add(player.TakeItem(slot.ItemId, count));
+            }
+            yield return CharChange(changed, true);
+        }
+
+        private static int SellPrice(LJBagItemDetailResult slot)
+        {
+            ConfigRow row = ConfigTable.Get(slot.ResType == LJItemTypeEnum.Equip ? "Equip" : "Item").Row(slot.ItemId);
+            string[] money = row == null ? new string[0] : row.Text("SellMoneys").Split('|');
+            int price;
+            return money.Length > 1 && int.TryParse(money[1], out price) ? price : 0;
+        }
+
+        /// <summary>
+        /// The character change notice of changed bag slots (an emptied slot goes as none), and
+        /// the gold when it changed.
+        /// </summary>
+        private Reply CharChange(IEnumerable<LJBagItemDetailResult> slots, bool gold)
+        {
+            LJCharChangeResultProtocol res = new LJCharChangeResultProtocol();
+            res.ChangeBags = new Dictionary<string, LJBagItemDetailResult>();
+            foreach (LJBagItemDetailResult slot in slots)
+            {
+                res.ChangeBags[slot.Pos.ToString()] = slot.Number == 0 ? null : slot;
+            }
+            if (gold)
+            {
+                res.Moneys = new Dictionary<string, int>() { { MoneyGold, player.Gold } };
+            }
+            return new Reply(LJProtocolCode.LJCharChangeResultCmd, res);
+        }
+    }
+}
