@@ -14,6 +14,7 @@ namespace GameServer
         partial void RegisterEquipment()
         {
             handlers[LJProtocolCode.LJWarehouseSellGoodsCmd] = SellGoods;
+            handlers[LJProtocolCode.LJWarehouseUseItemCmd] = UseItem;
         }
 
         /// <summary>
@@ -46,7 +47,66 @@ namespace GameServer
                 player.Gold += SellPrice(slot) * count;
                 changed.Add(player.TakeItem(slot.ItemId, count));
             }
-            yield return CharChange(changed, true);
+            yield return new Reply(LJProtocolCode.LJCharChangeResultCmd, CharChange(changed, true));
+        }
+
+        /// <summary>
+        /// Uses a count of an experience item on the heroes it names: each gets the experience of
+        /// its table row (Params) once a use, levelling up by the hero level table up to the level
+        /// the character's level allows (CharLevelSetting), as the client's use screen counts it.
+        /// Too few items, or a hero the player lacks, is refused.
+        /// </summary>
+        private IEnumerable<Reply> UseItem(JsonElement request)
+        {
+            int itemId = GetInt(request, "ItemId");
+            int num = GetInt(request, "Num");
+            ConfigRow row = ConfigTable.Get("Item").Row(itemId);
+            List<KeyValuePair<LJHeroInfo, int>> targets = new List<KeyValuePair<LJHeroInfo, int>>();
+            JsonElement param, list;
+            if (request.TryGetProperty("Param", out param) && param.ValueKind == JsonValueKind.Object &&
+                param.TryGetProperty("Target", out list) && list.ValueKind == JsonValueKind.Array)
+            {
+                foreach (JsonElement target in list.EnumerateArray())
+                {
+                    targets.Add(new KeyValuePair<LJHeroInfo, int>(player.Hero(GetInt(target, "Id")), GetInt(target, "Num")));
+                }
+            }
+            if (row == null || num <= 0 || player.ItemCount(itemId) < num || targets.Count == 0 ||
+                targets.Exists(t => t.Key == null))
+            {
+                yield return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
+                yield break;
+            }
+            int exp;
+            int.TryParse(row.Text("Params"), out exp);
+            int maxLevel = ConfigTable.Get("CharLevelSetting").Rows.Find(r => r.Int("Level") == player.Level).Int("HeroLevel");
+            LJCharChangeResultProtocol change = CharChange(new[] { player.TakeItem(itemId, num) }, false);
+            change.HeroInfos = new Dictionary<string, LJHeroInfoBase>();
+            foreach (KeyValuePair<LJHeroInfo, int> target in targets)
+            {
+                LJHeroInfo hero = target.Key;
+                hero.Exp += exp * target.Value;
+                int levelExp = ConfigTable.Get("HeroLevel").Rows.Find(r => r.Int("Level") == hero.Level).Int("Exp");
+                while (hero.Exp >= levelExp && hero.Level < maxLevel)
+                {
+                    hero.Exp -= levelExp;
+                    hero.Level++;
+                    levelExp = ConfigTable.Get("HeroLevel").Rows.Find(r => r.Int("Level") == hero.Level).Int("Exp");
+                }
+                if (hero.Exp > levelExp)
+                {
+                    hero.Exp = levelExp;
+                }
+                LJHeroInfoBase info = new LJHeroInfoBase();
+                info.HeroId = hero.HeroId;
+                info.Level = hero.Level;
+                info.Exp = hero.Exp;
+                info.StarPiece = hero.StarPiece;
+                change.HeroInfos[hero.HeroId.ToString()] = info;
+            }
+            LJWarehouseUseItemResultProtocol res = new LJWarehouseUseItemResultProtocol();
+            yield return new Reply(LJProtocolCode.LJWarehouseUseItemResultCmd, res);
+            yield return new Reply(LJProtocolCode.LJCharChangeResultCmd, change);
         }
 
         private static int SellPrice(LJBagItemDetailResult slot)
@@ -61,7 +121,7 @@ namespace GameServer
         /// The character change notice of changed bag slots (an emptied slot goes as none), and
         /// the gold when it changed.
         /// </summary>
-        private Reply CharChange(IEnumerable<LJBagItemDetailResult> slots, bool gold)
+        private LJCharChangeResultProtocol CharChange(IEnumerable<LJBagItemDetailResult> slots, bool gold)
         {
             LJCharChangeResultProtocol res = new LJCharChangeResultProtocol();
             res.ChangeBags = new Dictionary<string, LJBagItemDetailResult>();
@@ -73,7 +133,7 @@ namespace GameServer
             {
                 res.Moneys = new Dictionary<string, int>() { { MoneyGold, player.Gold } };
             }
-            return new Reply(LJProtocolCode.LJCharChangeResultCmd, res);
+            return res;
         }
     }
 }

@@ -287,7 +287,7 @@ namespace Cymevel.Mercenary2.UI.Show.Widget
             // Caches the transform under this widget's name field, not under itemName.
             CacheTran(name,tran);
 			
-            t = FindWidget<T>( ctrlName, tran );
+            t = FindWidget<T>( ctrlName, tran, false );
 
             if( cpItems.ContainsKey( itemName ) )
             {
