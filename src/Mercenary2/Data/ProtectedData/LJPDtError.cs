@@ -18,6 +18,9 @@ namespace Cymevel.Mercenary2.Data.ProtectedData
             this.parts[typeof(QPAll)]               = partAll;
             this.parts[typeof(OPError)]             = partAll;
             this.parts[typeof(OPErrorNotice)]       = partAll;
+            // Nothing queries the error data, and a part takes changes only once queried: it is
+            // queried here, at once, so that the first error already shows.
+            this.QueryImp(new List<LJDtQueryParam>() { new QPAll() }, null);
         }
 
         #region instance impl - IProtectedData

@@ -1,0 +1,176 @@
+using System.Collections.Generic;
+using Cymevel.Mercenary2;
+using Cymevel.Mercenary2.Data;
+using Cymevel.Mercenary2.Message;
+using Cymevel.Mercenary2.UI;
+using Cymevel.Mercenary2.UI.Data;
+using Cymevel.Mercenary2.UI.Utils;
+using Cymevel.MercenarySoldier2.Protocols;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// The bag and a hero's equipment from the city against the server stand-in. A new character
+	/// starts with 5 experience potions (19001), 3 gold nuggets (19002), 2 iron ores (19201) and
+	/// two pieces of equipment (19101, 19102) in its bag, and 1000 gold.
+	/// </summary>
+	public class EquipmentTests
+	{
+		private const byte Main = (byte)LJUIDefine.PanelId.Main;
+		private const byte Bag = (byte)LJUIDefine.PanelId.Bag;
+		private const byte ItemInfo = (byte)LJUIDefine.PanelId.ItemInfo;
+		private const byte ItemDetail = (byte)LJUIDefine.PanelId.ItemDetail;
+		private const byte Sell = (byte)LJUIDefine.PanelId.Sell;
+		private const byte UseBagItem = (byte)LJUIDefine.PanelId.UseBagItem;
+
+		private static LJDtPlayerMe Me()
+		{
+			return NetRun.Query<LJDtPlayerMe>(LJDataGlobal.IdDtPlayerMe, new LJDtPlayerMe.QPBag());
+		}
+
+		private static int Count(int itemId)
+		{
+			LJDtBagItem item = Me().BagItems.Find(i => i.ItemId == itemId);
+			return item == null ? 0 : item.Number;
+		}
+
+		/// <summary>
+		/// A label's text, by its name or by a row's name and the label's under it ("row/label").
+		/// </summary>
+		private static string Text(byte panelId, string name)
+		{
+			string[] path = name.Split('/');
+			Transform t = FlowTests.Widget(panelId, path[0]).transform;
+			return (path.Length > 1 ? t.Find(path[1]) : t).GetComponent<UILabel>().text;
+		}
+
+		/// <summary>
+		/// The error notices that the client shows from now on, as their text.
+		/// </summary>
+		private static List<string> Errors()
+		{
+			List<string> shown = new List<string>();
+			DataChangeHandler onError = (data, changes) =>
+			{
+				foreach (LJDtOperationParam change in changes)
+				{
+					if (change is LJDtError.OPErrorNotice)
+					{
+						shown.Add(((LJDtError.OPErrorNotice)change).Content);
+					}
+				}
+			};
+			LJGame.Instance.SendMessage(LJGame.Instance, MsgTarget.Data, new LJMsgDtAddChangeHandler(LJDataGlobal.IdDtError, onError));
+			return shown;
+		}
+
+		/// <summary>
+		/// From the city to the bag (the main screen's bag button) and an item's info screen.
+		/// </summary>
+		private static void OpenItem(int itemId)
+		{
+			Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Main)), "no main screen");
+			FlowTests.Click(Main, "LJUIButtonBag");
+			Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Bag) && LJUIDataBag.Instance.GetUIItemByBagId != null &&
+				LJUIDataBag.Instance.GetUIItemByBagId(itemId) != null), "no bag");
+			FlowTests.Click(Bag, LJUIDataBag.Instance.GetUIItemByBagId(itemId));
+			Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(ItemInfo) && LJUIDataBag.Instance.curClickItem.tab != null), "no item info");
+		}
+
+		private static void Run(string account, System.Action job)
+		{
+			using (GameServerProcess server = new GameServerProcess())
+			{
+				try
+				{
+					FlowTests.NewAccountToCity(server.Port, account, account);
+					job();
+				}
+				finally
+				{
+					// the account's state in the game's singletons goes, as at a log-out, and the
+					// bag's and equipment screens' shared data with it
+					LJGame.Instance.ReLogin();
+					LJUIDataBag.handler = null;
+					LJUIDataUseBagItem.handler = null;
+				}
+			}
+		}
+
+		/// <summary>
+		/// The bag lists the items, an item's info shows its table row, and its detail lists the
+		/// equipment it composes into.
+		/// </summary>
+		[Fact]
+		public void TheBagShowsAnItemsInfoAndDetail()
+		{
+			Run("bagger", () =>
+			{
+				OpenItem(19201);
+				Assert.Equal("2", Text(ItemInfo, "LJUILabelEquipNumber"));
+				Assert.Equal("10", Text(ItemInfo, "LJUILabelSellNumber"));
+				FlowTests.Click(ItemInfo, "LJUIButtonInfo");
+				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(ItemDetail) && LJUIDataBag.Instance.equip.Count == 2), "no detail");
+				Assert.Equal("EquipGloves", Text(ItemDetail, "LJUIItem10/LJUILabelEquipName"));
+			});
+		}
+
+		/// <summary>
+		/// The sell screen counts between 1 and the stack; selling 2 gold nuggets (100 each in
+		/// the item table) takes them from the bag and pays 200 gold, which the main screen shows.
+		/// </summary>
+		[Fact]
+		public void SellingFromTheBagPaysTheTablePrice()
+		{
+			Run("seller", () =>
+			{
+				OpenItem(19002);
+				FlowTests.Click(ItemInfo, "LJUIButtonSell");
+				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Sell)), "no sell screen");
+				Assert.True(NetRun.FramesUntil(() => Text(Sell, "LJUILabelSellSum") == "1/3"), "no count");
+				FlowTests.Click(Sell, "LJUIButtonSubtract");
+				Assert.Equal("1/3", Text(Sell, "LJUILabelSellSum"));
+				FlowTests.Click(Sell, "LJUIButtonAdd");
+				Assert.Equal("200", Text(Sell, "LJUILabelSumNumber"));
+				FlowTests.Click(Sell, "LJUIButtonSell");
+				Assert.True(NetRun.FramesUntil(() => Me().Gold == 1200), "not paid");
+				Assert.Equal(1, Count(19002));
+				Assert.True(NetRun.FramesUntil(() => Text(Main, "LJUILabelGold") == "1200"), "the main screen's gold");
+				Assert.False(FlowTests.Shown(Sell));
+			});
+		}
+
+		/// <summary>
+		/// Each touch on a hero in the use screen uses a potion (50 experience in the item table);
+		/// a level-1 character's heroes stay at level 1, so the touch that fills the hero's bar shows
+		/// the full-level message, and a third touch shows it again and uses nothing. Closing the
+		/// screen sends the uses: the server gives the hero 100 experience and takes 2 potions.
+		/// </summary>
+		[Fact]
+		public void UsingExperiencePotionsOnAHeroGivesTheirTableExperience()
+		{
+			Run("user", () =>
+			{
+				List<string> errors = Errors();
+				OpenItem(19001);
+				FlowTests.Click(ItemInfo, "LJUIButtonUse");
+				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(UseBagItem) && LJUIDataUseBagItem.Instance.heroInfos.Count == 1), "no use screen");
+				for (int i = 0; i < 3; i++)
+				{
+					NetRun.FramesUntil(() => false, 0.2);
+					FlowTests.Click(UseBagItem, "LJUIButtonHeroList0");
+				}
+				Assert.Equal("x2", Text(UseBagItem, "LJUIButtonHeroList0/LJUILabelLevelFont"));
+				Assert.True(NetRun.FramesUntil(() => errors.Count == 2), "no message");
+				Assert.All(errors, e => Assert.Equal(LJUIUtils.Instance.GetString("E_C12"), e));
+				FlowTests.Click(UseBagItem, "LJUIButtonClose");
+				Assert.True(NetRun.FramesUntil(() => Count(19001) == 3), "the potions stay");
+				LJDtHero hero = Me().Heros.Find(h => h.Id == 1001);
+				Assert.Equal(100, (int)hero.Exp);
+				Assert.Equal(1, (int)hero.Level);
+			});
+		}
+	}
+}
