@@ -15,6 +15,8 @@ namespace GameServer
         {
             handlers[LJProtocolCode.LJWarehouseSellGoodsCmd] = SellGoods;
             handlers[LJProtocolCode.LJWarehouseUseItemCmd] = UseItem;
+            handlers[LJProtocolCode.LJHeroPutOnEquipmentCmd] = PutOnEquipment;
+            handlers[LJProtocolCode.LJHeroAutoPutOnEquCmd] = AutoPutOnEquipment;
         }
 
         /// <summary>
@@ -107,6 +109,93 @@ namespace GameServer
             LJWarehouseUseItemResultProtocol res = new LJWarehouseUseItemResultProtocol();
             yield return new Reply(LJProtocolCode.LJWarehouseUseItemResultCmd, res);
             yield return new Reply(LJProtocolCode.LJCharChangeResultCmd, change);
+        }
+
+        /// <summary>
+        /// Puts a bag item on a hero's empty slot: the item must be the slot's equipment in the hero
+        /// table for the hero's quality, of a level the hero has reached. It leaves the bag.
+        /// </summary>
+        private IEnumerable<Reply> PutOnEquipment(JsonElement request)
+        {
+            LJHeroInfo hero = player.Hero(GetInt(request, "HeroId"));
+            int pos = GetInt(request, "EquipPos");
+            int itemId = GetInt(request, "ItemId");
+            if (hero == null || !CanPutOn(hero, pos, itemId))
+            {
+                yield return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
+                yield break;
+            }
+            LJBagItemDetailResult slot = PutOn(hero, pos, itemId);
+            LJHeroPutOnEquipmentResultProtocol res = new LJHeroPutOnEquipmentResultProtocol();
+            res.HeroId = hero.HeroId;
+            res.EquipId = itemId;
+            res.Pos = (LJEquipmentPositionEnum)pos;
+            yield return new Reply(LJProtocolCode.LJHeroPutOnEquipmentResultCmd, res);
+            yield return new Reply(LJProtocolCode.LJCharChangeResultCmd, CharChange(new[] { slot }, false));
+        }
+
+        /// <summary>
+        /// Puts on every empty slot of a hero the equipment that the slot takes, where the bag holds
+        /// it; nothing to put on is refused.
+        /// </summary>
+        private IEnumerable<Reply> AutoPutOnEquipment(JsonElement request)
+        {
+            LJHeroInfo hero = player.Hero(GetInt(request, "HeroId"));
+            LJHeroAutoPutOnEquResultProtocol res = new LJHeroAutoPutOnEquResultProtocol();
+            res.AddEquipments = new Dictionary<string, int>();
+            List<LJBagItemDetailResult> slots = new List<LJBagItemDetailResult>();
+            for (int pos = 1; hero != null && pos <= 6; pos++)
+            {
+                int itemId = SlotEquipment(hero, pos);
+                if (CanPutOn(hero, pos, itemId))
+                {
+                    slots.Add(PutOn(hero, pos, itemId));
+                    res.AddEquipments[pos.ToString()] = itemId;
+                }
+            }
+            if (slots.Count == 0)
+            {
+                yield return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
+                yield break;
+            }
+            res.HeroId = hero.HeroId;
+            yield return new Reply(LJProtocolCode.LJHeroAutoPutOnEquResultCmd, res);
+            yield return new Reply(LJProtocolCode.LJCharChangeResultCmd, CharChange(slots, false));
+        }
+
+        /// <summary>
+        /// The equipment a hero's slot takes at the hero's quality (Hero table, EquipmentPos1..6:
+        /// quality|equipment id, comma separated); 0 when none.
+        /// </summary>
+        private static int SlotEquipment(LJHeroInfo hero, int pos)
+        {
+            ConfigRow row = ConfigTable.Get("Hero").Row(hero.HeroId);
+            foreach (string pair in (row == null ? string.Empty : row.Text("EquipmentPos" + pos)).Split(','))
+            {
+                string[] cells = pair.Split('|');
+                int equipId;
+                if (cells.Length > 1 && cells[0] == ((int)hero.Quality).ToString() && int.TryParse(cells[1], out equipId))
+                {
+                    return equipId;
+                }
+            }
+            return 0;
+        }
+
+        private bool CanPutOn(LJHeroInfo hero, int pos, int itemId)
+        {
+            ConfigRow equip = ConfigTable.Get("Equip").Row(itemId);
+            return pos >= 1 && pos <= 6 && !hero.EquipInfos.ContainsKey(pos.ToString()) && itemId != 0 &&
+                SlotEquipment(hero, pos) == itemId && player.ItemCount(itemId) > 0 && equip.Int("EquipLevel") <= hero.Level;
+        }
+
+        private LJBagItemDetailResult PutOn(LJHeroInfo hero, int pos, int itemId)
+        {
+            LJHeroEquipInfo info = new LJHeroEquipInfo();
+            info.Config = itemId;
+            info.Position = (LJEquipmentPositionEnum)pos;
+            hero.EquipInfos[pos.ToString()] = info;
+            return player.TakeItem(itemId, 1);
         }
 
         private static int SellPrice(LJBagItemDetailResult slot)

@@ -11,7 +11,7 @@ namespace GameServer
         // jobs (sell, use, put on, strengthen, compose) can be run from the city
         private static readonly int[,] StarterItems =
         {
-            { 19001, 5 }, { 19002, 3 }, { 19101, 1 }, { 19102, 1 }, { 19201, 2 },
+            { 19001, 5 }, { 19002, 3 }, { 19101, 1 }, { 19102, 1 }, { 19105, 1 }, { 19201, 2 },
         };
 
         public void AddStarterItems()

@@ -1,9 +1,11 @@
 using System.Collections.Generic;
+using System.Reflection;
 using Cymevel.Mercenary2;
 using Cymevel.Mercenary2.Data;
 using Cymevel.Mercenary2.Message;
 using Cymevel.Mercenary2.UI;
 using Cymevel.Mercenary2.UI.Data;
+using Cymevel.Mercenary2.UI.Logic;
 using Cymevel.Mercenary2.UI.Utils;
 using Cymevel.MercenarySoldier2.Protocols;
 using UnityEngine;
@@ -24,10 +26,17 @@ namespace Game.Tests
 		private const byte ItemDetail = (byte)LJUIDefine.PanelId.ItemDetail;
 		private const byte Sell = (byte)LJUIDefine.PanelId.Sell;
 		private const byte UseBagItem = (byte)LJUIDefine.PanelId.UseBagItem;
+		private const byte ComEquip = (byte)LJUIDefine.PanelId.ComEquip;
 
+		/// <summary>
+		/// The player's data as the client holds it (the bag and heroes that the server's answers
+		/// changed), read without querying again.
+		/// </summary>
 		private static LJDtPlayerMe Me()
 		{
-			return NetRun.Query<LJDtPlayerMe>(LJDataGlobal.IdDtPlayerMe, new LJDtPlayerMe.QPBag());
+			LJData me = null;
+			LJGame.Instance.SendMessage(LJGame.Instance, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe, d => me = d, new LJDtPlayerMe.QPBag(), new LJDtPlayer.QPHero()));
+			return (LJDtPlayerMe)me;
 		}
 
 		private static int Count(int itemId)
@@ -79,6 +88,23 @@ namespace Game.Tests
 			Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(ItemInfo) && LJUIDataBag.Instance.curClickItem.tab != null), "no item info");
 		}
 
+		private static LJDtHero Hero()
+		{
+			return Me().Heros.Find(h => h.Id == 1001);
+		}
+
+		/// <summary>
+		/// The hero screen (another area's) has the starter hero and its touched slot; its touch
+		/// on the slot and on the put-on-the-best button run as LJUILogicHero's handlers run them.
+		/// </summary>
+		private static void HeroScreen(string handler, int pos = -1)
+		{
+			LJUIDataHero.Instance.heroInfo = Hero();
+			LJUIDataHero.Instance.ClickEquipPos = pos;
+			object logic = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(LJUILogicHero));
+			typeof(LJUILogicHero).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(logic, null);
+		}
+
 		private static void Run(string account, System.Action job)
 		{
 			using (GameServerProcess server = new GameServerProcess())
@@ -95,6 +121,8 @@ namespace Game.Tests
 					LJGame.Instance.ReLogin();
 					LJUIDataBag.handler = null;
 					LJUIDataUseBagItem.handler = null;
+					LJUIDataHero.handler = null;
+					LJUIDataEquip.Instance.Dispose();
 				}
 			}
 		}
@@ -167,9 +195,57 @@ namespace Game.Tests
 				Assert.All(errors, e => Assert.Equal(LJUIUtils.Instance.GetString("E_C12"), e));
 				FlowTests.Click(UseBagItem, "LJUIButtonClose");
 				Assert.True(NetRun.FramesUntil(() => Count(19001) == 3), "the potions stay");
-				LJDtHero hero = Me().Heros.Find(h => h.Id == 1001);
+				LJDtHero hero = Hero();
 				Assert.Equal(100, (int)hero.Exp);
 				Assert.Equal(1, (int)hero.Level);
+			});
+		}
+	
+		/// <summary>
+		/// The hero's first slot takes the sword (Hero table, white quality), which the bag holds:
+		/// the slot's screen shows it and its button puts it on; the sword leaves the bag. The
+		/// necklace of the fifth slot needs level 5: its button shows the level message and the
+		/// necklace stays.
+		/// </summary>
+		[Fact]
+		public void PuttingOnEquipmentFillsTheHerosSlot()
+		{
+			Run("wearer", () =>
+			{
+				List<string> errors = Errors();
+				HeroScreen("OnEquipBtnClick", 1);
+				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(ComEquip) && Text(ComEquip, "LJUILabelEquipName") == "EquipSword"), "no sword");
+				Assert.Equal("1", Text(ComEquip, "LJUILabelEquipNumber"));
+				FlowTests.Click(ComEquip, "LJUIButtonCompose");
+				Assert.True(NetRun.FramesUntil(() => Hero().Eqipments[EquipPosEnum.Pos1].EquipState == EquipStateEnum.Equiped), "not put on");
+				Assert.Equal(19101, (int)Hero().Eqipments[EquipPosEnum.Pos1].Id);
+				Assert.True(NetRun.FramesUntil(() => Count(19101) == 0), "the sword stays");
+				Assert.True(NetRun.FramesUntil(() => !FlowTests.Shown(ComEquip)), "the screen stays");
+
+				HeroScreen("OnEquipBtnClick", 5);
+				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(ComEquip) && Text(ComEquip, "LJUILabelEquipName") == "EquipNecklace"), "no necklace");
+				FlowTests.Click(ComEquip, "LJUIButtonCompose");
+				Assert.True(NetRun.FramesUntil(() => errors.Count == 1), "no message");
+				Assert.Equal(LJUIUtils.Instance.GetString("E_C228", "5"), errors[0]);
+				Assert.Equal(1, Count(19105));
+			});
+		}
+
+		/// <summary>
+		/// Putting on the best puts on every slot whose equipment the bag holds and the level
+		/// allows (the sword and the armour, not the level-5 necklace).
+		/// </summary>
+		[Fact]
+		public void PuttingOnTheBestFillsEverySlotTheBagCan()
+		{
+			Run("outfitter", () =>
+			{
+				HeroScreen("OnShortCutClick");
+				Assert.True(NetRun.FramesUntil(() => Hero().Eqipments[EquipPosEnum.Pos2].EquipState == EquipStateEnum.Equiped), "not put on");
+				Assert.Equal(EquipStateEnum.Equiped, Hero().Eqipments[EquipPosEnum.Pos1].EquipState);
+				Assert.Equal(EquipStateEnum.ShouldEquip, Hero().Eqipments[EquipPosEnum.Pos5].EquipState);
+				Assert.True(NetRun.FramesUntil(() => Count(19101) + Count(19102) == 0), "still in the bag");
+				Assert.Equal(1, Count(19105));
 			});
 		}
 	}
