@@ -17,6 +17,7 @@ namespace GameServer
             handlers[LJProtocolCode.LJWarehouseUseItemCmd] = UseItem;
             handlers[LJProtocolCode.LJHeroPutOnEquipmentCmd] = PutOnEquipment;
             handlers[LJProtocolCode.LJHeroAutoPutOnEquCmd] = AutoPutOnEquipment;
+            handlers[LJProtocolCode.LJHeroEquipEnhanceCmd] = EquipEnhance;
         }
 
         /// <summary>
@@ -196,6 +197,101 @@ namespace GameServer
             info.Position = (LJEquipmentPositionEnum)pos;
             hero.EquipInfos[pos.ToString()] = info;
             return player.TakeItem(itemId, 1);
+        }
+
+        /// <summary>
+        /// Strengthens a hero's worn equipment with bag items: each gives its table's EnhanceEnergy
+        /// (the equipment table first, then the item table) as experience, and the gold is what
+        /// the client's attach screen prices it at: the equipment's EnhanceSpend share of the new
+        /// experience less that of the old (NumberSetting's EnhanceExp steps for its quality).
+        /// Too few items or too little gold is refused.
+        /// </summary>
+        private IEnumerable<Reply> EquipEnhance(JsonElement request)
+        {
+            LJHeroInfo hero = player.Hero(GetInt(request, "HeroId"));
+            int pos = GetInt(request, "EquipPos");
+            LJHeroEquipInfo worn = null;
+            if (hero != null)
+            {
+                hero.EquipInfos.TryGetValue(pos.ToString(), out worn);
+            }
+            Dictionary<int, int> stuff = new Dictionary<int, int>();
+            JsonElement list;
+            if (request.TryGetProperty("EnhanceStuff", out list) && list.ValueKind == JsonValueKind.Object)
+            {
+                foreach (JsonProperty item in list.EnumerateObject())
+                {
+                    stuff[int.Parse(item.Name)] = item.Value.GetInt32();
+                }
+            }
+            int exp = 0;
+            foreach (KeyValuePair<int, int> item in stuff)
+            {
+                ConfigRow row = ConfigTable.Get("Equip").Row(item.Key) ?? ConfigTable.Get("Item").Row(item.Key);
+                exp += (row == null ? 0 : row.Int("EnhanceEnergy")) * item.Value;
+            }
+            ConfigRow equip = worn == null ? null : ConfigTable.Get("Equip").Row(worn.Config);
+            int cost = 0;
+            if (equip != null)
+            {
+                int quality = equip.Int("Quality");
+                float spend = equip.Int("EnhanceSpend");
+                cost = (int)MagicShare(quality, worn.EnhanceExp + exp, spend) - (int)MagicShare(quality, worn.EnhanceExp, spend);
+            }
+            if (equip == null || stuff.Count == 0 || player.Gold < cost ||
+                new List<KeyValuePair<int, int>>(stuff).Exists(i => i.Value <= 0 || player.ItemCount(i.Key) < i.Value))
+            {
+                yield return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
+                yield break;
+            }
+            List<LJBagItemDetailResult> slots = new List<LJBagItemDetailResult>();
+            foreach (KeyValuePair<int, int> item in stuff)
+            {
+                slots.Add(player.TakeItem(item.Key, item.Value));
+            }
+            player.Gold -= cost;
+            worn.EnhanceExp += exp;
+            LJHeroEquipEnhanceResultProtocol res = new LJHeroEquipEnhanceResultProtocol();
+            res.HeroId = hero.HeroId;
+            res.Pos = (LJEquipmentPositionEnum)pos;
+            res.Exp = worn.EnhanceExp;
+            yield return new Reply(LJProtocolCode.LJHeroEquipEnhanceResultCmd, res);
+            yield return new Reply(LJProtocolCode.LJCharChangeResultCmd, CharChange(slots, true));
+        }
+
+        /// <summary>
+        /// The share of a total that an equipment of this quality has at this experience, as the
+        /// client's LJUIUtils.CalculateMagicAttrAdd counts it: the steps of NumberSetting's
+        /// EnhanceExp (star|experience|percent) passed whole, and the one reached in part.
+        /// </summary>
+        private static float MagicShare(int quality, int exp, float total)
+        {
+            ConfigRow row = ConfigTable.Get("NumberSetting").Rows.Find(r => r.Int("Num") == quality);
+            if (quality <= 1 || row == null)
+            {
+                return total;
+            }
+            string[] steps = row.Text("EnhanceExp").Split(',');
+            float share = 0;
+            int reached = 0;
+            for (int i = 0; i < steps.Length; i++)
+            {
+                string[] cells = steps[i].Split('|');
+                int stepExp = int.Parse(cells[1]);
+                float percent = float.Parse(cells[2], System.Globalization.CultureInfo.InvariantCulture);
+                reached += stepExp;
+                if (exp <= reached)
+                {
+                    int left = reached - exp;
+                    if (i == steps.Length - 1 && left == 0)
+                    {
+                        return total;
+                    }
+                    return share + total * percent * ((stepExp - left) / (float)stepExp) / 100;
+                }
+                share += total * percent / 100;
+            }
+            return total;
         }
 
         private static int SellPrice(LJBagItemDetailResult slot)

@@ -27,6 +27,8 @@ namespace Game.Tests
 		private const byte Sell = (byte)LJUIDefine.PanelId.Sell;
 		private const byte UseBagItem = (byte)LJUIDefine.PanelId.UseBagItem;
 		private const byte ComEquip = (byte)LJUIDefine.PanelId.ComEquip;
+		private const byte Strength = (byte)LJUIDefine.PanelId.Strength;
+		private const byte AttachMagic = (byte)LJUIDefine.PanelId.AttachMagic;
 
 		/// <summary>
 		/// The player's data as the client holds it (the bag and heroes that the server's answers
@@ -50,9 +52,19 @@ namespace Game.Tests
 		/// </summary>
 		private static string Text(byte panelId, string name)
 		{
+			return Find(panelId, name).GetComponent<UILabel>().text;
+		}
+
+		private static GameObject Find(byte panelId, string name)
+		{
 			string[] path = name.Split('/');
 			Transform t = FlowTests.Widget(panelId, path[0]).transform;
-			return (path.Length > 1 ? t.Find(path[1]) : t).GetComponent<UILabel>().text;
+			return (path.Length > 1 ? t.Find(path[1]) : t).gameObject;
+		}
+
+		private static void Touch(byte panelId, string name)
+		{
+			UICamera.Notify(Find(panelId, name), "OnClick", null);
 		}
 
 		/// <summary>
@@ -246,6 +258,44 @@ namespace Game.Tests
 				Assert.Equal(EquipStateEnum.ShouldEquip, Hero().Eqipments[EquipPosEnum.Pos5].EquipState);
 				Assert.True(NetRun.FramesUntil(() => Count(19101) + Count(19102) == 0), "still in the bag");
 				Assert.Equal(1, Count(19105));
+			});
+		}
+	
+		/// <summary>
+		/// A worn sword's slot opens its strength screen, whose button opens the attach screen: an
+		/// iron ore (50 experience in the item table) costs 20 gold on the sword (EnhanceSpend 200,
+		/// quality 2: the first step's 20% share, half reached), and attaching gives the sword the
+		/// experience, takes the ore and the gold. On the armour (EnhanceSpend 100000) the same ore
+		/// costs 10000 gold, more than the player has: the gold message, and nothing changes.
+		/// </summary>
+		[Fact]
+		public void StrengtheningWornEquipmentCostsItsGold()
+		{
+			Run("smith", () =>
+			{
+				List<string> errors = Errors();
+				HeroScreen("OnShortCutClick");
+				Assert.True(NetRun.FramesUntil(() => Hero().Eqipments[EquipPosEnum.Pos2].EquipState == EquipStateEnum.Equiped), "not put on");
+				HeroScreen("OnEquipBtnClick", 1);
+				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Strength) && Text(Strength, "LJUILabelEquipName") == "EquipSword"), "no strength screen");
+				FlowTests.Click(Strength, "LJUIButtonSumUp");
+				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(AttachMagic) && LJUIDataAttachMagic.Instance.BagItems != null), "no attach screen");
+				Assert.True(NetRun.FramesUntil(() => Text(AttachMagic, "LJUIEquip0/LJUILabelEquipSum") == "2"), "no ores");
+				Touch(AttachMagic, "LJUIEquip0/LJUIButtonSelectEquip");
+				Assert.Equal("20", Text(AttachMagic, "LJUILabelCostMoney"));
+				FlowTests.Click(AttachMagic, "LJUIButtonQive");
+				Assert.True(NetRun.FramesUntil(() => Hero().Eqipments[EquipPosEnum.Pos1].CurMagicExp == 50), "not strengthened");
+				Assert.True(NetRun.FramesUntil(() => Me().Gold == 980 && Count(19201) == 1), "not paid");
+
+				FlowTests.Click(AttachMagic, "LJUIButtonEquip2");
+				Touch(AttachMagic, "LJUIEquip0/LJUIButtonSelectEquip");
+				Assert.Equal("10000", Text(AttachMagic, "LJUILabelCostMoney"));
+				FlowTests.Click(AttachMagic, "LJUIButtonQive");
+				Assert.True(NetRun.FramesUntil(() => errors.Count == 1), "no message");
+				Assert.Equal(LJUIUtils.Instance.GetString("E_C3"), errors[0]);
+				Assert.Equal(0, Hero().Eqipments[EquipPosEnum.Pos2].CurMagicExp);
+				Assert.Equal(980, Me().Gold);
+				Assert.Equal(1, Count(19201));
 			});
 		}
 	}
