@@ -18,6 +18,7 @@ namespace GameServer
             handlers[LJProtocolCode.LJHeroPutOnEquipmentCmd] = PutOnEquipment;
             handlers[LJProtocolCode.LJHeroAutoPutOnEquCmd] = AutoPutOnEquipment;
             handlers[LJProtocolCode.LJHeroEquipEnhanceCmd] = EquipEnhance;
+            handlers[LJProtocolCode.LJWarehouseMergeEquipCmd] = MergeEquip;
         }
 
         /// <summary>
@@ -197,6 +198,41 @@ namespace GameServer
             info.Position = (LJEquipmentPositionEnum)pos;
             hero.EquipInfos[pos.ToString()] = info;
             return player.TakeItem(itemId, 1);
+        }
+
+        /// <summary>
+        /// Composes an equipment (or an item) from its table row's MergeFormula (material id|count,
+        /// comma separated) for its MergeCostGold: the materials and the gold are taken and the
+        /// piece is added to the bag. Too few materials or too little gold is refused.
+        /// </summary>
+        private IEnumerable<Reply> MergeEquip(JsonElement request)
+        {
+            int equipId = GetInt(request, "EquipId");
+            ConfigRow row = ConfigTable.Get("Equip").Row(equipId) ?? ConfigTable.Get("Item").Row(equipId);
+            Dictionary<int, int> formula = new Dictionary<int, int>();
+            foreach (string pair in (row == null ? string.Empty : row.Text("MergeFormula")).Split(','))
+            {
+                string[] cells = pair.Split('|');
+                if (cells.Length > 1)
+                {
+                    formula[int.Parse(cells[0])] = int.Parse(cells[1]);
+                }
+            }
+            int cost = row == null ? 0 : row.Int("MergeCostGold");
+            if (formula.Count == 0 || player.Gold < cost ||
+                new List<KeyValuePair<int, int>>(formula).Exists(m => player.ItemCount(m.Key) < m.Value))
+            {
+                yield return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
+                yield break;
+            }
+            List<LJBagItemDetailResult> slots = new List<LJBagItemDetailResult>();
+            foreach (KeyValuePair<int, int> material in formula)
+            {
+                slots.Add(player.TakeItem(material.Key, material.Value));
+            }
+            player.Gold -= cost;
+            slots.Add(player.AddItem(equipId, 1));
+            yield return new Reply(LJProtocolCode.LJCharChangeResultCmd, CharChange(slots, true));
         }
 
         /// <summary>

@@ -29,6 +29,8 @@ namespace Game.Tests
 		private const byte ComEquip = (byte)LJUIDefine.PanelId.ComEquip;
 		private const byte Strength = (byte)LJUIDefine.PanelId.Strength;
 		private const byte AttachMagic = (byte)LJUIDefine.PanelId.AttachMagic;
+		private const byte Compose = (byte)LJUIDefine.PanelId.Compose;
+		private const byte ComInfo = (byte)LJUIDefine.PanelId.ComInfo;
 
 		/// <summary>
 		/// The player's data as the client holds it (the bag and heroes that the server's answers
@@ -296,6 +298,40 @@ namespace Game.Tests
 				Assert.Equal(0, Hero().Eqipments[EquipPosEnum.Pos2].CurMagicExp);
 				Assert.Equal(980, Me().Gold);
 				Assert.Equal(1, Count(19201));
+			});
+		}
+	
+		/// <summary>
+		/// The fourth slot's boots need 5 iron ores (their MergeFormula) and the bag has 2: their
+		/// compose screen's formula button opens the formula, whose compose button shows the
+		/// too-few-materials message. The third slot's gloves need 2 ores and 100 gold: composing
+		/// takes both and puts the gloves in the bag, ready for the slot.
+		/// </summary>
+		[Fact]
+		public void ComposingEquipmentTakesItsMaterials()
+		{
+			Run("composer", () =>
+			{
+				List<string> errors = Errors();
+				HeroScreen("OnEquipBtnClick", 4);
+				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Compose) && Text(Compose, "LJUILabelEquipName") == "EquipBoots"), "no compose screen");
+				FlowTests.Click(Compose, "LJUIButtonCompose");
+				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(ComInfo) && Text(ComInfo, "LJUILabelBottomEquip1") == "2/5"), "no formula");
+				FlowTests.Click(ComInfo, "LJUIButtonCompose");
+				Assert.True(NetRun.FramesUntil(() => errors.Count == 1), "no message");
+				Assert.Equal(LJUIUtils.Instance.GetString("E_C222"), errors[0]);
+				LJGame.Instance.SendMessage(LJGame.Instance, MsgTarget.UI, new LJMsgUIHide(Compose));
+				Assert.True(NetRun.FramesUntil(() => !FlowTests.Shown(Compose) && !FlowTests.Shown(ComInfo)), "the screens stay");
+				NetRun.FramesUntil(() => false, 1);
+
+				HeroScreen("OnEquipBtnClick", 3);
+				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Compose) && Text(Compose, "LJUILabelEquipName") == "EquipGloves"), "no gloves");
+				FlowTests.Click(Compose, "LJUIButtonCompose");
+				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(ComInfo) && Text(ComInfo, "LJUILabelBottomEquip1") == "2/2"), "no gloves formula");
+				Assert.Equal("100", Text(ComInfo, "LJUILabelSellNumber"));
+				FlowTests.Click(ComInfo, "LJUIButtonCompose");
+				Assert.True(NetRun.FramesUntil(() => Count(19103) == 1 && Count(19201) == 0 && Me().Gold == 900), "not composed");
+				Assert.True(NetRun.FramesUntil(() => Hero().Eqipments[EquipPosEnum.Pos3].EquipState == EquipStateEnum.CanEquip), "the slot cannot take them");
 			});
 		}
 	}
