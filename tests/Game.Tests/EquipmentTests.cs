@@ -31,6 +31,9 @@ namespace Game.Tests
 		private const byte AttachMagic = (byte)LJUIDefine.PanelId.AttachMagic;
 		private const byte Compose = (byte)LJUIDefine.PanelId.Compose;
 		private const byte ComInfo = (byte)LJUIDefine.PanelId.ComInfo;
+		private const byte ShopAutoSell = (byte)LJUIDefine.PanelId.ShopAutoSell;
+		private const byte BookEquipMain = (byte)LJUIDefine.PanelId.BookEquipMain;
+		private const byte BookEquipInfo = (byte)LJUIDefine.PanelId.BookEquipInfo;
 
 		/// <summary>
 		/// The player's data as the client holds it (the bag and heroes that the server's answers
@@ -131,12 +134,15 @@ namespace Game.Tests
 				finally
 				{
 					// the account's state in the game's singletons goes, as at a log-out, and the
-					// bag's and equipment screens' shared data with it
+					// shared data of the bag's, equipment's and book's screens with it
 					LJGame.Instance.ReLogin();
 					LJUIDataBag.handler = null;
 					LJUIDataUseBagItem.handler = null;
 					LJUIDataHero.handler = null;
-					LJUIDataEquip.Instance.Dispose();
+					foreach (LJUIData data in new LJUIData[] { LJUIDataEquip.Instance, LJUIDataAttachMagic.Instance, LJUIDataAttachMagicEquipProperty.Instance, LJUIDataBook.Instance })
+					{
+						data.Dispose();
+					}
 				}
 			}
 		}
@@ -181,6 +187,25 @@ namespace Game.Tests
 				Assert.Equal(1, Count(19002));
 				Assert.True(NetRun.FramesUntil(() => Text(Main, "LJUILabelGold") == "1200"), "the main screen's gold");
 				Assert.False(FlowTests.Shown(Sell));
+			});
+		}
+
+		/// <summary>
+		/// The auto-sell screen, which the shop (another area's) shows when the bag holds gold
+		/// items, lists the 3 gold nuggets at 100 each; its button sells them all and the result
+		/// dialog tells the 300 gold.
+		/// </summary>
+		[Fact]
+		public void TheAutoSellScreenSellsTheGoldItems()
+		{
+			Run("autoseller", () =>
+			{
+				LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.PanelSellAll, true, false, false);
+				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(ShopAutoSell) && Text(ShopAutoSell, "LJUILabelSumValue") == "300"), "no auto-sell screen");
+				Assert.Equal("3", Text(ShopAutoSell, "LJUILabelEquipSum1"));
+				FlowTests.Click(ShopAutoSell, "LJUIButtonOk");
+				Assert.True(NetRun.FramesUntil(() => Me().Gold == 1300 && Count(19002) == 0), "not sold");
+				Assert.Equal(LJUIUtils.Instance.GetString("ShopSellResult", "300"), LJUIDataDialog.Instance.info);
 			});
 		}
 
@@ -332,6 +357,24 @@ namespace Game.Tests
 				FlowTests.Click(ComInfo, "LJUIButtonCompose");
 				Assert.True(NetRun.FramesUntil(() => Count(19103) == 1 && Count(19201) == 0 && Me().Gold == 900), "not composed");
 				Assert.True(NetRun.FramesUntil(() => Hero().Eqipments[EquipPosEnum.Pos3].EquipState == EquipStateEnum.CanEquip), "the slot cannot take them");
+			});
+		}
+	
+		/// <summary>
+		/// The equipment book, which the hero book's switch button (another area's) opens, shows
+		/// the equipment table's pieces; a piece opens its page with its name and what the bag holds.
+		/// </summary>
+		[Fact]
+		public void TheEquipmentBookShowsAPiece()
+		{
+			Run("reader", () =>
+			{
+				LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.UIBookEquipMain, true, false, false);
+				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(BookEquipMain) && FlowTests.Widget(BookEquipMain, "LJUIButtonSelectEquip1").activeSelf), "no book");
+				FlowTests.Click(BookEquipMain, "LJUIButtonSelectEquip1");
+				int equipId = LJUIDataBook.Instance.CurCheckEquipId;
+				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(BookEquipInfo) && Text(BookEquipInfo, "LJUILabelItemName") != string.Empty), "no page");
+				Assert.Equal(LJUIUtils.Instance.GetEquipTab(equipId).Name, Text(BookEquipInfo, "LJUILabelItemName"));
 			});
 		}
 	}
