@@ -10,6 +10,7 @@ namespace GameServer
     {
         // the client's money kinds in a character change (LJPDtPlayerMe's Money constants)
         private const string MoneyGold = "10";
+        private const string MoneyDiamond = "4";
 
         partial void RegisterEquipment()
         {
@@ -203,7 +204,9 @@ namespace GameServer
         /// <summary>
         /// Composes an equipment (or an item) from its table row's MergeFormula (material id|count,
         /// comma separated) for its MergeCostGold: the materials and the gold are taken and the
-        /// piece is added to the bag. Too few materials or too little gold is refused.
+        /// piece is added to the bag. An item's missing materials are bought with diamonds at the
+        /// price the client's combine screen quotes (the material's SpecialShopId row of
+        /// ShopSpecial, BuyMoney: count|diamonds). Too few materials, gold or diamonds is refused.
         /// </summary>
         private IEnumerable<Reply> MergeEquip(JsonElement request)
         {
@@ -219,8 +222,25 @@ namespace GameServer
                 }
             }
             int cost = row == null ? 0 : row.Int("MergeCostGold");
-            if (formula.Count == 0 || player.Gold < cost ||
-                new List<KeyValuePair<int, int>>(formula).Exists(m => player.ItemCount(m.Key) < m.Value))
+            bool item = ConfigTable.Get("Equip").Row(equipId) == null;
+            int diamonds = 0;
+            foreach (KeyValuePair<int, int> material in formula)
+            {
+                int lack = material.Value - player.ItemCount(material.Key);
+                ConfigRow stuff = ConfigTable.Get("Item").Row(material.Key);
+                ConfigRow goods = stuff == null ? null : ConfigTable.Get("ShopSpecial").Rows.Find(r => r.Int("GoodsId") == stuff.Int("SpecialShopId"));
+                string[] price = goods == null ? new string[0] : goods.Text("BuyMoney").Split('|');
+                if (lack > 0 && (!item || price.Length != 2))
+                {
+                    diamonds = int.MaxValue;
+                    break;
+                }
+                if (lack > 0)
+                {
+                    diamonds += (int)(int.Parse(price[1]) * 1.0f / int.Parse(price[0]) * lack);
+                }
+            }
+            if (formula.Count == 0 || player.Gold < cost || player.Diamond < diamonds)
             {
                 yield return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
                 yield break;
@@ -228,9 +248,14 @@ namespace GameServer
             List<LJBagItemDetailResult> slots = new List<LJBagItemDetailResult>();
             foreach (KeyValuePair<int, int> material in formula)
             {
-                slots.Add(player.TakeItem(material.Key, material.Value));
+                int count = System.Math.Min(material.Value, player.ItemCount(material.Key));
+                if (count > 0)
+                {
+                    slots.Add(player.TakeItem(material.Key, count));
+                }
             }
             player.Gold -= cost;
+            player.Diamond -= diamonds;
             slots.Add(player.AddItem(equipId, 1));
             yield return new Reply(LJProtocolCode.LJCharChangeResultCmd, CharChange(slots, true));
         }
@@ -340,9 +365,9 @@ namespace GameServer
 
         /// <summary>
         /// The character change notice of changed bag slots (an emptied slot goes as none), and
-        /// the gold when it changed.
+        /// the gold and diamonds when money changed.
         /// </summary>
-        private LJCharChangeResultProtocol CharChange(IEnumerable<LJBagItemDetailResult> slots, bool gold)
+        private LJCharChangeResultProtocol CharChange(IEnumerable<LJBagItemDetailResult> slots, bool money)
         {
             LJCharChangeResultProtocol res = new LJCharChangeResultProtocol();
             res.ChangeBags = new Dictionary<string, LJBagItemDetailResult>();
@@ -350,9 +375,9 @@ namespace GameServer
             {
                 res.ChangeBags[slot.Pos.ToString()] = slot.Number == 0 ? null : slot;
             }
-            if (gold)
+            if (money)
             {
-                res.Moneys = new Dictionary<string, int>() { { MoneyGold, player.Gold } };
+                res.Moneys = new Dictionary<string, int>() { { MoneyGold, player.Gold }, { MoneyDiamond, player.Diamond } };
             }
             return res;
         }

@@ -8,10 +8,10 @@ namespace GameServer
     public partial class Player
     {
         // equipment: the items a new character starts with (item id, count), so that the bag's
-        // jobs (sell, use, put on, strengthen, compose) can be run from the city
+        // jobs (sell, use, put on, strengthen, compose, combine) can be run from the city
         private static readonly int[,] StarterItems =
         {
-            { 19001, 5 }, { 19002, 3 }, { 19101, 1 }, { 19102, 1 }, { 19105, 1 }, { 19201, 2 },
+            { 19001, 5 }, { 19002, 3 }, { 19101, 1 }, { 19102, 1 }, { 19105, 1 }, { 19201, 2 }, { 19301, 3 },
         };
 
         public void AddStarterItems()

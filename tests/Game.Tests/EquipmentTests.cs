@@ -34,6 +34,8 @@ namespace Game.Tests
 		private const byte ShopAutoSell = (byte)LJUIDefine.PanelId.ShopAutoSell;
 		private const byte BookEquipMain = (byte)LJUIDefine.PanelId.BookEquipMain;
 		private const byte BookEquipInfo = (byte)LJUIDefine.PanelId.BookEquipInfo;
+		private const byte PropsSelect = (byte)LJUIDefine.PanelId.PropsSelect;
+		private const byte PropsCombine = (byte)LJUIDefine.PanelId.PropsCombine;
 
 		/// <summary>
 		/// The player's data as the client holds it (the bag and heroes that the server's answers
@@ -375,6 +377,36 @@ namespace Game.Tests
 				int equipId = LJUIDataBook.Instance.CurCheckEquipId;
 				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(BookEquipInfo) && Text(BookEquipInfo, "LJUILabelItemName") != string.Empty), "no page");
 				Assert.Equal(LJUIUtils.Instance.GetEquipTab(equipId).Name, Text(BookEquipInfo, "LJUILabelItemName"));
+			});
+		}
+	
+		/// <summary>
+		/// The battle-item screen, which the fight screen (another area's) opens, leads to the
+		/// combine screen: the bomb needs 2 battle stuffs and 50 gold (its item row), the bag has
+		/// 3; combining takes them and adds the bomb. A second bomb lacks a stuff, which costs 10
+		/// diamonds (ShopSpecial) that the player lacks: the diamond message, and nothing changes.
+		/// </summary>
+		[Fact]
+		public void CombiningBattleItemsTakesTheirMaterials()
+		{
+			Run("alchemist", () =>
+			{
+				List<string> errors = Errors();
+				LJUIUtils.Instance.ShowPanel(PropsSelect, true, true);
+				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(PropsSelect)), "no battle-item screen");
+				FlowTests.Click(PropsSelect, "LJUIButtonSignInfo");
+				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(PropsCombine) && Text(PropsCombine, "LJUIButtonProperty1/LJUILabelCompose") == "3/2"), "no combine screen");
+				Assert.Equal("50", Text(PropsCombine, "LJUILabelComposeNeedMoney"));
+				FlowTests.Click(PropsCombine, "LJUIButtonCompose");
+				Assert.True(NetRun.FramesUntil(() => Count(19311) == 1 && Count(19301) == 1 && Me().Gold == 950), "not combined");
+				Assert.Contains(LJUIUtils.Instance.GetString("E_C200"), errors);
+
+				Assert.True(NetRun.FramesUntil(() => Text(PropsCombine, "LJUIButtonProperty1/LJUILabelCompose") == "1/2"), "the count stays");
+				FlowTests.Click(PropsCombine, "LJUIButtonCompose");
+				Assert.Equal(LJUIUtils.Instance.GetString("DiamondLack"), LJUIDataDialog.Instance.info);
+				NetRun.FramesUntil(() => false, 0.5);
+				Assert.Equal(1, Count(19311));
+				Assert.Equal(950, Me().Gold);
 			});
 		}
 	}
