@@ -409,5 +409,31 @@ namespace Game.Tests
 				Assert.Equal(950, Me().Gold);
 			});
 		}
+	
+		/// <summary>
+		/// What the screens never send, the server refuses too and changes nothing: selling more
+		/// than the bag holds, composing without the materials, strengthening what is not worn.
+		/// </summary>
+		[Fact]
+		public void TheServerRefusesWhatTheBagCannotPayAndChangesNothing()
+		{
+			using (GameServerProcess server = new GameServerProcess())
+			using (RawClient raw = new RawClient(server.Port, "refused", "Refused"))
+			{
+				raw.Send(LJProtocolCode.LJWarehouseSellGoodsCmd, new LJWarehouseSellGoodsProtocol { ConfigId = 19002, Num = 4 });
+				raw.Receive<object>(LJProtocolCode.LJProcessErrorCmd);
+				raw.Send(LJProtocolCode.LJWarehouseMergeEquipCmd, new LJWarehouseMergeEquipProtocol { EquipId = 19104 });
+				raw.Receive<object>(LJProtocolCode.LJProcessErrorCmd);
+				raw.Send(LJProtocolCode.LJHeroEquipEnhanceCmd, new LJHeroEquipEnhanceProtocol { HeroId = 1001, EquipPos = LJEquipmentPositionEnum.Pos1, EnhanceStuff = new Dictionary<int, int> { { 19201, 1 } } });
+				raw.Receive<object>(LJProtocolCode.LJProcessErrorCmd);
+
+				raw.Send(LJProtocolCode.LJCharInfoCmd, new LJEmptyProtocol());
+				Assert.Equal(1000, raw.Receive<LJCharInfoResultProtocol>(LJProtocolCode.LJCharInfoResultCmd).Gold);
+				raw.Send(LJProtocolCode.LJCharBagInfosCmd, new LJEmptyProtocol());
+				List<LJBagItemDetailResult> bag = raw.Receive<LJCharBagInfosResultProtocol>(LJProtocolCode.LJCharBagInfosResultCmd).Items;
+				Assert.Equal(3, bag.Find(i => i.ItemId == 19002).Number);
+				Assert.Equal(2, bag.Find(i => i.ItemId == 19201).Number);
+			}
+		}
 	}
 }
