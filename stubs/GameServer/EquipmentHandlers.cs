@@ -9,8 +9,8 @@ namespace GameServer
     public partial class RequestHandler
     {
         // the client's money kinds in a character change (LJPDtPlayerMe's Money constants)
-        private const string MoneyGold = "10";
-        private const string MoneyDiamond = "4";
+        private const string EquipMoneyGold = "10";
+        private const string EquipMoneyDiamond = "4";
 
         partial void RegisterEquipment()
         {
@@ -377,7 +377,7 @@ namespace GameServer
             }
             if (money)
             {
-                res.Moneys = new Dictionary<string, int>() { { MoneyGold, player.Gold }, { MoneyDiamond, player.Diamond } };
+                res.Moneys = new Dictionary<string, int>() { { EquipMoneyGold, player.Gold }, { EquipMoneyDiamond, player.Diamond } };
             }
             return res;
         }

@@ -141,10 +141,12 @@ namespace Game.Tests
 					LJUIDataBag.handler = null;
 					LJUIDataUseBagItem.handler = null;
 					LJUIDataHero.handler = null;
-					foreach (LJUIData data in new LJUIData[] { LJUIDataEquip.Instance, LJUIDataAttachMagic.Instance, LJUIDataAttachMagicEquipProperty.Instance, LJUIDataBook.Instance })
+					foreach (LJUIData data in new LJUIData[] { LJUIDataEquip.Instance, LJUIDataAttachMagic.Instance, LJUIDataAttachMagicEquipProperty.Instance })
 					{
 						data.Dispose();
 					}
+					// the book's data keeps the heroes and equipment the game filled in once
+					LJUIDataBook.Instance.BookEquipOpen = false;
 				}
 			}
 		}
@@ -383,8 +385,9 @@ namespace Game.Tests
 		/// <summary>
 		/// The battle-item screen, which the fight screen (another area's) opens, leads to the
 		/// combine screen: the bomb needs 2 battle stuffs and 50 gold (its item row), the bag has
-		/// 3; combining takes them and adds the bomb. A second bomb lacks a stuff, which costs 10
-		/// diamonds (ShopSpecial) that the player lacks: the diamond message, and nothing changes.
+		/// 3; combining takes them and adds the bomb. A second bomb lacks a stuff, which costs 500
+		/// diamonds (ShopSpecial), more than the player's 200: the diamond message, and nothing
+		/// changes.
 		/// </summary>
 		[Fact]
 		public void CombiningBattleItemsTakesTheirMaterials()

@@ -5,8 +5,9 @@ using Cymevel.Mercenary2.Message.ProtectedData;
 namespace Cymevel.Mercenary2.Data.Net
 {
     /// <summary>
-    /// Character field change notice; each part it carries (VIP, money, bag, hero experience) is
-    /// forwarded to PlayerMe as the change its part handles.
+    /// Character field change notice; each part it carries goes as a change to the data that
+    /// keeps it: moneys, bag, level, heroes gained, heroes' experience and VIP to PlayerMe, task
+    /// progress to the task data.
     /// </summary>
     public class LJNetResCharInfoChange : LJCharChangeResultProtocol, LJINetResponse
     {
@@ -18,12 +19,6 @@ namespace Cymevel.Mercenary2.Data.Net
         public void ProcessMessage()
         {
             List<LJDtOperationParam> changes = new List<LJDtOperationParam>();
-            if (CharVipChange != null)
-            {
-                LJDtPlayerMe.OPVipChange param = new LJDtPlayerMe.OPVipChange();
-                param.Res = this;
-                changes.Add(param);
-            }
             if (Moneys != null)
             {
                 changes.Add(new LJDtPlayer.OpMoney() { ChangeMoney = Moneys });
@@ -32,11 +27,38 @@ namespace Cymevel.Mercenary2.Data.Net
             {
                 changes.Add(new LJDtPlayerMe.OPBagChangeRes() { ChangeBags = ChangeBags });
             }
+            if (HeroAllInfos != null)
+            {
+                changes.Add(new LJDtPlayerMe.OPHeroChangeNotice() { Res = HeroAllInfos });
+            }
             if (HeroInfos != null)
             {
                 changes.Add(new LJDtPlayer.OPHeroExpChangeRes() { HeroInfos = HeroInfos });
             }
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOpSetChangeResult(LJDataGlobal.IdDtPlayerMe, changes.ToArray()));
+            if (Char != null)
+            {
+                changes.Add(new LJDtPlayer.OPCharInfoChangeRes() { Level = Char.Level, Exp = Char.Exp });
+            }
+            if (CharVipChange != null)
+            {
+                LJDtPlayerMe.OPVipChange param = new LJDtPlayerMe.OPVipChange();
+                param.Res = this;
+                changes.Add(param);
+            }
+            if (changes.Count > 0)
+            {
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOpSetChangeResult(LJDataGlobal.IdDtPlayerMe, changes.ToArray()));
+            }
+            if (MasterTaskChanges != null)
+            {
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOpSetChangeResult(LJDataGlobal.IdDtTask,
+                    new LJDtTask.OPTaskMainMonitorRes() { TaskChanges = MasterTaskChanges }));
+            }
+            if (DailyTaskChanges != null)
+            {
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOpSetChangeResult(LJDataGlobal.IdDtTask,
+                    new LJDtTask.OPTaskDailyMonitorRes() { TaskChanges = DailyTaskChanges }));
+            }
         }
     }
 }

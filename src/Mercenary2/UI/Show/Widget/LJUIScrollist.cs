@@ -287,6 +287,8 @@ namespace Cymevel.Mercenary2.UI.Show.Widget
             // Caches the transform under this widget's name field, not under itemName.
             CacheTran(name,tran);
 			
+            // Every row holds the same names, so the widget is made from this row (cpItems keeps it),
+            // not taken from the container's by-name cache.
             t = FindWidget<T>( ctrlName, tran, false );
 
             if( cpItems.ContainsKey( itemName ) )
