@@ -27,6 +27,8 @@ namespace Game.Tests
 		private const byte Sell = (byte)LJUIDefine.PanelId.Sell;
 		private const byte UseBagItem = (byte)LJUIDefine.PanelId.UseBagItem;
 		private const byte ComEquip = (byte)LJUIDefine.PanelId.ComEquip;
+		private const byte HeroList = (byte)LJUIDefine.PanelId.HeroList;
+		private const byte HeroPanel = (byte)LJUIDefine.PanelId.Hero;
 		private const byte Strength = (byte)LJUIDefine.PanelId.Strength;
 		private const byte AttachMagic = (byte)LJUIDefine.PanelId.AttachMagic;
 		private const byte Compose = (byte)LJUIDefine.PanelId.Compose;
@@ -113,15 +115,26 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// The hero screen (another area's) has the starter hero and its touched slot; its touch
-		/// on the slot and on the put-on-the-best button run as LJUILogicHero's handlers run them.
+		/// From the city to the starter hero's screen: the main screen's hero button, the list's
+		/// first row.
 		/// </summary>
-		private static void HeroScreen(string handler, int pos = -1)
+		private static void OpenHero()
 		{
-			LJUIDataHero.Instance.heroInfo = Hero();
-			LJUIDataHero.Instance.ClickEquipPos = pos;
+			Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Main)), "no main screen");
+			FlowTests.Click(Main, "LJUIButtonHero");
+			Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(HeroList) && LJUIDataHeroList.Instance.GetUIItemByHeroId != null), "no hero list");
+			FlowTests.Click(HeroList, "LJUIButtonHeroList10");
+			Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(HeroPanel) && LJUIDataHero.Instance.heroInfo != null), "no hero screen");
+		}
+
+		/// <summary>
+		/// The hero screen's put-on-the-best button, which it shows only when every slot can be
+		/// filled, runs its handler as LJUILogicHero runs it.
+		/// </summary>
+		private static void PutOnTheBest()
+		{
 			object logic = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(LJUILogicHero));
-			typeof(LJUILogicHero).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(logic, null);
+			typeof(LJUILogicHero).GetMethod("OnShortCutClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(logic, null);
 		}
 
 		private static void Run(string account, System.Action job)
@@ -136,12 +149,11 @@ namespace Game.Tests
 				finally
 				{
 					// the account's state in the game's singletons goes, as at a log-out, and the
-					// shared data of the bag's, equipment's and book's screens with it
+					// shared data of the bag's, hero's and equipment's screens with it
 					LJGame.Instance.ReLogin();
 					LJUIDataBag.handler = null;
 					LJUIDataUseBagItem.handler = null;
-					LJUIDataHero.handler = null;
-					foreach (LJUIData data in new LJUIData[] { LJUIDataEquip.Instance, LJUIDataAttachMagic.Instance, LJUIDataAttachMagicEquipProperty.Instance })
+					foreach (LJUIData data in new LJUIData[] { LJUIDataHeroList.Instance, LJUIDataHero.Instance, LJUIDataEquip.Instance, LJUIDataAttachMagic.Instance, LJUIDataAttachMagicEquipProperty.Instance })
 					{
 						data.Dispose();
 					}
@@ -195,16 +207,16 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// The auto-sell screen, which the shop (another area's) shows when the bag holds gold
-		/// items, lists the 3 gold nuggets at 100 each; its button sells them all and the result
-		/// dialog tells the 300 gold.
+		/// The shop (entered as its city building enters it) shows the auto-sell screen when the
+		/// bag holds gold items: it lists the 3 gold nuggets at 100 each; its button sells them
+		/// all and the result dialog tells the 300 gold.
 		/// </summary>
 		[Fact]
 		public void TheAutoSellScreenSellsTheGoldItems()
 		{
 			Run("autoseller", () =>
 			{
-				LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.PanelSellAll, true, false, false);
+				Assert.True(LJUIDataShop.Instance.GoToShop(LJShopType.ShopGoods));
 				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(ShopAutoSell) && Text(ShopAutoSell, "LJUILabelSumValue") == "300"), "no auto-sell screen");
 				Assert.Equal("3", Text(ShopAutoSell, "LJUILabelEquipSum1"));
 				FlowTests.Click(ShopAutoSell, "LJUIButtonOk");
@@ -256,7 +268,8 @@ namespace Game.Tests
 			Run("wearer", () =>
 			{
 				List<string> errors = Errors();
-				HeroScreen("OnEquipBtnClick", 1);
+				OpenHero();
+				FlowTests.Click(HeroPanel, "LJUIButtonEquip1");
 				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(ComEquip) && Text(ComEquip, "LJUILabelEquipName") == "EquipSword"), "no sword");
 				Assert.Equal("1", Text(ComEquip, "LJUILabelEquipNumber"));
 				FlowTests.Click(ComEquip, "LJUIButtonCompose");
@@ -265,7 +278,7 @@ namespace Game.Tests
 				Assert.True(NetRun.FramesUntil(() => Count(19101) == 0), "the sword stays");
 				Assert.True(NetRun.FramesUntil(() => !FlowTests.Shown(ComEquip)), "the screen stays");
 
-				HeroScreen("OnEquipBtnClick", 5);
+				FlowTests.Click(HeroPanel, "LJUIButtonEquip5");
 				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(ComEquip) && Text(ComEquip, "LJUILabelEquipName") == "EquipNecklace"), "no necklace");
 				FlowTests.Click(ComEquip, "LJUIButtonCompose");
 				Assert.True(NetRun.FramesUntil(() => errors.Count == 1), "no message");
@@ -283,7 +296,8 @@ namespace Game.Tests
 		{
 			Run("outfitter", () =>
 			{
-				HeroScreen("OnShortCutClick");
+				OpenHero();
+				PutOnTheBest();
 				Assert.True(NetRun.FramesUntil(() => Hero().Eqipments[EquipPosEnum.Pos2].EquipState == EquipStateEnum.Equiped), "not put on");
 				Assert.Equal(EquipStateEnum.Equiped, Hero().Eqipments[EquipPosEnum.Pos1].EquipState);
 				Assert.Equal(EquipStateEnum.ShouldEquip, Hero().Eqipments[EquipPosEnum.Pos5].EquipState);
@@ -305,9 +319,10 @@ namespace Game.Tests
 			Run("smith", () =>
 			{
 				List<string> errors = Errors();
-				HeroScreen("OnShortCutClick");
+				OpenHero();
+				PutOnTheBest();
 				Assert.True(NetRun.FramesUntil(() => Hero().Eqipments[EquipPosEnum.Pos2].EquipState == EquipStateEnum.Equiped), "not put on");
-				HeroScreen("OnEquipBtnClick", 1);
+				FlowTests.Click(HeroPanel, "LJUIButtonEquip1");
 				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Strength) && Text(Strength, "LJUILabelEquipName") == "EquipSword"), "no strength screen");
 				FlowTests.Click(Strength, "LJUIButtonSumUp");
 				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(AttachMagic) && LJUIDataAttachMagic.Instance.BagItems != null), "no attach screen");
@@ -342,7 +357,8 @@ namespace Game.Tests
 			Run("composer", () =>
 			{
 				List<string> errors = Errors();
-				HeroScreen("OnEquipBtnClick", 4);
+				OpenHero();
+				FlowTests.Click(HeroPanel, "LJUIButtonEquip4");
 				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Compose) && Text(Compose, "LJUILabelEquipName") == "EquipBoots"), "no compose screen");
 				FlowTests.Click(Compose, "LJUIButtonCompose");
 				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(ComInfo) && Text(ComInfo, "LJUILabelBottomEquip1") == "2/5"), "no formula");
@@ -353,7 +369,7 @@ namespace Game.Tests
 				Assert.True(NetRun.FramesUntil(() => !FlowTests.Shown(Compose) && !FlowTests.Shown(ComInfo)), "the screens stay");
 				NetRun.FramesUntil(() => false, 1);
 
-				HeroScreen("OnEquipBtnClick", 3);
+				FlowTests.Click(HeroPanel, "LJUIButtonEquip3");
 				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Compose) && Text(Compose, "LJUILabelEquipName") == "EquipGloves"), "no gloves");
 				FlowTests.Click(Compose, "LJUIButtonCompose");
 				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(ComInfo) && Text(ComInfo, "LJUILabelBottomEquip1") == "2/2"), "no gloves formula");
@@ -365,15 +381,18 @@ namespace Game.Tests
 		}
 	
 		/// <summary>
-		/// The equipment book, which the hero book's switch button (another area's) opens, shows
-		/// the equipment table's pieces; a piece opens its page with its name and what the bag holds.
+		/// The main screen's book button opens the hero book, whose switch button opens the
+		/// equipment book of the equipment table's pieces; a piece opens its page with its name.
 		/// </summary>
 		[Fact]
 		public void TheEquipmentBookShowsAPiece()
 		{
 			Run("reader", () =>
 			{
-				LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.UIBookEquipMain, true, false, false);
+				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Main)), "no main screen");
+				FlowTests.Click(Main, "LJUIButton5");
+				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown((byte)LJUIDefine.PanelId.BookHeroMain)), "no hero book");
+				FlowTests.Click((byte)LJUIDefine.PanelId.BookHeroMain, "LJUIButtonChange");
 				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(BookEquipMain) && FlowTests.Widget(BookEquipMain, "LJUIButtonSelectEquip1").activeSelf), "no book");
 				FlowTests.Click(BookEquipMain, "LJUIButtonSelectEquip1");
 				int equipId = LJUIDataBook.Instance.CurCheckEquipId;
