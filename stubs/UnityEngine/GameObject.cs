@@ -11,6 +11,9 @@ namespace UnityEngine
 		// A view that the project's art would give: a lookup of a child or a component that it
 		// lacks gives a new empty one (a collider as the box collider of the kit's widgets).
 		internal bool placeholder;
+		// A placeholder of a level's art (its outline): it makes the engine's and the kit's
+		// components it is asked for, not the game's own behaviours, which the outline names.
+		internal bool levelObject;
 		// A loaded asset (a prefab), not part of the scene: Find does not see it, a scene load
 		// leaves it, and its scripts' life cycle waits for a copy made by Instantiate.
 		internal bool isAsset;
@@ -119,7 +122,8 @@ namespace UnityEngine
 					return c;
 				}
 			}
-			if (placeholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)
+			if (placeholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract &&
+				(!levelObject || type.Assembly == typeof(GameObject).Assembly))
 			{
 				return AddComponent(type == typeof(Collider) ? typeof(BoxCollider) : type);
 			}
@@ -213,6 +217,7 @@ namespace UnityEngine
 			copy.tag = tag;
 			copy.layer = layer;
 			copy.placeholder = placeholder;
+			copy.levelObject = levelObject;
 			copy.activeSelfFlag = activeSelfFlag;
 			copy.trans.CopyFrom(trans);
 			if (parent != null)
@@ -232,11 +237,57 @@ namespace UnityEngine
 			{
 				trans.GetChild(i).gameObject.Clone(copy.trans);
 			}
-			if (parent == null && copy.activeInHierarchy)
+			if (parent == null)
 			{
-				copy.trans.NotifyActiveChanged(true);
+				Dictionary<Object, Object> copies = new Dictionary<Object, Object>();
+				Pair(this, copy, copies);
+				foreach (Object made in copies.Values)
+				{
+					if (made is MonoBehaviour)
+					{
+						Retarget((MonoBehaviour)made, copies);
+					}
+				}
+				if (copy.activeInHierarchy)
+				{
+					copy.trans.NotifyActiveChanged(true);
+				}
 			}
 			return copy;
+		}
+
+		// Each object and component of an original with its copy, as Clone made them.
+		static void Pair(GameObject original, GameObject copy, Dictionary<Object, Object> copies)
+		{
+			copies[original] = copy;
+			List<Component> from = original.components.FindAll(c => !c.destroyed);
+			for (int i = 0; i < from.Count && i < copy.components.Count; i++)
+			{
+				copies[from[i]] = copy.components[i];
+			}
+			for (int i = 0; i < original.trans.childCount && i < copy.trans.childCount; i++)
+			{
+				Pair(original.trans.GetChild(i).gameObject, copy.trans.GetChild(i).gameObject, copies);
+			}
+		}
+
+		// As in the engine, a copied script's fields that named objects inside the original name
+		// their copies.
+		static void Retarget(MonoBehaviour script, Dictionary<Object, Object> copies)
+		{
+			for (Type t = script.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+			{
+				foreach (System.Reflection.FieldInfo field in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public
+					| System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+				{
+					Object value = typeof(Object).IsAssignableFrom(field.FieldType) ? field.GetValue(script) as Object : null;
+					Object made;
+					if (value != null && copies.TryGetValue(value, out made))
+					{
+						field.SetValue(script, made);
+					}
+				}
+			}
 		}
 
 		internal override void DestroyNow()

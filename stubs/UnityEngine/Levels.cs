@@ -1,9 +1,11 @@
 // Stand-in for the Unity engine (not rebuilt here): the objects a loaded level starts with. The
 // levels' art is not here; a level's outline, Resources/Levels/<level>.level where there is one,
 // names its objects, a slash path a line ("UI Root/Camera"), made as placeholder objects (a
-// placeholder makes any further child it is asked for). After the path, tab-separated, a line may
+// placeholder makes any further child it is asked for, and the engine's and the kit's components,
+// but not the game's behaviours). After the path, tab-separated, a line may
 // place the object ("position=x,y,z") and give it the behaviours the level's art holds
-// ("+TypeName", then "field=value" for that behaviour's public fields).
+// ("+TypeName", then "field=value" for that behaviour's public fields; a field that holds an object
+// takes the level's object of that path, or its component).
 using System;
 using System.Globalization;
 using System.IO;
@@ -35,6 +37,7 @@ namespace UnityEngine
 				if (root == null || root.transform.parent != null)
 				{
 					root = GameObject.CreatePlaceholder(rootName);
+					root.levelObject = true;
 				}
 				Transform target = slash >= 0 ? root.transform.Find(path.Substring(slash + 1)) : root.transform;
 				object component = null;
@@ -55,6 +58,13 @@ namespace UnityEngine
 					{
 						FieldInfo field = component.GetType().GetField(part.Substring(0, eq));
 						string value = part.Substring(eq + 1);
+						if (typeof(Object).IsAssignableFrom(field.FieldType))
+						{
+							// an object of the level by its path, or its component of the field's type
+							GameObject named = GameObject.Find(value);
+							field.SetValue(component, field.FieldType == typeof(GameObject) ? (object)named : named.GetComponent(field.FieldType));
+							continue;
+						}
 						field.SetValue(component, field.FieldType.IsEnum ? Enum.Parse(field.FieldType, value)
 							: Convert.ChangeType(value, field.FieldType, CultureInfo.InvariantCulture));
 					}

@@ -1,18 +1,19 @@
+using Cymevel.Mercenary2.Behaviour;
 using Cymevel.Mercenary2.CameraManager;
 using Cymevel.Mercenary2.Data;
-using Cymevel.Mercenary2.Logic.Guide;
 using Cymevel.Mercenary2.Message;
 using Cymevel.Mercenary2.Scene;
 using Cymevel.Mercenary2.UI;
 using Cymevel.Mercenary2.UI.Data;
+using Cymevel.Mercenary2.UI.Utils;
 using UnityEngine;
 
 namespace Cymevel.Mercenary2.Logic.City
 {
     /// <summary>
     /// The city: loads the day or night city scene by the game master's CityChangeTime, puts the
-    /// city behaviours on the city camera, shows the main panel, tells the guide the city was
-    /// entered and runs the follow-up the player picked when the last fight ended.
+    /// city behaviours on the city camera, shows the main panel and the head bar (which tells the
+    /// guide the city was entered) and runs the follow-up the player picked when the last fight ended.
     /// </summary>
     public class LJCity
     {
@@ -85,6 +86,7 @@ namespace Cymevel.Mercenary2.Logic.City
                 {
                     cityCamera.AddComponent<LJCameraManager>();
                 }
+                cityCamera.GetComponent<LJCameraManager>().Register3DUIClickEvent(CityCameraName, OnBuildingClick);
                 if (cityCamera.GetComponent<LJBhvCityController>() == null)
                 {
                     cityCamera.AddComponent<LJBhvCityController>();
@@ -101,10 +103,53 @@ namespace Cymevel.Mercenary2.Logic.City
             LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((int)LJUIDefine.PanelId.Main, uiShowMsgArg));
             // the main screen's assist panel (sign-in, activities, VIP) stands beside it
             LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((int)LJUIDefine.PanelId.Assist, uiShowMsgArg));
-
-            Singleton<LJGuideEventManager>.GetSingleton.OnEnterCity();
+            // the city's head-up panel (the player's head, chat and friends) tells the guide the city
+            // was entered once it shows
+            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((int)LJUIDefine.PanelId.Hud, uiShowMsgArg));
 
             RunFightFollowUp();
+        }
+
+        /// <summary>
+        /// A touch on a building of the city (the names LJBhvEarthController gives them) opens its
+        /// mode: a fight mode's menu through the fight helper, the shop and the mall through the
+        /// shop data, the box draws and the mail list.
+        /// </summary>
+        private void OnBuildingClick(GameObject building)
+        {
+            switch (building.name)
+            {
+                case LJBhvEarthController.StrBuildingPve:
+                    LJUIHelperFight.Instance.GoToFight(LJFightType.PveFight);
+                    break;
+                case LJBhvEarthController.StrBuildingFuBen:
+                    LJUIHelperFight.Instance.GoToFight(LJFightType.ActivityFgiht);
+                    break;
+                case LJBhvEarthController.StrBuildingArena:
+                    LJUIHelperFight.Instance.GoToFight(LJFightType.PvpFight);
+                    break;
+                case LJBhvEarthController.StrBuildingExpedition:
+                    LJUIHelperFight.Instance.GoToFight(LJFightType.ExpeditionFight);
+                    break;
+                case LJBhvEarthController.StrBuildingMaze:
+                    LJUIHelperFight.Instance.GoToFight(LJFightType.MazeFight);
+                    break;
+                case LJBhvEarthController.StrBuildingPlunder:
+                    LJUIHelperFight.Instance.GoToFight(LJFightType.PlunderFight);
+                    break;
+                case LJBhvEarthController.StrBuildingShop:
+                    LJUIDataShop.Instance.GoToShop(LJShopType.ShopGoods);
+                    break;
+                case LJBhvEarthController.StrBuildingMall:
+                    LJUIDataShop.Instance.GoToMall();
+                    break;
+                case LJBhvEarthController.StrBuildingMagicBox:
+                    LJUIUtils.Instance.ShowPanel((int)LJUIDefine.PanelId.LBOX, true, false, false);
+                    break;
+                case LJBhvEarthController.StrBuildingMail:
+                    LJUIUtils.Instance.ShowPanel((int)LJUIDefine.PanelId.Mail, true, false, false);
+                    break;
+            }
         }
 
         /// <summary>
@@ -185,6 +230,7 @@ namespace Cymevel.Mercenary2.Logic.City
         {
             LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((int)LJUIDefine.PanelId.Main));
             LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((int)LJUIDefine.PanelId.Assist));
+            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((int)LJUIDefine.PanelId.Hud));
             LJMapManager.Instance.Release();
             if (scene != null)
             {
