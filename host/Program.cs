@@ -72,7 +72,7 @@ namespace Host
 				}
 				return;
 			}
-			GameObject target = command.Length > 1 ? GameObject.Find(command[1]) : null;
+			GameObject target = command.Length > 1 ? Find(command[1]) : null;
 			if (target == null)
 			{
 				seenFrames = 0;
@@ -93,6 +93,38 @@ namespace Host
 			{
 				UICamera.Notify(target, "OnClick", null);
 			}
+		}
+
+		// The active object of that name, or of that slash path from a root object; unlike the
+		// game's own lookups under a placeholder view, it makes nothing while it waits.
+		static GameObject Find(string path)
+		{
+			string[] names = path.Trim('/').Split('/');
+			if (names.Length == 1)
+			{
+				return GameObject.Find(names[0]);
+			}
+			foreach (GameObject root in EngineLoop.SceneRoots())
+			{
+				Transform t = root.name == names[0] && root.activeInHierarchy ? root.transform : null;
+				for (int i = 1; t != null && i < names.Length; i++)
+				{
+					Transform next = null;
+					for (int c = 0; c < t.childCount && next == null; c++)
+					{
+						if (t.GetChild(c).name == names[i] && t.GetChild(c).gameObject.activeInHierarchy)
+						{
+							next = t.GetChild(c);
+						}
+					}
+					t = next;
+				}
+				if (t != null)
+				{
+					return t.gameObject;
+				}
+			}
+			return null;
 		}
 
 		public static void Look()
