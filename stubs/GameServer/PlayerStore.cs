@@ -103,6 +103,7 @@ namespace GameServer
                     // flow: a new character starts with one hero (the guide starts only for a
                     // player with heroes)
                     player.Heroes.Add(StarterHero());
+                    player.PlunderStart();
                     players[account] = player;
                     order.Add(player);
                     Console.WriteLine("new player " + player.CharId + " '" + account + "'");

@@ -212,6 +212,8 @@ namespace GameServer
             res.Gold = player.Gold;
             res.Diamond = player.Diamond;
             res.CurStrength = player.CurStrength;
+            res.StaminaPoint = player.Stamina();
+            res.DefendEndTime = player.DefendEndTime;
             res.VipLevel = player.VipLevel;
             res.VipExp = player.VipExp;
             res.SkillPoint = player.SkillPoint;
