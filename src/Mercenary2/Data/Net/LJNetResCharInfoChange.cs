@@ -6,7 +6,8 @@ namespace Cymevel.Mercenary2.Data.Net
 {
     /// <summary>
     /// Character field change notice; each part it carries goes as a change to the data that
-    /// keeps it: moneys, bag, level and VIP to PlayerMe, task progress to the task data.
+    /// keeps it: moneys, bag, level, VIP and exclusive materials to PlayerMe, task progress to the
+    /// task data.
     /// </summary>
     public class LJNetResCharInfoChange : LJCharChangeResultProtocol, LJINetResponse
     {
@@ -35,6 +36,10 @@ namespace Cymevel.Mercenary2.Data.Net
                 LJDtPlayerMe.OPVipChange param = new LJDtPlayerMe.OPVipChange();
                 param.Res = this;
                 changes.Add(param);
+            }
+            if (MaterialDetail != null)
+            {
+                changes.Add(new LJDtPlayerMe.OPExclusiveMaterialDetail() { MaterialDetail = MaterialDetail });
             }
             if (changes.Count > 0)
             {

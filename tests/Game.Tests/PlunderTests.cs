@@ -1,0 +1,210 @@
+using System;
+using Cymevel.Mercenary2;
+using Cymevel.Mercenary2.Data;
+using Cymevel.Mercenary2.Main.Internal;
+using Cymevel.Mercenary2.Message;
+using Cymevel.Mercenary2.UI;
+using Cymevel.Mercenary2.UI.Data;
+using Cymevel.Mercenary2.UI.Utils;
+using Cymevel.MercenarySoldier2.Protocols;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// Exclusive equipment and plunder against the server stand-in. The exclusive main screen that
+	/// the hero screen's exclusive button opens (GoToFight(PlunderFight), PanelPlunderPopup) is not
+	/// in the first commit: the tests do what it would, a data operation (compose, engrave,
+	/// improve, defend) or showing the plunder targets of the chip it picked and the records. A new
+	/// character holds 6 flame shards (26101), 2 flame stones (26102; 3 shards and 100 gold
+	/// each), 2 plunder flags (26001) and 2 peace shields (26002), 2 of 2 stamina, and its hero
+	/// 1001 the first stage of the flame blade (26201: two stars of a stone and 100 gold each, then
+	/// 2 stones and 200 gold improve it to 26202).
+	/// </summary>
+	public class PlunderTests
+	{
+		private const byte Targets = (byte)LJUIDefine.PanelId.PlunderFightSelectHero;
+		private const byte Select = (byte)LJUIDefine.PanelId.FightSelect;
+		private const byte Succeed = (byte)LJUIDefine.PanelId.PlunderSucceed;
+		private const byte Fail = (byte)LJUIDefine.PanelId.PlunderFail;
+		private const byte Records = (byte)LJUIDefine.PanelId.SnatchTakeNotes;
+		private const byte Dialog = (byte)LJUIDefine.PanelId.Dialog;
+		private const int Shard = 26101;
+		private const int Stone = 26102;
+		private const int Flag = 26001;
+
+		/// <summary>
+		/// A new player in the city, and a second account beside it.
+		/// </summary>
+		private static void WithVictim(Action<RawClient> job)
+		{
+			using (GameServerProcess server = new GameServerProcess())
+			{
+				try
+				{
+					FlowTests.NewAccountToCity(server.Port, "robber", "Robber");
+					using (RawClient victim = new RawClient(server.Port, "victim", "Victim"))
+					{
+						job(victim);
+					}
+				}
+				finally
+				{
+					LJGame.Instance.ReLogin();
+					LJUIDataFight.Instance.Reset();
+					LJUIDataExclusiveEquip.handler = null;
+				}
+			}
+		}
+
+		private static LJDtPlayerMe Me()
+		{
+			return NetRun.Query<LJDtPlayerMe>(LJDataGlobal.IdDtPlayerMe, new LJDtPlayer.QPHero());
+		}
+
+		private static int Material(int id)
+		{
+			LJMaterialDetail detail;
+			return Me().MaterialDetails.TryGetValue(id.ToString(), out detail) ? detail.Number : 0;
+		}
+
+		private static void Change(LJDtOperationParam op)
+		{
+			LJGame.Instance.SendMessage(LJGame.Instance, MsgTarget.Data, new LJMsgDtOperation(LJDataGlobal.IdDtPlayerMe, new LJDtOperationParam[] { op }));
+		}
+
+		private static string Text(byte panel, string name)
+		{
+			return FlowTests.Widget(panel, name).GetComponent<UILabel>().text;
+		}
+
+		private static GameObject RowWidget(byte panel, string row, string name)
+		{
+			return FlowTests.Widget(panel, row).transform.Find(name).gameObject;
+		}
+
+		private static string RowText(byte panel, string row, string name)
+		{
+			return RowWidget(panel, row, name).GetComponent<UILabel>().text;
+		}
+
+		/// <summary>
+		/// The plunder targets of the flame shard, as the exclusive screen would show them after
+		/// the hero screen's exclusive button.
+		/// </summary>
+		private static void ShowTargets()
+		{
+			LJUIHelperFight.Instance.GoToFight(LJFightType.PlunderFight);
+			LJUIDataExclusiveEquip.Instance.clickMaterialFragmentId = Shard;
+			LJUIUtils.Instance.ShowPanel(Targets);
+			Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Targets) && GameObject.Find("LJUISelectEnemy0") != null), "no targets");
+		}
+
+		/// <summary>
+		/// The first target's plunder button, the lineup with the first hero seated, its start.
+		/// </summary>
+		private static void PlunderTheFirstTarget()
+		{
+			UICamera.Notify(RowWidget(Targets, "LJUISelectEnemy0", "LJUIButtonRankReset"), "OnClick", null);
+			Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Select) && GameObject.Find("LJUIButtonSelectHero0") != null), "no lineup");
+			FlowTests.Click(Select, "LJUIButtonSelectHero0");
+			FlowTests.Click(Select, "LJUIButtonStart");
+		}
+
+		private static void ShowDialogAndAnswerOk(string message)
+		{
+			Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Dialog) && Text(Dialog, "LJUILabelInfo") == LJUIUtils.Instance.GetString(message)), "no dialog " + message);
+			FlowTests.Click(Dialog, "LJUIButtonOk");
+		}
+
+		/// <summary>
+		/// The login brings the materials; three shards and 100 gold compose a stone. Three
+		/// shards left compose one more, then too few are left: the server refuses and nothing
+		/// changes.
+		/// </summary>
+		[Fact]
+		public void ShardsAreComposedIntoAStoneWhileThreeAreHeld()
+		{
+			WithVictim(victim =>
+			{
+				Assert.Equal(6, Material(Shard));
+				Change(new LJDtPlayerMe.OPExclusiveCompose() { MaterialId = Stone });
+				Assert.True(NetRun.FramesUntil(() => Material(Stone) == 3), "no stone");
+				Assert.Equal(3, Material(Shard));
+				Assert.Equal(900, Me().Gold);
+
+				Change(new LJDtPlayerMe.OPExclusiveCompose() { MaterialId = Stone });
+				Assert.True(NetRun.FramesUntil(() => Material(Stone) == 4), "no second stone");
+				Change(new LJDtPlayerMe.OPExclusiveCompose() { MaterialId = Stone });
+				NetRun.FramesUntil(() => false, 1);
+				Assert.Equal(4, Material(Stone));
+				Assert.Equal(0, Material(Shard));
+				Assert.Equal(800, Me().Gold);
+			});
+		}
+
+		/// <summary>
+		/// Hero 1001's blade takes its stage's two stars, a stone and 100 gold each; improving it
+		/// wants 2 stones of the none left, and is refused; with two stones composed it moves to
+		/// the next stage with no stars.
+		/// </summary>
+		[Fact]
+		public void AnExclusiveBladeTakesItsStarsAndIsImprovedWithTheStonesHeld()
+		{
+			WithVictim(victim =>
+			{
+				Assert.Equal(26201, Me().GetHero(1001).ExclusiveEquipID);
+				Change(new LJDtPlayerMe.OPExclusiveUpStar() { HeroID = 1001 });
+				Assert.True(NetRun.FramesUntil(() => Me().GetHero(1001).EngraveLevel == 1), "no star");
+				Change(new LJDtPlayerMe.OPExclusiveUpStar() { HeroID = 1001 });
+				Assert.True(NetRun.FramesUntil(() => Me().GetHero(1001).EngraveLevel == 2), "no second star");
+				Assert.Equal(0, Material(Stone));
+				Assert.Equal(800, Me().Gold);
+
+				Change(new LJDtPlayerMe.OPExclusiveImprove() { HeroID = 1001 });
+				NetRun.FramesUntil(() => false, 1);
+				Assert.Equal(26201, Me().GetHero(1001).ExclusiveEquipID);
+
+				Change(new LJDtPlayerMe.OPExclusiveCompose() { MaterialId = Stone });
+				Change(new LJDtPlayerMe.OPExclusiveCompose() { MaterialId = Stone });
+				Assert.True(NetRun.FramesUntil(() => Material(Stone) == 2), "no stones");
+				Change(new LJDtPlayerMe.OPExclusiveImprove() { HeroID = 1001 });
+				Assert.True(NetRun.FramesUntil(() => Me().GetHero(1001).ExclusiveEquipID == 26202), "not improved");
+				Assert.Equal(0, Me().GetHero(1001).EngraveLevel);
+				Assert.Equal(0, Material(Stone));
+				Assert.Equal(400, Me().Gold);
+			});
+		}
+
+		/// <summary>
+		/// The victim, who holds shards, is the target; the plunder costs the 2 stamina and runs
+		/// the battle to its result screen: a win takes a shard from the victim, who is told, a
+		/// loss takes nothing. Its continue button leads back to the city.
+		/// </summary>
+		[Fact]
+		public void AShardIsPlunderedFromAnotherPlayerThroughTheBattle()
+		{
+			WithVictim(victim =>
+			{
+				ShowTargets();
+				Assert.Equal("Victim", RowText(Targets, "LJUISelectEnemy0", "LJUILabelEnemyName"));
+				Assert.Equal("2/2", Text(Targets, "LJUILabelEnergyPrice"));
+				PlunderTheFirstTarget();
+				Assert.True(NetRun.FramesUntil(() => GameRun.State is LJMSPlunderBattle, 20), "no battle");
+				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Succeed) || FlowTests.Shown(Fail), 120), "no result");
+				bool won = FlowTests.Shown(Succeed);
+				Assert.Equal(0, Me().StaminaPoint);
+				if (won)
+				{
+					Assert.True(NetRun.FramesUntil(() => Text(Succeed, "LJUILabelEngraveEquip1") == "1"), "no shard on the win screen");
+					Assert.Equal(5, victim.Receive<LJCharChangeResultProtocol>(LJProtocolCode.LJCharChangeResultCmd).MaterialDetail[Shard.ToString()].Number);
+				}
+				Assert.Equal(won ? 7 : 6, Material(Shard));
+
+				FlowTests.Click(won ? Succeed : Fail, "LJUIButtonContinue");
+				Assert.True(NetRun.FramesUntil(() => GameRun.State is LJMSCity, 30), "not back in the city");
+			});
+		}
+	}
+}
