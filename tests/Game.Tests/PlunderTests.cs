@@ -37,12 +37,15 @@ namespace Game.Tests
 		/// <summary>
 		/// A new player in the city, and a second account beside it.
 		/// </summary>
+		private static int port;
+
 		private static void WithVictim(Action<RawClient> job)
 		{
 			using (GameServerProcess server = new GameServerProcess())
 			{
 				try
 				{
+					port = server.Port;
 					FlowTests.NewAccountToCity(server.Port, "robber", "Robber");
 					using (RawClient victim = new RawClient(server.Port, "victim", "Victim"))
 					{
@@ -101,15 +104,35 @@ namespace Game.Tests
 			Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Targets) && GameObject.Find("LJUISelectEnemy0") != null), "no targets");
 		}
 
-		/// <summary>
-		/// The first target's plunder button, the lineup with the first hero seated, its start.
-		/// </summary>
-		private static void PlunderTheFirstTarget()
+		private static void ClickTheFirstTarget()
 		{
 			UICamera.Notify(RowWidget(Targets, "LJUISelectEnemy0", "LJUIButtonRankReset"), "OnClick", null);
+		}
+
+		/// <summary>
+		/// The lineup that the first target's plunder button opens, with the first hero seated
+		/// (on the first plunder), and its start.
+		/// </summary>
+		private static void StartTheLineup(bool seatHero)
+		{
 			Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Select) && GameObject.Find("LJUIButtonSelectHero0") != null), "no lineup");
-			FlowTests.Click(Select, "LJUIButtonSelectHero0");
+			if (seatHero)
+			{
+				FlowTests.Click(Select, "LJUIButtonSelectHero0");
+			}
 			FlowTests.Click(Select, "LJUIButtonStart");
+		}
+
+		/// <summary>
+		/// An auto plunder of the first target (the list's hand movement toggle on), settled by the
+		/// server, back to the target list.
+		/// </summary>
+		private static void AutoPlunder(bool seatHero, int shardsAfter)
+		{
+			ClickTheFirstTarget();
+			StartTheLineup(seatHero);
+			Assert.True(NetRun.FramesUntil(() => Material(Shard) == shardsAfter), "no shard plundered");
+			FlowTests.Click(Select, "LJUIButtonClose");
 		}
 
 		private static void ShowDialogAndAnswerOk(string message)
@@ -190,7 +213,8 @@ namespace Game.Tests
 				ShowTargets();
 				Assert.Equal("Victim", RowText(Targets, "LJUISelectEnemy0", "LJUILabelEnemyName"));
 				Assert.Equal("2/2", Text(Targets, "LJUILabelEnergyPrice"));
-				PlunderTheFirstTarget();
+				ClickTheFirstTarget();
+				StartTheLineup(true);
 				Assert.True(NetRun.FramesUntil(() => GameRun.State is LJMSPlunderBattle, 20), "no battle");
 				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Succeed) || FlowTests.Shown(Fail), 120), "no result");
 				bool won = FlowTests.Shown(Succeed);
@@ -204,6 +228,112 @@ namespace Game.Tests
 
 				FlowTests.Click(won ? Succeed : Fail, "LJUIButtonContinue");
 				Assert.True(NetRun.FramesUntil(() => GameRun.State is LJMSCity, 30), "not back in the city");
+			});
+		}
+
+		/// <summary>
+		/// An auto plunder takes a shard at once (the lineup's fight value is the victim's) and the
+		/// 2 stamina; with too little stamina the target's button offers a plunder flag, which gives
+		/// 2. With neither stamina nor flags it sends the player to the shop instead.
+		/// </summary>
+		[Fact]
+		public void AnAutoPlunderTakesAShardAndAFlagGivesTheStaminaForTheNext()
+		{
+			WithVictim(victim =>
+			{
+				ShowTargets();
+				FlowTests.Click(Targets, "LJUIToggleHandMovement");
+				AutoPlunder(true, 7);
+				Assert.Equal(5, victim.Receive<LJCharChangeResultProtocol>(LJProtocolCode.LJCharChangeResultCmd).MaterialDetail[Shard.ToString()].Number);
+				Assert.True(NetRun.FramesUntil(() => Text(Targets, "LJUILabelEnergyPrice") == "0/2"), "stamina left");
+
+				ClickTheFirstTarget();
+				ShowDialogAndAnswerOk("UsePlunderFlag");
+				Assert.True(NetRun.FramesUntil(() => Text(Targets, "LJUILabelEnergyPrice") == "2/2" && Text(Targets, "LJUILabelMoneyQuantity") == "1"), "no flag used");
+				Assert.Equal(1, Me().GetBagItem(Flag).Number);
+
+				AutoPlunder(false, 8);
+				ClickTheFirstTarget();
+				ShowDialogAndAnswerOk("UsePlunderFlag");
+				Assert.True(NetRun.FramesUntil(() => Text(Targets, "LJUILabelEnergyPrice") == "2/2"), "no second flag used");
+				AutoPlunder(false, 9);
+				ClickTheFirstTarget();
+				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Dialog) && Text(Dialog, "LJUILabelInfo") == LJUIUtils.Instance.GetString("GoShoppingBuyFlag")), "no shop dialog");
+				Assert.Null(Me().GetBagItem(Flag));
+				Assert.Equal(0, Me().StaminaPoint);
+			});
+		}
+
+		/// <summary>
+		/// The list's reset button asks for the targets again: a player who came since is one,
+		/// the victim, protected by a peace shield since, is none.
+		/// </summary>
+		[Fact]
+		public void TheTargetsAreRefreshedWithoutTheProtectedPlayers()
+		{
+			WithVictim(victim =>
+			{
+				ShowTargets();
+				victim.Send(LJProtocolCode.LJExclusiveOpenDefendCmd, new LJExclusiveOpenDefendProtocol());
+				Assert.True(victim.Receive<LJExclusiveOpenDefendResultProtocol>(LJProtocolCode.LJExclusiveOpenDefendResultCmd).DefendEndTime > DateTime.Now.AddHours(7));
+				using (RawClient second = new RawClient(port, "second", "Second"))
+				{
+					FlowTests.Click(Targets, "LJUIButtonReset");
+					Assert.True(NetRun.FramesUntil(() => RowText(Targets, "LJUISelectEnemy0", "LJUILabelEnemyName") == "Second"), "not refreshed");
+					Assert.Null(GameObject.Find("LJUISelectEnemy1"));
+				}
+			});
+		}
+
+		/// <summary>
+		/// A peace shield protects the player for its 8 hours, which the target list shows; a
+		/// plunder of another player asks first, and ends the protection.
+		/// </summary>
+		[Fact]
+		public void APeaceShieldProtectsUntilThePlayerPlunders()
+		{
+			WithVictim(victim =>
+			{
+				Change(new LJDtPlayerMe.OPExclusiveOpenDefend());
+				Assert.True(NetRun.FramesUntil(() => Me().DefendEndTime > DateTime.Now.AddHours(7)), "not protected");
+				Assert.Equal(1, Me().GetBagItem(26002).Number);
+				ShowTargets();
+				Assert.True(FlowTests.Widget(Targets, "LJUILabelDefenseCountdown").activeSelf);
+
+				FlowTests.Click(Targets, "LJUIToggleHandMovement");
+				ClickTheFirstTarget();
+				ShowDialogAndAnswerOk("ForceCancelProtect");
+				StartTheLineup(true);
+				Assert.True(NetRun.FramesUntil(() => Material(Shard) == 7), "no shard plundered");
+				Assert.True(Me().DefendEndTime < DateTime.Now, "still protected");
+			});
+		}
+
+		/// <summary>
+		/// A won plunder is recorded for both players: the records screen lists it, the robber's
+		/// own in green, and its replay runs the plunder battle again and leads back to the city.
+		/// </summary>
+		[Fact]
+		public void AWonPlunderIsRecordedForBothAndReplayed()
+		{
+			WithVictim(victim =>
+			{
+				ShowTargets();
+				FlowTests.Click(Targets, "LJUIToggleHandMovement");
+				AutoPlunder(true, 7);
+				victim.Send(LJProtocolCode.LJExclusiveGetRobRecodeCmd, new LJExclusiveGetRobRecodeProtocol());
+				LJRobRecodeInfo record = victim.Receive<LJExclusiveGetRobRecodeResultProtocol>(LJProtocolCode.LJExclusiveGetRobRecodeResultCmd).RobRecodes[0];
+				Assert.Equal("Robber", record.RobberName);
+				Assert.Equal(Shard, record.MaterialChipId);
+
+				LJUIUtils.Instance.ShowPanel(Records);
+				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Records) && GameObject.Find("LJUISnatchPickMan0") != null), "no records");
+				Assert.Equal("Robber", RowText(Records, "LJUISnatchPickMan0", "LJUILabelDrivingRobName"));
+				Assert.Equal("Victim", RowText(Records, "LJUISnatchPickMan0", "LJUILabelQuiltRobName"));
+				Assert.True(RowWidget(Records, "LJUISnatchPickMan0", "LJUIButtonPlaybackGreen").activeSelf);
+				UICamera.Notify(RowWidget(Records, "LJUISnatchPickMan0", "LJUIButtonPlaybackGreen"), "OnClick", null);
+				Assert.True(NetRun.FramesUntil(() => GameRun.State is LJMSPlunderBattle, 20), "no replay");
+				Assert.True(NetRun.FramesUntil(() => GameRun.State is LJMSCity, 120), "not back in the city");
 			});
 		}
 	}
