@@ -34,11 +34,12 @@ namespace Game.Tests
 		private const int Stone = 26102;
 		private const int Flag = 26001;
 
+		// the server's port, for more accounts beside the game
+		private static int port;
+
 		/// <summary>
 		/// A new player in the city, and a second account beside it.
 		/// </summary>
-		private static int port;
-
 		private static void WithVictim(Action<RawClient> job)
 		{
 			using (GameServerProcess server = new GameServerProcess())
@@ -203,7 +204,8 @@ namespace Game.Tests
 		/// <summary>
 		/// The victim, who holds shards, is the target; the plunder costs the 2 stamina and runs
 		/// the battle to its result screen: a win takes a shard from the victim, who is told, a
-		/// loss takes nothing. Its continue button leads back to the city.
+		/// loss takes nothing. Its replay button runs the battle again through the city, to the
+		/// same result, whose continue button leads back to the city.
 		/// </summary>
 		[Fact]
 		public void AShardIsPlunderedFromAnotherPlayerThroughTheBattle()
@@ -226,8 +228,12 @@ namespace Game.Tests
 				}
 				Assert.Equal(won ? 7 : 6, Material(Shard));
 
+				FlowTests.Click(won ? Succeed : Fail, "LJUIButtonVideo");
+				Assert.True(NetRun.FramesUntil(() => LJUIHelperFight.Instance.FightType == LJFightType.PlunderReplayFight && GameRun.State is LJMSPlunderBattle, 30), "no replay");
+				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(won ? Succeed : Fail), 120), "no replay result");
 				FlowTests.Click(won ? Succeed : Fail, "LJUIButtonContinue");
 				Assert.True(NetRun.FramesUntil(() => GameRun.State is LJMSCity, 30), "not back in the city");
+				Assert.Equal(won ? 7 : 6, Material(Shard));
 			});
 		}
 
