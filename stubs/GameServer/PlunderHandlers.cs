@@ -384,7 +384,8 @@ namespace GameServer
             }
             player.StaminaPoint -= cost;
             player.DefendEndTime = DateTime.MinValue;
-            bool auto = request.TryGetProperty("IsAutoWar", out prepare) && prepare.ValueKind == JsonValueKind.True;
+            JsonElement autoWar;
+            bool auto = request.TryGetProperty("IsAutoWar", out autoWar) && autoWar.ValueKind == JsonValueKind.True;
 
             LJRobRecodeInfo record = new LJRobRecodeInfo();
             record.RobberName = player.Name;
