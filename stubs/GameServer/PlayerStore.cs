@@ -125,6 +125,7 @@ namespace GameServer
                     player.Heroes.Add(StarterHero());
                     player.StartHeroes();
                     player.AddStarterItems();
+                    player.PlunderStart();
                     players[account] = player;
                     order.Add(player);
                     Console.WriteLine("new player " + player.CharId + " '" + account + "'");

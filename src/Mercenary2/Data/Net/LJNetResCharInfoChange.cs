@@ -43,6 +43,10 @@ namespace Cymevel.Mercenary2.Data.Net
             {
                 changes.Add(new LJDtPlayerMe.OPMailDel() { Mail = DeleteMails });
             }
+            if (MaterialDetail != null)
+            {
+                changes.Add(new LJDtPlayerMe.OPExclusiveMaterialDetail() { MaterialDetail = MaterialDetail });
+            }
             if (Char != null)
             {
                 changes.Add(new LJDtPlayer.OPCharInfoChangeRes() { Level = Char.Level, Exp = Char.Exp });
