@@ -225,6 +225,9 @@ namespace GameServer
             res.StoryFinishList = player.StoryFinishList;
             res.Language = player.Language;
             res.CityBoxCount = player.CityBoxCount;
+            res.AllianceId = player.Alliance == null ? 0 : player.Alliance.Id;
+            res.AllianceName = player.Alliance == null ? string.Empty : player.Alliance.Name;
+            res.Contribution = player.DayContribution;
             // no virtual first battle: a new character goes to role creation
             res.IsOpenBogusWar = false;
             // flow: the new-player guide is on

@@ -316,6 +316,8 @@ namespace Cymevel.Mercenary2.Data
 
         public class OPAllianceWorship : LJDtOperationParam
         {
+            public string WorshipId { get; set; }
+            public LJAllianceWorshipType WorshipType { get; set; }
         }
 
         public class OPAllianceWorshipRes : LJDtOperationParam

@@ -46,9 +46,6 @@ namespace Cymevel.Mercenary2.Data.ProtectedData
 			parts[typeof(OPAllianceKickRes)] = part2;
 			parts[typeof(OPAllianceHandOver)] = part2;
 			parts[typeof(OPAllianceHandOverRes)] = part2;
-			// Worship and worship reward are routed here, but the shown ChangeImp and
-			// SetChangeResultImp have no branch for them, so they send no request and listeners
-			// get an empty result list.
 			parts[typeof(OPAllianceWorship)] = part2;
 			parts[typeof(OPAllianceWorshipRes)] = part2;
 			parts[typeof(OPAllianceWorshipReward)] = part2;
@@ -280,6 +277,19 @@ namespace Cymevel.Mercenary2.Data.ProtectedData
 					req.OptType = res.OptType;
 					alli.netMgr.SendRequest (req);
 				}
+
+				if (param is OPAllianceWorship) {
+					OPAllianceWorship res = param as OPAllianceWorship;
+					LJNetReqAllianceWorship req = new LJNetReqAllianceWorship ();
+					req.WorshipId = res.WorshipId;
+					req.WorshipType = res.WorshipType;
+					alli.netMgr.SendRequest (req);
+				}
+
+				if (param is OPAllianceWorshipReward) {
+					LJNetReqAllianceWorshipReward req = new LJNetReqAllianceWorshipReward ();
+					alli.netMgr.SendRequest (req);
+				}
 			} 
 			/// <summary>
 			/// Local state is changed only after the server reply arrives, never when the request
@@ -353,6 +363,10 @@ namespace Cymevel.Mercenary2.Data.ProtectedData
 						alli.UnsetPresbyter (res.Res.PresbyterId);
 					}
 					list.Add (res);
+				}
+
+				if (param is OPAllianceWorshipRes || param is OPAllianceWorshipRewardRes) {
+					list.Add (param);
 				}
 				OnSetChangeResult (list);                   
 			}

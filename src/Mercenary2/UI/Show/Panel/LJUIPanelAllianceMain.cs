@@ -155,6 +155,8 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                     item.LabelName = this._scrollMember.FindWidget<LJUILabel>(str, "LJUILabelArmyName");
                     item.LabelVocation = this._scrollMember.FindWidget<LJUILabel>(str, "LJUILabelLimit");
                     item.BtnWorship = this._scrollMember.FindWidget<LJUIButton>(str, "LJUIButtonWarship");
+                    item.BtnWorship.userData = i.ToString();
+                    item.BtnWorship.AddMsgHandler(new LJUIEventWidget.MessageListener(this.OnClickBtnWorship));
                     this._members.Add(item);
                     LJUIButton button = this._scrollMember.FindWidget<LJUIButton>(str, "LJUIButtonAlliance");
                     // The row index is stored as text, and OnClickBtnMember parses it back to pick
@@ -255,6 +257,18 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                     }
                 }
             }
+        }
+
+        /// <summary>
+        /// Worships the member of the row, free.
+        /// </summary>
+        private void OnClickBtnWorship(object obj)
+        {
+            LJUIButton button = obj as LJUIButton;
+            Cymevel.Mercenary2.Data.LJDtAlliance.OPAllianceWorship worship = new Cymevel.Mercenary2.Data.LJDtAlliance.OPAllianceWorship();
+            worship.WorshipId = this._members[Convert.ToInt32(button.userData)].CharId;
+            worship.WorshipType = Cymevel.MercenarySoldier2.Protocols.LJAllianceWorshipType.Free;
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(0xc3, new Cymevel.Mercenary2.Data.LJDtOperationParam[] { worship }));
         }
 
         private void OnClickBtnQuit(object obj)
