@@ -36,7 +36,6 @@ namespace Game.Tests
 			Run("alice", "Alice", port =>
 			{
 				Create("Wolves");
-				Assert.Equal(LJUIUtils.Instance.GetString("E_C57"), Tip());
 				LJDtPlayerMe me = NetRun.Query<LJDtPlayerMe>(LJDataGlobal.IdDtPlayerMe, new LJDtPlayer.QPBase());
 				Assert.Equal(200 - 150, me.Diamond);
 				Assert.Equal("Wolves", me.AllianceName);
@@ -58,11 +57,10 @@ namespace Game.Tests
 			{
 				using (RawClient bob = new RawClient(port, "bob", "Bob"))
 				{
-					bob.Send(LJProtocolCode.LJAllianceCreateCmd, new LJAllianceCreateProtocol { Name = "Wolves", LogoId = 150001 });
-					bob.Receive<LJAllianceCreateResultProtocol>(LJProtocolCode.LJAllianceCreateResultCmd);
+					BobCreates(bob);
 					OpenBegin();
-					FlowTests.Click(Begin, "Tab1");
-					FlowTests.Click(Begin, "LJUIButtonCreate");
+					Tap(Begin, "Tab1");
+					Tap(Begin, "LJUIButtonCreate");
 					Assert.Equal(LJUIUtils.Instance.GetString("E_C48"), Tip());
 					Assert.False(FlowTests.Shown(Dialog));
 
@@ -73,6 +71,180 @@ namespace Game.Tests
 					Assert.Equal(200, me.Diamond);
 					Assert.Equal(0, me.AllianceId);
 				}
+			});
+		}
+
+		/// <summary>
+		/// Bob's alliance asks before it takes anyone: Alice finds it by its number on the begin
+		/// screen's search tab and applies; once Bob accepts her ask, her main screen shows her as
+		/// its second member.
+		/// </summary>
+		[Fact]
+		public void ASecondAccountFindsTheAllianceAppliesAndIsAccepted()
+		{
+			Run("alice", "Alice", port =>
+			{
+				using (RawClient bob = new RawClient(port, "bob", "Bob"))
+				{
+					int id = BobCreates(bob);
+					OpenBegin();
+					Assert.Equal("Wolves", Label(Begin, "Item0", "LJUILabelArmyName"));
+					Assert.Equal("Apply", Label(Begin, "Item0", "LJUIButtonJoin/LJUILabelJoinControl"));
+					Tap(Begin, "Tab2");
+					UICamera.Notify(Under(Begin, "LJUIFind", "LJUIInputAllianceID"), "OnInput", id + "\n");
+					Tap(Begin, "LJUIButtonFindControl");
+					Assert.True(NetRun.FramesUntil(() => Under(Begin, "LJUIFind", "LJUIButtonAlliance").activeSelf), "not found");
+					Assert.Equal("Wolves", Under(Begin, "LJUIFind", "LJUIButtonAlliance/LJUILabelArmyName").GetComponent<UILabel>().text);
+					Tap(Under(Begin, "LJUIFind", "LJUIButtonAlliance/LJUIButtonJoin"));
+					Assert.Equal(LJUIUtils.Instance.GetString("E_C49"), Tip());
+
+					bob.Send(LJProtocolCode.LJAllicanceGetRequestListCmd, new LJEmptyProtocol());
+					LJRequestInfo ask = bob.Receive<LJAllicanceGetRequestListResultProtocol>(LJProtocolCode.LJAllicanceGetRequestListResultCmd).RequestInfos[0];
+					Assert.Equal("Alice", ask.Name);
+					bob.Send(LJProtocolCode.LJAllianceRequestOperateCmd, new LJAllianceRequestOperateProtocol { RequestId = ask.CharId, RequestType = LJRequestType.OK });
+					bob.Receive<LJAllianceRequestOperateResultProtocol>(LJProtocolCode.LJAllianceRequestOperateResultCmd);
+
+					OpenMain();
+					Assert.Equal("2/30", Label(Main, "LJUILabelAllianceNumValue"));
+					Assert.Equal("Alice", Label(Main, "Item11", "LJUILabelArmyName"));
+					Assert.Equal("Member", Label(Main, "Item11", "LJUILabelLimit"));
+					Assert.False(FlowTests.Widget(Main, "LJUIButtonControl").activeSelf);
+					Assert.Equal(id, NetRun.Query<LJDtPlayerMe>(LJDataGlobal.IdDtPlayerMe, new LJDtPlayer.QPBase { Refresh = true }).AllianceId);
+				}
+			});
+		}
+
+		/// <summary>
+		/// The leader's notice screen (from the management screen) sets the notice that the main
+		/// screen, shown again, reads; an empty notice shows its message.
+		/// </summary>
+		[Fact]
+		public void TheLeaderSetsTheNotice()
+		{
+			Run("alice", "Alice", port =>
+			{
+				Create("Wolves");
+				Assert.Equal("Welcome to our alliance", Label(Main, "LJUILabelAllianceDecInfo"));
+				Manage("LJUIButtonDec", (byte)LJUIDefine.PanelId.AllianceSetNotice);
+				Tap((byte)LJUIDefine.PanelId.AllianceSetNotice, "LJUIButtonOk");
+				Assert.Equal(LJUIUtils.Instance.GetString("E_C52"), Tip());
+				FlowTests.Type((byte)LJUIDefine.PanelId.AllianceSetNotice, "LJUINoticeInput", "Meet at dawn");
+				Tap((byte)LJUIDefine.PanelId.AllianceSetNotice, "LJUIButtonOk");
+				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Main) && Label(Main, "LJUILabelAllianceDecInfo") == "Meet at dawn"), "no notice");
+			});
+		}
+
+		/// <summary>
+		/// Bob asks to join Alice's alliance: she accepts him on the request list (from the
+		/// management screen), makes him an elder from his row and then kicks him. An elder may not
+		/// kick the leader.
+		/// </summary>
+		[Fact]
+		public void TheLeaderAcceptsAnAskPromotesTheMemberAndKicksHim()
+		{
+			Run("alice", "Alice", port =>
+			{
+				Create("Wolves");
+				using (RawClient bob = new RawClient(port, "bob", "Bob"))
+				{
+					BobJoins(bob);
+					Manage("LJUIButtonApply", (byte)LJUIDefine.PanelId.AllianceApply);
+					byte apply = (byte)LJUIDefine.PanelId.AllianceApply;
+					Assert.True(NetRun.FramesUntil(() => Label(apply, "Item10", "LJUILabelApplicatName") == "Bob"), "no ask");
+					Tap(Under(apply, "Item10", "LJUIButtonAlliance"));
+					Assert.Equal(LJUIUtils.Instance.GetString("JoinAllianceOk"), LJUIDataDialog.Instance.info);
+					Tap(Dialog, "LJUIButtonOk");
+					Assert.Equal(LJUIUtils.Instance.GetString("E_C61"), Tip());
+
+					OpenMain();
+					Assert.True(NetRun.FramesUntil(() => Label(Main, "Item11", "LJUILabelArmyName") == "Bob"), "Bob not in");
+					Act("LJUIButtonPromote2");
+					Assert.True(NetRun.FramesUntil(() => Label(Main, "Item11", "LJUILabelLimit") == "Elder"), "no elder");
+
+					bob.Send(LJProtocolCode.LJAllianceKickCmd, new LJAllianceKickProtocol { KickCharId = LJPlayerSetting.Instance.GetCharId() });
+					bob.Receive<object>(LJProtocolCode.LJProcessErrorCmd);
+
+					Act("LJUIButtonQuit");
+					Assert.True(NetRun.FramesUntil(() => Label(Main, "LJUILabelAllianceNumValue") == "1/30"), "not kicked");
+				}
+			});
+		}
+
+		/// <summary>
+		/// The leader's setting screen lets everyone join, so Bob joins at once; Alice worships him
+		/// from his row, which gives her and the alliance the table's contribution, once a day. Bob's
+		/// worship leaves her the table's reward, which she takes.
+		/// </summary>
+		[Fact]
+		public void AMemberWorshipsAnotherAndTakesTheReward()
+		{
+			Run("alice", "Alice", port =>
+			{
+				Create("Wolves");
+				Manage("LJUIButtonInstall", (byte)LJUIDefine.PanelId.AllianceSetting);
+				Tap((byte)LJUIDefine.PanelId.AllianceSetting, "LJUIButtonTypeSubtract");
+				Assert.Equal("AllianceJoinType1", Label((byte)LJUIDefine.PanelId.AllianceSetting, "LJUILabelTypeInfo"));
+				Tap((byte)LJUIDefine.PanelId.AllianceSetting, "LJUIButtonOk");
+				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Main)), "no main screen");
+				using (RawClient bob = new RawClient(port, "bob", "Bob"))
+				{
+					Assert.Equal(LJAllianceSettingType.All, BobJoins(bob));
+					OpenMain();
+					Assert.True(NetRun.FramesUntil(() => Label(Main, "Item11", "LJUILabelArmyName") == "Bob"), "Bob not in");
+					Tap(Under(Main, "Item11", "LJUIButtonWarship"));
+					LJDtPlayerMe me = NetRun.Query<LJDtPlayerMe>(LJDataGlobal.IdDtPlayerMe, new LJDtPlayer.QPBase());
+					Assert.True(NetRun.FramesUntil(() => me.DayContribution == 10), "no contribution");
+					Tap(Under(Main, "Item11", "LJUIButtonWarship"));
+					OpenMain();
+					Assert.True(NetRun.FramesUntil(() => Label(Main, "LJUILabeDevoteNum") == "10"), "no alliance contribution");
+					Assert.Equal("10(10/100)", Label(Main, "LJUILabeDevoteNum1"));
+
+					bob.Send(LJProtocolCode.LJAllianceWorshipCmd, new LJAllianceWorshipProtocol { WorshipId = me.CharId, WorshipType = LJAllianceWorshipType.Free });
+					bob.Receive<LJAllianceWorshipResultProtocol>(LJProtocolCode.LJAllianceWorshipResultCmd);
+					LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(LJDataGlobal.IdDtAlliance, new LJDtAlliance.OPAllianceWorshipReward()));
+					Assert.True(NetRun.FramesUntil(() => me.Gold == 1000 + 100), "no reward");
+				}
+			});
+		}
+
+		/// <summary>
+		/// Alice joins Bob's open alliance from the begin screen's list and leaves it from the main
+		/// screen; then she creates her own and disbands it from the management screen. Her 50
+		/// diamonds left do not pay for another.
+		/// </summary>
+		[Fact]
+		public void AMemberLeavesAndTheLeaderDisbands()
+		{
+			Run("alice", "Alice", port =>
+			{
+				using (RawClient bob = new RawClient(port, "bob", "Bob"))
+				{
+					BobCreates(bob);
+					bob.Send(LJProtocolCode.LJAllianceSettingCmd, new LJAllianceSettingProtocol { LogoId = 150001, SettingType = LJAllianceSettingType.All, MinLevelLimit = 1 });
+					bob.Receive<LJAllianceSettingResultProtocol>(LJProtocolCode.LJAllianceSettingResultCmd);
+					OpenBegin();
+					Assert.Equal("Join", Label(Begin, "Item0", "LJUIButtonJoin/LJUILabelJoinControl"));
+					Tap(Under(Begin, "Item0", "LJUIButtonJoin"));
+					Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Main) && Label(Main, "LJUILabelAllianceNumValue") == "2/30"), "not joined");
+					Assert.Equal(LJUIUtils.Instance.GetString("E_C63"), Tip());
+
+					Tap(Main, "4LJUIButtonExit");
+					Confirm("QuitAllianceOk", "NinQuitAllianceOk");
+					Assert.False(FlowTests.Shown(Main));
+					Assert.Equal(0, NetRun.Query<LJDtPlayerMe>(LJDataGlobal.IdDtPlayerMe, new LJDtPlayer.QPBase()).AllianceId);
+				}
+				Create("Bears");
+				Manage("LJUIButtonDismiss", Dialog);
+				Confirm("DismissAllianceOk", "SorryAllianceDown");
+				Assert.False(FlowTests.Shown(Main));
+				LJDtPlayerMe me = NetRun.Query<LJDtPlayerMe>(LJDataGlobal.IdDtPlayerMe, new LJDtPlayer.QPBase { Refresh = true });
+				Assert.Equal(0, me.AllianceId);
+
+				OpenBegin();
+				Tap(Begin, "Tab1");
+				Tap(Begin, "LJUIButtonCreate");
+				Assert.Equal(LJUIUtils.Instance.GetString("DiamondLack"), LJUIDataDialog.Instance.info);
+				Assert.Equal(50, me.Diamond);
 			});
 		}
 
@@ -112,16 +284,21 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// The text of a label of a shown panel, or of a label under a row of it.
+		/// The text of a label of a shown panel, or of a label under a row of it; null while there
+		/// is none.
 		/// </summary>
 		private static string Label(byte panelId, string name, string child = null)
 		{
-			GameObject go = FlowTests.Widget(panelId, name);
-			if (child != null)
+			try
 			{
-				go = go.transform.Find(child).gameObject;
+				GameObject go = FlowTests.Widget(panelId, name);
+				return (child == null ? go : go.transform.Find(child).gameObject).GetComponent<UILabel>().text;
 			}
-			return go.GetComponent<UILabel>().text;
+			catch (Exception)
+			{
+				// not (yet) on the screen
+				return null;
+			}
 		}
 
 		/// <summary>
@@ -132,26 +309,111 @@ namespace Game.Tests
 			return FlowTests.Widget(panelId, part).transform.Find(name).gameObject;
 		}
 
+		/// <summary>
+		/// Touches a button of a panel once it is on the screen, as the player does.
+		/// </summary>
+		private static void Tap(byte panelId, string name)
+		{
+			Tap(FlowTests.Widget(panelId, name));
+		}
+
+		private static void Tap(GameObject button)
+		{
+			Assert.True(NetRun.FramesUntil(() => button.activeInHierarchy), button.name + " not shown");
+			UICamera.Notify(button, "OnClick", null);
+		}
+
+		private static void OpenMain()
+		{
+			LJUIUtils.Instance.HidePanel(Main);
+			NetRun.FramesUntil(() => !FlowTests.Shown(Main), 2);
+			LJUIUtils.Instance.ShowPanel(Main);
+			Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Main) && FlowTests.Widget(Main, "LJUIActive").activeSelf), "no main screen");
+		}
+
+		/// <summary>
+		/// A button of the management screen (from the main screen's manage button), which opens
+		/// the screen given.
+		/// </summary>
+		private static void Manage(string button, byte opens)
+		{
+			Tap(Main, "LJUIButtonControl");
+			Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Manager)), "no management screen");
+			Tap(Manager, button);
+			Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(opens)), "no screen " + opens);
+		}
+
+		/// <summary>
+		/// A button of the member screen that the second member's row opens.
+		/// </summary>
+		private void Act(string button)
+		{
+			byte promote = (byte)LJUIDefine.PanelId.AlliancePromote;
+			Tap(Under(Main, "Item11", "LJUIButtonAlliance"));
+			Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(promote) && Label(promote, "LJUIButtonAlliance", "LJUILabelArmyName") == "Bob"), "no member screen");
+			Tap(promote, button);
+			Assert.Equal(LJUIUtils.Instance.GetString("E_C61"), Tip());
+			Assert.False(FlowTests.Shown(promote));
+		}
+
+		/// <summary>
+		/// Confirms the dialog asking the question; the answer's dialog follows.
+		/// </summary>
+		private static void Confirm(string question, string answer)
+		{
+			Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Dialog) && LJUIDataDialog.Instance.info == LJUIUtils.Instance.GetString(question)), "no " + question);
+			Tap(Dialog, "LJUIButtonOk");
+			Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Dialog) && LJUIDataDialog.Instance.info == LJUIUtils.Instance.GetString(answer)), "no " + answer);
+			Tap(Dialog, "LJUIButtonOk");
+		}
+
+		/// <summary>
+		/// Bob creates the alliance Wolves; its number.
+		/// </summary>
+		private static int BobCreates(RawClient bob)
+		{
+			bob.Send(LJProtocolCode.LJAllianceCreateCmd, new LJAllianceCreateProtocol { Name = "Wolves", LogoId = 150001 });
+			return bob.Receive<LJAllianceCreateResultProtocol>(LJProtocolCode.LJAllianceCreateResultCmd).AllianceId;
+		}
+
+		/// <summary>
+		/// Bob asks to join the game's player's alliance; how it takes members.
+		/// </summary>
+		private static LJAllianceSettingType BobJoins(RawClient bob)
+		{
+			int id = NetRun.Query<LJDtPlayerMe>(LJDataGlobal.IdDtPlayerMe, new LJDtPlayer.QPBase()).AllianceId;
+			bob.Send(LJProtocolCode.LJAllianceJoinCmd, new LJAllianceJoinProtocol { AllianceId = id });
+			return bob.Receive<LJAllianceJoinResultProtocol>(LJProtocolCode.LJAllianceJoinResultCmd).JoinType;
+		}
+
 		private static void OpenBegin()
 		{
+			if (Label(Begin, "LJUILabelSpendValue") != null)
+			{
+				// shown before: the cost is written again
+				FlowTests.Widget(Begin, "LJUILabelSpendValue").GetComponent<UILabel>().text = string.Empty;
+			}
 			LJUIUtils.Instance.ShowPanel(Begin);
 			Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Begin) && Label(Begin, "LJUILabelSpendValue") != string.Empty), "no begin screen");
+			// a player reads the screen a second: the list asked for anew has come
+			NetRun.FramesUntil(() => false, 1);
 		}
 
 		/// <summary>
 		/// Names an alliance on the begin screen's create tab and confirms it.
 		/// </summary>
-		private static void Create(string name, bool created = true)
+		private void Create(string name, bool created = true)
 		{
 			OpenBegin();
-			FlowTests.Click(Begin, "Tab1");
+			Tap(Begin, "Tab1");
 			UICamera.Notify(Under(Begin, "LJUICreate", "LJUIInputAllianceID"), "OnInput", name + "\n");
-			FlowTests.Click(Begin, "LJUIButtonCreate");
-			Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Dialog)), "no dialog");
-			FlowTests.Click(Dialog, "LJUIButtonOk");
+			Tap(Begin, "LJUIButtonCreate");
+			Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Dialog) && LJUIDataDialog.Instance.info == LJUIUtils.Instance.GetString("IsCreatAlliance")), "no dialog");
+			Tap(Dialog, "LJUIButtonOk");
 			if (created)
 			{
 				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Main) && Label(Main, "LJUILabelAllianceName") == name), "no main screen");
+				Assert.Equal(LJUIUtils.Instance.GetString("E_C57"), Tip());
 			}
 		}
 	}

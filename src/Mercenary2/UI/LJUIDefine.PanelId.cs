@@ -299,7 +299,7 @@ namespace Cymevel.Mercenary2.UI
             AllianceApplyPanel = AllianceApply,
             AllianceChangeIconPanel = AllianceIcon,
             AllianceMainPanel = AllianceMain,
-            AllianceSearchPanel = 209,
+            AllianceSearchPanel = AllianceMain,
             UI_GUIDE = Guide,
             BagMainPanel = Bag,
             BuyVipAndChargePanel = Vip,

@@ -352,8 +352,8 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                             }
                         }
                         // Disband and quit both hide this panel and panel 90 and return at once.
-                        // The remaining change params are skipped and FillData is not reached on
-                        // this pass.
+                        // The remaining change params are skipped, and the panel holds no alliance
+                        // (so no later change refills it) until the next alliance snapshot.
                         if (param is Cymevel.Mercenary2.Data.LJDtAlliance.OPAllianceDisbandRes)
                         {
                             Cymevel.Mercenary2.Data.LJDtPlayer.QPBase base2 = new Cymevel.Mercenary2.Data.LJDtPlayer.QPBase();
@@ -364,6 +364,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                             LJUIUtils.Instance.ShowUIDialog(info, mCancel, string.Empty, DialogStyle.OK, null, false);
                             LJUIUtils.Instance.HidePanel(0x59);
                             LJUIUtils.Instance.HidePanel(90);
+                            this._dtAlliance = null;
                             return;
                         }
                         else if (param is Cymevel.Mercenary2.Data.LJDtAlliance.OPAllianceQuitRes)
@@ -376,6 +377,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                             Cymevel.Mercenary2.Data.LJDtPlayer.QPBase base3 = new Cymevel.Mercenary2.Data.LJDtPlayer.QPBase();
                             base3.Refresh = true;
                             LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(0xb8, null, new Cymevel.Mercenary2.Data.LJDtQueryParam[] { base3 }));
+                            this._dtAlliance = null;
                             return;
                         }
                         else if (param is Cymevel.Mercenary2.Data.LJDtAlliance.OPAllianceAfterRes)
