@@ -4,9 +4,15 @@
 // and dismiss elders and kick members; the chairman hands it over or disbands it, a member leaves
 // it. A member worships a fellow member once a day: the worshipper gives the alliance
 // contribution, the worshipped gets a reward to take, both as the table's WorshipResult says.
+// The war (tuitu): the chairman opens and resets the raid's chapters (the Map table's raid maps)
+// for the alliance's contribution; members fight a chapter's missions in turn, each group of
+// monsters keeping the health it has left, within their VIP level's AllianceChallengeTimes a
+// day; a mission's boss drops its BossDrop bag into the alliance's goods, which members ask for
+// and the chairman hands out.
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text;
 using System.Text.Json;
 using Cymevel.MercenarySoldier2.Protocols;
 
@@ -35,10 +41,22 @@ namespace GameServer
             handlers[LJProtocolCode.LJAllianceDisbandCmd] = AllianceDisband;
             handlers[LJProtocolCode.LJAllianceWorshipCmd] = AllianceWorship;
             handlers[LJProtocolCode.LJAllianceGetWorshipAwardCmd] = AllianceGetWorshipAward;
-            RegisterAllianceWar();
+            handlers[LJProtocolCode.LJAllianceWarInfoCmd] = AllianceWarInfo;
+            handlers[LJProtocolCode.LJAllianceWarOpenCmd] = AllianceWarOpen;
+            handlers[LJProtocolCode.LJAllianceWarResetCmd] = AllianceWarReset;
+            handlers[LJProtocolCode.LJAllianceFightEnterCmd] = AllianceFightEnter;
+            handlers[LJProtocolCode.LJAllianceWarCurFighterInfoCmd] = AllianceWarCurFighterInfo;
+            handlers[LJProtocolCode.LJAllianceFightPrepareCmd] = AllianceFightPrepare;
+            handlers[LJProtocolCode.LJAllianceFightEndCmd] = AllianceFightEnd;
+            handlers[LJProtocolCode.LJAllianceWarDamageRankingCmd] = AllianceWarDamageRanking;
+            handlers[LJProtocolCode.LJAllianceWarDamageListCmd] = AllianceWarDamageList;
+            handlers[LJProtocolCode.LJAllianceFightInfoCmd] = AllianceFightInfo;
+            handlers[LJProtocolCode.LJAllianceWarGoodsInfoCmd] = AllianceWarGoodsInfo;
+            handlers[LJProtocolCode.LJAllianceWarApplyGoodsCmd] = AllianceWarApplyGoods;
+            handlers[LJProtocolCode.LJAllianceWarGoodsApplyListCmd] = AllianceWarGoodsApplyList;
+            handlers[LJProtocolCode.LJAllianceWarAssignGoodsCmd] = AllianceWarAssignGoods;
+            handlers[LJProtocolCode.LJAllianceWarAssignRecordCmd] = AllianceWarAssignRecord;
         }
-
-        partial void RegisterAllianceWar();
 
         private static ConfigRow AllianceMaster()
         {
@@ -502,5 +520,510 @@ namespace GameServer
             yield return new Reply(LJProtocolCode.LJCharChangeResultCmd, change);
             yield return new Reply(LJProtocolCode.LJAllianceGetWorshipAwardResultCmd, new LJAllianceGetWorshipAwardResultProtocol());
         }
+
+        #region the war (tuitu)
+
+        private const int RaidMapType = 6;
+
+        /// <summary>
+        /// A raid chapter's row of the Map table; null for any other map.
+        /// </summary>
+        private static ConfigRow RaidMap(int chapterId)
+        {
+            ConfigRow map = MapRow(chapterId);
+            return map != null && map.Int("MapType") == RaidMapType ? map : null;
+        }
+
+        private static List<int> RaidMonsters(int missionId, int frag)
+        {
+            List<int> teams = Ids(MissionRow(missionId).Text("MonsterGroupID"));
+            ConfigRow team = frag < teams.Count ? ConfigTable.Get("MonsterTeam").Row(teams[frag]) : null;
+            List<int> monsters = new List<int>();
+            for (int i = 1; team != null && i <= 5; i++)
+            {
+                if (team.Int("Monster" + i) > 0)
+                {
+                    monsters.Add(team.Int("Monster" + i));
+                }
+            }
+            return monsters;
+        }
+
+        /// <summary>
+        /// Puts the chapter's fight at a mission's group of monsters, all at full health.
+        /// </summary>
+        private static void RaidGroup(AllianceWar war, int missionId, int frag)
+        {
+            war.Info.CurMissionId = missionId;
+            war.Info.CurFrag = (short)frag;
+            war.MonsterHealth = RaidMonsters(missionId, frag).Select(m => ConfigTable.Get("Monster").Row(m).Int("Health")).ToList();
+            war.Info.CurFragRemainHp = war.MonsterHealth.Sum();
+        }
+
+        /// <summary>
+        /// The monsters the chapter's next fight meets, as the record text the client parses (an
+        /// NPC: version#type#mission|group#monster|health|energy&amp;...).
+        /// </summary>
+        private static string RaidAccepter(AllianceWar war)
+        {
+            List<int> monsters = RaidMonsters(war.Info.CurMissionId, war.Info.CurFrag);
+            return string.Join("#", 0, (int)LJCharType.Npc, war.Info.CurMissionId + "|" + war.Info.CurFrag,
+                string.Join("&", monsters.Select((m, i) => m + "|" + war.MonsterHealth[i] + "|0")));
+        }
+
+        private LJFighterInfoBase FighterOf(Player p)
+        {
+            LJFighterInfoBase info = new LJFighterInfoBase();
+            info.CharId = p.CharId;
+            info.CharName = p.Name;
+            info.CharLevel = (short)p.Level;
+            info.VipRank = p.VipLevel;
+            info.CharIconId = HeadIconRes(p);
+            info.AllianceName = p.Alliance == null ? string.Empty : p.Alliance.Name;
+            return info;
+        }
+
+        private Dictionary<string, int> RaidChallenges(Player p)
+        {
+            if (p.RaidDay != DateTime.Today)
+            {
+                p.RaidDay = DateTime.Today;
+                p.RaidChallenges.Clear();
+            }
+            return p.RaidChallenges;
+        }
+
+        /// <summary>
+        /// A chapter of the player's alliance that is open; null when it is not.
+        /// </summary>
+        private AllianceWar OpenWar(int chapterId)
+        {
+            AllianceWar war = null;
+            if (player.Alliance != null)
+            {
+                player.Alliance.Wars.TryGetValue(chapterId, out war);
+            }
+            return war;
+        }
+
+        private IEnumerable<Reply> AllianceWarInfo(JsonElement request)
+        {
+            LJAllianceWarInfosResultProtocol res = new LJAllianceWarInfosResultProtocol();
+            res.AllianceWarInfos = player.Alliance == null ? new List<LJAllianceWarInfo>() : player.Alliance.Wars.Values.Select(w => w.Info).ToList();
+            res.ChallengeTimes = new Dictionary<string, int>(RaidChallenges(player));
+            res.NextAssignTime = player.Alliance == null ? DateTime.Now : player.Alliance.NextAssignTime;
+            res.NextAutoAssignTime = DateTime.Today.AddDays(1);
+            yield return new Reply(LJProtocolCode.LJAllianceWarInfoResultCmd, res);
+        }
+
+        /// <summary>
+        /// The chairman opens a raid chapter whose chapter before it (LastMap) is passed, for its
+        /// OpenCost of the alliance's contribution; the fight starts at its first mission.
+        /// </summary>
+        private IEnumerable<Reply> AllianceWarOpen(JsonElement request)
+        {
+            int chapterId = GetInt(request, "ChapterId");
+            ConfigRow map = RaidMap(chapterId);
+            Alliance alliance = player.Alliance;
+            int last = map == null ? 0 : Ids(map.Text("LastMap")).FirstOrDefault();
+            AllianceWar before;
+            if (map == null || alliance == null || player.AllianceJob != LJAllianceJobType.Chairman || alliance.Wars.ContainsKey(chapterId) ||
+                (last != 0 && !(alliance.Wars.TryGetValue(last, out before) && before.Info.CurFragRemainHp == 0)) ||
+                alliance.Contribution < map.Int("OpenCost"))
+            {
+                yield return AllianceRefused("war open: " + player.CharId + " may not open chapter " + chapterId);
+                yield break;
+            }
+            alliance.Contribution -= map.Int("OpenCost");
+            AllianceWar war = new AllianceWar();
+            war.Info = new LJAllianceWarInfo();
+            war.Info.ChapterId = chapterId;
+            war.Info.OpenTime = DateTime.Now;
+            RaidGroup(war, Ids(map.Text("MissionId"))[0], 0);
+            alliance.Wars[chapterId] = war;
+            LJAllianceWarOpenResultProtocol res = new LJAllianceWarOpenResultProtocol();
+            res.AllianceWarInfo = war.Info;
+            yield return new Reply(LJProtocolCode.LJAllianceWarOpenResultCmd, res);
+        }
+
+        /// <summary>
+        /// The chairman starts an open chapter again from its first mission, for its ResetCost of
+        /// the alliance's contribution; its fights are forgotten.
+        /// </summary>
+        private IEnumerable<Reply> AllianceWarReset(JsonElement request)
+        {
+            int chapterId = GetInt(request, "ChapterId");
+            AllianceWar war = OpenWar(chapterId);
+            ConfigRow map = RaidMap(chapterId);
+            if (war == null || player.AllianceJob != LJAllianceJobType.Chairman || player.Alliance.Contribution < map.Int("ResetCost"))
+            {
+                yield return AllianceRefused("war reset: " + player.CharId + " may not reset chapter " + chapterId);
+                yield break;
+            }
+            player.Alliance.Contribution -= map.Int("ResetCost");
+            RaidGroup(war, Ids(map.Text("MissionId"))[0], 0);
+            war.Fights.Clear();
+            war.Fighter = null;
+            LJAllianceWarResetResultProtocol res = new LJAllianceWarResetResultProtocol();
+            res.AllianceWarInfo = war.Info;
+            yield return new Reply(LJProtocolCode.LJAllianceWarResetResultCmd, res);
+        }
+
+        /// <summary>
+        /// A member steps up to a chapter's current mission, while no other member fights it.
+        /// </summary>
+        private IEnumerable<Reply> AllianceFightEnter(JsonElement request)
+        {
+            AllianceWar war = OpenWar(GetInt(request, "ChapterId"));
+            if (war == null || (war.Fighter != null && war.Fighter != player) || war.Info.CurFragRemainHp == 0)
+            {
+                yield return AllianceRefused("fight enter: chapter " + GetInt(request, "ChapterId") + " is not open or taken");
+                yield break;
+            }
+            war.Fighter = player;
+            war.EnterTime = DateTime.Now;
+            LJAllianceFightEnterResultProtocol res = new LJAllianceFightEnterResultProtocol();
+            res.FirstTime = war.EnterTime;
+            yield return new Reply(LJProtocolCode.LJAllianceFightEnterResultCmd, res);
+        }
+
+        private IEnumerable<Reply> AllianceWarCurFighterInfo(JsonElement request)
+        {
+            int chapterId = GetInt(request, "ChapterId");
+            AllianceWar war = OpenWar(chapterId);
+            if (war == null)
+            {
+                yield return AllianceRefused("fighter info: chapter " + chapterId + " is not open");
+                yield break;
+            }
+            LJAllianceWarCurFighterInfoResultProtocol res = new LJAllianceWarCurFighterInfoResultProtocol();
+            res.ChapterId = chapterId;
+            res.Accepter = RaidAccepter(war);
+            if (war.Fighter != null)
+            {
+                res.CurPlayerInfo = new LJCurPlayerInfo { FighterInfo = FighterOf(war.Fighter), EnterTime = war.EnterTime, IsFighting = true };
+            }
+            yield return new Reply(LJProtocolCode.LJAllianceWarCurFighterInfoResultCmd, res);
+        }
+
+        /// <summary>
+        /// A member fights a chapter's current group, within its VIP level's AllianceChallengeTimes
+        /// a day: the answer gives a seed for the client's battle, the player's side (as the PVE
+        /// fight's), the monsters' side, and the drops: the mission's DropBag for the fighter, its
+        /// BossDrop for the alliance.
+        /// </summary>
+        private IEnumerable<Reply> AllianceFightPrepare(JsonElement request)
+        {
+            int chapterId = GetInt(request, "ChapterId");
+            AllianceWar war = OpenWar(chapterId);
+            List<string> heroes = new List<string>();
+            List<string> details = new List<string>();
+            JsonElement lineup;
+            if (request.TryGetProperty("LineupHeroIds", out lineup) && lineup.ValueKind == JsonValueKind.Array)
+            {
+                foreach (JsonElement id in lineup.EnumerateArray())
+                {
+                    LJHeroInfo hero = player.Heroes.Find(h => h.HeroId == id.GetInt32());
+                    if (hero != null)
+                    {
+                        heroes.Add(string.Join("|", hero.HeroId, (int)hero.Star, (int)hero.Quality, hero.Level, 0, 0));
+                        details.Add(hero.HeroId + "@@" + (int)LJSkillTypeEnum.Common + "|1");
+                    }
+                }
+            }
+            int done;
+            RaidChallenges(player).TryGetValue(chapterId.ToString(), out done);
+            if (war == null || heroes.Count == 0 || war.Info.CurFragRemainHp == 0 || (war.Fighter != null && war.Fighter != player) ||
+                done >= VipRow().Int("AllianceChallengeTimes"))
+            {
+                yield return AllianceRefused("fight prepare: " + player.CharId + " may not fight chapter " + chapterId);
+                yield break;
+            }
+            RaidChallenges(player)[chapterId.ToString()] = done + 1;
+            war.Fighter = player;
+            war.EnterTime = DateTime.Now;
+            ConfigRow mission = MissionRow(war.Info.CurMissionId);
+            player.RaidChapter = chapterId;
+            player.RaidPlayerDrops = RaidDrops(mission.Int("DropBag"), war.Info.CurFrag);
+            player.RaidGuildDrops = RaidDrops(mission.Int("BossDrop"), war.Info.CurFrag);
+
+            LJAllianceFightPrepareResultProtocol res = new LJAllianceFightPrepareResultProtocol();
+            res.RandomSpeed = random.Next();
+            res.FightItems = new List<List<LJFightDropItem>>();
+            res.Challenger = string.Join("#", 0, (int)LJCharType.Player,
+                string.Join("|", player.CharId, player.Name, player.Level, 0, 0),
+                string.Join("&", heroes), string.Join("&", details));
+            res.Accepter = RaidAccepter(war);
+            res.PlayerDropItems = player.RaidPlayerDrops;
+            res.GuildDropItems = player.RaidGuildDrops;
+            war.Fights.Add(new AllianceFight { Fighter = player, MissionId = war.Info.CurMissionId, Time = DateTime.Now, Seed = res.RandomSpeed, Challenger = res.Challenger, Accepter = res.Accepter, LineupHeros = string.Join("&", heroes) });
+            yield return new Reply(LJProtocolCode.LJAllianceFightPrepareResultCmd, res);
+        }
+
+        private static List<LJFightDropItem> RaidDrops(int bag, int frag)
+        {
+            return DropBag(bag).Where(d => d.TypeEnum == LJDropDownEnum.Item)
+                .Select((d, i) => new LJFightDropItem { ConfigId = d.ConfigId, Index = i, Num = d.Num, Part = frag }).ToList();
+        }
+
+        /// <summary>
+        /// The fight's end: the monsters keep the health the client reports (the battle runs on
+        /// the client), the group reached (CurAccepterIndex) before it counted as beaten. The
+        /// health taken is the fighter's damage, which gives it the table's GoldRatio of it in
+        /// gold. A beaten last group passes the mission: its boss drops go to the alliance's goods,
+        /// and a win gives the fighter its drops; the fight goes on at the next mission.
+        /// </summary>
+        private IEnumerable<Reply> AllianceFightEnd(JsonElement request)
+        {
+            int chapterId = GetInt(request, "ChapterId");
+            AllianceWar war = OpenWar(chapterId);
+            if (war == null || war.Fighter != player || player.RaidChapter != chapterId)
+            {
+                yield return AllianceRefused("fight end: " + player.CharId + " fights no chapter " + chapterId);
+                yield break;
+            }
+            LJWarRankEnum rank = (LJWarRankEnum)GetInt(request, "WarRank");
+            bool won = rank >= LJWarRankEnum.One && rank <= LJWarRankEnum.Three;
+            int reached = GetInt(request, "CurAccepterIndex");
+            long before = war.Info.CurFragRemainHp;
+            long damage = 0;
+            int missionId = war.Info.CurMissionId;
+            List<int> teams = Ids(MissionRow(missionId).Text("MonsterGroupID"));
+            if (reached > war.Info.CurFrag)
+            {
+                // the groups before the one reached were beaten
+                damage += before;
+                for (int frag = war.Info.CurFrag + 1; frag < Math.Min(reached, teams.Count); frag++)
+                {
+                    RaidGroup(war, missionId, frag);
+                    damage += war.Info.CurFragRemainHp;
+                }
+                RaidGroup(war, missionId, Math.Min(reached, teams.Count - 1));
+                before = war.Info.CurFragRemainHp;
+            }
+            JsonElement accepter;
+            if (request.TryGetProperty("Accepter", out accepter) && accepter.ValueKind == JsonValueKind.Array)
+            {
+                foreach (JsonElement monster in accepter.EnumerateArray())
+                {
+                    int index = GetInt(monster, "Index");
+                    if (index >= 0 && index < war.MonsterHealth.Count)
+                    {
+                        war.MonsterHealth[index] = Math.Max(0, Math.Min(war.MonsterHealth[index], GetInt(monster, "CurHealth")));
+                    }
+                }
+            }
+            war.Info.CurFragRemainHp = war.MonsterHealth.Sum();
+            damage += before - war.Info.CurFragRemainHp;
+            List<LJBagItemDetailResult> slots = new List<LJBagItemDetailResult>();
+            if (war.Info.CurFragRemainHp == 0 && war.Info.CurFrag < teams.Count - 1)
+            {
+                RaidGroup(war, missionId, war.Info.CurFrag + 1);
+            }
+            else if (war.Info.CurFragRemainHp == 0)
+            {
+                foreach (LJFightDropItem drop in player.RaidGuildDrops)
+                {
+                    int left;
+                    player.Alliance.Goods.TryGetValue(drop.ConfigId, out left);
+                    player.Alliance.Goods[drop.ConfigId] = left + drop.Num;
+                }
+                if (won)
+                {
+                    slots = player.RaidPlayerDrops.Select(d => player.AddItem(d.ConfigId, d.Num)).ToList();
+                }
+                List<int> missions = Ids(RaidMap(chapterId).Text("MissionId"));
+                int next = missions.IndexOf(missionId) + 1;
+                if (next < missions.Count)
+                {
+                    RaidGroup(war, missions[next], 0);
+                }
+            }
+            int gold = (int)(damage * double.Parse(AllianceMaster().Text("GoldRatio"), System.Globalization.CultureInfo.InvariantCulture));
+            player.Gold += gold;
+            AllianceFight fight = war.Fights.Last(f => f.Fighter == player);
+            fight.Damage = (int)damage;
+            fight.Time = DateTime.Now;
+            fight.FightEnd = request.GetRawText();
+            war.Fighter = null;
+            player.RaidChapter = 0;
+            yield return PveChange(slots);
+
+            LJAllianceFighteEndResultProtocol res = new LJAllianceFighteEndResultProtocol();
+            res.WarResult = won ? LJWarResult.Success : LJWarResult.Fail;
+            res.WarRank = won ? rank : LJWarRankEnum.None;
+            res.Accepter = RaidAccepter(war);
+            res.DamageValue = (int)damage;
+            res.Gold = gold;
+            yield return new Reply(LJProtocolCode.LJAllianceFightEndResultCmd, res);
+        }
+
+        private LJFighterDamageInfo DamageOf(Player p, int damage, DateTime time, string lineup)
+        {
+            return new LJFighterDamageInfo { FighterInfo = FighterOf(p), DamageValue = damage, DamageTime = time, LineupHeros = lineup };
+        }
+
+        /// <summary>
+        /// Each member's damage to a chapter, most first.
+        /// </summary>
+        private IEnumerable<Reply> AllianceWarDamageRanking(JsonElement request)
+        {
+            int chapterId = GetInt(request, "ChapterId");
+            AllianceWar war = OpenWar(chapterId);
+            LJAllianceWarDamageRankingResultProtocol res = new LJAllianceWarDamageRankingResultProtocol();
+            res.ChapterId = chapterId;
+            res.FighterDamageInfos = war == null ? new List<LJFighterDamageInfo>() : war.Fights.Where(f => f.FightEnd != null)
+                .GroupBy(f => f.Fighter).Select(g => DamageOf(g.Key, g.Sum(f => f.Damage), g.Max(f => f.Time), g.Last().LineupHeros))
+                .OrderByDescending(d => d.DamageValue).ToList();
+            yield return new Reply(LJProtocolCode.LJAllianceWarDamageRankingResultCmd, res);
+        }
+
+        private List<AllianceFight> MissionFights(AllianceWar war, int missionId)
+        {
+            return war == null ? new List<AllianceFight>() : war.Fights.Where(f => f.FightEnd != null && f.MissionId == missionId)
+                .OrderByDescending(f => f.Damage).ToList();
+        }
+
+        /// <summary>
+        /// The fights of a chapter's mission, the most damage first.
+        /// </summary>
+        private IEnumerable<Reply> AllianceWarDamageList(JsonElement request)
+        {
+            LJAllianceWarDamageListResultProtocol res = new LJAllianceWarDamageListResultProtocol();
+            res.ChapterId = GetInt(request, "ChapterId");
+            res.MissionId = GetInt(request, "MissionId");
+            res.FighterDamageInfos = MissionFights(OpenWar(res.ChapterId), res.MissionId).Select(f => DamageOf(f.Fighter, f.Damage, f.Time, f.LineupHeros)).ToList();
+            yield return new Reply(LJProtocolCode.LJAllianceWarDamageListResultCmd, res);
+        }
+
+        /// <summary>
+        /// The record of a mission's fight of that rank (from 1, the most damage), for its replay.
+        /// </summary>
+        private IEnumerable<Reply> AllianceFightInfo(JsonElement request)
+        {
+            List<AllianceFight> fights = MissionFights(OpenWar(GetInt(request, "ChapterId")), GetInt(request, "MissionId"));
+            int ranking = GetInt(request, "Ranking");
+            if (ranking < 1 || ranking > fights.Count)
+            {
+                yield return AllianceRefused("fight info: no fight of rank " + ranking);
+                yield break;
+            }
+            AllianceFight fight = fights[ranking - 1];
+            LJAllianceFightInfoResultProtocol res = new LJAllianceFightInfoResultProtocol();
+            res.RandomSpeed = fight.Seed;
+            res.Challenger = fight.Challenger;
+            res.Accepter = fight.Accepter;
+            res.FightEnd = fight.FightEnd;
+            yield return new Reply(LJProtocolCode.LJAllianceFightInfoResultCmd, res);
+        }
+
+        /// <summary>
+        /// The alliance's goods left, how many members asked for each, and the player's own ask with
+        /// its place among the askers of its goods (from 1).
+        /// </summary>
+        private IEnumerable<Reply> AllianceWarGoodsInfo(JsonElement request)
+        {
+            LJAllianceWarGoodsInfoResultProtocol res = new LJAllianceWarGoodsInfoResultProtocol();
+            res.GoodsInfos = new List<LJAllianceWarGoodsInfo>();
+            res.ApplyNum = new Dictionary<string, int>();
+            Alliance alliance = player.Alliance;
+            if (alliance != null)
+            {
+                res.GoodsInfos = alliance.Goods.Select(g => new LJAllianceWarGoodsInfo { ItemId = g.Key, RemainNum = g.Value }).ToList();
+                foreach (KeyValuePair<string, int> ask in alliance.GoodsAsks)
+                {
+                    int n;
+                    res.ApplyNum.TryGetValue(ask.Value.ToString(), out n);
+                    res.ApplyNum[ask.Value.ToString()] = n + 1;
+                }
+                int mine = alliance.GoodsAsks.FindIndex(a => a.Key == player.CharId);
+                if (mine >= 0)
+                {
+                    res.GoodsId = alliance.GoodsAsks[mine].Value;
+                    res.ApplyRanking = alliance.GoodsAsks.Take(mine + 1).Count(a => a.Value == res.GoodsId);
+                }
+            }
+            yield return new Reply(LJProtocolCode.LJAllianceWarGoodsInfoResultCmd, res);
+        }
+
+        /// <summary>
+        /// A member who joined the table's ApplyTime minutes ago or more asks for goods the
+        /// alliance has; the ask replaces the member's earlier one.
+        /// </summary>
+        private IEnumerable<Reply> AllianceWarApplyGoods(JsonElement request)
+        {
+            int goodsId = GetInt(request, "GoodsId");
+            Alliance alliance = player.Alliance;
+            int left = 0;
+            if (alliance == null || !alliance.Goods.TryGetValue(goodsId, out left) || left <= 0 ||
+                (DateTime.Now - player.AllianceJoinTime).TotalMinutes < AllianceMaster().Int("ApplyTime"))
+            {
+                yield return AllianceRefused("apply goods: " + player.CharId + " may not ask for " + goodsId);
+                yield break;
+            }
+            alliance.GoodsAsks.RemoveAll(a => a.Key == player.CharId);
+            alliance.GoodsAsks.Add(new KeyValuePair<string, int>(player.CharId, goodsId));
+            yield return new Reply(LJProtocolCode.LJAllianceWarApplyGoodsResultCmd, new LJAllianceWarApplyGoodsResultProtocol());
+        }
+
+        private IEnumerable<Reply> AllianceWarGoodsApplyList(JsonElement request)
+        {
+            LJAllianceWarGoodsApplyListResultProtocol res = new LJAllianceWarGoodsApplyListResultProtocol();
+            res.GoodsId = GetInt(request, "GoodsId");
+            res.GoodsApplyList = player.Alliance == null ? new List<LJFighterInfoBase>() : player.Alliance.GoodsAsks
+                .Where(a => a.Value == res.GoodsId).Select(a => FighterOf(store.FindByCharId(a.Key))).ToList();
+            yield return new Reply(LJProtocolCode.LJAllianceWarGoodsApplyListResultCmd, res);
+        }
+
+        /// <summary>
+        /// The chairman hands one of the alliance's goods to a member (into its bag), once the time
+        /// of the next handing out has come; the next comes the table's OneWaitTime minutes later.
+        /// The member's ask is met.
+        /// </summary>
+        private IEnumerable<Reply> AllianceWarAssignGoods(JsonElement request)
+        {
+            int goodsId = GetInt(request, "GoodsId");
+            Player target = AllianceMember(GetString(request, "CharId"));
+            Alliance alliance = player.Alliance;
+            int left = 0;
+            if (target == null || player.AllianceJob != LJAllianceJobType.Chairman || !alliance.Goods.TryGetValue(goodsId, out left) ||
+                left <= 0 || DateTime.Now < alliance.NextAssignTime)
+            {
+                yield return AllianceRefused("assign goods: " + player.CharId + " may not hand " + goodsId + " to " + GetString(request, "CharId"));
+                yield break;
+            }
+            alliance.Goods[goodsId] = left - 1;
+            alliance.GoodsAsks.RemoveAll(a => a.Key == target.CharId && a.Value == goodsId);
+            alliance.NextAssignTime = DateTime.Now.AddMinutes(AllianceMaster().Int("OneWaitTime"));
+            alliance.AssignRecords.Add(new LJGoodsAssignRecord { GoodsId = goodsId, CharName = target.Name, AssignerName = player.Name, AssignTime = DateTime.Now });
+            LJBagItemDetailResult slot = target.AddItem(goodsId, 1);
+            LJCharChangeResultProtocol change = new LJCharChangeResultProtocol();
+            change.ChangeBags = new Dictionary<string, LJBagItemDetailResult>() { { slot.Pos.ToString(), slot } };
+            Reply given = new Reply(LJProtocolCode.LJCharChangeResultCmd, change);
+            if (target == player)
+            {
+                yield return given;
+            }
+            else
+            {
+                Push(target, given);
+            }
+            LJAllianceWarAssignGoodsResultProtocol res = new LJAllianceWarAssignGoodsResultProtocol();
+            res.NextAssignTime = alliance.NextAssignTime;
+            yield return new Reply(LJProtocolCode.LJAllianceWarAssignGoodsResultCmd, res);
+        }
+
+        /// <summary>
+        /// The goods handed out, each as the JSON text of its record.
+        /// </summary>
+        private IEnumerable<Reply> AllianceWarAssignRecord(JsonElement request)
+        {
+            LJAllianceWarAssignRecordResultProtocol res = new LJAllianceWarAssignRecordResultProtocol();
+            res.GoodsAssignRecord = player.Alliance == null ? new List<string>() : player.Alliance.AssignRecords
+                .Select(r => Encoding.UTF8.GetString(Socket.Client.JsonBody.Serialize(r))).ToList();
+            yield return new Reply(LJProtocolCode.LJAllianceWarAssignRecordResultCmd, res);
+        }
+
+        #endregion
     }
 }

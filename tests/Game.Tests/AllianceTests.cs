@@ -23,6 +23,7 @@ namespace Game.Tests
 		private const byte Main = (byte)LJUIDefine.PanelId.AllianceMain;
 		private const byte Manager = (byte)LJUIDefine.PanelId.AllianceManager;
 		private const byte Dialog = (byte)LJUIDefine.PanelId.Dialog;
+		private const byte Tuitu = (byte)LJUIDefine.PanelId.AllianceTuituList;
 
 		private readonly List<string> tips = new List<string>();
 
@@ -181,11 +182,7 @@ namespace Game.Tests
 			Run("alice", "Alice", port =>
 			{
 				Create("Wolves");
-				Manage("LJUIButtonInstall", (byte)LJUIDefine.PanelId.AllianceSetting);
-				Tap((byte)LJUIDefine.PanelId.AllianceSetting, "LJUIButtonTypeSubtract");
-				Assert.Equal("AllianceJoinType1", Label((byte)LJUIDefine.PanelId.AllianceSetting, "LJUILabelTypeInfo"));
-				Tap((byte)LJUIDefine.PanelId.AllianceSetting, "LJUIButtonOk");
-				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Main)), "no main screen");
+				OpenToAll();
 				using (RawClient bob = new RawClient(port, "bob", "Bob"))
 				{
 					Assert.Equal(LJAllianceSettingType.All, BobJoins(bob));
@@ -245,6 +242,89 @@ namespace Game.Tests
 				Tap(Begin, "LJUIButtonCreate");
 				Assert.Equal(LJUIUtils.Instance.GetString("DiamondLack"), LJUIDataDialog.Instance.info);
 				Assert.Equal(50, me.Diamond);
+			});
+		}
+
+		/// <summary>
+		/// The raid list shows the alliance's chapters; the leader opens the first for its 10
+		/// contribution, which worship gave, and it shows open. Without the contribution the list
+		/// shows its message and nothing opens.
+		/// </summary>
+		[Fact]
+		public void TheLeaderOpensTheWarsFirstChapter()
+		{
+			Run("alice", "Alice", port =>
+			{
+				Create("Wolves");
+				OpenToAll();
+				using (RawClient bob = new RawClient(port, "bob", "Bob"))
+				{
+					BobJoins(bob);
+					OpenTuitu();
+					Assert.Equal("Goblin Fort", Label(Tuitu, "Item10", "LJUILabelArmyName"));
+					Tap(Under(Tuitu, "Item10", "LJUIButtonTranscript1"));
+					Assert.Equal(LJUIUtils.Instance.GetString("E_S3702"), Tip());
+
+					Worship(bob);
+					OpenTuitu();
+					Tap(Under(Tuitu, "Item10", "LJUIButtonTranscript1"));
+					Assert.True(NetRun.FramesUntil(() => Under(Tuitu, "Item10", "LJUIButtonTranscript2").activeSelf), "not opened");
+					Assert.Equal("10", Label(Tuitu, "Item10", "LJUILimitPart/LJUILabelCount"));
+					LJDtAllianceTuitu war = (LJDtAllianceTuitu)FlowTests.DataManager().GetData(LJDataGlobal.IdDtAllianceTuitu);
+					Assert.Equal(28001, war.AllianceWarInfos[0].CurMissionId);
+					Assert.Equal(200, war.AllianceWarInfos[0].CurFragRemainHp);
+				}
+			});
+		}
+
+		/// <summary>
+		/// Bob beats the opened chapter's mission, whose boss drops two relics into the alliance's
+		/// goods: Alice asks for one on the goods screen, then hands one to Bob (the next handing
+		/// out comes an hour later), and the record shows it.
+		/// </summary>
+		[Fact]
+		public void AMemberAsksForTheWarsGoodsAndTheLeaderHandsThemOut()
+		{
+			Run("alice", "Alice", port =>
+			{
+				Create("Wolves");
+				OpenToAll();
+				using (RawClient bob = new RawClient(port, "bob", "Bob"))
+				{
+					BobJoins(bob);
+					Worship(bob);
+					OpenTuitu();
+					Tap(Under(Tuitu, "Item10", "LJUIButtonTranscript1"));
+					Assert.True(NetRun.FramesUntil(() => Under(Tuitu, "Item10", "LJUIButtonTranscript2").activeSelf), "not opened");
+					bob.Send(LJProtocolCode.LJAllianceFightPrepareCmd, new LJAllianceFightPrepareProtocol { ChapterId = 209, LineupHeroIds = new List<int> { 1001 } });
+					Assert.Equal(28001, bob.Receive<LJAllianceFightPrepareResultProtocol>(LJProtocolCode.LJAllianceFightPrepareResultCmd).GuildDropItems[0].ConfigId);
+					bob.Send(LJProtocolCode.LJAllianceFightEndCmd, new LJAllianceFightEndProtocol { ChapterId = 209, WarRank = LJWarRankEnum.Three, Accepter = new List<LJFighterInfo> { new LJFighterInfo { Index = 0, CurHealth = 0 } } });
+					Assert.Equal(200, bob.Receive<LJAllianceFighteEndResultProtocol>(LJProtocolCode.LJAllianceFightEndResultCmd).DamageValue);
+
+					byte queue = (byte)LJUIDefine.PanelId.RewardQueue;
+					LJUIUtils.Instance.ShowPanel(queue, true, true);
+					Assert.True(NetRun.FramesUntil(() => Label(queue, "1LJRankList0", "LJUILabelArmyLevel1") == "Left: 2"), "no goods");
+					Tap(Under(queue, "1LJRankList0", "LJUIButtonReset1"));
+					Assert.Equal(LJUIUtils.Instance.GetString("E_C215"), Tip());
+					Assert.True(NetRun.FramesUntil(() => Under(queue, "1LJRankList0", "LJUIButtonReset3").activeSelf), "not asked");
+					LJUIUtils.Instance.HidePanel(queue);
+
+					byte list = (byte)LJUIDefine.PanelId.AssignList, to = (byte)LJUIDefine.PanelId.AssignTo;
+					LJUIUtils.Instance.ShowPanel(list, true, true);
+					Assert.True(NetRun.FramesUntil(() => Label(list, "1LJRankList0", "LJUILabelArmyLevel1") != null), "no goods to hand out");
+					Tap(Under(list, "1LJRankList0", "LJUIButtonReset12"));
+					Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(to) && Label(to, "1LJRankList1", "LJUILabelArmyName") == "Bob"), "no members");
+					Tap(Under(to, "1LJRankList1", "LJUIButtonClick"));
+					Assert.Equal(LJUIUtils.Instance.GetString("E_C160"), Tip());
+					Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(list) && !FlowTests.Shown(to)), "not handed out");
+
+					OpenTuitu();
+					Tap(Tuitu, "LJUIButtonControl2");
+					byte log = (byte)LJUIDefine.PanelId.AssignLog;
+					Assert.True(NetRun.FramesUntil(() => Label(log, "1LJRankList0", "LJUILabelArmyLevel") == "Bob"), "no record");
+					bob.Send(LJProtocolCode.LJCharBagInfosCmd, new LJEmptyProtocol());
+					Assert.Contains(bob.Receive<LJCharBagInfosResultProtocol>(LJProtocolCode.LJCharBagInfosResultCmd).Items, i => i.ItemId == 28001);
+				}
 			});
 		}
 
@@ -323,12 +403,39 @@ namespace Game.Tests
 			UICamera.Notify(button, "OnClick", null);
 		}
 
+		/// <summary>
+		/// The raid list, shown anew (nothing in the alliance's screens opens it).
+		/// </summary>
+		private static void OpenTuitu()
+		{
+			LJUIUtils.Instance.HidePanel(Tuitu);
+			LJUIUtils.Instance.ShowPanel(Tuitu);
+			Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Tuitu) && Label(Tuitu, "Item10", "LJUILabelArmyName") != null), "no raid list");
+			NetRun.FramesUntil(() => false, 1);
+		}
+
+		/// <summary>
+		/// Alice worships Bob from his row of the main screen: the alliance's contribution, which the
+		/// main screen shown again reads, grows by the table's 10.
+		/// </summary>
+		private static void Worship(RawClient bob)
+		{
+			OpenMain();
+			Assert.True(NetRun.FramesUntil(() => Label(Main, "Item11", "LJUILabelArmyName") == "Bob"), "Bob not in");
+			Tap(Under(Main, "Item11", "LJUIButtonWarship"));
+			Assert.True(NetRun.FramesUntil(() => NetRun.Query<LJDtPlayerMe>(LJDataGlobal.IdDtPlayerMe, new LJDtPlayer.QPBase()).DayContribution == 10), "no worship");
+			OpenMain();
+			Assert.True(NetRun.FramesUntil(() => Label(Main, "LJUILabeDevoteNum") == "10"), "no alliance contribution");
+		}
+
 		private static void OpenMain()
 		{
 			LJUIUtils.Instance.HidePanel(Main);
 			NetRun.FramesUntil(() => !FlowTests.Shown(Main), 2);
 			LJUIUtils.Instance.ShowPanel(Main);
 			Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Main) && FlowTests.Widget(Main, "LJUIActive").activeSelf), "no main screen");
+			// a player reads the screen a second: the alliance asked for anew has come
+			NetRun.FramesUntil(() => false, 1);
 		}
 
 		/// <summary>
@@ -341,6 +448,19 @@ namespace Game.Tests
 			Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Manager)), "no management screen");
 			Tap(Manager, button);
 			Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(opens)), "no screen " + opens);
+		}
+
+		/// <summary>
+		/// The leader's setting screen (from the management screen) lets everyone join at once.
+		/// </summary>
+		private static void OpenToAll()
+		{
+			byte setting = (byte)LJUIDefine.PanelId.AllianceSetting;
+			Manage("LJUIButtonInstall", setting);
+			Tap(setting, "LJUIButtonTypeSubtract");
+			Assert.Equal("AllianceJoinType1", Label(setting, "LJUILabelTypeInfo"));
+			Tap(setting, "LJUIButtonOk");
+			Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Main)), "no main screen");
 		}
 
 		/// <summary>
