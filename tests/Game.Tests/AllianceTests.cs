@@ -279,8 +279,8 @@ namespace Game.Tests
 
 		/// <summary>
 		/// Bob beats the opened chapter's mission, whose boss drops two relics into the alliance's
-		/// goods: Alice asks for one on the goods screen, then hands one to Bob (the next handing
-		/// out comes an hour later), and the record shows it.
+		/// goods: Alice asks for one on the goods screen (whose askers' list shows her), then hands
+		/// one to Bob (the next handing out comes an hour later), and the record shows it.
 		/// </summary>
 		[Fact]
 		public void AMemberAsksForTheWarsGoodsAndTheLeaderHandsThemOut()
@@ -307,7 +307,10 @@ namespace Game.Tests
 					Tap(Under(queue, "1LJRankList0", "LJUIButtonReset1"));
 					Assert.Equal(LJUIUtils.Instance.GetString("E_C215"), Tip());
 					Assert.True(NetRun.FramesUntil(() => Under(queue, "1LJRankList0", "LJUIButtonReset3").activeSelf), "not asked");
-					LJUIUtils.Instance.HidePanel(queue);
+					Tap(Under(queue, "1LJRankList0", "LJUIButtonReset12"));
+					byte askers = (byte)LJUIDefine.PanelId.AllianceRewardApply;
+					Assert.True(NetRun.FramesUntil(() => Label(askers, "1LJRankList20", "LJUILabelArmyName2") == "Alice"), "no askers");
+					LJUIUtils.Instance.HidePanel(askers);
 
 					byte list = (byte)LJUIDefine.PanelId.AssignList, to = (byte)LJUIDefine.PanelId.AssignTo;
 					LJUIUtils.Instance.ShowPanel(list, true, true);

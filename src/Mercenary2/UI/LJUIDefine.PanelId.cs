@@ -322,7 +322,7 @@ namespace Cymevel.Mercenary2.UI
             Purchase = ActivityPurchase,
             PanelDialogue = Story,
             PanelGameTips = TipsInfo,
-            PanelRewardGoods = 213,
+            PanelRewardGoods = AllianceRewardApply,
             PanelRewardQueue = RewardQueue,
             PanelTask = TaskMain,
             PanelTaskShort = 214,
