@@ -331,6 +331,50 @@ namespace Game.Tests
 			});
 		}
 
+		/// <summary>
+		/// The raid's rules, with second accounts: Bob's alliance opens its chapter with the
+		/// contribution Carol's worship gave; a VIP 0 member fights it once a day, and the damage
+		/// ranking and the mission's fight list count the monster health the fight took.
+		/// </summary>
+		[Fact]
+		public void ARaidChapterIsFoughtOnceADayAndItsDamageRanked()
+		{
+			Run("alice", "Alice", port =>
+			{
+				using (RawClient bob = new RawClient(port, "bob", "Bob"), carol = new RawClient(port, "carol", "Carol"))
+				{
+					int id = BobCreates(bob);
+					bob.Send(LJProtocolCode.LJAllianceWarOpenCmd, new LJAllianceWarOpenProtocol { ChapterId = 209 });
+					bob.Receive<object>(LJProtocolCode.LJProcessErrorCmd);
+					carol.Send(LJProtocolCode.LJAllianceJoinCmd, new LJAllianceJoinProtocol { AllianceId = id });
+					carol.Receive<LJAllianceJoinResultProtocol>(LJProtocolCode.LJAllianceJoinResultCmd);
+					bob.Send(LJProtocolCode.LJAllianceRequestOperateCmd, new LJAllianceRequestOperateProtocol { RequestId = carol.CharId, RequestType = LJRequestType.OK });
+					bob.Receive<LJAllianceRequestOperateResultProtocol>(LJProtocolCode.LJAllianceRequestOperateResultCmd);
+					carol.Send(LJProtocolCode.LJAllianceWorshipCmd, new LJAllianceWorshipProtocol { WorshipId = bob.CharId, WorshipType = LJAllianceWorshipType.Free });
+					carol.Receive<LJAllianceWorshipResultProtocol>(LJProtocolCode.LJAllianceWorshipResultCmd);
+					bob.Send(LJProtocolCode.LJAllianceWarOpenCmd, new LJAllianceWarOpenProtocol { ChapterId = 209 });
+					Assert.Equal(28001, bob.Receive<LJAllianceWarOpenResultProtocol>(LJProtocolCode.LJAllianceWarOpenResultCmd).AllianceWarInfo.CurMissionId);
+
+					LJAllianceFightPrepareProtocol prepare = new LJAllianceFightPrepareProtocol { ChapterId = 209, LineupHeroIds = new List<int> { 1001 } };
+					carol.Send(LJProtocolCode.LJAllianceFightPrepareCmd, prepare);
+					Assert.StartsWith("0#2#28001|0#902|200|0", carol.Receive<LJAllianceFightPrepareResultProtocol>(LJProtocolCode.LJAllianceFightPrepareResultCmd).Accepter);
+					carol.Send(LJProtocolCode.LJAllianceFightEndCmd, new LJAllianceFightEndProtocol { ChapterId = 209, WarRank = LJWarRankEnum.Timeout, Accepter = new List<LJFighterInfo> { new LJFighterInfo { Index = 0, CurHealth = 150 } } });
+					Assert.Equal(50, carol.Receive<LJAllianceFighteEndResultProtocol>(LJProtocolCode.LJAllianceFightEndResultCmd).DamageValue);
+					carol.Send(LJProtocolCode.LJAllianceFightPrepareCmd, prepare);
+					carol.Receive<object>(LJProtocolCode.LJProcessErrorCmd);
+
+					bob.Send(LJProtocolCode.LJAllianceWarDamageRankingCmd, new LJAllianceWarDamageRankingProtocol { ChapterId = 209 });
+					LJFighterDamageInfo first = bob.Receive<LJAllianceWarDamageRankingResultProtocol>(LJProtocolCode.LJAllianceWarDamageRankingResultCmd).FighterDamageInfos[0];
+					Assert.Equal("Carol", first.FighterInfo.CharName);
+					Assert.Equal(50, first.DamageValue);
+					bob.Send(LJProtocolCode.LJAllianceWarDamageListCmd, new LJAllianceWarDamageListProtocol { ChapterId = 209, MissionId = 28001 });
+					Assert.Single(bob.Receive<LJAllianceWarDamageListResultProtocol>(LJProtocolCode.LJAllianceWarDamageListResultCmd).FighterDamageInfos);
+					bob.Send(LJProtocolCode.LJAllianceWarInfoCmd, new LJAllianceWarInfoProtocol());
+					Assert.Equal(150, bob.Receive<LJAllianceWarInfosResultProtocol>(LJProtocolCode.LJAllianceWarInfoResultCmd).AllianceWarInfos[0].CurFragRemainHp);
+				}
+			});
+		}
+
 		private void Run(string account, string name, Action<int> body)
 		{
 			using (GameServerProcess server = new GameServerProcess())
