@@ -155,6 +155,8 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                     item.LabelName = this._scrollMember.FindWidget<LJUILabel>(str, "LJUILabelArmyName");
                     item.LabelVocation = this._scrollMember.FindWidget<LJUILabel>(str, "LJUILabelLimit");
                     item.BtnWorship = this._scrollMember.FindWidget<LJUIButton>(str, "LJUIButtonWarship");
+                    item.BtnWorship.userData = i.ToString();
+                    item.BtnWorship.AddMsgHandler(new LJUIEventWidget.MessageListener(this.OnClickBtnWorship));
                     this._members.Add(item);
                     LJUIButton button = this._scrollMember.FindWidget<LJUIButton>(str, "LJUIButtonAlliance");
                     // The row index is stored as text, and OnClickBtnMember parses it back to pick
@@ -257,6 +259,18 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             }
         }
 
+        /// <summary>
+        /// Worships the member of the row, free.
+        /// </summary>
+        private void OnClickBtnWorship(object obj)
+        {
+            LJUIButton button = obj as LJUIButton;
+            Cymevel.Mercenary2.Data.LJDtAlliance.OPAllianceWorship worship = new Cymevel.Mercenary2.Data.LJDtAlliance.OPAllianceWorship();
+            worship.WorshipId = this._members[Convert.ToInt32(button.userData)].CharId;
+            worship.WorshipType = Cymevel.MercenarySoldier2.Protocols.LJAllianceWorshipType.Free;
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(0xc3, new Cymevel.Mercenary2.Data.LJDtOperationParam[] { worship }));
+        }
+
         private void OnClickBtnQuit(object obj)
         {
             string mCancel = LJUIUtils.Instance.GetString("Yes");
@@ -338,8 +352,8 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                             }
                         }
                         // Disband and quit both hide this panel and panel 90 and return at once.
-                        // The remaining change params are skipped and FillData is not reached on
-                        // this pass.
+                        // The remaining change params are skipped, and the panel holds no alliance
+                        // (so no later change refills it) until the next alliance snapshot.
                         if (param is Cymevel.Mercenary2.Data.LJDtAlliance.OPAllianceDisbandRes)
                         {
                             Cymevel.Mercenary2.Data.LJDtPlayer.QPBase base2 = new Cymevel.Mercenary2.Data.LJDtPlayer.QPBase();
@@ -350,6 +364,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                             LJUIUtils.Instance.ShowUIDialog(info, mCancel, string.Empty, DialogStyle.OK, null, false);
                             LJUIUtils.Instance.HidePanel(0x59);
                             LJUIUtils.Instance.HidePanel(90);
+                            this._dtAlliance = null;
                             return;
                         }
                         else if (param is Cymevel.Mercenary2.Data.LJDtAlliance.OPAllianceQuitRes)
@@ -362,6 +377,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                             Cymevel.Mercenary2.Data.LJDtPlayer.QPBase base3 = new Cymevel.Mercenary2.Data.LJDtPlayer.QPBase();
                             base3.Refresh = true;
                             LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(0xb8, null, new Cymevel.Mercenary2.Data.LJDtQueryParam[] { base3 }));
+                            this._dtAlliance = null;
                             return;
                         }
                         else if (param is Cymevel.Mercenary2.Data.LJDtAlliance.OPAllianceAfterRes)
