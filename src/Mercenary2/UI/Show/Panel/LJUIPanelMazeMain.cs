@@ -367,19 +367,19 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                             cout++;
                             continue;
                         }
-                        LJUIButton btnSelectEquip = FindWidget<LJUIButton>("LJUIButtonSelectEquip", itemObjct.transform);
+                        LJUIButton btnSelectEquip = FindWidget<LJUIButton>("LJUIButtonSelectEquip", itemObjct.transform, false);
 
-                        LJUILabel labelQrade = FindWidget<LJUILabel>("LJUILabelQrade", itemObjct.transform);
-                        LJUILabel labelExplore = FindWidget<LJUILabel>("LJUILabelExplore", itemObjct.transform);
-                        LJUILabel labelSuccess = FindWidget<LJUILabel>("LJUILabelSuccess", itemObjct.transform);
-                        LJUIImage imageLock = FindWidget<LJUIImage>("LJUIImaheLock", itemObjct.transform);
-                        LJUIImage imageFarmeQreen = FindWidget<LJUIImage>("LJUIImageFarmeQreen", itemObjct.transform);
-                        LJUILabel labelDevil = FindWidget<LJUILabel>("LJUILabelDevil", itemObjct.transform);
-                        LJUILabel labelChest = FindWidget<LJUILabel>("LJUILabelChest", itemObjct.transform);
-                        LJUILabel labelRecommend = FindWidget<LJUILabel>("LJUILabelRecommend", itemObjct.transform);
-                        LJUILabel labelEmptyFiqure = FindWidget<LJUILabel>("LJUILabelEmptyFiqure", itemObjct.transform);
-                        LJUILabel labelName = FindWidget<LJUILabel>("LJUILabelName", itemObjct.transform);
-                        LJUIImage imageEquipBg = FindWidget<LJUIImage>("LJUIImageEquipBg", itemObjct.transform);
+                        LJUILabel labelQrade = FindWidget<LJUILabel>("LJUILabelQrade", itemObjct.transform, false);
+                        LJUILabel labelExplore = FindWidget<LJUILabel>("LJUILabelExplore", itemObjct.transform, false);
+                        LJUILabel labelSuccess = FindWidget<LJUILabel>("LJUILabelSuccess", itemObjct.transform, false);
+                        LJUIImage imageLock = FindWidget<LJUIImage>("LJUIImaheLock", itemObjct.transform, false);
+                        LJUIImage imageFarmeQreen = FindWidget<LJUIImage>("LJUIImageFarmeQreen", itemObjct.transform, false);
+                        LJUILabel labelDevil = FindWidget<LJUILabel>("LJUILabelDevil", itemObjct.transform, false);
+                        LJUILabel labelChest = FindWidget<LJUILabel>("LJUILabelChest", itemObjct.transform, false);
+                        LJUILabel labelRecommend = FindWidget<LJUILabel>("LJUILabelRecommend", itemObjct.transform, false);
+                        LJUILabel labelEmptyFiqure = FindWidget<LJUILabel>("LJUILabelEmptyFiqure", itemObjct.transform, false);
+                        LJUILabel labelName = FindWidget<LJUILabel>("LJUILabelName", itemObjct.transform, false);
+                        LJUIImage imageEquipBg = FindWidget<LJUIImage>("LJUIImageEquipBg", itemObjct.transform, false);
 
                         if (btnSelectEquip != null)
                         {
