@@ -62,6 +62,25 @@ namespace GameServer
         }
 
         /// <summary>
+        /// A platform switch: the account plays this player from now on; the account's old player
+        /// and the player's old account are let go.
+        /// </summary>
+        public void Rebind(string account, Player player)
+        {
+            lock (players)
+            {
+                Player old;
+                if (players.TryGetValue(account, out old) && old != player)
+                {
+                    order.Remove(old);
+                }
+                players.Remove(player.Account);
+                player.Account = account;
+                players[account] = player;
+            }
+        }
+
+        /// <summary>
         /// flow: the hero a new character starts with, the first of the hero table.
         /// </summary>
         private static LJHeroInfo StarterHero()
@@ -78,7 +97,7 @@ namespace GameServer
 
         /// <summary>
         /// The player of an account; the first login makes it, with an empty name (so the client
-        /// goes to role creation) and a welcome mail.
+        /// goes to role creation), a welcome mail and the mails of the mail table for new characters.
         /// </summary>
         public Player GetOrCreate(string account)
         {
@@ -100,6 +119,7 @@ namespace GameServer
                     mail.Content = "Welcome, " + account + ".";
                     mail.CreateTime = DateTime.Now;
                     player.Mails.Add(mail);
+                    player.AddCreateMails();
                     // flow: a new character starts with one hero (the guide starts only for a
                     // player with heroes)
                     player.Heroes.Add(StarterHero());

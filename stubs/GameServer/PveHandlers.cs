@@ -149,8 +149,8 @@ namespace GameServer
             LJMissionInfo mission = tab == null ? null : FindMission(mapId, missionId);
             int limit = tab == null ? 0 : tab.Int("FightLimitTimesEveryDay");
             int times = !ten ? 1 : limit != 0 ? ChancesLeft(mapId, tab) : 10;
-            ConfigRow vip = ConfigTable.Get("Vip").Rows.Find(r => r.Int("VipLevel") == (int)player.VipLevel);
-            ConfigRow master = ConfigTable.Get("GameMaster").Rows[0];
+            ConfigRow vip = VipRow();
+            ConfigRow master = GameMaster();
             int ticket = master.Int("SweepTicketId");
             bool byTicket = player.ItemCount(ticket) >= times;
             if (mission == null || mission.WarRank != LJWarRankEnum.Three || times <= 0 ||
@@ -257,7 +257,7 @@ namespace GameServer
             int missionId = GetInt(request, "MissionId");
             ConfigRow tab = MissionRow(missionId);
             LJMissionInfo mission = tab == null ? null : FindMission(tab.Int("MapId"), missionId);
-            ConfigRow vip = ConfigTable.Get("Vip").Rows.Find(r => r.Int("VipLevel") == (int)player.VipLevel);
+            ConfigRow vip = VipRow();
             int cost = 0;
             foreach (ConfigRow row in ConfigTable.Get("NumberSetting").Rows)
             {

@@ -134,7 +134,8 @@ namespace GameServer
             {
                 if (player == null && protocol != LJProtocolCode.LJHeartPackeage &&
                     protocol != LJProtocolCode.LJClientLoginCmd && protocol != LJProtocolCode.LJCaldalioClientLoginCmd &&
-                    protocol != LJProtocolCode.LJServerTimeQueryCmd)
+                    protocol != LJProtocolCode.LJServerTimeQueryCmd && protocol != LJProtocolCode.LJPlatformSwitchQueryCmd &&
+                    protocol != LJProtocolCode.LJPlatformSwitchCmd)
                 {
                     Console.WriteLine("request " + protocol + " before login: ignored");
                     return new Reply[0];
@@ -223,6 +224,7 @@ namespace GameServer
             res.GuideFinishList = player.GuideFinishList;
             res.StoryFinishList = player.StoryFinishList;
             res.Language = player.Language;
+            res.CityBoxCount = player.CityBoxCount;
             // no virtual first battle: a new character goes to role creation
             res.IsOpenBogusWar = false;
             // flow: the new-player guide is on
@@ -252,12 +254,21 @@ namespace GameServer
             yield return new Reply(LJProtocolCode.LJCharRenameResultCmd, res);
         }
 
+        /// <summary>
+        /// The head icon becomes the icon (Hero table IconResId) of a hero the player owns.
+        /// </summary>
         private IEnumerable<Reply> CharChangeIcon(JsonElement request)
         {
             int heroId = (int)GetLong(request, "HeroId");
-            player.HeadIcon = heroId.ToString();
+            ConfigRow hero = ConfigTable.Get("Hero").Row(heroId);
+            if (hero == null || !player.Heroes.Exists(h => h.HeroId == heroId))
+            {
+                yield return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
+                yield break;
+            }
+            player.HeadIcon = hero.Int("IconResId").ToString();
             LJCharChangeIconResultProtocol res = new LJCharChangeIconResultProtocol();
-            res.NewIconId = heroId;
+            res.NewIconId = hero.Int("IconResId");
             yield return new Reply(LJProtocolCode.LJCharChangeIconResultCmd, res);
         }
 
@@ -336,7 +347,7 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Taking a mail's attachment marks it read and taken, once.
+        /// Taking a mail's attachment gives it, once: the mail goes.
         /// </summary>
         private IEnumerable<Reply> MailRecive(JsonElement request)
         {
@@ -349,7 +360,9 @@ namespace GameServer
             mail.IsRead = true;
             mail.IsRecive = true;
             LJCharChangeResultProtocol res = new LJCharChangeResultProtocol();
-            res.Mails = new List<LJMailItemProtocol>() { mail };
+            GiveAttachment(mail, res);
+            player.Mails.Remove(mail);
+            res.DeleteMails = new List<string>() { mail.Id };
             yield return new Reply(LJProtocolCode.LJCharChangeResultCmd, res);
         }
 
@@ -378,6 +391,39 @@ namespace GameServer
         }
 
         #endregion
+
+        // shared by the job areas' handlers: money types (LJMoneyTypeEnum) as the prices and the change
+        // notice name them
+        private const int MoneyDiamond = 1;
+        private const int MoneyDiamondTotal = 4;
+        private const int MoneyGold = 10;
+        private const int MoneyStrength = 11;
+
+        // the draws (prizes by weight, opponents, spins) of every area, under the store's lock
+        private static readonly Random random = new Random();
+
+        private ConfigRow VipRow()
+        {
+            return ConfigTable.Get("Vip").Rows.Find(r => r.Int("VipLevel") == (int)player.VipLevel);
+        }
+
+        private static ConfigRow NumberRow(int num)
+        {
+            return ConfigTable.Get("NumberSetting").Rows.Find(r => r.Int("Num") == num);
+        }
+
+        private static ConfigRow GameMaster()
+        {
+            return ConfigTable.Get("GameMaster").Rows[0];
+        }
+
+        /// <summary>
+        /// The "a|b|c" numbers of a cell; empty when the cell is.
+        /// </summary>
+        private static int[] Numbers(string cell)
+        {
+            return string.IsNullOrEmpty(cell) ? new int[0] : Array.ConvertAll(cell.Split('|', ','), int.Parse);
+        }
 
         private static string AppendIds(string list, string ids)
         {

@@ -16,11 +16,37 @@ namespace Game.Tests
 	{
 		public static void Start(bool editor = true)
 		{
+			ResetStatics();
 			EngineLoop.Reset();
 			string root = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 			Environment.SetEnvironmentVariable("UNITY_DATA_ROOT", root);
 			Environment.SetEnvironmentVariable("UNITY_IS_EDITOR", editor ? "1" : null);
 			Host.Program.Start();
+		}
+
+		/// <summary>
+		/// The game's static state (singletons, caches) goes back to a new process's, so that each
+		/// test's game starts as the host's does: each type's static initializer runs again.
+		/// </summary>
+		private static void ResetStatics()
+		{
+			Type[] types = typeof(LJGame).Assembly.GetTypes();
+			foreach (Type type in types)
+			{
+				if (!type.ContainsGenericParameters && type.TypeInitializer != null)
+				{
+					type.TypeInitializer.Invoke(null, null);
+				}
+			}
+			// the singletons of Singleton<T>, whose instance is held by a nested type for each T
+			foreach (Type type in types)
+			{
+				if (type.BaseType != null && type.BaseType.IsGenericType && type.BaseType.GetGenericTypeDefinition() == typeof(Singleton<>))
+				{
+					Type nested = typeof(Singleton<>).GetNestedType("SingleNested", System.Reflection.BindingFlags.NonPublic).MakeGenericType(type);
+					nested.TypeInitializer.Invoke(null, null);
+				}
+			}
 		}
 
 		public static void Frames(int count)

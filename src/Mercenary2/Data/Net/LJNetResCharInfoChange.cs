@@ -6,8 +6,8 @@ namespace Cymevel.Mercenary2.Data.Net
 {
     /// <summary>
     /// Character field change notice; each part it carries goes as a change to the data that
-    /// keeps it: moneys, bag, level, heroes gained and VIP to PlayerMe, task progress to the task
-    /// data.
+    /// keeps it: moneys, bag, level, heroes gained, mails added or deleted and VIP to PlayerMe, task progress to the task
+    /// data, arena rank and records to the arena data.
     /// </summary>
     public class LJNetResCharInfoChange : LJCharChangeResultProtocol, LJINetResponse
     {
@@ -31,6 +31,14 @@ namespace Cymevel.Mercenary2.Data.Net
             {
                 changes.Add(new LJDtPlayerMe.OPHeroChangeNotice() { Res = HeroAllInfos });
             }
+            if (Mails != null)
+            {
+                changes.Add(new LJDtPlayerMe.OPMailAdd() { MailList = Mails });
+            }
+            if (DeleteMails != null)
+            {
+                changes.Add(new LJDtPlayerMe.OPMailDel() { Mail = DeleteMails });
+            }
             if (Char != null)
             {
                 changes.Add(new LJDtPlayer.OPCharInfoChangeRes() { Level = Char.Level, Exp = Char.Exp });
@@ -44,6 +52,16 @@ namespace Cymevel.Mercenary2.Data.Net
             if (changes.Count > 0)
             {
                 LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOpSetChangeResult(LJDataGlobal.IdDtPlayerMe, changes.ToArray()));
+            }
+            if (ArenaRank > 0)
+            {
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOpSetChangeResult(LJDataGlobal.IdDtArena,
+                    new LJDtArena.OPArenaRankingChange() { Ranking = ArenaRank }));
+            }
+            if (ArenaRecordInfos != null)
+            {
+                LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOpSetChangeResult(LJDataGlobal.IdDtArena,
+                    new LJDtArena.OPArenaRecordAdd() { RecordInfos = ArenaRecordInfos }));
             }
             if (MasterTaskChanges != null)
             {

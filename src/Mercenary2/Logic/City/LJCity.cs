@@ -1,6 +1,5 @@
 using Cymevel.Mercenary2.CameraManager;
 using Cymevel.Mercenary2.Data;
-using Cymevel.Mercenary2.Logic.Guide;
 using Cymevel.Mercenary2.Message;
 using Cymevel.Mercenary2.Scene;
 using Cymevel.Mercenary2.UI;
@@ -11,8 +10,8 @@ namespace Cymevel.Mercenary2.Logic.City
 {
     /// <summary>
     /// The city: loads the day or night city scene by the game master's CityChangeTime, puts the
-    /// city behaviours on the city camera, shows the main panel, tells the guide the city was
-    /// entered and runs the follow-up the player picked when the last fight ended.
+    /// city behaviours on the city camera, shows the main panel and the head bar (which tells the
+    /// guide the city was entered) and runs the follow-up the player picked when the last fight ended.
     /// </summary>
     public class LJCity
     {
@@ -101,8 +100,9 @@ namespace Cymevel.Mercenary2.Logic.City
             LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((int)LJUIDefine.PanelId.Main, uiShowMsgArg));
             // the main screen's assist panel (sign-in, activities, VIP) stands beside it
             LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((int)LJUIDefine.PanelId.Assist, uiShowMsgArg));
-
-            Singleton<LJGuideEventManager>.GetSingleton.OnEnterCity();
+            // the city's head-up panel (the player's head, chat and friends) tells the guide the city
+            // was entered once it shows
+            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow((int)LJUIDefine.PanelId.Hud, uiShowMsgArg));
 
             RunFightFollowUp();
         }
@@ -185,6 +185,7 @@ namespace Cymevel.Mercenary2.Logic.City
         {
             LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((int)LJUIDefine.PanelId.Main));
             LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((int)LJUIDefine.PanelId.Assist));
+            LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((int)LJUIDefine.PanelId.Hud));
             LJMapManager.Instance.Release();
             if (scene != null)
             {
