@@ -39,8 +39,9 @@ namespace GameServer
         }
 
         /// <summary>
-        /// A maze cell: its grid place, its open doors (LJMazeDirection bits: 1 up, 2 down, 4
-        /// left, 8 right) and what ExtraInfo puts on it.
+        /// A maze cell: its grid place, its open doors (GameCellInfo.EDoorFlag's bits: 1 up, 2 down,
+        /// 4 left, 8 right) and what ExtraInfo puts on it. Directions are LJMazeDirection's: 0 up,
+        /// 1 left, 2 down, 3 right.
         /// </summary>
         private class MazeCell
         {
@@ -54,11 +55,6 @@ namespace GameServer
         private static ConfigRow CastleRow(int id)
         {
             return ConfigTable.Get("MysticCastle").Row(id);
-        }
-
-        private static ConfigRow MasterRow()
-        {
-            return ConfigTable.Get("GameMaster").Rows[0];
         }
 
         private static readonly int[] MazeDx = { 0, -1, 0, 1 };
@@ -301,7 +297,7 @@ namespace GameServer
                 }
                 if (all.Count < MazeTeamSize || all.Count > MazeMaxHeroes || all.Distinct().Count() != all.Count ||
                     !heroes.TrueForAll(id => player.Heroes.Exists(h => h.HeroId == id)) ||
-                    friends.Count > MasterRow().Int("FriendCount") ||
+                    friends.Count > GameMaster().Int("FriendCount") ||
                     !friends.TrueForAll(f => f.CharId != player.CharId && LentHero(f) != null))
                 {
                     yield return MazeRefused("enter", "lineup " + string.Join(",", all));
@@ -360,7 +356,7 @@ namespace GameServer
                 yield break;
             }
             player.Diamond -= cost;
-            player.MazeBoughtSteps += MasterRow().Int("DimandStepNum");
+            player.MazeBoughtSteps += GameMaster().Int("DimandStepNum");
             player.MazeBuys++;
             yield return MazeChange(null);
             LJCharLabyrinthBuyStepResultProtocol res = new LJCharLabyrinthBuyStepResultProtocol();
@@ -496,7 +492,7 @@ namespace GameServer
         private IEnumerable<Reply> MazeReset(JsonElement request)
         {
             player.MazeNewDay();
-            if (player.MazeConfigId == 0 || player.MazeResets >= MasterRow().Int("LabyrinthResetNum"))
+            if (player.MazeConfigId == 0 || player.MazeResets >= GameMaster().Int("LabyrinthResetNum"))
             {
                 yield return MazeRefused("reset", player.MazeResets + " resets today");
                 yield break;
@@ -558,7 +554,7 @@ namespace GameServer
                     info.Level = (short)hero.Level;
                     info.Star = hero.Star;
                     info.Quality = hero.Quality;
-                    info.FightValue = MasterRow().Int("HeroInitFighteValue") + hero.Level * MasterRow().Int("HeroLevelFighteValue");
+                    info.FightValue = GameMaster().Int("HeroInitFighteValue") + hero.Level * GameMaster().Int("HeroLevelFighteValue");
                     res.FriendHeroInfo.Add(info);
                 }
             }

@@ -1,6 +1,6 @@
 // Stand-in for the game's server: the player's maze (the mystic castle): the castle row entered
 // (0: none), the cell the team stands on, the cells cleared, the lineup it entered with, the day's
-// steps, buys and resets, and the fight under way with what a win of it gives.
+// steps, buys and resets, the fight under way with what a win of it gives, and the maze coins won.
 using System;
 using System.Collections.Generic;
 using Cymevel.MercenarySoldier2.Protocols;
@@ -28,6 +28,7 @@ namespace GameServer
         public int MazeBuys;
         public int MazeResets;
 
+        // the maze coins (money type 15) the mazes gave
         public int MazeCoins;
 
         // the cell of the fight met (-1: none), the cell the team came from, and the fight's drops

@@ -311,7 +311,7 @@ namespace Cymevel.Mercenary2.Data.ProtectedData
                     LJDtMazeLogic.OpMazeGetPassAwardRes info = param as LJDtMazeLogic.OpMazeGetPassAwardRes;
                     proData.AwardGoods = info.Res.GoodsInfos;
                     // This reply is not added to operationParams. Listeners get an empty list and
-                    // the win panel is opened here instead.
+                    // the award panel (WIN), which shows AwardGoods, is opened here instead.
                     LJUIUtils.Instance.ShowPanel((int)Cymevel.Mercenary2.UI.LJUIDefine.PanelId.WIN, true, false, false);
                     LJUIDataMazePrepare.Instance.IsCompleteOnce = true;
                 }
