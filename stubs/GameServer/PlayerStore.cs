@@ -124,6 +124,8 @@ namespace GameServer
                     // player with heroes)
                     player.Heroes.Add(StarterHero());
                     player.StartHeroes();
+                    player.AddStarterItems();
+                    player.PlunderStart();
                     players[account] = player;
                     order.Add(player);
                     Console.WriteLine("new player " + player.CharId + " '" + account + "'");

@@ -11,6 +11,9 @@ namespace UnityEngine
 		// A view that the project's art would give: a lookup of a child or a component that it
 		// lacks gives a new empty one (a collider as the box collider of the kit's widgets).
 		internal bool placeholder;
+		// A placeholder of a level's art (its outline): it makes the engine's and the kit's
+		// components it is asked for, not the game's own behaviours, which the outline names.
+		internal bool levelObject;
 		// A loaded asset (a prefab), not part of the scene: Find does not see it, a scene load
 		// leaves it, and its scripts' life cycle waits for a copy made by Instantiate.
 		internal bool isAsset;
@@ -119,7 +122,8 @@ namespace UnityEngine
 					return c;
 				}
 			}
-			if (placeholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)
+			if (placeholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract &&
+				(!levelObject || type.Assembly == typeof(GameObject).Assembly))
 			{
 				return AddComponent(type == typeof(Collider) ? typeof(BoxCollider) : type);
 			}
@@ -170,15 +174,13 @@ namespace UnityEngine
 			}
 		}
 
-		// Finds an active object by name, or by a slash path: from a root object when the path
-		// starts with a slash, else from an object of the path's first name anywhere.
+		// Finds an active object by name, or by a slash path from a root object.
 		public static GameObject Find(string name)
 		{
 			if (string.IsNullOrEmpty(name))
 			{
 				return null;
 			}
-			bool fromRoot = name.StartsWith("/");
 			string path = name.TrimStart('/');
 			int slash = path.IndexOf('/');
 			string first = slash < 0 ? path : path.Substring(0, slash);
@@ -203,24 +205,6 @@ namespace UnityEngine
 						return t.gameObject;
 					}
 				}
-				else if (!fromRoot && go.name == first)
-				{
-					// under a child object, only the children it has
-					Transform t = go.trans;
-					foreach (string part in path.Substring(slash + 1).Split('/'))
-					{
-						Transform child = null;
-						for (int i = 0; t != null && i < t.childCount && child == null; i++)
-						{
-							child = t.GetChild(i).name == part ? t.GetChild(i) : null;
-						}
-						t = child;
-					}
-					if (t != null && t.gameObject.activeInHierarchy)
-					{
-						return t.gameObject;
-					}
-				}
 			}
 			return null;
 		}
@@ -233,6 +217,7 @@ namespace UnityEngine
 			copy.tag = tag;
 			copy.layer = layer;
 			copy.placeholder = placeholder;
+			copy.levelObject = levelObject;
 			copy.activeSelfFlag = activeSelfFlag;
 			copy.trans.CopyFrom(trans);
 			if (parent != null)

@@ -6,8 +6,8 @@ namespace Cymevel.Mercenary2.Data.Net
 {
     /// <summary>
     /// Character field change notice; each part it carries goes as a change to the data that
-    /// keeps it: moneys, bag, level, heroes gained, mails added or deleted and VIP to PlayerMe, task progress to the task
-    /// data, arena rank and records to the arena data.
+    /// keeps it: moneys, bag, level, heroes gained, heroes' experience, mails added or deleted and
+    /// VIP to PlayerMe, task progress to the task data, arena rank and records to the arena data.
     /// </summary>
     public class LJNetResCharInfoChange : LJCharChangeResultProtocol, LJINetResponse
     {
@@ -31,6 +31,10 @@ namespace Cymevel.Mercenary2.Data.Net
             {
                 changes.Add(new LJDtPlayerMe.OPHeroChangeNotice() { Res = HeroAllInfos });
             }
+            if (HeroInfos != null)
+            {
+                changes.Add(new LJDtPlayer.OPHeroExpChangeRes() { HeroInfos = HeroInfos });
+            }
             if (Mails != null)
             {
                 changes.Add(new LJDtPlayerMe.OPMailAdd() { MailList = Mails });
@@ -38,6 +42,10 @@ namespace Cymevel.Mercenary2.Data.Net
             if (DeleteMails != null)
             {
                 changes.Add(new LJDtPlayerMe.OPMailDel() { Mail = DeleteMails });
+            }
+            if (MaterialDetail != null)
+            {
+                changes.Add(new LJDtPlayerMe.OPExclusiveMaterialDetail() { MaterialDetail = MaterialDetail });
             }
             if (Char != null)
             {
