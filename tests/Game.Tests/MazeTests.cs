@@ -379,6 +379,7 @@ namespace Game.Tests
 		/// The server's refusals, which change nothing: a lineup short of five or with a hero not
 		/// owned, a move before entering, onto an empty cell or past a monster, a step bought
 		/// without the diamonds, a pass award before the maze is passed, a second reset in a day.
+		/// Another account's heroes are the ones that can be lent.
 		/// </summary>
 		[Fact]
 		public void TheServerRefusesWhatTheMazeRulesForbid()
@@ -426,6 +427,13 @@ namespace Game.Tests
 				client.Receive<LJCharLabyrinthEnterResultProtocol>(LJProtocolCode.LJCharLabyrinthEnterResultCmd);
 				refused(LJProtocolCode.LJCharLabyrinthResetCmd, new object());
 
+				using (RawClient helper = new RawClient(server.Port, "helper", "Helper"))
+				{
+					client.Send(LJProtocolCode.LJCharLabyrinthGetFriendFightInfoCmd, new object());
+					LJPveFriendHeroInfo lent = Assert.Single(client.Receive<LJFriendFightInfoResultProtocol>(LJProtocolCode.LJCharLabyrinthGetFriendFightInfoResultCmd).FriendHeroInfo);
+					Assert.Equal(helper.CharId, lent.CharId);
+					Assert.Equal(1001, lent.HeroId);
+				}
 				client.Send(LJProtocolCode.LJCharLabyrinthGetInfoCmd, new object());
 				LJGetCharLabyrinthInfoResultProtocol info = client.Receive<LJGetCharLabyrinthInfoResultProtocol>(LJProtocolCode.LJCharLabyrinthGetInfoResultCmd);
 				Assert.Equal(2, info.DiamandStepTotal);
