@@ -113,7 +113,7 @@ namespace Cymevel.Mercenary2.Logic.City
         /// <summary>
         /// A touch on a building of the city (the names LJBhvEarthController gives them) opens its
         /// mode: a fight mode's menu through the fight helper, the shop and the mall through the
-        /// shop data, the box draws and the mail list.
+        /// shop data, the box draws, the mail list and the alliance.
         /// </summary>
         private void OnBuildingClick(GameObject building)
         {
@@ -149,7 +149,19 @@ namespace Cymevel.Mercenary2.Logic.City
                 case LJBhvEarthController.StrBuildingMail:
                     LJUIUtils.Instance.ShowPanel((int)LJUIDefine.PanelId.Mail, true, false, false);
                     break;
+                case LJBhvEarthController.StrBuildingAlliance:
+                    LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe, OnAllianceQueried, new LJDtPlayer.QPBase()));
+                    break;
             }
+        }
+
+        /// <summary>
+        /// The alliance building opens the player's alliance, or the screen to find or create one.
+        /// </summary>
+        private void OnAllianceQueried(LJData data)
+        {
+            bool member = ((LJDtPlayerMe)data).AllianceId > 0;
+            LJUIUtils.Instance.ShowPanel((byte)(member ? LJUIDefine.PanelId.AllianceMain : LJUIDefine.PanelId.AllianceBegin), true, false, false);
         }
 
         /// <summary>
