@@ -231,6 +231,7 @@ namespace GameServer
             res.OperatingActivities = player.OperatingActivities();
             res.NextResetTime = DateTime.Today.AddDays(1);
             res.ExchangeMoney = player.ExchangeMoneyText();
+            res.DragonCoin = player.DragonCoin;
             res.UtcOffset = (int)TimeZoneInfo.Local.GetUtcOffset(DateTime.Now).TotalMinutes;
             yield return new Reply(LJProtocolCode.LJCharInfoResultCmd, res);
         }

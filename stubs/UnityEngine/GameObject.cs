@@ -170,13 +170,15 @@ namespace UnityEngine
 			}
 		}
 
-		// Finds an active object by name, or by a slash path from a root object.
+		// Finds an active object by name, or by a slash path: from a root object when the path
+		// starts with a slash, else from an object of the path's first name anywhere.
 		public static GameObject Find(string name)
 		{
 			if (string.IsNullOrEmpty(name))
 			{
 				return null;
 			}
+			bool fromRoot = name.StartsWith("/");
 			string path = name.TrimStart('/');
 			int slash = path.IndexOf('/');
 			string first = slash < 0 ? path : path.Substring(0, slash);
@@ -196,6 +198,24 @@ namespace UnityEngine
 				else if (go.trans.parent == null && go.name == first)
 				{
 					Transform t = go.trans.Find(path.Substring(slash + 1));
+					if (t != null && t.gameObject.activeInHierarchy)
+					{
+						return t.gameObject;
+					}
+				}
+				else if (!fromRoot && go.name == first)
+				{
+					// under a child object, only the children it has
+					Transform t = go.trans;
+					foreach (string part in path.Substring(slash + 1).Split('/'))
+					{
+						Transform child = null;
+						for (int i = 0; t != null && i < t.childCount && child == null; i++)
+						{
+							child = t.GetChild(i).name == part ? t.GetChild(i) : null;
+						}
+						t = child;
+					}
 					if (t != null && t.gameObject.activeInHierarchy)
 					{
 						return t.gameObject;

@@ -60,7 +60,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                 LJGame.Instance.SendMessage(this, MsgTarget.Data, addHeroChange);
                 // The reply to this query is taken in by the LJDtHeroCfg branch of OnDataQuery,
                 // which builds the hero icon map.
-                msg = new LJMsgDtQuery(39, OnDataQuery, new LJData.QPAll());
+                msg = new LJMsgDtQuery(LJDataGlobal.IdDtCfgHero, OnDataQuery, new LJData.QPAll());
                 LJGame.Instance.SendMessage(this, MsgTarget.Data, msg);
                 //监听玩家信息改变
                 addHeroChange = new LJMsgDtAddChangeHandler(LJDataGlobal.IdDtPlayerMe, OnDataChange);
@@ -282,6 +282,11 @@ namespace Cymevel.Mercenary2.UI.Logic
                         LJGame.Instance.SendMessage(this, MsgTarget.Data, msg);
                     }
                 }
+            }
+            else if (data is LJDtPlayerMe)
+            {
+                // the bag's revive items or the VIP level changed
+                OnDataQuery(data);
             }
         }
 
