@@ -270,7 +270,7 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The finished guides are kept as a comma separated list.
+        /// The finished guides are kept as a list separated by '|', as the client reads it.
         /// </summary>
         private IEnumerable<Reply> GuideFinish(JsonElement request)
         {
@@ -385,7 +385,7 @@ namespace GameServer
             {
                 return list;
             }
-            return string.IsNullOrEmpty(list) ? ids : list + "," + ids;
+            return string.IsNullOrEmpty(list) ? ids : list + "|" + ids;
         }
 
         private LJMailItemProtocol FindMail(string id)
