@@ -222,8 +222,10 @@ namespace GameServer
             res.GuideFinishList = player.GuideFinishList;
             res.StoryFinishList = player.StoryFinishList;
             res.Language = player.Language;
-            // no virtual first battle: a new character goes to role creation
-            res.IsOpenBogusWar = false;
+            // the virtual first battle, once, for a named level-1 character that has not fought it
+            // (guide 10000 not finished): a new character goes to role creation first
+            res.IsOpenBogusWar = !string.IsNullOrEmpty(player.Name) && player.Level == 1 &&
+                Array.IndexOf(player.GuideFinishList.Split('|'), "10000") < 0;
             // flow: the new-player guide is on
             res.IsOpenGuide = true;
             res.PayTimes = new Dictionary<string, LJPayProduction>();

@@ -17,7 +17,8 @@ namespace Game.Tests
 	/// daily tasks' go buttons open them (rows 2 and 3 of a new player's list). The gold vault
 	/// (mission 25003: 3 energy, 300 gold) can be won once a day by a new player; the expedition's
 	/// first stage (a level-1 warrior) pays 37 gold and 10 expedition coins, its second (a level-2
-	/// warrior) beats a new player's hero.
+	/// warrior) beats a new player's hero. The virtual battle opens at a named level-1
+	/// character's login.
 	/// </summary>
 	public class DungeonsTests
 	{
@@ -223,6 +224,41 @@ namespace Game.Tests
 				{
 					LJGame.Instance.ReLogin();
 					LJUIDataFight.Instance.Reset();
+				}
+			}
+		}
+
+		/// <summary>
+		/// A named level-1 character that has not fought the virtual battle logs in: the server
+		/// opens it, its screen shows while it runs, and its end records its guide and goes on to
+		/// the city; the server then opens it no more.
+		/// </summary>
+		[Fact]
+		public void TheVirtualBattleRunsOnceAtLoginAndEndsInTheCity()
+		{
+			using (GameServerProcess server = new GameServerProcess())
+			{
+				new RawClient(server.Port, "veteran", "Veteran").Dispose();
+				try
+				{
+					FlowTests.StartToLoginScreen(server.Port);
+					FlowTests.LogIn("veteran", "secret");
+					Assert.True(NetRun.FramesUntil(() => GameRun.State is LJMSVirtaulBattle && FlowTests.Shown((byte)LJUIDefine.PanelId.VirtualFight), 30), "no virtual battle");
+					Assert.Equal(LJFightType.VirtualFight, LJUIHelperFight.Instance.FightType);
+					Assert.True(NetRun.FramesUntil(() => GameRun.State is LJMSCity && FlowTests.Shown(Main), 120), "not in the city");
+					Assert.False(FlowTests.Shown((byte)LJUIDefine.PanelId.VirtualFight));
+				}
+				finally
+				{
+					LJGame.Instance.ReLogin();
+					LJUIDataFight.Instance.Reset();
+				}
+				using (RawClient again = new RawClient(server.Port, "veteran", "Veteran"))
+				{
+					again.Send(LJProtocolCode.LJCharInfoCmd, new object());
+					LJCharInfoResultProtocol me = again.Receive<LJCharInfoResultProtocol>(LJProtocolCode.LJCharInfoResultCmd);
+					Assert.Contains("10000", me.GuideFinishList.Split('|'));
+					Assert.False(me.IsOpenBogusWar);
 				}
 			}
 		}

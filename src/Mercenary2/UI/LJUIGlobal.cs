@@ -27,6 +27,7 @@ namespace Cymevel.Mercenary2.UI
             (byte)LJUIDefine.PanelId.FightDrop,
             (byte)LJUIDefine.PanelId.FightWin,
             (byte)LJUIDefine.PanelId.FightLose,
+            (byte)LJUIDefine.PanelId.VirtualFight,
         };
     }
 }
