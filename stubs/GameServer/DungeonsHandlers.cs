@@ -49,8 +49,8 @@ namespace GameServer
 
         /// <summary>
         /// A dungeon fight starts at a difficulty the player's level reaches, while the dungeon is
-        /// open, cooled down and has wins left today, with heroes of its camp (where it has one)
-        /// and the energy of its mission; the mission's entry cost is taken. The answer gives the
+        /// open, cooled down and has wins left today, with heroes the player owns, of its camp
+        /// (where it has one), and the energy of its mission; the mission's entry cost is taken. The answer gives the
         /// seed, the drops a win gives and the player's side.
         /// </summary>
         private IEnumerable<Reply> ActivityFightPrepare(JsonElement request)
@@ -60,7 +60,7 @@ namespace GameServer
             ConfigRow row = ConfigTable.Get("ActivityMission").Rows.Find(r => r.Int("ActivityType") == type);
             int[] difficulty = row == null ? null : ActivityDifficulty(row, level);
             ConfigRow mission = difficulty == null ? null : MissionRow(difficulty[2]);
-            List<int> lineup = DungeonLineup(request);
+            List<int> lineup = DungeonLineup(request).FindAll(id => player.Heroes.Exists(h => h.HeroId == id));
             List<int> camp = DungeonNumbers(row == null ? string.Empty : row.Text("MissionLimit"));
             bool campKept = camp.Count < 2 || camp[0] == 0 ||
                 lineup.TrueForAll(id => ConfigTable.Get("Hero").Row(id).Int("Camp") == camp[1]);
