@@ -95,8 +95,9 @@ namespace Host
 			}
 		}
 
-		// The active object of that name, or of that slash path from a root object; unlike the
-		// game's own lookups under a placeholder view, it makes nothing while it waits.
+		// The active object of that name, or of that slash path (from an object of its first name,
+		// a root one when it starts with a slash), as the engine finds it; unlike the game's own
+		// lookups under a placeholder view, it makes nothing while it waits.
 		static GameObject Find(string path)
 		{
 			string[] names = path.Trim('/').Split('/');
@@ -106,25 +107,39 @@ namespace Host
 			}
 			foreach (GameObject root in EngineLoop.SceneRoots())
 			{
-				Transform t = root.name == names[0] && root.activeInHierarchy ? root.transform : null;
-				for (int i = 1; t != null && i < names.Length; i++)
+				Transform found = Find(root.transform, names, !path.StartsWith("/"));
+				if (found != null)
 				{
-					Transform next = null;
-					for (int c = 0; c < t.childCount && next == null; c++)
-					{
-						if (t.GetChild(c).name == names[i] && t.GetChild(c).gameObject.activeInHierarchy)
-						{
-							next = t.GetChild(c);
-						}
-					}
-					t = next;
-				}
-				if (t != null)
-				{
-					return t.gameObject;
+					return found.gameObject;
 				}
 			}
 			return null;
+		}
+
+		static Transform Find(Transform start, string[] names, bool anywhere)
+		{
+			if (!start.gameObject.activeInHierarchy)
+			{
+				return null;
+			}
+			Transform t = start.name == names[0] ? start : null;
+			for (int i = 1; t != null && i < names.Length; i++)
+			{
+				Transform next = null;
+				for (int c = 0; c < t.childCount && next == null; c++)
+				{
+					if (t.GetChild(c).name == names[i] && t.GetChild(c).gameObject.activeInHierarchy)
+					{
+						next = t.GetChild(c);
+					}
+				}
+				t = next;
+			}
+			for (int c = 0; t == null && anywhere && c < start.childCount; c++)
+			{
+				t = Find(start.GetChild(c), names, true);
+			}
+			return t;
 		}
 
 		public static void Look()

@@ -230,8 +230,10 @@ namespace GameServer
             res.AllianceId = player.Alliance == null ? 0 : player.Alliance.Id;
             res.AllianceName = player.Alliance == null ? string.Empty : player.Alliance.Name;
             res.Contribution = player.DayContribution;
-            // no virtual first battle: a new character goes to role creation
-            res.IsOpenBogusWar = false;
+            // the virtual first battle, once, for a named level-1 character that has not fought it
+            // (guide 10000 not finished): a new character goes to role creation first
+            res.IsOpenBogusWar = !string.IsNullOrEmpty(player.Name) && player.Level == 1 &&
+                Array.IndexOf(player.GuideFinishList.Split('|'), "10000") < 0;
             // flow: the new-player guide is on
             res.IsOpenGuide = true;
             res.PayTimes = new Dictionary<string, LJPayProduction>();
@@ -239,6 +241,7 @@ namespace GameServer
             res.OperatingActivities = player.OperatingActivities();
             res.NextResetTime = DateTime.Today.AddDays(1);
             res.ExchangeMoney = player.ExchangeMoneyText();
+            res.DragonCoin = player.DragonCoin;
             res.UtcOffset = (int)TimeZoneInfo.Local.GetUtcOffset(DateTime.Now).TotalMinutes;
             yield return new Reply(LJProtocolCode.LJCharInfoResultCmd, res);
         }
@@ -286,7 +289,7 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The finished guides are kept as a comma separated list.
+        /// The finished guides are kept as a list separated by '|', as the client reads it.
         /// </summary>
         private IEnumerable<Reply> GuideFinish(JsonElement request)
         {
@@ -436,7 +439,7 @@ namespace GameServer
             {
                 return list;
             }
-            return string.IsNullOrEmpty(list) ? ids : list + "," + ids;
+            return string.IsNullOrEmpty(list) ? ids : list + "|" + ids;
         }
 
         private LJMailItemProtocol FindMail(string id)

@@ -503,9 +503,10 @@ namespace Game.Tests
 			{
 				try
 				{
-					// the win of the day, recorded by the server as a battle's end is
+					// the intro battle is over; the win of the day, recorded by the server as a battle's end is
 					using (RawClient earlier = new RawClient(server.Port, "storied", "Storied"))
 					{
+						earlier.Send(LJProtocolCode.LJCharGuideFinishCmd, new LJCharGuideFinishProtocol { GuideIds = "10000" });
 						earlier.Send(LJProtocolCode.LJPVEFighteEndCmd, new LJPVEFighteEndProtocol { MapId = 9, MissionId = 901, WarRank = LJWarRankEnum.Three });
 						earlier.Receive<object>(LJProtocolCode.LJPVEFighteEndResultCmd);
 					}

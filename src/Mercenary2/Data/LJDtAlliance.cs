@@ -148,24 +148,18 @@ namespace Cymevel.Mercenary2.Data
         }
 
         /// <summary>
-        /// A loaded data object answers a query at once, so these read what is already there and
-        /// give nothing before it has loaded.
+        /// The logged-in character, as the login set it; a player data query may be waiting on a
+        /// refresh from the server.
         /// </summary>
         private string GetMyCharId()
         {
-            string charId = null;
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe,
-                delegate(LJData data)
-                {
-                    LJDtPlayer player = data as LJDtPlayer;
-                    if (player != null)
-                    {
-                        charId = player.CharId;
-                    }
-                }, new LJDtPlayer.QPBase()));
-            return charId;
+            return LJPlayerSetting.Instance.GetCharId();
         }
 
+        /// <summary>
+        /// A loaded data object answers a query at once, so this reads what is already there and
+        /// gives nothing before it has loaded.
+        /// </summary>
         private LJDtAllianceMasterTab GetMasterTab()
         {
             LJDtAllianceMasterTab tab = null;

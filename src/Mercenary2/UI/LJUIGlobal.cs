@@ -30,6 +30,7 @@ namespace Cymevel.Mercenary2.UI
             (byte)LJUIDefine.PanelId.ArenaFight,
             (byte)LJUIDefine.PanelId.ArenaFightResult,
             (byte)LJUIDefine.PanelId.ArenaHistoryRank,
+            (byte)LJUIDefine.PanelId.VirtualFight,
         };
     }
 }
