@@ -32,6 +32,7 @@ namespace Game.Tests
 		private const byte Choice = (byte)LJUIDefine.PanelId.MazeFightChoice;
 		private const byte Info = (byte)LJUIDefine.PanelId.MazeInfo;
 		private const byte Prepare = (byte)LJUIDefine.PanelId.MazeFightPrepare;
+		private const byte Fight = (byte)LJUIDefine.PanelId.MazeFightFiled;
 		private const byte Win = (byte)LJUIDefine.PanelId.MazeFightWin;
 		private const byte Lose = (byte)LJUIDefine.PanelId.MazeFightLose;
 		private const byte Award = (byte)LJUIDefine.PanelId.MazeAward;
@@ -313,9 +314,10 @@ namespace Game.Tests
 
 		/// <summary>
 		/// A maze passed: the goblins beaten, the box opened (100 gold and a ticket), the boss met
-		/// with its info screen and fought from its prepare screen; the pass award comes on the
-		/// award screen (5 tickets, 2 crystals, 50 maze coins, with 30 diamonds), whose button leaves
-		/// for the city, where the maze main screen shows the chapter passed.
+		/// with its info screen and fought from its prepare screen (the fight screen shows the boss
+		/// and its time, and goes at the win); the pass award comes on the award screen (5 tickets,
+		/// 2 crystals, 50 maze coins, with 30 diamonds), whose button leaves for the city, where the
+		/// maze main screen shows the chapter passed.
 		/// </summary>
 		[Fact]
 		public void AMazePassedGivesItsAwardOnTheAwardScreen()
@@ -333,7 +335,10 @@ namespace Game.Tests
 				Press(Info, "LJUIButtonStart");
 				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Prepare)), "no prepare screen");
 				Press(Prepare, "LJUIButtonStart");
+				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Fight) && Label(Fight, "LJUILabelFightStop") != "", 30), "no fight screen");
+				Assert.Equal("Goblin Chief", Label(Fight, "LJUILabelBossName"));
 				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Win), 120), "no boss beaten");
+				Assert.False(FlowTests.Shown(Fight));
 				Press(Win, "LJUIButtonFight");
 
 				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Award) && Label(Award, "LJUILabelMoney") == "50", 20), "no award screen");

@@ -674,14 +674,14 @@ namespace Cymevel.Mercenary2.Logic.Battle
                         LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIHide((byte)LJUIDefine.PanelId.MazeWalk));
                         
                         int enemyId = Instance.levelBuilder.GetCurPoint().CellID;
-                        // The first monster of the cell's group is taken as the boss shown on the
-                        // prepare panel. This needs the group to contain at least one monster.
+                        // The first monster of the cell's group is taken as the boss shown on the fight
+                        // panel. This needs the group to contain at least one monster.
                         LJUIDataMazePrepare.Instance.CurBossId = Instance.enemys[enemyId][0].TabId;
                         LJMsgUIShow.MsgArg arg1 = new LJMsgUIShow.MsgArg();
                         arg1.IsModel = false;
                         arg1.IsCloseAuto = false;
                         LJGame.Instance.SendMessage(this, MsgTarget.UI,
-                            new LJMsgUIShow((byte)LJUIDefine.PanelId.MazePrepare, arg1));
+                            new LJMsgUIShow((byte)LJUIDefine.PanelId.MazeFightFiled, arg1));
                         return new BattleStateBattleReady();
                     }
                     // In a real run, the previous cell and the direction are kept because the
@@ -930,7 +930,7 @@ namespace Cymevel.Mercenary2.Logic.Battle
                 arg1.IsModel = false;
                 arg1.IsCloseAuto = false;
                 LJGame.Instance.SendMessage(this, MsgTarget.UI,
-                    new LJMsgUIShow((byte)LJUIDefine.PanelId.MazePrepare, arg1));
+                    new LJMsgUIShow((byte)LJUIDefine.PanelId.MazeFightFiled, arg1));
                 return new BattleStateBattleReady();
             }
 
@@ -1490,7 +1490,7 @@ namespace Cymevel.Mercenary2.Logic.Battle
                 LJGame.Instance.SendMessage(this, MsgTarget.UI,
                     new LJMsgUIShow((byte)LJUIDefine.PanelId.MazeFightWin, arg2));
                 LJGame.Instance.SendMessage(this, MsgTarget.UI,
-                    new LJMsgUIHide((byte)LJUIDefine.PanelId.MazePrepare));
+                    new LJMsgUIHide((byte)LJUIDefine.PanelId.MazeFightFiled));
             }
 
             public override bool OnStateUpdate()
@@ -1555,7 +1555,7 @@ namespace Cymevel.Mercenary2.Logic.Battle
                 LJGame.Instance.SendMessage(this, MsgTarget.UI,
                     new LJMsgUIShow((byte)LJUIDefine.PanelId.MazeFightLose, arg1));
                 LJGame.Instance.SendMessage(this, MsgTarget.UI,
-                    new LJMsgUIHide((byte)LJUIDefine.PanelId.MazePrepare));
+                    new LJMsgUIHide((byte)LJUIDefine.PanelId.MazeFightFiled));
             }
 
             public override bool OnStateUpdate()

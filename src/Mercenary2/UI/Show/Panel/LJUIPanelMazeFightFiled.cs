@@ -107,6 +107,8 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 new LJMsgDtQuery(LJDataGlobal.IdDtCfgMonster, OnDataQuery, new LJData.QPAll()));
             LJGame.Instance.SendMessage(this, MsgTarget.Data,
                 new LJMsgDtQuery(LJDataGlobal.IdDtCfgBattleSkill, OnDataQuery, new LJData.QPAll()));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data,
+                new LJMsgDtQuery(LJDataGlobal.IdDtCfgModel, OnDataQuery, new LJData.QPAll()));
         }
 
         /// <summary>
