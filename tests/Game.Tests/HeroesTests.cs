@@ -135,6 +135,22 @@ namespace Game.Tests
 		}
 
 		/// <summary>
+		/// Hero 1002, without fragments, in the list: its row opens where they come from, mission 901.
+		/// </summary>
+		[Fact]
+		public void AHeroWithoutFragmentsShowsWhereTheyComeFrom()
+		{
+			Run("herogain", () =>
+			{
+				OpenList();
+				Assert.Equal("0/10", Row("LJUIButtonHeroList20", "LJUIProgressHeroNoGain3"));
+				FlowTests.Click(HeroListPanel, "LJUIButtonHeroList20");
+				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(HeroGainPanel) && Label(HeroGainPanel, "LJUILabelEquipName") == "HeroRangerFrag"), "no fragment sources");
+				Assert.Equal("Chapters1", FlowTests.Widget(HeroGainPanel, "VerScrollPanel").transform.Find("Item0/LJUILabelChapter").GetComponent<UILabel>().text);
+			});
+		}
+
+		/// <summary>
 		/// A star for 20 fragments and 500 gold (NumberSetting row 2); the third star's 50
 		/// fragments are too many: its message shows and nothing changes.
 		/// </summary>
