@@ -135,7 +135,8 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// Hero 1002, without fragments, in the list: its row opens where they come from, mission 901.
+		/// Hero 1002, without fragments, in the list: its row opens where they come from, mission 901,
+		/// which is not passed yet.
 		/// </summary>
 		[Fact]
 		public void AHeroWithoutFragmentsShowsWhereTheyComeFrom()
@@ -146,7 +147,11 @@ namespace Game.Tests
 				Assert.Equal("0/10", Row("LJUIButtonHeroList20", "LJUIProgressHeroNoGain3"));
 				FlowTests.Click(HeroListPanel, "LJUIButtonHeroList20");
 				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(HeroGainPanel) && Label(HeroGainPanel, "LJUILabelEquipName") == "HeroRangerFrag"), "no fragment sources");
-				Assert.Equal("Chapters1", FlowTests.Widget(HeroGainPanel, "VerScrollPanel").transform.Find("Item0/LJUILabelChapter").GetComponent<UILabel>().text);
+				Transform row = FlowTests.Widget(HeroGainPanel, "VerScrollPanel").transform.Find("Item0");
+				Assert.Equal("Chapters1", row.Find("LJUILabelChapter").GetComponent<UILabel>().text);
+				// the mission is not passed yet: a message, no map
+				UICamera.Notify(row.Find("LJUIButtonMap").gameObject, "OnClick", null);
+				AssertTip("E_C35");
 			});
 		}
 
