@@ -135,6 +135,27 @@ namespace Game.Tests
 		}
 
 		/// <summary>
+		/// Hero 1002, without fragments, in the list: its row opens where they come from, mission 901,
+		/// which is not passed yet.
+		/// </summary>
+		[Fact]
+		public void AHeroWithoutFragmentsShowsWhereTheyComeFrom()
+		{
+			Run("herogain", () =>
+			{
+				OpenList();
+				Assert.Equal("0/10", Row("LJUIButtonHeroList20", "LJUIProgressHeroNoGain3"));
+				FlowTests.Click(HeroListPanel, "LJUIButtonHeroList20");
+				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(HeroGainPanel) && Label(HeroGainPanel, "LJUILabelEquipName") == "HeroRangerFrag"), "no fragment sources");
+				Transform row = FlowTests.Widget(HeroGainPanel, "VerScrollPanel").transform.Find("Item0");
+				Assert.Equal("Chapters1", row.Find("LJUILabelChapter").GetComponent<UILabel>().text);
+				// the mission is not passed yet: a message, no map
+				UICamera.Notify(row.Find("LJUIButtonMap").gameObject, "OnClick", null);
+				AssertTip("E_C35");
+			});
+		}
+
+		/// <summary>
 		/// A star for 20 fragments and 500 gold (NumberSetting row 2); the third star's 50
 		/// fragments are too many: its message shows and nothing changes.
 		/// </summary>
