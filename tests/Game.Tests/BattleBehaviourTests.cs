@@ -27,6 +27,8 @@ namespace Game.Tests
 			Assert.False(plane.activeSelf);
 			LogicBattle logic = new LogicBattle(BattleType.NORMAL, new LogicBattleTool.Math.Random(1), BattleTool.Instance);
 			logic.SetItem(0, 0);
+			// the screens of earlier tests' battles stop listening, as at a fight's begin
+			Cymevel.Mercenary2.UI.Data.LJUIDataFight.Instance.Reset();
 			new LJSingleBattle(logic, new List<LJFighter>(), new List<LJFighter>(), new List<LJFighter>(), new GameObject("Node3.1").transform, false);
 
 			float start = Time.time;
