@@ -562,13 +562,14 @@ namespace GameServer
 
         /// <summary>
         /// The monsters the chapter's next fight meets, as the record text the client parses (an
-        /// NPC: version#type#mission|group#monster|health|energy&amp;...).
+        /// NPC: version#type#mission|group#place|health|energy&amp;..., a monster's place in its
+        /// group being the number the mission screen and the battle index it by).
         /// </summary>
         private static string RaidAccepter(AllianceWar war)
         {
             List<int> monsters = RaidMonsters(war.Info.CurMissionId, war.Info.CurFrag);
             return string.Join("#", 0, (int)LJCharType.Npc, war.Info.CurMissionId + "|" + war.Info.CurFrag,
-                string.Join("&", monsters.Select((m, i) => m + "|" + war.MonsterHealth[i] + "|0")));
+                string.Join("&", monsters.Select((m, i) => i + "|" + war.MonsterHealth[i] + "|0")));
         }
 
         private LJFighterInfoBase FighterOf(Player p)

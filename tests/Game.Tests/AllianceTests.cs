@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Cymevel.Mercenary2;
 using Cymevel.Mercenary2.Data;
+using Cymevel.Mercenary2.Main.Internal;
 using Cymevel.Mercenary2.Message;
 using Cymevel.Mercenary2.UI;
 using Cymevel.Mercenary2.UI.Data;
@@ -357,7 +358,7 @@ namespace Game.Tests
 
 					LJAllianceFightPrepareProtocol prepare = new LJAllianceFightPrepareProtocol { ChapterId = 209, LineupHeroIds = new List<int> { 1001 } };
 					carol.Send(LJProtocolCode.LJAllianceFightPrepareCmd, prepare);
-					Assert.StartsWith("0#2#28001|0#902|200|0", carol.Receive<LJAllianceFightPrepareResultProtocol>(LJProtocolCode.LJAllianceFightPrepareResultCmd).Accepter);
+					Assert.StartsWith("0#2#28001|0#0|200|0", carol.Receive<LJAllianceFightPrepareResultProtocol>(LJProtocolCode.LJAllianceFightPrepareResultCmd).Accepter);
 					carol.Send(LJProtocolCode.LJAllianceFightEndCmd, new LJAllianceFightEndProtocol { ChapterId = 209, WarRank = LJWarRankEnum.Timeout, Accepter = new List<LJFighterInfo> { new LJFighterInfo { Index = 0, CurHealth = 150 } } });
 					Assert.Equal(50, carol.Receive<LJAllianceFighteEndResultProtocol>(LJProtocolCode.LJAllianceFightEndResultCmd).DamageValue);
 					carol.Send(LJProtocolCode.LJAllianceFightPrepareCmd, prepare);
@@ -371,6 +372,54 @@ namespace Game.Tests
 					Assert.Single(bob.Receive<LJAllianceWarDamageListResultProtocol>(LJProtocolCode.LJAllianceWarDamageListResultCmd).FighterDamageInfos);
 					bob.Send(LJProtocolCode.LJAllianceWarInfoCmd, new LJAllianceWarInfoProtocol());
 					Assert.Equal(150, bob.Receive<LJAllianceWarInfosResultProtocol>(LJProtocolCode.LJAllianceWarInfoResultCmd).AllianceWarInfos[0].CurFragRemainHp);
+				}
+			});
+		}
+
+		/// <summary>
+		/// Alice enters the opened chapter from the raid list, shuts the hero screen it shows and
+		/// takes the mission from the chapter's map under the chapter screen (whose challenges
+		/// read 1/1); the mission screen's start enters the fight, the hero screen's start fights
+		/// it, and the result screen shows the group's 200 health taken and the 300 gold. Nothing
+		/// shows the chapter screen, so the test shows it as a caller would.
+		/// </summary>
+		[Fact]
+		public void ARaidMissionIsFoughtFromTheChapterMapToItsResultScreen()
+		{
+			Run("alice", "Alice", port =>
+			{
+				Create("Wolves");
+				OpenToAll();
+				using (RawClient bob = new RawClient(port, "bob", "Bob"))
+				{
+					BobJoins(bob);
+					Worship(bob);
+					OpenTuitu();
+					Tap(Under(Tuitu, "Item10", "LJUIButtonTranscript1"));
+					Assert.True(NetRun.FramesUntil(() => Under(Tuitu, "Item10", "LJUIButtonTranscript2").activeSelf), "not opened");
+					Tap(Under(Tuitu, "Item10", "LJUIButtonTranscript2"));
+					byte select = (byte)LJUIDefine.PanelId.FightSelect, chapter = (byte)LJUIDefine.PanelId.AllianceTuitu;
+					byte info = (byte)LJUIDefine.PanelId.MissionInfo, result = (byte)LJUIDefine.PanelId.AllianceFightResult;
+					Tap(select, "LJUIButtonClose");
+					LJUIUtils.Instance.ShowPanel(chapter);
+					Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(chapter) && Label(chapter, "LJUILabelTime2") == "1/1"), "no chapter screen");
+					Assert.Equal("6 days 23 hours", Label(chapter, "LJUILabelTime4"));
+					UICamera.Notify(GameObject.Find("Mission901"), "OnClick", null);
+					Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(info)), "no mission screen");
+					// a player reads the screen a second: the fight's state asked for has come
+					NetRun.FramesUntil(() => false, 1);
+					// the test's frames run ahead of the clock: the game's time check sets it so
+					LJTime.SetServerTime(DateTime.Now);
+					Tap(info, "LJUIButtonStart");
+					Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(select)), "no hero screen");
+					NetRun.FramesUntil(() => false, 1);
+					Tap(select, "LJUIButtonSelectHero0");
+					Tap(select, "LJUIButtonStart");
+					Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(result) && Label(result, "LJUILabelDevotePlan") == "200", 120), "no result screen");
+					Assert.Equal("+100%", Label(result, "LJUILabelPlanPercent"));
+					Assert.Equal("300", Label(result, "LJUILabelMoneyCount"));
+					Tap(result, "LJUIButtonClose");
+					Assert.True(NetRun.FramesUntil(() => GameRun.State is LJMSCity && FlowTests.Shown((byte)LJUIDefine.PanelId.FightMap), 30), "not back on the map");
 				}
 			});
 		}
