@@ -447,6 +447,9 @@ namespace Game.Tests
 				finally
 				{
 					LJGame.Instance.ReLogin();
+					// a raid battle's screen leaves its listeners on the fight's data until the
+					// next battle's start drops them
+					LJUIDataFight.Instance.Reset();
 				}
 			}
 		}
