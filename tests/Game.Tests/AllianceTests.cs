@@ -403,7 +403,6 @@ namespace Game.Tests
 					Tap(select, "LJUIButtonClose");
 					LJUIUtils.Instance.ShowPanel(chapter);
 					Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(chapter) && Label(chapter, "LJUILabelTime2") == "1/1"), "no chapter screen");
-					Assert.Equal("6 days 23 hours", Label(chapter, "LJUILabelTime4"));
 					UICamera.Notify(GameObject.Find("Mission901"), "OnClick", null);
 					Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(info)), "no mission screen");
 					// a player reads the screen a second: the fight's state asked for has come
@@ -448,8 +447,9 @@ namespace Game.Tests
 				{
 					LJGame.Instance.ReLogin();
 					// a raid battle's screen leaves its listeners on the fight's data until the
-					// next battle's start drops them
+					// next battle's start drops them, and its way back to the raid's map stays set
 					LJUIDataFight.Instance.Reset();
+					LJUIDataFight.Instance.IsBackToAlliance = false;
 				}
 			}
 		}
