@@ -26,7 +26,7 @@ namespace Game.Tests
 		private const byte Dialog = (byte)LJUIDefine.PanelId.Dialog;
 		private const byte Tuitu = (byte)LJUIDefine.PanelId.AllianceTuituList;
 
-		private readonly List<string> tips = new List<string>();
+		private List<string> tips = new List<string>();
 
 		/// <summary>
 		/// Alice names her alliance on the begin screen's create tab and confirms: it costs the
@@ -430,17 +430,7 @@ namespace Game.Tests
 				try
 				{
 					FlowTests.NewAccountToCity(server.Port, account, name);
-					LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtError, null, new LJData.QPAll()));
-					LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtAddChangeHandler(LJDataGlobal.IdDtError, (data, changes) =>
-					{
-						foreach (LJDtOperationParam change in changes)
-						{
-							if (change is LJDtError.OPErrorNotice)
-							{
-								tips.Add(((LJDtError.OPErrorNotice)change).Content);
-							}
-						}
-					}));
+					tips = FlowTests.Errors();
 					body(server.Port);
 				}
 				finally

@@ -23,7 +23,7 @@ namespace Game.Tests
 		private const byte Team = (byte)LJUIDefine.PanelId.FightSelect;
 		private const byte Result = (byte)LJUIDefine.PanelId.ArenaFightResult;
 
-		private readonly List<string> tips = new List<string>();
+		private List<string> tips = new List<string>();
 
 		/// <summary>
 		/// Bob opened the arena first: Alice is second, offered Bob above her; the ranking lists
@@ -241,18 +241,7 @@ namespace Game.Tests
 				try
 				{
 					FlowTests.NewAccountToCity(server.Port, account, name);
-					// the error data answers at once; its notices are what the tips panel shows
-					LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtError, null, new LJData.QPAll()));
-					LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtAddChangeHandler(LJDataGlobal.IdDtError, (data, changes) =>
-					{
-						foreach (LJDtOperationParam change in changes)
-						{
-							if (change is LJDtError.OPErrorNotice)
-							{
-								tips.Add(((LJDtError.OPErrorNotice)change).Content);
-							}
-						}
-					}));
+					tips = FlowTests.Errors();
 					body(server.Port);
 				}
 				finally

@@ -77,26 +77,6 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// The error notices that the client shows from now on, as their text.
-		/// </summary>
-		private static List<string> Errors()
-		{
-			List<string> shown = new List<string>();
-			DataChangeHandler onError = (data, changes) =>
-			{
-				foreach (LJDtOperationParam change in changes)
-				{
-					if (change is LJDtError.OPErrorNotice)
-					{
-						shown.Add(((LJDtError.OPErrorNotice)change).Content);
-					}
-				}
-			};
-			LJGame.Instance.SendMessage(LJGame.Instance, MsgTarget.Data, new LJMsgDtAddChangeHandler(LJDataGlobal.IdDtError, onError));
-			return shown;
-		}
-
-		/// <summary>
 		/// From the city to the bag (the main screen's bag button) and an item's info screen.
 		/// </summary>
 		private static void OpenItem(int itemId)
@@ -236,7 +216,7 @@ namespace Game.Tests
 		{
 			Run("user", () =>
 			{
-				List<string> errors = Errors();
+				List<string> errors = FlowTests.Errors();
 				OpenItem(19001);
 				FlowTests.Click(ItemInfo, "LJUIButtonUse");
 				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(UseBagItem) && LJUIDataUseBagItem.Instance.heroInfos.Count == 1), "no use screen");
@@ -267,7 +247,7 @@ namespace Game.Tests
 		{
 			Run("wearer", () =>
 			{
-				List<string> errors = Errors();
+				List<string> errors = FlowTests.Errors();
 				OpenHero();
 				FlowTests.Click(HeroPanel, "LJUIButtonEquip1");
 				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(ComEquip) && Text(ComEquip, "LJUILabelEquipName") == "EquipSword"), "no sword");
@@ -318,7 +298,7 @@ namespace Game.Tests
 		{
 			Run("smith", () =>
 			{
-				List<string> errors = Errors();
+				List<string> errors = FlowTests.Errors();
 				OpenHero();
 				PutOnTheBest();
 				Assert.True(NetRun.FramesUntil(() => Hero().Eqipments[EquipPosEnum.Pos2].EquipState == EquipStateEnum.Equiped), "not put on");
@@ -356,7 +336,7 @@ namespace Game.Tests
 		{
 			Run("composer", () =>
 			{
-				List<string> errors = Errors();
+				List<string> errors = FlowTests.Errors();
 				OpenHero();
 				FlowTests.Click(HeroPanel, "LJUIButtonEquip4");
 				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Compose) && Text(Compose, "LJUILabelEquipName") == "EquipBoots"), "no compose screen");
@@ -413,7 +393,7 @@ namespace Game.Tests
 		{
 			Run("alchemist", () =>
 			{
-				List<string> errors = Errors();
+				List<string> errors = FlowTests.Errors();
 				LJUIUtils.Instance.ShowPanel(PropsSelect, true, true);
 				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(PropsSelect)), "no battle-item screen");
 				FlowTests.Click(PropsSelect, "LJUIButtonSignInfo");

@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
@@ -231,5 +232,28 @@ namespace Game.Tests
 			Assert.Equal(LJUIUtils.Instance.GetString("ConnectServersFail"), LJUIDataDialog.Instance.info);
 			Assert.IsType<LJMSLogin>(GameRun.State);
 		}
-	}
+	
+
+		/// <summary>
+		/// The error notices that the client shows from now on, as their text.
+		/// </summary>
+		internal static List<string> Errors()
+		{
+			List<string> shown = new List<string>();
+			// the error data answers at once
+			LJGame.Instance.SendMessage(LJGame.Instance, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtError, null, new LJData.QPAll()));
+			DataChangeHandler onError = (data, changes) =>
+			{
+				foreach (LJDtOperationParam change in changes)
+				{
+					if (change is LJDtError.OPErrorNotice)
+					{
+						shown.Add(((LJDtError.OPErrorNotice)change).Content);
+					}
+				}
+			};
+			LJGame.Instance.SendMessage(LJGame.Instance, MsgTarget.Data, new LJMsgDtAddChangeHandler(LJDataGlobal.IdDtError, onError));
+			return shown;
+		}
+}
 }
