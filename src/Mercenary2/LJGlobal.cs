@@ -10,8 +10,16 @@ namespace Cymevel.Mercenary2
 		// 版本
 		public static string Version = "1.0.0";
 		public static string ApkVersion = "1";
-		// 登录平台(本地账号登录)
-		public static GameLoginPlatform PlatformType = GameLoginPlatform.GLP_LocolJoy;
+		// 登录平台: 环境设置 GAME_LOGIN_PLATFORM 所写的 GameLoginPlatform 名(如 GLP_MFACE360), 未设置时本地账号登录
+		public static GameLoginPlatform PlatformType
+		{
+			get
+			{
+				GameLoginPlatform platform;
+				string name = System.Environment.GetEnvironmentVariable("GAME_LOGIN_PLATFORM");
+				return System.Enum.TryParse(name, out platform) ? platform : GameLoginPlatform.GLP_LocolJoy;
+			}
+		}
 
 		// 身份服务器地址, 由游戏信息(LJPDtGameInfo)设置
 		public static string CaldaLioIdentifyServerUrl = string.Empty;

@@ -20,6 +20,7 @@ namespace GameServer
     /// (ResUpdateList.txt, ResVersion.txt) as is. Any other file of the folder as is; else 404.
     /// POST to the configuration's LogUrl: a client's crash report (form field "exception"),
     /// written to the console. POST to its CaldaLioSwitchCodeConfirmUrl: a switch code to confirm.
+    /// POST to its CaldaLioIdentifyServerUrl: the game server that a platform account plays on.
     /// </summary>
     public sealed class ResourceHttp
     {
@@ -71,7 +72,7 @@ namespace GameServer
             {
                 if (context.Request.HttpMethod == "POST")
                 {
-                    byte[] confirmed = ConfirmSwitchCode(context.Request);
+                    byte[] confirmed = ConfirmSwitchCode(context.Request) ?? IdentifyServer(context.Request);
                     if (confirmed != null)
                     {
                         response.OutputStream.Write(confirmed, 0, confirmed.Length);
@@ -214,6 +215,35 @@ namespace GameServer
         }
 
         /// <summary>
+        /// The identity server's part: a post (form fields "token", "pt") to the path of the
+        /// configuration's CaldaLioIdentifyServerUrl is answered with the server that the account
+        /// plays on, the configuration's first game server at this machine's socket port. Null for a
+        /// post to another path.
+        /// </summary>
+        private byte[] IdentifyServer(HttpListenerRequest request)
+        {
+            string config = Path.Combine(root, ConfigName);
+            JsonObject json = File.Exists(config) ? JsonNode.Parse(File.ReadAllText(config)).AsObject() : null;
+            Uri identifyUrl;
+            if (json == null || json["CaldaLioIdentifyServerUrl"] == null
+                || !Uri.TryCreate(json["CaldaLioIdentifyServerUrl"].GetValue<string>(), UriKind.Absolute, out identifyUrl)
+                || identifyUrl.AbsolutePath != request.Url.AbsolutePath)
+            {
+                return null;
+            }
+            JsonNode server = json["GameServerInfos"][0];
+            JsonObject info = new JsonObject();
+            info["ServerId"] = server["GameServerId"].GetValue<int>();
+            info["ServerIp"] = "127.0.0.1";
+            info["Port"] = socketPort;
+            info["ServerName"] = server["GameServerName"].GetValue<string>();
+            info["ServerState"] = server["Status"].GetValue<int>();
+            JsonObject answer = new JsonObject();
+            answer["ServerInfos"] = info;
+            return Encoding.UTF8.GetBytes(answer.ToJsonString());
+        }
+
+        /// <summary>
         /// The configuration with each address of it at this server: the http addresses keep
         /// their paths, the game servers are this machine at the socket port.
         /// </summary>
@@ -228,7 +258,7 @@ namespace GameServer
                     urls[key] = Here(urls[key]);
                 }
             }
-            foreach (string key in new[] { "NoticeUrl", "CaldaLioSwitchCodeConfirmUrl" })
+            foreach (string key in new[] { "NoticeUrl", "CaldaLioIdentifyServerUrl", "CaldaLioSwitchCodeConfirmUrl" })
             {
                 if (config[key] != null)
                 {

@@ -1,12 +1,13 @@
 // Stand-in for the Mface 360 platform SDK's Android bridge (not rebuilt here). Sign-in signs in the
-// account given to SignInAccount, sending "account,token" to the login call-back; a payment answers
-// unpaid through the pay-failed call-back.
+// account given to SignInAccount, else the one the environment's MFACE_ACCOUNT names, sending
+// "account,token" to the login call-back; a payment answers unpaid through the pay-failed call-back.
 using System;
 using UnityEngine;
 
 public class AndroidMfaceSDK : InterfaceSDK
 {
-	// The account that the platform's sign-in page would be given; null when nobody signs in.
+	// The account that the platform's sign-in page would be given (else MFACE_ACCOUNT's); nobody
+	// signs in when neither is set.
 	public static string SignInAccount;
 
 	string callbackObject;
@@ -28,9 +29,10 @@ public class AndroidMfaceSDK : InterfaceSDK
 		this.callbackObject = callbackObject;
 		this.loginCallback = loginCallback;
 		this.payFailedCallback = payFailedCallback;
-		if (!string.IsNullOrEmpty(SignInAccount))
+		string account = string.IsNullOrEmpty(SignInAccount) ? Environment.GetEnvironmentVariable("MFACE_ACCOUNT") : SignInAccount;
+		if (!string.IsNullOrEmpty(account))
 		{
-			Send(loginCallback, SignInAccount + "," + Guid.NewGuid().ToString("N"));
+			Send(loginCallback, account + "," + Guid.NewGuid().ToString("N"));
 		}
 	}
 
