@@ -222,22 +222,19 @@ namespace Game.Tests
 			}
 		}
 		/// <summary>
-		/// A recharge offer of the VIP screen (60 diamonds for $6) makes an order, which the
-		/// platform claims paid (its editor payment, pay.txt, is this test's own doing); the server's
-		/// billing answers it unpaid, and neither diamonds nor VIP experience are credited.
+		/// A recharge offer of the VIP screen (60 diamonds for $6) makes an order for a player that
+		/// the platform signed in (the login platform and account settings), which the platform
+		/// claims paid (its pay call-back, this test's own call); the server's billing answers it
+		/// unpaid, and neither diamonds nor VIP experience are credited.
 		/// </summary>
 		[Fact]
 		public void ARechargeOfferOfTheVipScreenStaysUnpaid()
 		{
-			string payFile = System.IO.Path.Combine(System.Environment.CurrentDirectory, "pay.txt");
-			using (GameServerProcess server = new GameServerProcess())
+			using (GameServerProcess server = new GameServerProcess(true))
 			{
 				try
 				{
-					FlowTests.NewAccountToCity(server.Port, "spender", "Spender");
-					new GameObject("DelaySystem").AddComponent<MfaceLoginMgr>();
-					LJUIDataLoginMain.Instance.mfaceAcount = new LoginAccountData { data = new LoginBaseInfo { MemberIDN = "7", Token = "t" } };
-					System.IO.File.WriteAllText(payFile, "paid");
+					FlowTests.NewMfacePlayerToCity(server, "spender", "Spender");
 					Open(Main, "LJUIButtonJewel", Vip);
 					Assert.True(NetRun.FramesUntil(() => Text(Vip, "LJUILabelVipValue") == "0/100"), "no VIP level");
 
@@ -245,6 +242,7 @@ namespace Game.Tests
 					FlowTests.Click(Vip, row);
 					string orderId = MfaceLoginMgr.Instance.mOriderID;
 					Assert.False(string.IsNullOrEmpty(orderId), "no order");
+					MfaceLoginMgr.Instance.SDKPaySuccessCallBack("paid");
 					LJDtVipPay pay = (LJDtVipPay)FlowTests.DataManager().GetData(LJDataGlobal.IdDtVipPay);
 					Assert.True(NetRun.FramesUntil(() => pay.rechargeVaildNotice.Data.StartsWith(orderId)), "the order was not checked");
 					Assert.Equal(0, pay.rechargeVaildNotice.result);
@@ -256,8 +254,7 @@ namespace Game.Tests
 				}
 				finally
 				{
-					System.IO.File.Delete(payFile);
-					LJUIDataLoginMain.Instance.mfaceAcount = null;
+					FlowTests.ClearPlatformSettings();
 					LJGame.Instance.ReLogin();
 				}
 			}

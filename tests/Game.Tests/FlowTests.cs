@@ -27,6 +27,8 @@ namespace Game.Tests
 		private const byte NamePanel = (byte)LJUIDefine.PanelId.Name;
 		private const byte Dialog = (byte)LJUIDefine.PanelId.Dialog;
 		private const byte GuidePanel = 75;
+		private const byte Assist = (byte)LJUIDefine.PanelId.Assist;
+		private const byte Vip = (byte)LJUIDefine.PanelId.Vip;
 
 		/// <summary>
 		/// A widget of a shown panel, by name, anywhere under the panel.
@@ -119,6 +121,36 @@ namespace Game.Tests
 			Assert.True(NetRun.FramesUntil(() => GameRun.State is LJMSCity, 30), "no city");
 		}
 
+		/// <summary>
+		/// A new player of the Mface platform, as on a device: the game configuration from the
+		/// server, the login platform and the platform's account from the settings (cleared by
+		/// ClearPlatformSettings); the start button signs the account in, and its character is
+		/// named and enters the city.
+		/// </summary>
+		internal static void NewMfacePlayerToCity(GameServerProcess server, string account, string name)
+		{
+			System.Environment.SetEnvironmentVariable("GAME_CONFIG_URL", "http://127.0.0.1:" + server.HttpPort + "/GameConfig.txt");
+			System.Environment.SetEnvironmentVariable("GAME_LOGIN_PLATFORM", "GLP_MFACE360");
+			System.Environment.SetEnvironmentVariable("MFACE_ACCOUNT", account);
+			LJGlobal.SaveServerIp = string.Empty;
+			GameRun.Start(editor: false);
+			Assert.True(NetRun.FramesUntil(() => Shown(LoginMain) && LJGlobal.SaveServerIp != string.Empty, 30), "no login screen");
+			Click(LoginMain, "LJUIButtonStart");
+
+			Assert.True(NetRun.FramesUntil(() => GameRun.State is LJMSCreateRole && Shown(NamePanel), 20), "no role creation");
+			Type(NamePanel, "LJUIInputSignName", name);
+			Click(NamePanel, "LJUIButtonOk");
+			Assert.True(NetRun.FramesUntil(() => GameRun.State is LJMSCity, 30), "no city");
+		}
+
+		internal static void ClearPlatformSettings()
+		{
+			foreach (string setting in new[] { "GAME_CONFIG_URL", "GAME_LOGIN_PLATFORM", "MFACE_ACCOUNT" })
+			{
+				System.Environment.SetEnvironmentVariable(setting, null);
+			}
+		}
+
 		[Fact]
 		public void ANewAccountTypedAtLoginNamesItsCharacterAndReachesTheCity()
 		{
@@ -166,53 +198,34 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// A purchase from the city: the platform's editor payment (its pay.txt, this test's own
-		/// doing) claims it paid, the order goes to the server to be checked, and the server's billing
-		/// answers it unpaid: neither diamonds nor VIP experience are credited.
+		/// A player that the platform signed in from the start (the login platform and account
+		/// settings) buys an offer of the recharge list that the assist bar opens: the platform
+		/// answers the order unpaid, and neither diamonds nor VIP experience are credited.
 		/// </summary>
 		[Fact]
-		public void APurchaseTheServerAnswersUnpaidIsNotCredited()
+		public void APurchaseThePlatformAnswersUnpaidIsNotCredited()
 		{
-			string payFile = System.IO.Path.Combine(System.Environment.CurrentDirectory, "pay.txt");
-			using (GameServerProcess server = new GameServerProcess())
+			using (GameServerProcess server = new GameServerProcess(true))
 			{
 				try
 				{
-					NewAccountToCity(server.Port, "buyer", "Buyer");
-					LJDtPlayerMe me = NetRun.Query<LJDtPlayerMe>(LJDataGlobal.IdDtPlayerMe, new LJDtPlayer.QPBase());
-					int diamond = me.Diamond;
-					int vipExp = me.VipExp;
+					NewMfacePlayerToCity(server, "buyer", "Buyer");
+					Assert.Equal("buyer", LJUIDataLoginMain.Instance.mfaceAcount.data.MemberIDN);
 
-					// the platform's object in the scene, signed in
-					new GameObject("DelaySystem").AddComponent<MfaceLoginMgr>();
-					LJUIDataLoginMain.Instance.mfaceAcount = new LoginAccountData { data = new LoginBaseInfo { MemberIDN = "7", Token = "t" } };
-					System.IO.File.WriteAllText(payFile, "paid");
-
-					GenerateOrderArg order = new GenerateOrderArg();
-					order.productCount = 1;
-					order.productId = "1";
-					order.productName = "Diamonds";
-					order.total = 600;
-					order.totalDollar = 99;
-					LJGame.Instance.SendMessage(LJGame.Instance, MsgTarget.Regcharge, new LJMsgGenerateOrder(order));
-
-					// the order the platform paid goes to the server, which answers it unpaid
-					string orderId = MfaceLoginMgr.Instance.mOriderID;
-					Assert.False(string.IsNullOrEmpty(orderId), "no order");
-					LJDtVipPay pay = (LJDtVipPay)DataManager().GetData(LJDataGlobal.IdDtVipPay);
-					Assert.True(NetRun.FramesUntil(() => pay.rechargeVaildNotice.Data.StartsWith(orderId), 10), "the order was not checked");
-					Assert.Equal(0, pay.rechargeVaildNotice.result);
-					// a second more, for any credit that would follow the answer
+					Click(Assist, "LJUIButtonBuy");
+					Assert.True(NetRun.FramesUntil(() => Shown(Vip)), "no recharge list");
+					Click(Vip, "LJUIButtonSelect0");
+					Assert.False(string.IsNullOrEmpty(MfaceLoginMgr.Instance.mOriderID), "no order");
+					// a second more, for any credit that would follow
 					NetRun.FramesUntil(() => false, 1);
 
-					me = NetRun.Query<LJDtPlayerMe>(LJDataGlobal.IdDtPlayerMe, new LJDtPlayer.QPBase());
-					Assert.Equal(diamond, me.Diamond);
-					Assert.Equal(vipExp, me.VipExp);
+					LJDtPlayerMe me = NetRun.Query<LJDtPlayerMe>(LJDataGlobal.IdDtPlayerMe, new LJDtPlayer.QPBase());
+					Assert.Equal(200, me.Diamond);
+					Assert.Equal(0, me.VipExp);
 				}
 				finally
 				{
-					System.IO.File.Delete(payFile);
-					LJUIDataLoginMain.Instance.mfaceAcount = null;
+					ClearPlatformSettings();
 				}
 			}
 		}
