@@ -63,10 +63,10 @@ namespace GameServer
             return ConfigTable.Get("AllianceMaster").Rows[0];
         }
 
-        private static Reply AllianceRefused(string why)
+        private static Reply AllianceRefused(byte errorId, string why)
         {
             Console.WriteLine("alliance: refused, " + why);
-            return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
+            return Refusal(errorId);
         }
 
         private List<Player> AllianceMembers(Alliance alliance)
@@ -143,17 +143,17 @@ namespace GameServer
             int[] price = Numbers(AllianceMaster().Text("CreateAllianceSpend"));
             if (name.Length == 0 || name.Length > AllianceMaster().Int("NameLength") || Alliance.All.Exists(a => a.Name == name))
             {
-                yield return AllianceRefused("create: name '" + name + "' empty, too long or taken");
+                yield return AllianceRefused(ErrAllianceName, "create: name '" + name + "' empty, too long or taken");
                 yield break;
             }
             if (player.Alliance != null)
             {
-                yield return AllianceRefused("create: " + player.CharId + " is in alliance " + player.Alliance.Id);
+                yield return AllianceRefused(ErrInAlliance, "create: " + player.CharId + " is in alliance " + player.Alliance.Id);
                 yield break;
             }
             if (price[0] != MoneyDiamond || player.Diamond < price[1])
             {
-                yield return AllianceRefused("create: " + price[1] + " diamonds, " + player.Diamond + " held");
+                yield return AllianceRefused(ErrDiamondsTooFew, "create: " + price[1] + " diamonds, " + player.Diamond + " held");
                 yield break;
             }
             player.Diamond -= price[1];
@@ -181,7 +181,7 @@ namespace GameServer
             Alliance alliance = Alliance.All.Find(a => a.Id == id);
             if (alliance == null)
             {
-                yield return AllianceRefused("search: no alliance " + id);
+                yield return AllianceRefused(ErrNoSuchAlliance, "search: no alliance " + id);
                 yield break;
             }
             LJAllianceSearchResultProtocol res = new LJAllianceSearchResultProtocol();
@@ -201,7 +201,7 @@ namespace GameServer
             if (alliance == null || player.Alliance != null || alliance.JoinType == LJAllianceSettingType.No ||
                 AllianceMembers(alliance).Count >= AllianceMaster().Int("MaxNumber") || player.Level < alliance.JoinLevel)
             {
-                yield return AllianceRefused("join: " + player.CharId + " may not join alliance " + id);
+                yield return AllianceRefused(ErrCannotJoin, "join: " + player.CharId + " may not join alliance " + id);
                 yield break;
             }
             if (alliance.JoinType == LJAllianceSettingType.All)
@@ -212,7 +212,7 @@ namespace GameServer
             {
                 if (alliance.Requests.Count >= AllianceMaster().Int("RequestCountMax"))
                 {
-                    yield return AllianceRefused("join: alliance " + id + " has " + alliance.Requests.Count + " asks waiting");
+                    yield return AllianceRefused(ErrAsksFull, "join: alliance " + id + " has " + alliance.Requests.Count + " asks waiting");
                     yield break;
                 }
                 alliance.Requests.Add(player.CharId);
@@ -299,7 +299,7 @@ namespace GameServer
             Alliance alliance = player.Alliance;
             if (alliance == null || !AllianceManager() || !alliance.Requests.Contains(charId))
             {
-                yield return AllianceRefused("request operate: no ask of " + charId + " that " + player.CharId + " may answer");
+                yield return AllianceRefused(ErrNoSuchAsk, "request operate: no ask of " + charId + " that " + player.CharId + " may answer");
                 yield break;
             }
             Player asker = store.FindByCharId(charId);
@@ -308,7 +308,7 @@ namespace GameServer
             {
                 if (asker.Alliance != null || AllianceMembers(alliance).Count >= AllianceMaster().Int("MaxNumber"))
                 {
-                    yield return AllianceRefused("request operate: " + charId + " is in an alliance or alliance " + alliance.Id + " is full");
+                    yield return AllianceRefused(ErrAskerTaken, "request operate: " + charId + " is in an alliance or alliance " + alliance.Id + " is full");
                     yield break;
                 }
                 AllianceEnter(asker, alliance, LJAllianceJobType.Leaguer);
@@ -324,7 +324,7 @@ namespace GameServer
             string notice = GetString(request, "NewManifesto");
             if (player.Alliance == null || !AllianceManager() || string.IsNullOrEmpty(notice))
             {
-                yield return AllianceRefused("notice: " + player.CharId + " may not set '" + notice + "'");
+                yield return AllianceRefused(ErrNoRight, "notice: " + player.CharId + " may not set '" + notice + "'");
                 yield break;
             }
             player.Alliance.Notice = notice;
@@ -344,7 +344,7 @@ namespace GameServer
             if (player.Alliance == null || player.AllianceJob != LJAllianceJobType.Chairman ||
                 !Enum.IsDefined(typeof(LJAllianceSettingType), type) || level < AllianceMaster().Int("MinJoinLevel"))
             {
-                yield return AllianceRefused("setting: " + player.CharId + " may not set " + type + " from level " + level);
+                yield return AllianceRefused(ErrNoRight, "setting: " + player.CharId + " may not set " + type + " from level " + level);
                 yield break;
             }
             player.Alliance.LogoId = GetInt(request, "LogoId");
@@ -370,7 +370,7 @@ namespace GameServer
             bool rescind = opt == LJPresbyterOptType.Rescind && target != null && target.AllianceJob == LJAllianceJobType.Presbyter;
             if (player.AllianceJob != LJAllianceJobType.Chairman || !(set || rescind))
             {
-                yield return AllianceRefused("elder: " + player.CharId + " may not " + opt + " " + GetString(request, "PresbyterId"));
+                yield return AllianceRefused(ErrNoRight, "elder: " + player.CharId + " may not " + opt + " " + GetString(request, "PresbyterId"));
                 yield break;
             }
             target.AllianceJob = set ? LJAllianceJobType.Presbyter : LJAllianceJobType.Leaguer;
@@ -385,7 +385,7 @@ namespace GameServer
             Player target = AllianceMember(GetString(request, "NewChairmanId"));
             if (player.AllianceJob != LJAllianceJobType.Chairman || target == null || target == player)
             {
-                yield return AllianceRefused("hand over: " + player.CharId + " may not hand over to " + GetString(request, "NewChairmanId"));
+                yield return AllianceRefused(ErrNoRight, "hand over: " + player.CharId + " may not hand over to " + GetString(request, "NewChairmanId"));
                 yield break;
             }
             player.AllianceJob = LJAllianceJobType.Leaguer;
@@ -404,7 +404,7 @@ namespace GameServer
             if (target == null || target == player || target.AllianceJob == LJAllianceJobType.Chairman || !AllianceManager() ||
                 (player.AllianceJob == LJAllianceJobType.Presbyter && target.AllianceJob != LJAllianceJobType.Leaguer))
             {
-                yield return AllianceRefused("kick: " + player.CharId + " may not kick " + GetString(request, "KickCharId"));
+                yield return AllianceRefused(ErrNoRight, "kick: " + player.CharId + " may not kick " + GetString(request, "KickCharId"));
                 yield break;
             }
             AllianceLeave(target);
@@ -420,7 +420,7 @@ namespace GameServer
         {
             if (player.Alliance == null || player.AllianceJob == LJAllianceJobType.Chairman)
             {
-                yield return AllianceRefused("exit: " + player.CharId + " is in no alliance or its chairman");
+                yield return AllianceRefused(ErrLeaderStays, "exit: " + player.CharId + " is in no alliance or its chairman");
                 yield break;
             }
             AllianceLeave(player);
@@ -435,7 +435,7 @@ namespace GameServer
             Alliance alliance = player.Alliance;
             if (alliance == null || player.AllianceJob != LJAllianceJobType.Chairman)
             {
-                yield return AllianceRefused("disband: " + player.CharId + " is no chairman");
+                yield return AllianceRefused(ErrNoRight, "disband: " + player.CharId + " is no chairman");
                 yield break;
             }
             foreach (Player member in AllianceMembers(alliance))
@@ -467,7 +467,7 @@ namespace GameServer
             LJAllianceWorshipType type = (LJAllianceWorshipType)GetInt(request, "WorshipType");
             if (target == null || target == player || type != LJAllianceWorshipType.Free || WorshippedToday(player).Contains(target.CharId))
             {
-                yield return AllianceRefused("worship: " + player.CharId + " may not worship " + GetString(request, "WorshipId") + " (" + type + ")");
+                yield return AllianceRefused(ErrWorshipped, "worship: " + player.CharId + " may not worship " + GetString(request, "WorshipId") + " (" + type + ")");
                 yield break;
             }
             int[] result = Numbers(AllianceMaster().Text("WorshipResult"));
@@ -498,7 +498,7 @@ namespace GameServer
         {
             if (player.WorshipAward.Count == 0)
             {
-                yield return AllianceRefused("worship award: nothing waits for " + player.CharId);
+                yield return AllianceRefused(ErrNothingToTake, "worship award: nothing waits for " + player.CharId);
                 yield break;
             }
             LJCharChangeResultProtocol change = new LJCharChangeResultProtocol();
@@ -632,7 +632,7 @@ namespace GameServer
                 (last != 0 && !(alliance.Wars.TryGetValue(last, out before) && before.Info.CurFragRemainHp == 0)) ||
                 alliance.Contribution < map.Int("OpenCost"))
             {
-                yield return AllianceRefused("war open: " + player.CharId + " may not open chapter " + chapterId);
+                yield return AllianceRefused(ErrChapterOpen, "war open: " + player.CharId + " may not open chapter " + chapterId);
                 yield break;
             }
             alliance.Contribution -= map.Int("OpenCost");
@@ -658,7 +658,7 @@ namespace GameServer
             ConfigRow map = RaidMap(chapterId);
             if (war == null || player.AllianceJob != LJAllianceJobType.Chairman || player.Alliance.Contribution < map.Int("ResetCost"))
             {
-                yield return AllianceRefused("war reset: " + player.CharId + " may not reset chapter " + chapterId);
+                yield return AllianceRefused(ErrChapterReset, "war reset: " + player.CharId + " may not reset chapter " + chapterId);
                 yield break;
             }
             player.Alliance.Contribution -= map.Int("ResetCost");
@@ -678,7 +678,7 @@ namespace GameServer
             AllianceWar war = OpenWar(GetInt(request, "ChapterId"));
             if (war == null || (war.Fighter != null && war.Fighter != player) || war.Info.CurFragRemainHp == 0)
             {
-                yield return AllianceRefused("fight enter: chapter " + GetInt(request, "ChapterId") + " is not open or taken");
+                yield return AllianceRefused(ErrChapterBusy, "fight enter: chapter " + GetInt(request, "ChapterId") + " is not open or taken");
                 yield break;
             }
             war.Fighter = player;
@@ -694,7 +694,7 @@ namespace GameServer
             AllianceWar war = OpenWar(chapterId);
             if (war == null)
             {
-                yield return AllianceRefused("fighter info: chapter " + chapterId + " is not open");
+                yield return AllianceRefused(ErrChapterBusy, "fighter info: chapter " + chapterId + " is not open");
                 yield break;
             }
             LJAllianceWarCurFighterInfoResultProtocol res = new LJAllianceWarCurFighterInfoResultProtocol();
@@ -737,7 +737,7 @@ namespace GameServer
             if (war == null || heroes.Count == 0 || war.Info.CurFragRemainHp == 0 || (war.Fighter != null && war.Fighter != player) ||
                 done >= VipRow().Int("AllianceChallengeTimes"))
             {
-                yield return AllianceRefused("fight prepare: " + player.CharId + " may not fight chapter " + chapterId);
+                yield return AllianceRefused(ErrChapterFight, "fight prepare: " + player.CharId + " may not fight chapter " + chapterId);
                 yield break;
             }
             RaidChallenges(player)[chapterId.ToString()] = done + 1;
@@ -780,7 +780,7 @@ namespace GameServer
             AllianceWar war = OpenWar(chapterId);
             if (war == null || war.Fighter != player || player.RaidChapter != chapterId)
             {
-                yield return AllianceRefused("fight end: " + player.CharId + " fights no chapter " + chapterId);
+                yield return AllianceRefused(ErrNoFight, "fight end: " + player.CharId + " fights no chapter " + chapterId);
                 yield break;
             }
             LJWarRankEnum rank = (LJWarRankEnum)GetInt(request, "WarRank");
@@ -906,7 +906,7 @@ namespace GameServer
             int ranking = GetInt(request, "Ranking");
             if (ranking < 1 || ranking > fights.Count)
             {
-                yield return AllianceRefused("fight info: no fight of rank " + ranking);
+                yield return AllianceRefused(ErrInvalid, "fight info: no fight of rank " + ranking);
                 yield break;
             }
             AllianceFight fight = fights[ranking - 1];
@@ -959,7 +959,7 @@ namespace GameServer
             if (alliance == null || !alliance.Goods.TryGetValue(goodsId, out left) || left <= 0 ||
                 (DateTime.Now - player.AllianceJoinTime).TotalMinutes < AllianceMaster().Int("ApplyTime"))
             {
-                yield return AllianceRefused("apply goods: " + player.CharId + " may not ask for " + goodsId);
+                yield return AllianceRefused(ErrGoodsAsk, "apply goods: " + player.CharId + " may not ask for " + goodsId);
                 yield break;
             }
             alliance.GoodsAsks.RemoveAll(a => a.Key == player.CharId);
@@ -990,7 +990,7 @@ namespace GameServer
             if (target == null || player.AllianceJob != LJAllianceJobType.Chairman || !alliance.Goods.TryGetValue(goodsId, out left) ||
                 left <= 0 || DateTime.Now < alliance.NextAssignTime)
             {
-                yield return AllianceRefused("assign goods: " + player.CharId + " may not hand " + goodsId + " to " + GetString(request, "CharId"));
+                yield return AllianceRefused(ErrGoodsHand, "assign goods: " + player.CharId + " may not hand " + goodsId + " to " + GetString(request, "CharId"));
                 yield break;
             }
             alliance.Goods[goodsId] = left - 1;

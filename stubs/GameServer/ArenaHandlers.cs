@@ -89,7 +89,7 @@ namespace GameServer
             List<int> lineup = ArenaLineupOf(request);
             if (lineup == null)
             {
-                yield return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
+                yield return Refusal(ErrArenaTeam);
                 yield break;
             }
             player.ArenaLineup = lineup;
@@ -113,7 +113,7 @@ namespace GameServer
                 defender.ArenaRank != GetInt(request, "Rank") || defender.ArenaRank >= player.ArenaRank ||
                 player.ArenaRemainTimes <= 0 || DateTime.Now < player.ArenaCoolDownTime)
             {
-                yield return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
+                yield return Refusal(ErrArenaChallenge);
                 yield break;
             }
             bool won = FightValue(player, lineup) >= FightValue(defender, defender.ArenaLineup);
@@ -203,7 +203,7 @@ namespace GameServer
             if (player.ArenaRemainTimes > 0 || player.ArenaBuyTicketTimes >= VipRow().Int("ArenaBuyTicketLimit") ||
                 player.Diamond < price)
             {
-                yield return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
+                yield return Refusal(ErrArenaTicket);
                 yield break;
             }
             player.Diamond -= price;
@@ -225,7 +225,7 @@ namespace GameServer
             int price = int.Parse(GameMaster().Text("ArenaResetMoney").Split('|')[1], CultureInfo.InvariantCulture);
             if (DateTime.Now >= player.ArenaCoolDownTime || VipRow().Int("ArenaReset") <= 0 || player.Diamond < price)
             {
-                yield return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
+                yield return Refusal(ErrArenaReset);
                 yield break;
             }
             player.Diamond -= price;

@@ -37,7 +37,7 @@ namespace GameServer
             ConfigRow bag = ConfigTable.Get("DropBag").Row(CityBoxDropBag);
             if (player.CityBoxCount <= 0 || bag == null)
             {
-                yield return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
+                yield return Refusal(ErrNoCityBox);
                 yield break;
             }
             player.CityBoxCount--;
@@ -103,7 +103,7 @@ namespace GameServer
             string orderId = GetString(request, "OrderId");
             if (string.IsNullOrEmpty(orderId))
             {
-                yield return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
+                yield return Refusal(ErrInvalid);
                 yield break;
             }
             player.FailedOrders.Add(orderId + "," + GetString(request, "GoodsId"));

@@ -70,7 +70,7 @@ namespace GameServer
                 info.CoolDownTime > DateTime.Now || player.CurStrength < mission.Int("Cost") + mission.Int("CostWin"))
             {
                 Console.WriteLine("activity prepare: type " + type + " level " + level + " refused");
-                yield return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
+                yield return Refusal(ErrDungeonClosed);
                 yield break;
             }
             player.CurStrength -= mission.Int("Cost");
@@ -104,7 +104,7 @@ namespace GameServer
             if (row == null || player.ActivityFightType != type || player.ActivityFightLevel != level)
             {
                 Console.WriteLine("activity end: type " + type + " level " + level + " not prepared");
-                yield return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
+                yield return Refusal(ErrNoFight);
                 yield break;
             }
             bool won = rank >= LJWarRankEnum.One && rank <= LJWarRankEnum.Three;
@@ -209,7 +209,7 @@ namespace GameServer
                 player.Heroes.Exists(h => h.HeroId == id && h.Level >= limit) && HeroState(id).CurHealth > 0))
             {
                 Console.WriteLine("expedition prepare: stage " + (player.ExpeditionMission + 1) + " refused");
-                yield return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
+                yield return Refusal(ErrExpeditionTeam);
                 yield break;
             }
             player.ExpeditionFighting = true;
@@ -233,7 +233,7 @@ namespace GameServer
             if (!player.ExpeditionFighting || enemy == null)
             {
                 Console.WriteLine("expedition end: no stage fight prepared");
-                yield return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
+                yield return Refusal(ErrNoFight);
                 yield break;
             }
             player.ExpeditionFighting = false;
@@ -307,7 +307,7 @@ namespace GameServer
             if (hero == null || HeroState(heroId).CurHealth > 0 || player.ItemCount(spend[0]) < spend[1])
             {
                 Console.WriteLine("expedition relive: hero " + heroId + " refused");
-                yield return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
+                yield return Refusal(ErrRevive);
                 yield break;
             }
             LJBagItemDetailResult slot = player.TakeItem(spend[0], spend[1]);
@@ -335,7 +335,7 @@ namespace GameServer
             if (vip == null || player.ExpeditionResetTimes >= vip.Int("ExpeditionResetTimes"))
             {
                 Console.WriteLine("expedition reset: refused after " + player.ExpeditionResetTimes);
-                yield return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
+                yield return Refusal(ErrNoMoreToday);
                 yield break;
             }
             int resets = player.ExpeditionResetTimes + 1;

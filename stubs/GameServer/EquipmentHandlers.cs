@@ -42,7 +42,7 @@ namespace GameServer
             }
             if (sold.Count == 0)
             {
-                yield return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
+                yield return Refusal(ErrInvalid);
                 yield break;
             }
             List<LJBagItemDetailResult> changed = new List<LJBagItemDetailResult>();
@@ -79,7 +79,7 @@ namespace GameServer
             if (row == null || num <= 0 || player.ItemCount(itemId) < num || targets.Count == 0 ||
                 targets.Exists(t => t.Key == null))
             {
-                yield return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
+                yield return Refusal(ErrItemUse);
                 yield break;
             }
             int exp;
@@ -125,7 +125,7 @@ namespace GameServer
             int itemId = GetInt(request, "ItemId");
             if (hero == null || !CanPutOn(hero, pos, itemId))
             {
-                yield return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
+                yield return Refusal(ErrCannotWear);
                 yield break;
             }
             LJBagItemDetailResult slot = PutOn(hero, pos, itemId);
@@ -158,7 +158,7 @@ namespace GameServer
             }
             if (slots.Count == 0)
             {
-                yield return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
+                yield return Refusal(ErrNothingToWear);
                 yield break;
             }
             res.HeroId = hero.HeroId;
@@ -242,7 +242,7 @@ namespace GameServer
             }
             if (formula.Count == 0 || player.Gold < cost || player.Diamond < diamonds)
             {
-                yield return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
+                yield return Refusal(ErrComposeCost);
                 yield break;
             }
             List<LJBagItemDetailResult> slots = new List<LJBagItemDetailResult>();
@@ -302,7 +302,7 @@ namespace GameServer
             if (equip == null || stuff.Count == 0 || player.Gold < cost ||
                 new List<KeyValuePair<int, int>>(stuff).Exists(i => i.Value <= 0 || player.ItemCount(i.Key) < i.Value))
             {
-                yield return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
+                yield return Refusal(ErrMaterialsTooFew);
                 yield break;
             }
             List<LJBagItemDetailResult> slots = new List<LJBagItemDetailResult>();

@@ -37,7 +37,7 @@ namespace GameServer
             if (hero == null || hero.Star >= LJStarEnum.Five || next == null ||
                 player.ItemCount(HeroFragId(hero.HeroId)) < next.Int("StarLevelUpMerge") || player.Gold < next.Int("HeroGold"))
             {
-                yield return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
+                yield return Refusal(ErrHeroStar);
                 yield break;
             }
             LJCharChangeResultProtocol change = new LJCharChangeResultProtocol();
@@ -63,7 +63,7 @@ namespace GameServer
             if (hero == null || hero.Star >= LJStarEnum.Five || row == null ||
                 player.ItemCount(HeroFragId(hero.HeroId)) < row.Int("StarCost"))
             {
-                yield return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
+                yield return Refusal(ErrHeroStar);
                 yield break;
             }
             LJCharChangeResultProtocol change = new LJCharChangeResultProtocol();
@@ -95,7 +95,7 @@ namespace GameServer
                 !HeroPairs(ConfigTable.Get("Hero").Row(hero.HeroId).Text("QualityLevel")).TryGetValue((int)hero.Quality + 1, out level) ||
                 hero.Level < level || hero.EquipInfos == null || hero.EquipInfos.Count < 6)
             {
-                yield return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
+                yield return Refusal(ErrHeroQuality);
                 yield break;
             }
             hero.Quality++;
@@ -130,7 +130,7 @@ namespace GameServer
                 (int)hero.Quality < int.Parse(opens[type - 2]) || cap == null || skillLevel >= cap.Int("Skill" + (type - 1)) ||
                 player.SkillPoint <= 0 || cost == null || player.Gold < cost.Int("Skill" + (type - 1) + "Gold"))
             {
-                yield return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
+                yield return Refusal(ErrSkillUp);
                 yield break;
             }
             LJCharChangeResultProtocol change = new LJCharChangeResultProtocol();
@@ -176,7 +176,7 @@ namespace GameServer
             ConfigRow vip = VipRow();
             if (price < 0 || vip == null || player.BuySkillPointTimes >= vip.Int("SkillBuyLimit") || player.Diamond < price)
             {
-                yield return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
+                yield return Refusal(ErrSkillPoints);
                 yield break;
             }
             player.Diamond -= price;
@@ -204,7 +204,7 @@ namespace GameServer
             if (row == null || tab.Int("ShowInSummon") != 1 || player.Heroes.Exists(h => h.HeroId == heroId) ||
                 player.ItemCount(tab.Int("FragId")) < row.Int("HeroMerge") || player.Gold < row.Int("HeroGold"))
             {
-                yield return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
+                yield return Refusal(ErrSummon);
                 yield break;
             }
             LJCharChangeResultProtocol change = new LJCharChangeResultProtocol();

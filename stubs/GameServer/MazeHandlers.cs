@@ -226,10 +226,10 @@ namespace GameServer
             return new Reply(LJProtocolCode.LJCharChangeResultCmd, res);
         }
 
-        private static Reply MazeRefused(string request, string why)
+        private static Reply MazeRefused(byte errorId, string request, string why)
         {
             Console.WriteLine("maze " + request + ": refused, " + why);
-            return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
+            return Refusal(errorId);
         }
 
         /// <summary>
@@ -268,7 +268,7 @@ namespace GameServer
                 ConfigRow running = CastleRow(player.MazeConfigId);
                 if (running == null || running.Int("Quality") != quality)
                 {
-                    yield return MazeRefused("enter", "another maze is under way");
+                    yield return MazeRefused(ErrMazeUnderWay, "enter", "another maze is under way");
                     yield break;
                 }
             }
@@ -292,7 +292,7 @@ namespace GameServer
                 List<int> all = heroes.Concat(friends.Select(f => f.HeroId)).ToList();
                 if (row == null || player.Level < row.Int("OpenLevel"))
                 {
-                    yield return MazeRefused("enter", "no maze of quality " + quality + " open");
+                    yield return MazeRefused(ErrMazeClosed, "enter", "no maze of quality " + quality + " open");
                     yield break;
                 }
                 if (all.Count < MazeTeamSize || all.Count > MazeMaxHeroes || all.Distinct().Count() != all.Count ||
@@ -300,7 +300,7 @@ namespace GameServer
                     friends.Count > GameMaster().Int("FriendCount") ||
                     !friends.TrueForAll(f => f.CharId != player.CharId && LentHero(f) != null))
                 {
-                    yield return MazeRefused("enter", "lineup " + string.Join(",", all));
+                    yield return MazeRefused(ErrMazeTeam, "enter", "lineup " + string.Join(",", all));
                     yield break;
                 }
                 player.MazeConfigId = row.Int("Id");
@@ -352,7 +352,7 @@ namespace GameServer
             }
             if (cost == 0 || player.Diamond < cost)
             {
-                yield return MazeRefused("buy step", cost + " diamonds");
+                yield return MazeRefused(ErrDiamondsTooFew, "buy step", cost + " diamonds");
                 yield break;
             }
             player.Diamond -= cost;
@@ -381,7 +381,7 @@ namespace GameServer
             if (row == null || target < 0 || !MazeReachable(cells, from) || cells[target].Type == 0 ||
                 player.MazePassPoints.Contains(target) || MazeSteps() <= 0)
             {
-                yield return MazeRefused("move", "from cell " + from + " to " + target);
+                yield return MazeRefused(ErrMazeCannotGo, "move", "from cell " + from + " to " + target);
                 yield break;
             }
 
@@ -429,7 +429,7 @@ namespace GameServer
                 ? (LJWarRankEnum)GetInt(end, "WarRank") : LJWarRankEnum.None;
             if (player.MazeFightPoint < 0 || point != player.MazeFightPoint)
             {
-                yield return MazeRefused("war end", "no fight on cell " + point);
+                yield return MazeRefused(ErrNoFight, "war end", "no fight on cell " + point);
                 yield break;
             }
             bool won = rank >= LJWarRankEnum.One && rank <= LJWarRankEnum.Three;
@@ -474,7 +474,7 @@ namespace GameServer
             if (row == null || player.MazeAwardTaken || player.MazeBoxes < cells.Count(c => c.Type == MazeBox) ||
                 player.MazeMonsters < cells.Count(c => c.Type == MazeMonster || c.Type == MazeBoss))
             {
-                yield return MazeRefused("pass award", "maze " + player.MazeConfigId + " not passed");
+                yield return MazeRefused(ErrMazeNotPassed, "pass award", "maze " + player.MazeConfigId + " not passed");
                 yield break;
             }
             player.MazeAwardTaken = true;
@@ -494,7 +494,7 @@ namespace GameServer
             player.MazeNewDay();
             if (player.MazeConfigId == 0 || player.MazeResets >= GameMaster().Int("LabyrinthResetNum"))
             {
-                yield return MazeRefused("reset", player.MazeResets + " resets today");
+                yield return MazeRefused(ErrMazeReset, "reset", player.MazeResets + " resets today");
                 yield break;
             }
             player.MazeConfigId = 0;
@@ -523,7 +523,7 @@ namespace GameServer
             if (row == null || target < 0 || target >= cells.Count || !MazeReachable(cells, target) ||
                 (cells[target].Type != 0 && !player.MazePassPoints.Contains(target)))
             {
-                yield return MazeRefused("flash", "to cell " + target);
+                yield return MazeRefused(ErrMazeCannotGo, "flash", "to cell " + target);
                 yield break;
             }
             player.MazePoint = target;
@@ -572,7 +572,7 @@ namespace GameServer
             ConfigRow row = ConfigTable.Get("Hero").Row(heroId);
             if (row == null || player.Heroes.Exists(h => h.HeroId == heroId))
             {
-                yield return MazeRefused("test add hero", "hero " + heroId);
+                yield return MazeRefused(ErrInvalid, "test add hero", "hero " + heroId);
                 yield break;
             }
             LJHeroInfo hero = new LJHeroInfo();

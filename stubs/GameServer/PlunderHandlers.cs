@@ -52,10 +52,10 @@ namespace GameServer
             return ConfigTable.Get("GameMaster").Rows[0];
         }
 
-        private static Reply PlunderRefused(string why)
+        private static Reply PlunderRefused(byte errorId, string why)
         {
             Console.WriteLine("plunder: refused, " + why);
-            return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
+            return Refusal(errorId);
         }
 
         private static Dictionary<string, LJMaterialDetail> MaterialDetails(Player who, IEnumerable<int> ids)
@@ -120,13 +120,13 @@ namespace GameServer
             List<int[]> needs = row == null ? null : Entries(row.Text("MergeFormula"));
             if (row == null || row.Int("MaterialType") != 1 || needs.Count == 0)
             {
-                yield return PlunderRefused("no material " + id);
+                yield return PlunderRefused(ErrInvalid, "no material " + id);
                 yield break;
             }
             int gold = row.Int("MergeCostGold");
             if (!HasMaterials(needs) || player.Gold < gold)
             {
-                yield return PlunderRefused("too few chips or gold to compose " + id);
+                yield return PlunderRefused(ErrMaterialsTooFew, "too few chips or gold to compose " + id);
                 yield break;
             }
             TakeMaterials(needs);
@@ -180,7 +180,7 @@ namespace GameServer
             int stage = hero == null ? -1 : ExclusiveStage(hero, out stages);
             if (stage < 0)
             {
-                yield return PlunderRefused("no exclusive equipment to engrave");
+                yield return PlunderRefused(ErrNoExclusive, "no exclusive equipment to engrave");
                 yield break;
             }
             int rank = hero.ExclusiveInfo == null ? 0 : hero.ExclusiveInfo.StrengthRank;
@@ -195,7 +195,7 @@ namespace GameServer
             int[] materials = equip == null ? null : Entries(equip.Text("EngraveMaterial")).Find(m => m[0] == key);
             if (rank >= steps.Count || materials == null)
             {
-                yield return PlunderRefused("the stage's stars are full");
+                yield return PlunderRefused(ErrStarsFull, "the stage's stars are full");
                 yield break;
             }
             List<int[]> needs = new List<int[]>();
@@ -206,7 +206,7 @@ namespace GameServer
             int gold = steps[rank].Length > 1 ? steps[rank][1] : 0;
             if (!HasMaterials(needs) || player.Gold < gold)
             {
-                yield return PlunderRefused("too few materials or gold to engrave");
+                yield return PlunderRefused(ErrMaterialsTooFew, "too few materials or gold to engrave");
                 yield break;
             }
             TakeMaterials(needs);
@@ -226,7 +226,7 @@ namespace GameServer
             int stage = hero == null ? -1 : ExclusiveStage(hero, out stages);
             if (stage < 0 || stage + 1 >= stages.Count)
             {
-                yield return PlunderRefused("no next stage of exclusive equipment");
+                yield return PlunderRefused(ErrNoNextStage, "no next stage of exclusive equipment");
                 yield break;
             }
             int rank = hero.ExclusiveInfo == null ? 0 : hero.ExclusiveInfo.StrengthRank;
@@ -234,14 +234,14 @@ namespace GameServer
             ConfigRow equip = ConfigTable.Get("Equip").Row(next[2]);
             if (equip == null || rank < EngraveSteps(stage).Count || (int)hero.Quality < next[1])
             {
-                yield return PlunderRefused("the stage's stars are not full");
+                yield return PlunderRefused(ErrStarsNotFull, "the stage's stars are not full");
                 yield break;
             }
             List<int[]> needs = Entries(equip.Text("MergeFormula"));
             int gold = equip.Int("MergeCostGold");
             if (!HasMaterials(needs) || player.Gold < gold)
             {
-                yield return PlunderRefused("too few materials or gold to improve");
+                yield return PlunderRefused(ErrMaterialsTooFew, "too few materials or gold to improve");
                 yield break;
             }
             TakeMaterials(needs);
@@ -263,7 +263,7 @@ namespace GameServer
             LJBagItemDetailResult slot = player.TakeItem(itemId, 1);
             if (slot == null)
             {
-                yield return PlunderRefused("no defence item");
+                yield return PlunderRefused(ErrItemsTooFew, "no defence item");
                 yield break;
             }
             DateTime from = player.DefendEndTime > DateTime.Now ? player.DefendEndTime : DateTime.Now;
@@ -284,7 +284,7 @@ namespace GameServer
             LJBagItemDetailResult slot = count > 0 ? player.TakeItem(itemId, count) : null;
             if (slot == null)
             {
-                yield return PlunderRefused("too few stamina items");
+                yield return PlunderRefused(ErrItemsTooFew, "too few stamina items");
                 yield break;
             }
             player.StaminaPoint = player.Stamina() + count * ConfigTable.Get("Item").Row(itemId).Int("Params");
@@ -329,7 +329,7 @@ namespace GameServer
             ConfigRow row = ConfigTable.Get("Item").Row(chip);
             if (row == null || row.Int("MaterialType") == 0)
             {
-                yield return PlunderRefused("no exclusive material " + chip);
+                yield return PlunderRefused(ErrInvalid, "no exclusive material " + chip);
                 yield break;
             }
             player.RobChip = chip;
@@ -374,12 +374,12 @@ namespace GameServer
             if (target == null || target.MaterialCount(chip) == 0 || target.DefendEndTime > DateTime.Now ||
                 heroes.Count == 0 || heroes.Count != lineup.Count)
             {
-                yield return PlunderRefused("no such target or lineup");
+                yield return PlunderRefused(ErrNoPlunder, "no such target or lineup");
                 yield break;
             }
             if (player.Stamina() < cost)
             {
-                yield return PlunderRefused("too little stamina");
+                yield return PlunderRefused(ErrStaminaTooLow, "too little stamina");
                 yield break;
             }
             player.StaminaPoint -= cost;
@@ -455,7 +455,7 @@ namespace GameServer
                 ? (LJFighteEndBase)JsonBody.Deserialize(Encoding.UTF8.GetBytes(end.GetRawText()), typeof(LJFighteEndBase)) : null;
             if (player.Robbing == null || player.Robbing.Index != GetInt(request, "Index") || fight == null)
             {
-                yield return PlunderRefused("no plunder fight");
+                yield return PlunderRefused(ErrNoFight, "no plunder fight");
                 yield break;
             }
             int chip = player.Robbing.Record.MaterialChipId;

@@ -52,7 +52,7 @@ namespace GameServer
                 player.CurStrength < tab.Int("Cost") + tab.Int("CostWin"))
             {
                 Console.WriteLine("pve prepare: map " + mapId + " mission " + missionId + " refused");
-                yield return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
+                yield return Refusal(ErrStageClosed);
                 yield break;
             }
             player.CurStrength -= tab.Int("Cost");
@@ -159,7 +159,7 @@ namespace GameServer
                 (!byTicket && player.Diamond < master.Int("SweepLowPay") * times))
             {
                 Console.WriteLine("sweep: mission " + missionId + " refused");
-                yield return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
+                yield return Refusal(ErrSweep);
                 yield break;
             }
 
@@ -219,7 +219,7 @@ namespace GameServer
                 MapStars(map) < int.Parse(gifts[index - 1].Split('|')[0]))
             {
                 Console.WriteLine("star award: map " + mapId + " award " + index + " refused");
-                yield return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
+                yield return Refusal(ErrStarAward);
                 yield break;
             }
             map.AlreadyStarsAward.Add(index);
@@ -276,7 +276,7 @@ namespace GameServer
                 vip == null || mission.ResetNumber >= vip.Int("ResetElite") || player.Diamond < cost)
             {
                 Console.WriteLine("reset: mission " + missionId + " refused");
-                yield return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
+                yield return Refusal(ErrStageReset);
                 yield break;
             }
             player.Diamond -= cost;

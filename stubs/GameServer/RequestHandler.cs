@@ -172,7 +172,7 @@ namespace GameServer
             }
             if (string.IsNullOrEmpty(account))
             {
-                yield return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
+                yield return Refusal(ErrInvalid);
                 yield break;
             }
             player = store.GetOrCreate(account);
@@ -189,7 +189,7 @@ namespace GameServer
         {
             if (string.IsNullOrEmpty(GetString(request, "LoginKey")))
             {
-                yield return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
+                yield return Refusal(ErrInvalid);
                 yield break;
             }
             yield return new Reply(LJProtocolCode.LJCaldalioClientLoginResultCmd, new LJCaldalioClientLoginResultProtocol());
@@ -251,7 +251,7 @@ namespace GameServer
             string name = GetString(request, "Name");
             if (string.IsNullOrEmpty(name))
             {
-                yield return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
+                yield return Refusal(ErrNameEmpty);
                 yield break;
             }
             player.Name = name;
@@ -271,7 +271,7 @@ namespace GameServer
             ConfigRow hero = ConfigTable.Get("Hero").Row(heroId);
             if (hero == null || !player.Heroes.Exists(h => h.HeroId == heroId))
             {
-                yield return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
+                yield return Refusal(ErrInvalid);
                 yield break;
             }
             player.HeadIcon = hero.Int("IconResId").ToString();
@@ -345,7 +345,7 @@ namespace GameServer
             LJMailItemProtocol mail = FindMail(GetString(request, "MailId"));
             if (mail == null)
             {
-                yield return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
+                yield return Refusal(ErrInvalid);
                 yield break;
             }
             mail.IsRead = true;
@@ -362,7 +362,7 @@ namespace GameServer
             LJMailItemProtocol mail = FindMail(GetString(request, "MailId"));
             if (mail == null || mail.IsRecive)
             {
-                yield return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
+                yield return Refusal(ErrNothingToTake);
                 yield break;
             }
             mail.IsRead = true;

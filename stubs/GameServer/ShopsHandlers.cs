@@ -65,10 +65,10 @@ namespace GameServer
             return new Reply(LJProtocolCode.LJCharChangeResultCmd, res);
         }
 
-        private static Reply Refused(string why)
+        private static Reply Refused(byte errorId, string why)
         {
             Console.WriteLine("shops: refused, " + why);
-            return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
+            return Refusal(errorId);
         }
 
         #region money exchange
@@ -92,7 +92,7 @@ namespace GameServer
             int limit = vip == null ? 0 : vip.Int(gold ? "GoldBuy" : "PhysicalBuy");
             if (times <= 0 || done + times > limit)
             {
-                yield return Refused("exchange " + type + " x" + times + ": " + done + " of " + limit + " done today");
+                yield return Refused(ErrNoMoreToday, "exchange " + type + " x" + times + ": " + done + " of " + limit + " done today");
                 yield break;
             }
             List<LJExchangeInfo> infos = new List<LJExchangeInfo>();
@@ -102,7 +102,7 @@ namespace GameServer
                 int[] price = gold ? GoldPrice(n) : Numbers(NumberRow(n) == null ? null : NumberRow(n).Text("ExchangePhysical"));
                 if (price.Length < 3)
                 {
-                    yield return Refused("exchange " + type + ": no price for exchange " + n);
+                    yield return Refused(ErrNoMoreToday, "exchange " + type + ": no price for exchange " + n);
                     yield break;
                 }
                 LJExchangeInfo info = new LJExchangeInfo();
@@ -114,7 +114,7 @@ namespace GameServer
             }
             if (player.Diamond < cost)
             {
-                yield return Refused("exchange " + type + ": " + cost + " diamonds, " + player.Diamond + " held");
+                yield return Refused(ErrDiamondsTooFew, "exchange " + type + ": " + cost + " diamonds, " + player.Diamond + " held");
                 yield break;
             }
             player.Diamond -= cost;
@@ -183,7 +183,7 @@ namespace GameServer
             LJShopTypeEnum type = (LJShopTypeEnum)GetInt(request, "ShopType");
             if (!shopTables.ContainsKey(type))
             {
-                yield return Refused("no shop of type " + type);
+                yield return Refused(ErrInvalid, "no shop of type " + type);
                 yield break;
             }
             LJShopInfo shelf;
@@ -193,7 +193,7 @@ namespace GameServer
                 int[] cost = RefreshCost(type, shelf == null ? 1 : shelf.RefreshTimes + 1);
                 if (shelf == null || cost.Length < 3 || !CanPay(cost[1], cost[2]))
                 {
-                    yield return Refused("shop refresh: not affordable");
+                    yield return Refused(ErrPriceTooHigh, "shop refresh: not affordable");
                     yield break;
                 }
                 Pay(cost[1], cost[2]);
@@ -266,13 +266,13 @@ namespace GameServer
             ConfigRow row = item == null ? null : ConfigTable.Get(shopTables[type]).Rows.Find(r => r.Int("GoodsId") == item.GoodsId);
             if (row == null || item.Num <= 0)
             {
-                yield return Refused("shop buy: slot " + index + " of shop " + type + " is empty");
+                yield return Refused(ErrSoldOut, "shop buy: slot " + index + " of shop " + type + " is empty");
                 yield break;
             }
             int[] price = Numbers(row.Text("SellMoneys"));
             if (price.Length < 2 || !CanPay(price[0], price[1]))
             {
-                yield return Refused("shop buy: goods " + item.GoodsId + " not affordable");
+                yield return Refused(ErrPriceTooHigh, "shop buy: goods " + item.GoodsId + " not affordable");
                 yield break;
             }
             int[] goods = Numbers(row.Text("GoodsInfo"));
@@ -328,7 +328,7 @@ namespace GameServer
             int[] money = Numbers(row == null ? null : row.Text("BuyMoney"));
             if (money.Length < 2 || num <= 0)
             {
-                yield return Refused("mall buy: no goods " + goodsId);
+                yield return Refused(ErrInvalid, "mall buy: no goods " + goodsId);
                 yield break;
             }
             int cost = 0;
@@ -337,14 +337,14 @@ namespace GameServer
                 int price = MallPrice(row.Text("BuyLimit"), n, money[1]);
                 if (price < 0)
                 {
-                    yield return Refused("mall buy: goods " + goodsId + " has no purchase " + n + " today");
+                    yield return Refused(ErrNoMoreToday, "mall buy: goods " + goodsId + " has no purchase " + n + " today");
                     yield break;
                 }
                 cost += price;
             }
             if (!CanPay(money[0], cost))
             {
-                yield return Refused("mall buy: " + cost + " of money " + money[0] + " not held");
+                yield return Refused(ErrPriceTooHigh, "mall buy: " + cost + " of money " + money[0] + " not held");
                 yield break;
             }
             Pay(money[0], cost);
@@ -410,7 +410,7 @@ namespace GameServer
             ConfigRow cost = NumberRow(player.PanOpens + 1);
             if (player.PanRandoms != null || PanOpensLeft() == 0 || cost == null || player.Diamond < cost.Int("CoronaCost"))
             {
-                yield return Refused("wheel open: a round is open, none left today or not affordable");
+                yield return Refused(ErrWheelClosed, "wheel open: a round is open, none left today or not affordable");
                 yield break;
             }
             player.Diamond -= cost.Int("CoronaCost");
@@ -427,7 +427,7 @@ namespace GameServer
             List<int> spins = player.PanRandoms;
             if (spins == null || spins.Count >= GameMaster().Int("ParameterCount") || (spins.Count > 0 && spins[spins.Count - 1] == 0))
             {
-                yield return Refused("wheel spin: no round open, or it is over");
+                yield return Refused(ErrNoWheelRound, "wheel spin: no round open, or it is over");
                 yield break;
             }
             int slot = random.Next(WheelSlots);
@@ -441,7 +441,7 @@ namespace GameServer
         {
             if (player.PanRandoms == null || player.PanRandoms.Count == 0)
             {
-                yield return Refused("wheel award: nothing spun");
+                yield return Refused(ErrNothingToTake, "wheel award: nothing spun");
                 yield break;
             }
             int sum = 0;
@@ -470,7 +470,7 @@ namespace GameServer
             }
             if (items.Count == 0 || items.Exists(i => i.Value <= 0 || player.ItemCount(i.Key) < i.Value))
             {
-                yield return Refused("wheel energy: items not held");
+                yield return Refused(ErrItemsTooFew, "wheel energy: items not held");
                 yield break;
             }
             List<LJBagItemDetailResult> slots = new List<LJBagItemDetailResult>();

@@ -39,9 +39,9 @@ namespace GameServer
             handlers[LJProtocolCode.LJChatRemoveBlacklistCmd] = ChatRemoveBlacklist;
         }
 
-        private static Reply Error()
+        private static Reply Error(byte errorId)
         {
-            return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
+            return Refusal(errorId);
         }
 
         private static int Icon(Player p)
@@ -154,7 +154,7 @@ namespace GameServer
             string id = GetString(request, "SearchId");
             if (string.IsNullOrEmpty(id))
             {
-                yield return Error();
+                yield return Error(ErrInvalid);
                 yield break;
             }
             LJFriendSearchResultProtocol res = new LJFriendSearchResultProtocol();
@@ -177,7 +177,7 @@ namespace GameServer
             Player target = store.FindByCharId(GetString(request, "RequestId"));
             if (target == null || target == player || player.FriendIds.Contains(target.CharId))
             {
-                yield return Error();
+                yield return Error(ErrFriendAsk);
                 yield break;
             }
             target.FriendRequests.RemoveAll(r => r.Key == player.CharId);
@@ -239,7 +239,7 @@ namespace GameServer
             LJFriendRequestOpt opt = (LJFriendRequestOpt)GetInt(request, "RequestOpt");
             if (!AnswerRequest(askerId, opt))
             {
-                yield return Error();
+                yield return Error(ErrFriendAnswer);
                 yield break;
             }
             LJFriendRequestOperateResultProtocol res = new LJFriendRequestOperateResultProtocol();
@@ -270,7 +270,7 @@ namespace GameServer
             Player friend = store.FindByCharId(id);
             if (friend == null || !player.FriendIds.Remove(id))
             {
-                yield return Error();
+                yield return Error(ErrInvalid);
                 yield break;
             }
             friend.FriendIds.Remove(player.CharId);
@@ -286,7 +286,7 @@ namespace GameServer
             string name = GetString(request, "Name");
             if (!player.FriendIds.Contains(id) || string.IsNullOrEmpty(name))
             {
-                yield return Error();
+                yield return Error(ErrInvalid);
                 yield break;
             }
             player.FriendRemarks[id] = name;
@@ -325,7 +325,7 @@ namespace GameServer
             string id = GetString(request, "FriendId");
             if (!Present(store.FindByCharId(id)))
             {
-                yield return Error();
+                yield return Error(ErrPresented);
                 yield break;
             }
             LJFriendPresentXdlResultProtocol res = new LJFriendPresentXdlResultProtocol();
@@ -373,7 +373,7 @@ namespace GameServer
             LJMoneyTypeEnum type = (LJMoneyTypeEnum)GetInt(request, "MoneyType");
             if (!TakeAward(player.FriendAwards.Find(a => a.CharId == id && a.MoneyType == type)))
             {
-                yield return Error();
+                yield return Error(ErrNoStamina);
                 yield break;
             }
             LJFriendGetAwardResultProtocol res = new LJFriendGetAwardResultProtocol();
@@ -469,7 +469,7 @@ namespace GameServer
             if (string.IsNullOrEmpty(content) || (!string.IsNullOrEmpty(targetId) && target == null) ||
                 channel == LJChatChannelTypeEnum.None || channel == LJChatChannelTypeEnum.Privacy && target == null)
             {
-                yield return Error();
+                yield return Error(ErrNoChatTarget);
                 yield break;
             }
             if (channel == LJChatChannelTypeEnum.World)
@@ -482,7 +482,7 @@ namespace GameServer
                     int cost = int.Parse(GameMaster().Text("WorldMoney").Split('|')[1]);
                     if (player.Diamond < cost)
                     {
-                        yield return Error();
+                        yield return Error(ErrDiamondsTooFew);
                         yield break;
                     }
                     player.Diamond -= cost;
@@ -514,7 +514,7 @@ namespace GameServer
             string id = GetString(request, "CharId");
             if (store.FindByCharId(id) == null || id == player.CharId || player.BlackList.Contains(id))
             {
-                yield return Error();
+                yield return Error(ErrBlacklist);
                 yield break;
             }
             player.BlackList.Add(id);
@@ -525,7 +525,7 @@ namespace GameServer
         {
             if (!player.BlackList.Remove(GetString(request, "CharId")))
             {
-                yield return Error();
+                yield return Error(ErrInvalid);
                 yield break;
             }
             yield return new Reply(LJProtocolCode.LJChatRemoveBlacklistResultCmd, new object());

@@ -74,7 +74,7 @@ namespace GameServer
             List<LJGoodsInfo> goods = TaskAward("TaskMain", false, GetInt(request, "TaskId"), change);
             if (goods == null)
             {
-                yield return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
+                yield return Refusal(ErrNothingToTake);
                 yield break;
             }
             yield return new Reply(LJProtocolCode.LJCharChangeResultCmd, change);
@@ -92,7 +92,7 @@ namespace GameServer
             LJCharChangeResultProtocol change = new LJCharChangeResultProtocol();
             if (TaskAward("TaskDaily", true, taskId, change) == null)
             {
-                yield return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
+                yield return Refusal(ErrNothingToTake);
                 yield break;
             }
             yield return new Reply(LJProtocolCode.LJCharChangeResultCmd, change);
@@ -153,7 +153,7 @@ namespace GameServer
             if (box == null || drops.Count == 0 || (times != 1 && times != 10) ||
                 !(free || TasksPay(box.Text(times == 1 ? "OneMoney" : "TenMoney"), change)))
             {
-                yield return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
+                yield return Refusal(ErrPriceTooHigh);
                 yield break;
             }
             if (free)
@@ -215,7 +215,7 @@ namespace GameServer
             List<ConfigRow> drops = ConfigTable.Get("BoxDrop").Rows.FindAll(r => r.Int("BoxType") == LotteryChest);
             if (count < 1 || count > 10 || drops.Count == 0 || player.ItemCount(LotteryChest) < count || player.ItemCount(LotteryKey) < count)
             {
-                yield return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
+                yield return Refusal(ErrChestsTooFew);
                 yield break;
             }
             LJCharChangeResultProtocol change = new LJCharChangeResultProtocol();
@@ -242,7 +242,7 @@ namespace GameServer
             List<LJGoodsInfo> goods = player.BoxGoods;
             if (goods == null || index < -1 || index >= goods.Count || player.BoxGoodsTaken.Contains(index))
             {
-                yield return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
+                yield return Refusal(ErrNothingToTake);
                 yield break;
             }
             List<LJGoodsInfo> taken = new List<LJGoodsInfo>();
@@ -292,7 +292,7 @@ namespace GameServer
             bool first = !signed && times == player.SigninTimes + 1;
             if (row == null || !(first || (signed && vip && times == player.SigninTimes && player.SigninDouble != times)))
             {
-                yield return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
+                yield return Refusal(ErrSigned);
                 yield break;
             }
             LJGoodsInfo award = new LJGoodsInfo();
@@ -329,7 +329,7 @@ namespace GameServer
             LJOperatingActivitySingleItem tier = player.ActivityTiers(id).Items.Find(t => t.Index == index);
             if (tier == null || tier.State != 3)
             {
-                yield return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
+                yield return Refusal(ErrNothingToTake);
                 yield break;
             }
             player.ActivityRewardsTaken.Add(id + "|" + index);
@@ -356,7 +356,7 @@ namespace GameServer
             ConfigRow row = ConfigTable.Get("GiftCode").Rows.Find(r => r.Text("Code") == code);
             if (row == null || player.GiftCodesUsed.Contains(code))
             {
-                yield return new Reply(LJProtocolCode.LJProcessErrorCmd, null);
+                yield return Refusal(ErrGiftCode);
                 yield break;
             }
             player.GiftCodesUsed.Add(code);
