@@ -117,6 +117,29 @@ namespace Game.Tests
 		}
 
 		/// <summary>
+		/// The server's refusal reaches the player: the city's alliance building opens the begin
+		/// screen, whose search for a number no alliance has is refused with its reason's id, and
+		/// the tip shows that id's text.
+		/// </summary>
+		[Fact]
+		public void SearchingForANumberNoAllianceHasShowsTheServersReason()
+		{
+			Run("alice", "Alice", port =>
+			{
+				Assert.True(NetRun.FramesUntil(() => GameObject.Find("Alliance") != null), "no alliance building");
+				UICamera.Notify(GameObject.Find("Alliance"), "OnClick", null);
+				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Begin) && !string.IsNullOrEmpty(Label(Begin, "LJUILabelSpendValue"))), "no begin screen");
+				NetRun.FramesUntil(() => false, 1);
+				Tap(Begin, "Tab2");
+				UICamera.Notify(Under(Begin, "LJUIFind", "LJUIInputAllianceID"), "OnInput", "9999\n");
+				Tap(Begin, "LJUIButtonFindControl");
+				byte err = (byte)LJUIDefine.PanelId.Err;
+				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(err) &&
+					FlowTests.Widget(err, "LJUITips1").GetComponentInChildren<UILabel>().text == "No alliance has this number"), "no reason shown");
+			});
+		}
+
+		/// <summary>
 		/// The leader's notice screen (from the management screen) sets the notice that the main
 		/// screen, shown again, reads; an empty notice shows its message.
 		/// </summary>

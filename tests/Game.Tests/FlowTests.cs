@@ -132,6 +132,26 @@ namespace Game.Tests
 		}
 
 		/// <summary>
+		/// A mistake that the client checks shows its message as a sentence: the role's name left
+		/// empty is not sent, and the tip says so.
+		/// </summary>
+		[Fact]
+		public void ARoleNameLeftEmptyShowsItsMessage()
+		{
+			using (GameServerProcess server = new GameServerProcess())
+			{
+				StartToLoginScreen(server.Port);
+				LogIn("nameless", "secret");
+				Assert.True(NetRun.FramesUntil(() => GameRun.State is LJMSCreateRole && Shown(NamePanel), 20), "no role creation");
+				Click(NamePanel, "LJUIButtonOk");
+				byte err = (byte)LJUIDefine.PanelId.Err;
+				Assert.True(NetRun.FramesUntil(() => Shown(err) &&
+					Widget(err, "LJUITips1").GetComponentInChildren<UILabel>().text == "Please enter a name"), "no message shown");
+				Assert.IsType<LJMSCreateRole>(GameRun.State);
+			}
+		}
+
+		/// <summary>
 		/// Entering the city triggers the guides of that trigger; the first whose conditions hold
 		/// (guide 2: player level 1 or more; guide 1 wants level 99) starts and shows the guide
 		/// screen with its step.
