@@ -17,8 +17,8 @@ namespace Game.Tests
 	public class HeroesTests
 	{
 		private const byte MainPanel = 8, DialogPanel = 17, TipsPanel = 54, HeroGainPanel = 55, BookHeroMainPanel = 70,
-			SkillTipsPanel = 74, HeroPanel = 104, HeroListPanel = 105, GainNewHeroPanel = 109, BookHeroMainExPanel = 144,
-			BookHeroGroupPanel = 38, UpgradeStarPanel = 31;
+			SkillTipsPanel = 74, HeroPanel = 13, HeroListPanel = 105, GainNewHeroPanel = 109, BookHeroMainExPanel = 144,
+			BookHeroGroupPanel = 71, UpgradeStarPanel = 31;
 
 		private static void Run(string account, Action job)
 		{

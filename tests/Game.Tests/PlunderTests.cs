@@ -126,13 +126,16 @@ namespace Game.Tests
 
 		/// <summary>
 		/// An auto plunder of the first target (the list's hand movement toggle on), settled by the
-		/// server, back to the target list.
+		/// server with no battle: its win screen shows the shard, and its continue button and the
+		/// lineup's close lead back to the target list.
 		/// </summary>
 		private static void AutoPlunder(bool seatHero, int shardsAfter)
 		{
 			ClickTheFirstTarget();
 			StartTheLineup(seatHero);
 			Assert.True(NetRun.FramesUntil(() => Material(Shard) == shardsAfter), "no shard plundered");
+			Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Succeed) && Text(Succeed, "LJUILabelEngraveEquip1") == "1"), "no win screen");
+			FlowTests.Click(Succeed, "LJUIButtonContinue");
 			FlowTests.Click(Select, "LJUIButtonClose");
 		}
 

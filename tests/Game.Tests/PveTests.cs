@@ -26,6 +26,7 @@ namespace Game.Tests
 		private const byte Field = (byte)LJUIDefine.PanelId.FightField;
 		private const byte Win = (byte)LJUIDefine.PanelId.FightWin;
 		private const byte Dialog = (byte)LJUIDefine.PanelId.Dialog;
+		private const byte NewMapHint = (byte)LJUIDefine.PanelId.NewMapHint;
 		private const int Ticket = 18100;
 
 		private static void InTheCampaign(Action job)
@@ -203,6 +204,22 @@ namespace Game.Tests
 				Assert.True(NetRun.FramesUntil(() => Label(Info, "LJUILabelSurplusInfo") == "3 / 3"), "not reset");
 				Assert.Equal(200 + 20 - 10, Me().Diamond);
 				Assert.Equal(1, Me().GetMission(1, 18002).ResetNumber);
+			});
+		}
+
+		/// <summary>
+		/// Winning chapter 1's last mission opens chapter 2 (mission 903, for team level 1): back
+		/// on the map, the new map hint names it.
+		/// </summary>
+		[Fact]
+		public void PassingAChapterShowsTheNextOnTheNewMapHint()
+		{
+			InTheCampaign(() =>
+			{
+				WinFromTheMap("Mission901", true);
+				Assert.False(FlowTests.Shown(NewMapHint));
+				WinFromTheMap("Mission18002", false);
+				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(NewMapHint) && Label(NewMapHint, "LJUILabelName") == LJUIUtils.Instance.GetString("MapChapter2")), "no new map hint");
 			});
 		}
 

@@ -147,6 +147,42 @@ namespace Game.Tests
 		}
 
 		/// <summary>
+		/// The shop's third refresh costs 2000 gold (the shop setting table's tier from the third),
+		/// more than a new player holds: its dialog offers the gold exchange, which OK opens.
+		/// </summary>
+		[Fact]
+		public void AShopRefreshWithTooLittleGoldLeadsToTheGoldExchange()
+		{
+			using (GameServerProcess server = new GameServerProcess())
+			{
+				try
+				{
+					FlowTests.NewAccountToCity(server.Port, "short", "Short");
+					DropExchangeData();
+					LJUIDataShop.Instance.GoToShop(LJShopType.ShopGoods);
+					Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Shop) && GameObject.Find("Item0") != null), "no shelf");
+					LJDtShop shop = (LJDtShop)FlowTests.DataManager().GetData(LJDataGlobal.IdDtShop);
+					for (int done = 0; done < 2; done++)
+					{
+						FlowTests.Click(Shop, "LJUIButtonRefresh");
+						Confirm(LJUIUtils.Instance.GetString("DiamondRefresh", done.ToString(), "20"));
+						Assert.True(NetRun.FramesUntil(() => shop.GeneralShopStore.RefreshTimes == done + 1), "not refreshed");
+					}
+
+					FlowTests.Click(Shop, "LJUIButtonRefresh");
+					Confirm(LJUIUtils.Instance.GetString("GoldLack"));
+					Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(ExchangeGold) && Text(FlowTests.Widget(ExchangeGold, "LJUILabelValue")) == "(1/1)"), "no gold exchange");
+					Assert.Equal(1000, Me().Gold);
+					Assert.Equal(200 - 20 - 20, Me().Diamond);
+				}
+				finally
+				{
+					Leave();
+				}
+			}
+		}
+
+		/// <summary>
 		/// The mall (shown as its shop data opens it) sells the mystery box at its first BuyLimit
 		/// tier (30 diamonds); its purchase screen buys one, the success dialog names it and the
 		/// box reaches the bag.

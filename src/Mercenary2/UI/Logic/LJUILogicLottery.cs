@@ -103,7 +103,7 @@ namespace Cymevel.Mercenary2.UI.Logic
         }
 
         /// <summary>
-        /// Only an automatic hide does anything here: it also closes panel 119.
+        /// Only an automatic hide does anything here: it hides this panel (119).
         /// </summary>
         private void ProcessPanelBaseMessage(LJUIDefine.PanelBaseMessage message)
         {
