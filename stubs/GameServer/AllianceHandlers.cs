@@ -772,7 +772,8 @@ namespace GameServer
         /// the client), the group reached (CurAccepterIndex) before it counted as beaten. The
         /// health taken is the fighter's damage, which gives it the table's GoldRatio of it in
         /// gold. A beaten last group passes the mission: its boss drops go to the alliance's goods,
-        /// and a win gives the fighter its drops; the fight goes on at the next mission.
+        /// and a win gives the fighter its drops; the fight goes on at the next mission. A fight
+        /// counts for the daily raid task.
         /// </summary>
         private IEnumerable<Reply> AllianceFightEnd(JsonElement request)
         {
@@ -848,6 +849,7 @@ namespace GameServer
             fight.FightEnd = request.GetRawText();
             war.Fighter = null;
             player.RaidChapter = 0;
+            player.TaskEvent(LJTaskEventTypeEnum.AllianceMap, 1);
             yield return PveChange(slots);
 
             LJAllianceFighteEndResultProtocol res = new LJAllianceFighteEndResultProtocol();

@@ -247,7 +247,7 @@ namespace Game.Tests
 		/// <summary>
 		/// The assist panel's activity button opens the activities; the team activity's first tier
 		/// (team level 1: 200 gold, a lottery chest and its key) is taken and shown on the award
-		/// screen; the lottery then opens the chest.
+		/// screen; the lottery, from the assist panel's mall-box button, then opens the chest.
 		/// </summary>
 		[Fact]
 		public void AnActivitysRewardIsTakenAndItsChestOpensInTheLottery()
@@ -267,9 +267,9 @@ namespace Game.Tests
 					Assert.Equal(1200, Me().Gold);
 					Assert.Equal(1, BagCount(21002));
 
-					// the lottery opens the chest with the key (nothing in the first commit opens the
-					// lottery screen: it is shown as a caller would)
-					LJUIUtils.Instance.ShowPanel(LotteryMain, true, false, false);
+					// the assist panel's mall-box button opens the lottery, which opens the chest with
+					// the key
+					Open(Assist, "LJUIButtonOpen", LotteryMain);
 					Assert.True(Shows(LotteryMain, "LJULabelCount", "1"), "no lottery");
 					Open(LotteryMain, "LJUIButtonOpen", LotteryOpen);
 					Assert.True(Shows(LotteryOpen, "LJUILabelSellSum", "1"));
