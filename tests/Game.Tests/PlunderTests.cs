@@ -13,17 +13,21 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// Exclusive equipment and plunder against the server stand-in. The exclusive main screen that
-	/// the hero screen's exclusive button opens (GoToFight(PlunderFight), PanelPlunderPopup) is not
-	/// in the first commit: the tests do what it would, a data operation (compose, engrave,
-	/// improve, defend) or showing the plunder targets of the chip it picked and the records. A new
-	/// character holds 6 flame shards (26101), 2 flame stones (26102; 3 shards and 100 gold
-	/// each), 2 plunder flags (26001) and 2 peace shields (26002), 2 of 2 stamina, and its hero
-	/// 1001 the first stage of the flame blade (26201: two stars of a stone and 100 gold each, then
-	/// 2 stones and 200 gold improve it to 26202).
+	/// Exclusive equipment and plunder against the server stand-in, entered as a player does: the
+	/// hero screen's exclusive button opens the exclusive equipment screen of the hero, whose
+	/// buttons compose, engrave, improve and open the peace shield, and whose shard's plunder
+	/// button shows the plunder targets of the shard. The rules tests send the data operations
+	/// that those buttons send. A new character holds 6 flame shards (26101), 2 flame stones
+	/// (26102; 3 shards and 100 gold each), 2 plunder flags (26001) and 2 peace shields (26002), 2
+	/// of 2 stamina, and its hero 1001 the first stage of the flame blade (26201: two stars of a
+	/// stone and 100 gold each, then 2 stones and 200 gold improve it to 26202).
 	/// </summary>
 	public class PlunderTests
 	{
+		private const byte Main = (byte)LJUIDefine.PanelId.Main;
+		private const byte HeroList = (byte)LJUIDefine.PanelId.HeroList;
+		private const byte Hero = (byte)LJUIDefine.PanelId.Hero;
+		private const byte Exclusive = (byte)LJUIDefine.PanelId.ExclusiveEquip;
 		private const byte Targets = (byte)LJUIDefine.PanelId.PlunderFightSelectHero;
 		private const byte Select = (byte)LJUIDefine.PanelId.FightSelect;
 		private const byte Succeed = (byte)LJUIDefine.PanelId.PlunderSucceed;
@@ -58,6 +62,8 @@ namespace Game.Tests
 					LJGame.Instance.ReLogin();
 					LJUIDataFight.Instance.Reset();
 					LJUIDataExclusiveEquip.handler = null;
+					LJUIDataHeroList.Instance.Dispose();
+					LJUIDataHero.Instance.Dispose();
 				}
 			}
 		}
@@ -94,14 +100,26 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// The plunder targets of the flame shard, as the exclusive screen would show them after
-		/// the hero screen's exclusive button.
+		/// The exclusive equipment screen of hero 1001, from the main screen's hero button, the
+		/// hero's row and the hero screen's exclusive button.
+		/// </summary>
+		private static void OpenExclusive()
+		{
+			FlowTests.Click(Main, "LJUIButtonHero");
+			Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(HeroList) && LJUIDataHeroList.Instance.GetUIItemByHeroId != null), "no hero list");
+			FlowTests.Click(HeroList, "LJUIButtonHeroList10");
+			Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Hero) && Text(Hero, "LJUILabelHeroLevelInfo") == "1"), "no hero screen");
+			FlowTests.Click(Hero, "LJUIButtonEquip");
+			Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Exclusive) && GameObject.Find("LJUICombiningMaterial0") != null), "no exclusive screen");
+		}
+
+		/// <summary>
+		/// The plunder targets of the flame shard, from the exclusive screen's shard row.
 		/// </summary>
 		private static void ShowTargets()
 		{
-			LJUIHelperFight.Instance.GoToFight(LJFightType.PlunderFight);
-			LJUIDataExclusiveEquip.Instance.clickMaterialFragmentId = Shard;
-			LJUIUtils.Instance.ShowPanel(Targets);
+			OpenExclusive();
+			UICamera.Notify(RowWidget(Exclusive, "LJUICombiningMaterial0", "LJUIButtonPlunder"), "OnClick", null);
 			Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Targets) && GameObject.Find("LJUISelectEnemy0") != null), "no targets");
 		}
 
@@ -140,6 +158,49 @@ namespace Game.Tests
 		{
 			Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Dialog) && Text(Dialog, "LJUILabelInfo") == LJUIUtils.Instance.GetString(message)), "no dialog " + message);
 			FlowTests.Click(Dialog, "LJUIButtonOk");
+		}
+
+		/// <summary>
+		/// The exclusive screen lists the blade's next star's stone (2 held of 1), its next stage's
+		/// stones (2 of 2) and the stone's shards (6 of 3). Its buttons compose a stone, engrave
+		/// the stage's two stars, improve the blade to its next stage and open a peace shield,
+		/// which the shard's target list shows.
+		/// </summary>
+		[Fact]
+		public void TheExclusiveScreenComposesEngravesImprovesAndShields()
+		{
+			WithVictim(victim =>
+			{
+				OpenExclusive();
+				Assert.Equal(LJUIUtils.Instance.GetString("EquipFlameBlade"), Text(Exclusive, "LJUILabelEquipName"));
+				Assert.Equal("2/1", RowText(Exclusive, "LJUIEngraveMaterial0", "LJUILabelMaterialCount"));
+				Assert.Equal("2/2", RowText(Exclusive, "LJUIUpgradeMaterial0", "LJUILabelMaterialCount"));
+				Assert.Equal("6/3", RowText(Exclusive, "LJUICombiningMaterial0", "LJUILabelMaterialCount"));
+
+				UICamera.Notify(RowWidget(Exclusive, "LJUICombiningMaterial0", "LJUIButtonCompose"), "OnClick", null);
+				Assert.True(NetRun.FramesUntil(() => RowText(Exclusive, "LJUICombiningMaterial0", "LJUILabelMaterialCount") == "3/3"), "no stone composed");
+				Assert.Equal("3/1", RowText(Exclusive, "LJUIEngraveMaterial0", "LJUILabelMaterialCount"));
+
+				FlowTests.Click(Exclusive, "LJUIButtonEngrave");
+				Assert.True(NetRun.FramesUntil(() => FlowTests.Widget(Exclusive, "LJUIImageStar1").activeSelf), "no star");
+				FlowTests.Click(Exclusive, "LJUIButtonEngrave");
+				Assert.True(NetRun.FramesUntil(() => FlowTests.Widget(Exclusive, "LJUIImageStar2").activeSelf), "no second star");
+				Assert.Null(GameObject.Find("LJUIEngraveMaterial0"));
+				Assert.Equal("1/2", RowText(Exclusive, "LJUIUpgradeMaterial0", "LJUILabelMaterialCount"));
+
+				UICamera.Notify(RowWidget(Exclusive, "LJUICombiningMaterial0", "LJUIButtonCompose"), "OnClick", null);
+				Assert.True(NetRun.FramesUntil(() => RowText(Exclusive, "LJUIUpgradeMaterial0", "LJUILabelMaterialCount") == "2/2"), "no second stone");
+				FlowTests.Click(Exclusive, "LJUIButtonUpgrade");
+				Assert.True(NetRun.FramesUntil(() => Text(Exclusive, "LJUILabelEquipName") == LJUIUtils.Instance.GetString("EquipFlameBlade2")), "not improved");
+				Assert.False(FlowTests.Widget(Exclusive, "LJUIImageStar1").activeSelf);
+				Assert.Equal("0/2", RowText(Exclusive, "LJUIEngraveMaterial0", "LJUILabelMaterialCount"));
+				Assert.Equal(400, Me().Gold);
+
+				FlowTests.Click(Exclusive, "LJUIButtonDefend");
+				Assert.True(NetRun.FramesUntil(() => Me().DefendEndTime > DateTime.Now.AddHours(7)), "not protected");
+				UICamera.Notify(RowWidget(Exclusive, "LJUICombiningMaterial0", "LJUIButtonPlunder"), "OnClick", null);
+				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Targets) && FlowTests.Widget(Targets, "LJUILabelDefenseCountdown").activeSelf), "no shield on the target list");
+			});
 		}
 
 		/// <summary>
@@ -332,7 +393,7 @@ namespace Game.Tests
 				Assert.Equal("Robber", record.RobberName);
 				Assert.Equal(Shard, record.MaterialChipId);
 
-				LJUIUtils.Instance.ShowPanel(Records);
+				FlowTests.Click(Exclusive, "LJUIButtonRecord");
 				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Records) && GameObject.Find("LJUISnatchPickMan0") != null), "no records");
 				Assert.Equal("Robber", RowText(Records, "LJUISnatchPickMan0", "LJUILabelDrivingRobName"));
 				Assert.Equal("Victim", RowText(Records, "LJUISnatchPickMan0", "LJUILabelQuiltRobName"));

@@ -402,7 +402,7 @@ namespace Cymevel.Mercenary2.UI
             PanelMission = MissionInfo,
             PanelPauseMebu = FightPause,
             PanelPauseMebuRecover = 236,
-            PanelPlunderPopup = 237,
+            PanelPlunderPopup = ExclusiveEquip,
             PanelRobMaterialChipPopup = 238,
             PanelRobMaterialChipResultRight = 239,
             PanelRobMaterialChipResultWrong = 240,
