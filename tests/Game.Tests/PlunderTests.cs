@@ -30,6 +30,7 @@ namespace Game.Tests
 		private const byte Exclusive = (byte)LJUIDefine.PanelId.ExclusiveEquip;
 		private const byte Targets = (byte)LJUIDefine.PanelId.PlunderFightSelectHero;
 		private const byte Select = (byte)LJUIDefine.PanelId.FightSelect;
+		private const byte Fight = (byte)LJUIDefine.PanelId.PlunderArenaFight;
 		private const byte Succeed = (byte)LJUIDefine.PanelId.PlunderSucceed;
 		private const byte Fail = (byte)LJUIDefine.PanelId.PlunderFail;
 		private const byte Records = (byte)LJUIDefine.PanelId.SnatchTakeNotes;
@@ -267,7 +268,8 @@ namespace Game.Tests
 
 		/// <summary>
 		/// The victim, who holds shards, is the target; the plunder costs the 2 stamina and runs
-		/// the battle to its result screen: a win takes a shard from the victim, who is told, a
+		/// the battle, whose fight screen shows the two players and the robber's hero losing
+		/// health, to its result screen: a win takes a shard from the victim, who is told, a
 		/// loss takes nothing. Its replay button runs the battle again through the city, to the
 		/// same result, whose continue button leads back to the city.
 		/// </summary>
@@ -282,6 +284,11 @@ namespace Game.Tests
 				ClickTheFirstTarget();
 				StartTheLineup(true);
 				Assert.True(NetRun.FramesUntil(() => GameRun.State is LJMSPlunderBattle, 20), "no battle");
+				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Fight) && Text(Fight, "LJUILabelLeft") == "Robber", 20), "no fight screen");
+				Assert.Equal("Victim", Text(Fight, "LJUILabelRight"));
+				Assert.True(FlowTests.Widget(Fight, "LJUIButtonSelectHero1").activeSelf && !FlowTests.Widget(Fight, "LJUIButtonSelectHero2").activeSelf);
+				Assert.Equal(1001, LJUIDataFight.Instance.RightPartHeros[0].HeroId);
+				Assert.True(NetRun.FramesUntil(() => FlowTests.Widget(Fight, "LJUIProgressHeroHp1").GetComponent<UISlider>().value < 1, 60), "no health lost");
 				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Succeed) || FlowTests.Shown(Fail), 120), "no result");
 				bool won = FlowTests.Shown(Succeed);
 				Assert.Equal(0, Me().StaminaPoint);

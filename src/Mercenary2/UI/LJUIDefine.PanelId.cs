@@ -170,6 +170,7 @@ namespace Cymevel.Mercenary2.UI
             Setting = 171,
             ShopAutoSell = 172,
             CrossPlatform = 173,
+            PlunderArenaFight = 174,
             PlunderSucceed = 175,
             PlunderFail = 176,
             SignGain = 177,

@@ -289,7 +289,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
         private List<FightHeroWrapper> _fightHeroWrapperList = new List<FightHeroWrapper>();
 
         private LJDtPlayerMe _dtPlayerMe;
-        private LJDtArena _dtArena;
+        private LJArenaFightInfo _fightInfo;
 
         private bool _isInit;
 
@@ -373,10 +373,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                                                          OnDataQuery,
                                                          new LJDtPlayer.QPBase()));
 
-            LJGame.Instance.SendMessage(this, MsgTarget.Data,
-                                        new LJMsgDtQuery(LJDataGlobal.IdDtArena,
-                                                         OnDataQuery,
-                                                         new LJDtArena.QPArenaBase()));
+            QueryFightInfo();
 
             // The fight events index into _fightHeroWrapperList, which holds the five slots from
             // IntialValues.
@@ -460,26 +457,44 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             }
 
             _dtPlayerMe = null;
-            _dtArena = null;
+            _fightInfo = null;
 
             base.Destroy();
         }
 
         /// <summary>
+        /// The two sides are the arena's fight; a fight of other sides queries its own data and
+        /// answers them from it in FightInfoOf.
+        /// </summary>
+        protected virtual void QueryFightInfo()
+        {
+            LJGame.Instance.SendMessage(this, MsgTarget.Data,
+                                        new LJMsgDtQuery(LJDataGlobal.IdDtArena,
+                                                         OnDataQuery,
+                                                         new LJDtArena.QPArenaBase()));
+        }
+
+        protected virtual LJArenaFightInfo FightInfoOf(LJData data)
+        {
+            return data is LJDtArena ? (data as LJDtArena).ArenFightInfo : null;
+        }
+
+        /// <summary>
         /// Either result may arrive first, and FillData runs as soon as both are held.
         /// </summary>
-        private void OnDataQuery(LJData data)
+        protected void OnDataQuery(LJData data)
         {
-            if (data is LJDtArena)
+            LJArenaFightInfo fightInfo = FightInfoOf(data);
+            if (fightInfo != null)
             {
-                _dtArena = data as LJDtArena;
+                _fightInfo = fightInfo;
             }
             if (data is LJDtPlayerMe)
             {
                 _dtPlayerMe = data as LJDtPlayerMe;
             }
 
-            if (_dtArena != null && _dtPlayerMe != null)
+            if (_fightInfo != null && _dtPlayerMe != null)
             {
                 FillData();
             }
@@ -514,10 +529,10 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 _labelPlayRecord.Visible = true;
             }
 
-            _labelLeftName.SetText(_dtArena.ArenFightInfo.RecordInfo.ChalengerName, 0);
-            _imgLeftPhoto.SetIcon(_dtArena.ArenFightInfo.RecordInfo.ChallengerIcon);
+            _labelLeftName.SetText(_fightInfo.RecordInfo.ChalengerName, 0);
+            _imgLeftPhoto.SetIcon(_fightInfo.RecordInfo.ChallengerIcon);
             // A VIP level of 0 gets the plain frame, and any other value gets the VIP frame.
-            if (_dtArena.ArenFightInfo.RecordInfo.ChallengerVip == 0)
+            if (_fightInfo.RecordInfo.ChallengerVip == 0)
             {
                 _imgLeftSide.SetSpriteByName("UINewIconHeroQuality1");
             }
@@ -526,9 +541,9 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 _imgLeftSide.SetSpriteByName("UINewIconVipSide");
             }
 
-            _labelRightName.SetText(_dtArena.ArenFightInfo.RecordInfo.DefenderName, 0);
-            _imgRightPhoto.SetIcon(_dtArena.ArenFightInfo.RecordInfo.DefenderIcon);
-            if (_dtArena.ArenFightInfo.RecordInfo.DefenderVip == 0)
+            _labelRightName.SetText(_fightInfo.RecordInfo.DefenderName, 0);
+            _imgRightPhoto.SetIcon(_fightInfo.RecordInfo.DefenderIcon);
+            if (_fightInfo.RecordInfo.DefenderVip == 0)
             {
                 _imgRightSide.SetSpriteByName("UINewIconHeroQuality1");
             }
@@ -540,11 +555,11 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             // The local player's own team always fills the slots, whether they are defending or
             // challenging. The i-th hero goes into slot i, so a team larger than five would index
             // past the list.
-            if (_dtPlayerMe.CharId == _dtArena.ArenFightInfo.RecordInfo.DefenderId)
+            if (_dtPlayerMe.CharId == _fightInfo.RecordInfo.DefenderId)
             {
-                for (int i = 0; i < _dtArena.ArenFightInfo.DefendHeros.Count; i++)
+                for (int i = 0; i < _fightInfo.DefendHeros.Count; i++)
                 {
-                    LJDtHero dataHero = _dtArena.ArenFightInfo.DefendHeros[i];
+                    LJDtHero dataHero = _fightInfo.DefendHeros[i];
                     int heroId = dataHero.Id;
                     int heroIconId = LJUIUtils.Instance.GetHeroIconId(heroId);
                     // The byte casts keep only the low 8 bits of Quality and Star.
@@ -555,11 +570,11 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 }
             }
 
-            if (_dtPlayerMe.CharId == _dtArena.ArenFightInfo.RecordInfo.ChalengerId)
+            if (_dtPlayerMe.CharId == _fightInfo.RecordInfo.ChalengerId)
             {
-                for (int i = 0; i < _dtArena.ArenFightInfo.ChallengerHeros.Count; i++)
+                for (int i = 0; i < _fightInfo.ChallengerHeros.Count; i++)
                 {
-                    LJDtHero dataHero = _dtArena.ArenFightInfo.ChallengerHeros[i];
+                    LJDtHero dataHero = _fightInfo.ChallengerHeros[i];
                     int heroId = dataHero.Id;
                     int heroIconId = LJUIUtils.Instance.GetHeroIconId(heroId);
                     int heroQuality = (byte)dataHero.Quality;
@@ -576,15 +591,15 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 
             // The left part is always the local player's team and the right part the opponent's,
             // matching the slot filling above.
-            if (_dtPlayerMe.CharId == _dtArena.ArenFightInfo.RecordInfo.DefenderId)
+            if (_dtPlayerMe.CharId == _fightInfo.RecordInfo.DefenderId)
             {
-                FillLeftPartHeroData(_dtArena.ArenFightInfo.DefendHeros);
-                FillRightPartHeroData(_dtArena.ArenFightInfo.ChallengerHeros);
+                FillLeftPartHeroData(_fightInfo.DefendHeros);
+                FillRightPartHeroData(_fightInfo.ChallengerHeros);
             }
-            if (_dtPlayerMe.CharId == _dtArena.ArenFightInfo.RecordInfo.ChalengerId)
+            if (_dtPlayerMe.CharId == _fightInfo.RecordInfo.ChalengerId)
             {
-                FillLeftPartHeroData(_dtArena.ArenFightInfo.ChallengerHeros);
-                FillRightPartHeroData(_dtArena.ArenFightInfo.DefendHeros);
+                FillLeftPartHeroData(_fightInfo.ChallengerHeros);
+                FillRightPartHeroData(_fightInfo.DefendHeros);
             }
 
             // _isInit is set last, so Update only animates once every slot has been filled.
