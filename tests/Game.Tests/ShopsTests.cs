@@ -26,6 +26,7 @@ namespace Game.Tests
 		private const byte Mall = (byte)LJUIDefine.PanelId.Mall;
 		private const byte MallBuy = (byte)LJUIDefine.PanelId.MallBuy;
 		private const byte Pan = (byte)LJUIDefine.PanelId.Pan;
+		private const byte PhysicalTips = (byte)LJUIDefine.PanelId.PhysicalTips;
 
 		/// <summary>
 		/// The player's data as the server's answers left it (a fresh query would drop answers that
@@ -265,6 +266,43 @@ namespace Game.Tests
 					Confirm(LJUIUtils.Instance.GetString("BuyEnergy", "50", "60", "0/1"));
 					Assert.True(NetRun.FramesUntil(() => Me().CurStrength == strength + 60), "no energy");
 					Assert.Equal(150, Me().Diamond);
+				}
+				finally
+				{
+					Leave();
+				}
+			}
+		}
+
+		/// <summary>
+		/// The main screen's energy tip shows the energy bought today of VIP 0's daily count
+		/// (PhysicalBuy 1), the coming reset (the server's, at midnight) and the recovery
+		/// (GameMaster's PhysicalRecovery "300|1"); a second touch hides it, and after a purchase
+		/// it reads 1/1.
+		/// </summary>
+		[Fact]
+		public void TheEnergyTipShowsTheDaysPurchases()
+		{
+			using (GameServerProcess server = new GameServerProcess())
+			{
+				try
+				{
+					FlowTests.NewAccountToCity(server.Port, "tipped", "Tipped");
+					Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Main) && Text(FlowTests.Widget(Main, "LJUILabelEnergy")) == "60/60"), "no main screen");
+					FlowTests.Click(Main, "LJUIButtonCoin3");
+					Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(PhysicalTips)), "no tip");
+					Assert.Equal("0/1", Text(FlowTests.Widget(PhysicalTips, "LJUILabelBuyTimes")));
+					Assert.Equal("00:00", Text(FlowTests.Widget(PhysicalTips, "LJUILabelRefreshTime")));
+					Assert.Equal("300", Text(FlowTests.Widget(PhysicalTips, "LJUILabelRecoverTime")));
+					Assert.Equal("1", Text(FlowTests.Widget(PhysicalTips, "LJUILabelRecoverNum")));
+					FlowTests.Click(Main, "LJUIButtonCoin3");
+					Assert.True(NetRun.FramesUntil(() => !FlowTests.Shown(PhysicalTips)), "tip not hidden");
+
+					FlowTests.Click(Main, "LJUIButtonEnergy");
+					Confirm(LJUIUtils.Instance.GetString("BuyEnergy", "50", "60", "0/1"));
+					Assert.True(NetRun.FramesUntil(() => Me().exchangeItems.Find(i => i.Type == LJExchangeMoneyTypeEnum.Diamond2XDL).ExchangeTimes == 1), "no energy");
+					FlowTests.Click(Main, "LJUIButtonCoin3");
+					Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(PhysicalTips) && Text(FlowTests.Widget(PhysicalTips, "LJUILabelBuyTimes")) == "1/1"), "not 1/1");
 				}
 				finally
 				{
