@@ -570,7 +570,7 @@ namespace Game.Tests
 			byte setting = (byte)LJUIDefine.PanelId.AllianceSetting;
 			Manage("LJUIButtonInstall", setting);
 			Tap(setting, "LJUIButtonTypeSubtract");
-			Assert.Equal("AllianceJoinType1", Label(setting, "LJUILabelTypeInfo"));
+			Assert.Equal("Anyone may join", Label(setting, "LJUILabelTypeInfo"));
 			Tap(setting, "LJUIButtonOk");
 			Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Main)), "no main screen");
 		}

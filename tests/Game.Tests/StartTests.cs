@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using Cymevel.Mercenary2.Main.Internal;
 using Cymevel.Mercenary2.UI;
-using Cymevel.Mercenary2.UI.Utils;
 using Xunit;
 
 namespace Game.Tests
@@ -48,7 +47,7 @@ namespace Game.Tests
 				Console.SetOut(console);
 			}
 			Assert.Contains("  LJUIInputAccount", shown.ToString());
-			Assert.Contains("\"" + LJUIUtils.Instance.GetString("PasswordCannotNull") + "\"", shown.ToString());
+			Assert.Contains("\"Please enter your account and password\"", shown.ToString());
 		}
 	}
 }
