@@ -133,6 +133,20 @@ namespace GameServer
                 activity.OrderId = row.Int("OrderId");
                 activity.Title = row.Text("Title");
                 activity.BeginTime = DateTime.Today;
+                if (activity.TypeEnum == LJOperatingActivityTypeEnum.Rechage)
+                {
+                    // sells its VipPay goods at their price; a purchase answers unpaid, so it stays to be bought (2)
+                    ConfigRow pay = ConfigTable.Get("VipPay").Row(row.Int("Value"));
+                    LJOperatingActivityRecharge recharge = new LJOperatingActivityRecharge();
+                    recharge.GoodId = pay.Text("GoodId");
+                    recharge.USD = pay.Int("DollarNum");
+                    recharge.Content = activity.Title;
+                    recharge.Rewards = row.Text("Rewards");
+                    recharge.State = 2;
+                    activity.Content = JsonSerializer.Serialize(recharge);
+                    activities.Add(activity);
+                    continue;
+                }
                 LJOperatingActivitySingleList tiers = ActivityTiers(activity.Id);
                 activity.Content = JsonSerializer.Serialize(tiers);
                 activity.ShowRedDot = tiers.Items.Exists(t => t.State == 3);
