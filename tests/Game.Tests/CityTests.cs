@@ -358,6 +358,67 @@ namespace Game.Tests
 				}
 			}
 		}
+
+		/// <summary>
+		/// The player screen's language button lists the game master's languages with the saved
+		/// one (English, the system's) marked, which changes nothing when touched; Chinese is saved,
+		/// sent to the server and logged in with again, after which the texts come from its table
+		/// (Language.txt): the main screen's energy dialog and the player screen's language "CN";
+		/// the server's language is the same, so the login offers no switch.
+		/// </summary>
+		[Fact]
+		public void TheLanguageScreenSwitchesTheTextsToTheChosenLanguage()
+		{
+			byte language = (byte)LJUIDefine.PanelId.Language;
+			byte dialog = (byte)LJUIDefine.PanelId.Dialog;
+			using (GameServerProcess server = new GameServerProcess())
+			{
+				// the intro battle is over, so that the login again goes to the city
+				using (RawClient earlier = new RawClient(server.Port, "linguist", "Linguist"))
+				{
+					earlier.Send(LJProtocolCode.LJCharGuideFinishCmd, new LJCharGuideFinishProtocol { GuideIds = "10000" });
+					earlier.Receive<object>(LJProtocolCode.LJCharGuideFinishResultCmd);
+				}
+				try
+				{
+					FlowTests.StartToLoginScreen(server.Port);
+					FlowTests.LogIn("linguist", "secret");
+					Assert.True(NetRun.FramesUntil(() => GameRun.State is Cymevel.Mercenary2.Main.Internal.LJMSCity && FlowTests.Shown(Hud), 30), "no city");
+					Open(Hud, "LJUIButtonHeadInfo", Setting);
+					Assert.Equal("EN", Text(Setting, "LJUILabelLanguageInfo"));
+					Open(Setting, "LJUIButtonChangeLanguage", language);
+					Assert.True(NetRun.FramesUntil(() => GameObject.Find("LJUILanguageItem1") != null), "no languages");
+					Assert.Equal("CN", Text(language, "LJUILanguageItem0/LJUILabelLanguageName"));
+					Assert.Equal("EN", Text(language, "LJUILanguageItem1/LJUILabelLanguageName"));
+					Assert.True(FlowTests.Widget(language, "LJUILanguageItem1").transform.Find("LJUIImageSelected").gameObject.activeSelf);
+					Assert.False(FlowTests.Widget(language, "LJUILanguageItem0").transform.Find("LJUIImageSelected").gameObject.activeSelf);
+
+					UICamera.Notify(FlowTests.Widget(language, "LJUILanguageItem1").transform.Find("LJUIButtonLanguage").gameObject, "OnClick", null);
+					Assert.True(FlowTests.Shown(language));
+					Assert.True(GameRun.State is Cymevel.Mercenary2.Main.Internal.LJMSCity);
+
+					UICamera.Notify(FlowTests.Widget(language, "LJUILanguageItem0").transform.Find("LJUIButtonLanguage").gameObject, "OnClick", null);
+					Assert.True(NetRun.FramesUntil(() => GameRun.State is Cymevel.Mercenary2.Main.Internal.LJMSLogin), "no login");
+					Assert.Equal((int)LJLanguageSetting.Language.Chinese, LJLanguageSetting.Instance.GetLanguage());
+					Assert.False(FlowTests.Shown(language));
+					Assert.False(FlowTests.Shown(Setting));
+					LogInAgain("linguist");
+					Assert.True(NetRun.FramesUntil(() => GameRun.State is Cymevel.Mercenary2.Main.Internal.LJMSCity && FlowTests.Shown(Hud), 30), "no city");
+					Assert.False(FlowTests.Shown(dialog));
+
+					Open(Main, "LJUIButtonEnergy", dialog);
+					Assert.True(NetRun.FramesUntil(() => Text(dialog, "LJUILabelInfo") == "花费50钻石购买60体力？（今日已购买0/1次）"), "no Chinese text");
+					Assert.Equal("确定", Text(dialog, "LJUIButtonOk"));
+					FlowTests.Click(dialog, "LJUIButtonClose");
+					Open(Hud, "LJUIButtonHeadInfo", Setting);
+					Assert.Equal("CN", Text(Setting, "LJUILabelLanguageInfo"));
+				}
+				finally
+				{
+					LJGame.Instance.ReLogin();
+				}
+			}
+		}
 		/// <summary>
 		/// The game settings' device button opens the account switch for a player signed in with a
 		/// platform account; the old device's way gives a switch code from the server, shown with

@@ -110,6 +110,14 @@ namespace Cymevel.Mercenary2.Data.ProtectedData
 		{
             if(isDataOk)
             {
+				// A language saved since the table was read (the language screen) is read anew.
+				int saveLanguage = LJLanguageSetting.Instance.GetLanguage();
+				if(saveLanguage >= 0 && saveLanguage < languageCfgId.Count && languageCfgId[saveLanguage] != resId)
+				{
+					resId = languageCfgId[saveLanguage];
+					tabs.Clear();
+					parts[typeof(QPAll)].state = Part.StateEnum.None;
+				}
             	QueryImp(queryParams, queryHandler);
             }
             else
