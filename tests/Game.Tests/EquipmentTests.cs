@@ -157,7 +157,7 @@ namespace Game.Tests
 				Assert.Equal("10", Text(ItemInfo, "LJUILabelSellNumber"));
 				FlowTests.Click(ItemInfo, "LJUIButtonInfo");
 				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(ItemDetail) && LJUIDataBag.Instance.equip.Count == 2), "no detail");
-				Assert.Equal("EquipGloves", Text(ItemDetail, "LJUIItem10/LJUILabelEquipName"));
+				Assert.Equal("Gloves", Text(ItemDetail, "LJUIItem10/LJUILabelEquipName"));
 			});
 		}
 
@@ -250,7 +250,7 @@ namespace Game.Tests
 				List<string> errors = FlowTests.Errors();
 				OpenHero();
 				FlowTests.Click(HeroPanel, "LJUIButtonEquip1");
-				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(ComEquip) && Text(ComEquip, "LJUILabelEquipName") == "EquipSword"), "no sword");
+				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(ComEquip) && Text(ComEquip, "LJUILabelEquipName") == "Sword"), "no sword");
 				Assert.Equal("1", Text(ComEquip, "LJUILabelEquipNumber"));
 				FlowTests.Click(ComEquip, "LJUIButtonCompose");
 				Assert.True(NetRun.FramesUntil(() => Hero().Eqipments[EquipPosEnum.Pos1].EquipState == EquipStateEnum.Equiped), "not put on");
@@ -259,7 +259,7 @@ namespace Game.Tests
 				Assert.True(NetRun.FramesUntil(() => !FlowTests.Shown(ComEquip)), "the screen stays");
 
 				FlowTests.Click(HeroPanel, "LJUIButtonEquip5");
-				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(ComEquip) && Text(ComEquip, "LJUILabelEquipName") == "EquipNecklace"), "no necklace");
+				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(ComEquip) && Text(ComEquip, "LJUILabelEquipName") == "Necklace"), "no necklace");
 				FlowTests.Click(ComEquip, "LJUIButtonCompose");
 				Assert.True(NetRun.FramesUntil(() => errors.Count == 1), "no message");
 				Assert.Equal(LJUIUtils.Instance.GetString("E_C228", "5"), errors[0]);
@@ -303,7 +303,7 @@ namespace Game.Tests
 				PutOnTheBest();
 				Assert.True(NetRun.FramesUntil(() => Hero().Eqipments[EquipPosEnum.Pos2].EquipState == EquipStateEnum.Equiped), "not put on");
 				FlowTests.Click(HeroPanel, "LJUIButtonEquip1");
-				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Strength) && Text(Strength, "LJUILabelEquipName") == "EquipSword"), "no strength screen");
+				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Strength) && Text(Strength, "LJUILabelEquipName") == "Sword"), "no strength screen");
 				FlowTests.Click(Strength, "LJUIButtonSumUp");
 				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(AttachMagic) && LJUIDataAttachMagic.Instance.BagItems != null), "no attach screen");
 				Assert.True(NetRun.FramesUntil(() => Text(AttachMagic, "LJUIEquip0/LJUILabelEquipSum") == "2"), "no ores");
@@ -339,7 +339,7 @@ namespace Game.Tests
 				List<string> errors = FlowTests.Errors();
 				OpenHero();
 				FlowTests.Click(HeroPanel, "LJUIButtonEquip4");
-				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Compose) && Text(Compose, "LJUILabelEquipName") == "EquipBoots"), "no compose screen");
+				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Compose) && Text(Compose, "LJUILabelEquipName") == "Boots"), "no compose screen");
 				FlowTests.Click(Compose, "LJUIButtonCompose");
 				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(ComInfo) && Text(ComInfo, "LJUILabelBottomEquip1") == "2/5"), "no formula");
 				FlowTests.Click(ComInfo, "LJUIButtonCompose");
@@ -350,7 +350,7 @@ namespace Game.Tests
 				NetRun.FramesUntil(() => false, 1);
 
 				FlowTests.Click(HeroPanel, "LJUIButtonEquip3");
-				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Compose) && Text(Compose, "LJUILabelEquipName") == "EquipGloves"), "no gloves");
+				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Compose) && Text(Compose, "LJUILabelEquipName") == "Gloves"), "no gloves");
 				FlowTests.Click(Compose, "LJUIButtonCompose");
 				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(ComInfo) && Text(ComInfo, "LJUILabelBottomEquip1") == "2/2"), "no gloves formula");
 				Assert.Equal("100", Text(ComInfo, "LJUILabelSellNumber"));

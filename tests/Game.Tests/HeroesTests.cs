@@ -146,9 +146,9 @@ namespace Game.Tests
 				OpenList();
 				Assert.Equal("0/10", Row("LJUIButtonHeroList20", "LJUIProgressHeroNoGain3"));
 				FlowTests.Click(HeroListPanel, "LJUIButtonHeroList20");
-				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(HeroGainPanel) && Label(HeroGainPanel, "LJUILabelEquipName") == "HeroRangerFrag"), "no fragment sources");
+				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(HeroGainPanel) && Label(HeroGainPanel, "LJUILabelEquipName") == "Ranger fragment"), "no fragment sources");
 				Transform row = FlowTests.Widget(HeroGainPanel, "VerScrollPanel").transform.Find("Item0");
-				Assert.Equal("Chapters1", row.Find("LJUILabelChapter").GetComponent<UILabel>().text);
+				Assert.Equal("Chapter 1", row.Find("LJUILabelChapter").GetComponent<UILabel>().text);
 				// the mission is not passed yet: a message, no map
 				UICamera.Notify(row.Find("LJUIButtonMap").gameObject, "OnClick", null);
 				AssertTip("E_C35");
