@@ -364,8 +364,7 @@ namespace GameServer
 
         private static int HeadIconRes(Player p)
         {
-            ConfigRow hero = ConfigTable.Get("Hero").Row(int.Parse(p.HeadIcon, CultureInfo.InvariantCulture));
-            return hero == null ? 0 : hero.Int("IconResId");
+            return int.Parse(p.HeadIcon, CultureInfo.InvariantCulture);
         }
 
         /// <summary>

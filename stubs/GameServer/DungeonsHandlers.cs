@@ -390,7 +390,7 @@ namespace GameServer
                     enemy.Name = other.Name;
                     enemy.Level = other.Level;
                     enemy.Vip = other.VipLevel;
-                    enemy.Icon = ConfigTable.Get("Hero").Row(int.Parse(other.HeadIcon)).Int("IconResId");
+                    enemy.Icon = int.Parse(other.HeadIcon);
                     foreach (LJHeroInfo hero in other.Heroes)
                     {
                         enemy.Heroes.Add(FullHero(hero.HeroId, hero.Level, (int)hero.Star, (int)hero.Quality));

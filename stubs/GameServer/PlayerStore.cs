@@ -14,8 +14,8 @@ namespace GameServer
         public string Account;
         public string CharId;
         public string Name;
-        // the head icon is a hero id, sent as text
-        public string HeadIcon = "1001";
+        // the head icon is a hero's icon (Hero table IconResId, hero 1001's to begin), sent as text
+        public string HeadIcon = "150001";
         public ushort Level = 1;
         public uint Exp = 0;
         public int Gold = 1000;

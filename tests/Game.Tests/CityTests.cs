@@ -89,7 +89,7 @@ namespace Game.Tests
 		/// <summary>
 		/// The main screen's toggle opens its menu; the head bar's head opens the player screen with
 		/// the character's name and id; its icon button lists the heroes' portraits, and picking
-		/// one makes the hero's icon (Hero table, 150001 for hero 1001) the head icon; its name
+		/// one makes the hero's icon (Hero table, 150007 for the summoned knight 20001) the head icon; its name
 		/// button renames the character.
 		/// </summary>
 		[Fact]
@@ -100,6 +100,12 @@ namespace Game.Tests
 				try
 				{
 					FlowTests.NewAccountToCity(server.Port, "header", "Header");
+					// the knight, summoned from its pieces, is the second hero of the portraits
+					byte heroList = (byte)LJUIDefine.PanelId.HeroList, gainNewHero = (byte)LJUIDefine.PanelId.GainNewHero;
+					Open(Main, "LJUIButtonHero", heroList);
+					Assert.True(NetRun.FramesUntil(() => LJUIDataHeroList.Instance.cateCanSummonHeros.Count == 1), "no hero to summon");
+					Open(heroList, "LJUIButtonHeroList00", gainNewHero);
+					FlowTests.Click(gainNewHero, "LJUIButtonOk");
 					FlowTests.Click(Main, "LJUIButtonMainControl");
 					Assert.True(LJUIDataUIMain.Instance.IsCurMenuOpen);
 
@@ -109,10 +115,11 @@ namespace Game.Tests
 					Assert.Equal(Me().CharId, Text(Setting, "LJUILabelGameIdInfo"));
 
 					Open(Setting, "LJUIButtonChangeIcon", Photo);
-					// the first portrait of the list, once the heroes are in: hero 1001's
-					Assert.True(NetRun.FramesUntil(() => GameObject.Find("LJUIHerosIcon0") != null), "no portraits");
-					UICamera.Notify(GameObject.Find("LJUIHerosIcon0").transform.Find("LJUIButtonHeros").gameObject, "OnClick", null);
-					Assert.True(NetRun.FramesUntil(() => Me().HeadIconResId == 150001), "the icon did not change");
+					// the second portrait of the list, once the heroes are in: the knight's
+					Assert.Equal(150001, Me().HeadIconResId);
+					Assert.True(NetRun.FramesUntil(() => GameObject.Find("LJUIHerosIcon1") != null), "no portraits");
+					UICamera.Notify(GameObject.Find("LJUIHerosIcon1").transform.Find("LJUIButtonHeros").gameObject, "OnClick", null);
+					Assert.True(NetRun.FramesUntil(() => Me().HeadIconResId == 150007), "the icon did not change");
 					Assert.False(FlowTests.Shown(Photo));
 
 					// its name button renames the character on the name screen

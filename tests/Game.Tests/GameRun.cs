@@ -31,9 +31,12 @@ namespace Game.Tests
 		private static void ResetStatics()
 		{
 			Type[] types = typeof(LJGame).Assembly.GetTypes();
-			// the UI helper's instance, whose "handler = null" emits no initializer: it holds the data
-			// objects (the language table) of the game that made it
-			typeof(Cymevel.Mercenary2.UI.Utils.LJUIUtils).GetField("handler", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+			// the instances of the UI helper and the hero list's data, whose "handler = null" emits no
+			// initializer: they hold the data (the language table, the list's rows) of the game that made them
+			foreach (Type type in new[] { typeof(Cymevel.Mercenary2.UI.Utils.LJUIUtils), typeof(Cymevel.Mercenary2.UI.Data.LJUIDataHeroList) })
+			{
+				type.GetField("handler", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+			}
 			foreach (Type type in types)
 			{
 				if (!type.ContainsGenericParameters && type.TypeInitializer != null)
