@@ -615,6 +615,7 @@ namespace Cymevel.Mercenary2
             LJUIUtils.Instance.HidePanel((int)Cymevel.Mercenary2.UI.LJUIDefine.PanelId.PanelExpeditionFightResultWin);
             LJUIUtils.Instance.HidePanel((int)Cymevel.Mercenary2.UI.LJUIDefine.PanelId.PanelVirtualFightResultLose);
             LJUIUtils.Instance.HidePanel((int)Cymevel.Mercenary2.UI.LJUIDefine.PanelId.PanelMazeGetExtraResult);
+            LJUIUtils.Instance.HidePanel((int)Cymevel.Mercenary2.UI.LJUIDefine.PanelId.AllianceFightResult);
             LJGame.Instance.SendMessage(this, MsgTarget.Main, new LJMsgMainChangeState { NextState = MainStateEnum.City});
             // Ends the campaign tag that GoToFight set for gold tracking.
             UpsightSDK.Instance.lastGoldChangeType = string.Empty;

@@ -14,9 +14,9 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// Alliances against the server stand-in, the other members being second accounts. Nothing in
-	/// the city opens the alliance screens (the city's alliance building has no click handler), so
-	/// each test shows the begin or main screen as a caller would.
+	/// Alliances against the server stand-in, the other members being second accounts. Each test
+	/// shows the begin, main or raid list screen as the city's alliance building or the daily raid
+	/// task shows it, without going through the city.
 	/// </summary>
 	public class AllianceTests
 	{
@@ -400,11 +400,12 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// Alice enters the opened chapter from the raid list, shuts the hero screen it shows and
-		/// takes the mission from the chapter's map under the chapter screen (whose challenges
-		/// read 1/1); the mission screen's start enters the fight, the hero screen's start fights
-		/// it, and the result screen shows the group's 200 health taken and the 300 gold. Nothing
-		/// shows the chapter screen, so the test shows it as a caller would.
+		/// Alice enters the opened chapter from the raid list, which shows the chapter screen (its
+		/// challenges 1/1) over the chapter's map and the hero screen over both; she shuts the hero
+		/// screen and takes the mission from the map; the mission screen's start enters the fight, the hero screen's start fights
+		/// it, and the result screen shows the group's 200 health taken and the 300 gold. Its close
+		/// goes back to the map, whose back button goes back to the raid list without the chapter
+		/// screen.
 		/// </summary>
 		[Fact]
 		public void ARaidMissionIsFoughtFromTheChapterMapToItsResultScreen()
@@ -424,7 +425,6 @@ namespace Game.Tests
 					byte select = (byte)LJUIDefine.PanelId.FightSelect, chapter = (byte)LJUIDefine.PanelId.AllianceTuitu;
 					byte info = (byte)LJUIDefine.PanelId.MissionInfo, result = (byte)LJUIDefine.PanelId.AllianceFightResult;
 					Tap(select, "LJUIButtonClose");
-					LJUIUtils.Instance.ShowPanel(chapter);
 					Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(chapter) && Label(chapter, "LJUILabelTime2") == "1/1"), "no chapter screen");
 					UICamera.Notify(GameObject.Find("Mission901"), "OnClick", null);
 					Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(info)), "no mission screen");
@@ -441,7 +441,10 @@ namespace Game.Tests
 					Assert.Equal("+100%", Label(result, "LJUILabelPlanPercent"));
 					Assert.Equal("300", Label(result, "LJUILabelMoneyCount"));
 					Tap(result, "LJUIButtonClose");
-					Assert.True(NetRun.FramesUntil(() => GameRun.State is LJMSCity && FlowTests.Shown((byte)LJUIDefine.PanelId.FightMap), 30), "not back on the map");
+					byte map = (byte)LJUIDefine.PanelId.FightMap;
+					Assert.True(NetRun.FramesUntil(() => GameRun.State is LJMSCity && FlowTests.Shown(map) && !FlowTests.Shown(result), 30), "not back on the map");
+					Tap(map, "LJUIButtonClose");
+					Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Tuitu) && !FlowTests.Shown(chapter)), "not back at the raid list");
 				}
 			});
 		}

@@ -237,7 +237,7 @@ namespace Cymevel.Mercenary2.UI
             Treasure = Strength,
             AllStarTips = AllStar,
             AllianceMap = AllianceTuituList,
-            AllianceMapPass = 201,
+            AllianceMapPass = AllianceTuitu,
             AllianceMapSelect = AllianceMain,
             BuyVip = Vip,
             ChallengeRank = BossFightInfo,

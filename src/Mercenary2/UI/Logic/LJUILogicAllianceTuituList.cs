@@ -510,6 +510,7 @@ namespace Cymevel.Mercenary2.UI.Logic
 					LJMapManager.Instance.ShortcutMap(LJMapType.AllianceTuitu, id);
 					LJUIUtils.Instance.HidePanel((byte)LJUIDefine.PanelId.AllianceWarList);
 					LJUIUtils.Instance.HidePanel((byte)LJUIDefine.PanelId.Alliance);
+					LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.AllianceMapPass, false, false, false);
 					LJUIUtils.Instance.ShowPanel((byte)LJUIDefine.PanelId.Fight, false, false, false);
 				}
 			}
