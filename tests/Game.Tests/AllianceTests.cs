@@ -405,7 +405,7 @@ namespace Game.Tests
 		/// screen and takes the mission from the map; the mission screen's start enters the fight, the hero screen's start fights
 		/// it, and the result screen shows the group's 200 health taken and the 300 gold. Its close
 		/// goes back to the map, whose back button goes back to the raid list without the chapter
-		/// screen.
+		/// screen and leaves the raid.
 		/// </summary>
 		[Fact]
 		public void ARaidMissionIsFoughtFromTheChapterMapToItsResultScreen()
@@ -445,6 +445,9 @@ namespace Game.Tests
 					Assert.True(NetRun.FramesUntil(() => GameRun.State is LJMSCity && FlowTests.Shown(map) && !FlowTests.Shown(result), 30), "not back on the map");
 					Tap(map, "LJUIButtonClose");
 					Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Tuitu) && !FlowTests.Shown(chapter)), "not back at the raid list");
+					// the raid is left, once the chapter screen has shrunk away too: the next map's back
+					// button goes to the city
+					Assert.False(NetRun.FramesUntil(() => LJUIDataFight.Instance.IsBackToAlliance, 2), "still going back to the alliance");
 				}
 			});
 		}

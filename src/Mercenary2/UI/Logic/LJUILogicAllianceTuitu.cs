@@ -128,8 +128,8 @@ namespace Cymevel.Mercenary2.UI.Logic
                     OnShow();
                     break;
                 case LJUIDefine.PanelBaseMessage.PanelHide:
-                    // Hiding the panel sets this flag on the fight data.
-                    LJUIDataFight.Instance.IsBackToAlliance = true;
+                    // Hidden by the raid map's back button: fights no longer go back to the alliance.
+                    LJUIDataFight.Instance.IsBackToAlliance = false;
                     break;
                 case LJUIDefine.PanelBaseMessage.PanelAutoHide:
                     break;
