@@ -380,6 +380,18 @@ public class LJBhvCityHeroTalking
 
         int loadNum = UnityEngine.Random.Range(1, maxLoad);
 
+        // Several heroes can share one model, so loadNum may not exceed the distinct model count.
+        for (int i = 0; i < heros.Count; i++)
+        {
+            int modelId = LJUIUtils.Instance.GetHeroTab(heros[i].Id).ModelResId;
+            if (!loadModelIDs.Contains(modelId))
+            {
+                loadModelIDs.Add(modelId);
+            }
+        }
+        loadNum = System.Math.Min(loadNum, loadModelIDs.Count);
+        loadModelIDs.Clear();
+
 		
         for (int i = 0 ; i< loadNum ; i++)
         {
@@ -391,8 +403,8 @@ public class LJBhvCityHeroTalking
 		
         int rand = 0;
 
-        // Picks until there are loadNum distinct model ids. This never finishes if the player has
-        // fewer distinct models than loadNum, since several heroes can share one model.
+        // Picks until there are loadNum distinct model ids. loadNum is capped above at the number
+        // of distinct models, so this always finishes.
         while (loadModelIDs.Count < loadNum)
         {
 
