@@ -45,8 +45,8 @@ public class LJCityBox : MonoBehaviour
 
             LJGame.Instance.SendMessage (this, MsgTarget.UI, new LJMsgUIDisable (false, false));
 
-            // Destroying the mesh object ends this component too, so the request and UI re-enable
-            // are sent only once.
+            // Clearing boxOpen means the request and UI re-enable are sent only once.
+            boxOpen = false;
             Destroy (goSelf);
         }
     }
