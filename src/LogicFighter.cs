@@ -1083,7 +1083,7 @@ public class LogicFighter
         {
             // A kill by the fighter's own side only marks the death as BEKILL and does not cast
             // the on-kill skill.
-            if (attacker.IsLeft == IsLeft)
+            if (attacker != null && attacker.IsLeft == IsLeft)
             {
                 isonbekill = true;
             }
@@ -1161,7 +1161,8 @@ public class LogicFighter
         }
         else
         {
-            ChangeModel(changeModelIds[changeModelIds.Count - 1]);
+            if (OnFighterChangeModel != null)
+                OnFighterChangeModel(changeModelIds[changeModelIds.Count - 1]);
         }
     }
 
