@@ -787,11 +787,12 @@ public class LogicFighterAIController
 		}
 		changeSkillCount = 0;
 		finalSkill = baseFinalSkill;
-		// Restores by index, which assumes skillList still lines up with baseSkillList; skills
-		// added by AddSkill move those indices.
+		// Restores by index, offset by the skills AddSkill inserted at the front, so the base
+		// skills are matched at the end of skillList.
+		int num = skillList.Count - baseSkillList.Count;
 		for (int i = 0; i < baseSkillList.Count; i++)
 		{
-			skillList[i] = baseSkillList[i];
+			skillList[i + num] = baseSkillList[i];
 		}
 		ReFindSkill();
 	}
