@@ -52,6 +52,9 @@ public class LogicFighterBuffController
             // at most one effect.
             foreach (KeyValuePair<int, LogicBuff> kvp in addBuffDic)
             {
+                // A queued key for this SubId belongs to the replaced effect, which AddBuff has
+                // already notified as removed.
+                deleteKey.RemoveAll(k => k == kvp.Key);
                 buffDic[kvp.Key] = addBuffDic[kvp.Key];
                 buffDic[kvp.Key].OnAddBuff();
             }
