@@ -70,17 +70,18 @@ namespace Cymevel.Mercenary2.Behaviour
 
         private void Update()
         {
-            // RemoveAt(i) without i-- skips the next entry, which then fires one frame late.
+            // Each entry is removed before its callback runs, and i-- keeps the loop on the next entry.
             for (int i = 0; i < _delayFrameList.Count; i++)
             {
                 DelayFramePair pair = _delayFrameList[i];
                 if ((Time.frameCount - pair.StartFrame) >= pair.DelayFrame)
                 {
+                    _delayFrameList.RemoveAt(i);
+                    i--;
                     if (pair != null)
                     {
                         pair.Active();
                     }
-                    _delayFrameList.RemoveAt(i);
                 }
             }
 
@@ -90,11 +91,12 @@ namespace Cymevel.Mercenary2.Behaviour
                 // Uses realtimeSinceStartup, so delays ignore timeScale and pausing.
                 if ((Time.realtimeSinceStartup - pair.StartTime) >= pair.DelayTime)
                 {
+                    _delayTimeList.RemoveAt(i);
+                    i--;
                     if (pair != null)
                     {
                         pair.Active();
                     }
-                    _delayTimeList.RemoveAt(i);
                 }
             }
         }
