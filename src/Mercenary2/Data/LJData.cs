@@ -62,8 +62,16 @@ namespace Cymevel.Mercenary2.Data
         protected void QueryImp( List<LJDtQueryParam> queryParams, DataQueryHandler queryHandler )
         {
             WaitingQuery waiting = new WaitingQuery();
-            waiting.Params = new List<LJDtQueryParam>( queryParams );
+            waiting.Params = queryParams.FindAll( p => parts.ContainsKey( p.GetType( ) ) );
             waiting.Handler = queryHandler;
+            if ( waiting.Params.Count < 1 )
+            {
+                if ( queryHandler != null )
+                {
+                    queryHandler( this );
+                }
+                return;
+            }
             waitingQueries.Add( waiting );
             // Pending entries are added before parts are queried, since a part already Queried
             // answers straight away inside Query.
