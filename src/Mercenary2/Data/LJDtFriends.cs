@@ -79,7 +79,7 @@ namespace Cymevel.Mercenary2.Data
 
         /// <summary>
         /// Accepting copies the request into Friends as an online friend, and any option drops the
-        /// request. Accept assumes Friends is already loaded, or Add fails on null.
+        /// request. Accept skips the copy while Friends has not been loaded yet.
         /// </summary>
         protected void ProcessRequest(string charId, LJFriendRequestOpt opt)
         {
@@ -92,7 +92,7 @@ namespace Cymevel.Mercenary2.Data
             {
                 if (Requests[i].CharId == charId)
                 {
-                    if (opt == LJFriendRequestOpt.Accept)
+                    if (opt == LJFriendRequestOpt.Accept && Friends != null)
                     {
                         LJCharFriendInfo friend = new LJCharFriendInfo();
                         friend.CharId = Requests[i].CharId;
