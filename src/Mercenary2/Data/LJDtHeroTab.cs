@@ -663,10 +663,9 @@ namespace Cymevel.Mercenary2.Data
 				// must be non-null, so this throws if the column was absent.
 				foreach(short key in ActiveSkill.Keys)
 				{
-					// The second test compares level, not key, with lMin, so it does not guarantee
-					// the largest qualifying key wins; the result depends on key order in the
-					// dictionary.
-					if(level >= key && level > lMin)
+					// The second test compares key with lMin, so the largest qualifying key wins
+					// whatever the key order in the dictionary.
+					if(level >= key && key > lMin)
 					{
 						lMin = key;
 					}
@@ -679,7 +678,7 @@ namespace Cymevel.Mercenary2.Data
 			case 3:
 				foreach(short key in Skill1.Keys)
 				{
-					if(level >= key && level > lMin)
+					if(level >= key && key > lMin)
 					{
 						lMin = key;
 					}
@@ -692,7 +691,7 @@ namespace Cymevel.Mercenary2.Data
 			case 4:
 				foreach(short key in Skill2.Keys)
 				{
-					if(level >= key && level > lMin)
+					if(level >= key && key > lMin)
 					{
 						lMin = key;
 					}
@@ -705,7 +704,7 @@ namespace Cymevel.Mercenary2.Data
 			case 5:
 				foreach(short key in Skill3.Keys)
 				{
-					if(level >= key && level > lMin)
+					if(level >= key && key > lMin)
 					{
 						lMin = key;
 					}
