@@ -511,8 +511,9 @@ public class LJDtMysticCastleTab : LJDtConfigTab
             targetLine += var.Value.BossSkewing;
             targetLine += "\t";
             // ExtraInfo is written as values joined by '|' and entries joined by ','. For example,
-            // [[1,2],[3]] gives 1|2,3. An empty entry or an empty ExtraInfo makes Substring throw.
-            string str = null;
+            // [[1,2],[3]] gives 1|2,3. An empty entry makes Substring throw; an empty ExtraInfo gives
+            // an empty cell.
+            string str = string.Empty;
             foreach (List<int> info in var.Value.ExtraInfo)
             {
                 foreach (int value in info)
@@ -523,7 +524,7 @@ public class LJDtMysticCastleTab : LJDtConfigTab
                 str = str.Substring(0, str.Length - 1);
                 str += ",";
             }
-            str = str.Substring(0, str.Length - 1);
+            str = str.TrimEnd(',');
             targetLine += str;
             targetLine += "\t";
 
@@ -534,14 +535,14 @@ public class LJDtMysticCastleTab : LJDtConfigTab
             targetLine += "\t";
 
             // Each id list is joined by '|', for example [7,8] gives 7|8. The trailing separator
-            // is cut, so an empty list makes Substring throw.
+            // is cut, and an empty list gives an empty cell.
             str = string.Empty;
             foreach (int item in var.Value.RewardShowItemIDs)
             {
                 str += item.ToString();
                 str += "|";
             }
-            str = str.Substring(0, str.Length - 1);
+            str = str.TrimEnd('|');
             targetLine += str;
             targetLine += "\t";
 
@@ -556,7 +557,7 @@ public class LJDtMysticCastleTab : LJDtConfigTab
                 str += item.ToString();
                 str += "|";
             }
-            str = str.Substring(0, str.Length - 1);
+            str = str.TrimEnd('|');
             targetLine += str;
             targetLine += "\t";
             targetLine += var.Value.Boss1RecommendText;
@@ -567,7 +568,7 @@ public class LJDtMysticCastleTab : LJDtConfigTab
                 str += item.ToString();
                 str += "|";
             }
-            str = str.Substring(0, str.Length - 1);
+            str = str.TrimEnd('|');
             targetLine += str;
             targetLine += "\t";
 
@@ -579,7 +580,7 @@ public class LJDtMysticCastleTab : LJDtConfigTab
                 str += item.ToString();
                 str += "|";
             }
-            str = str.Substring(0, str.Length - 1);
+            str = str.TrimEnd('|');
             targetLine += str;
             targetLine += "\t";
             targetLine += var.Value.Boss2RecommendText;
@@ -590,7 +591,7 @@ public class LJDtMysticCastleTab : LJDtConfigTab
                 str += item.ToString();
                 str += "|";
             }
-            str = str.Substring(0, str.Length - 1);
+            str = str.TrimEnd('|');
             targetLine += str;
             targetLine += "\t";
 
@@ -602,7 +603,7 @@ public class LJDtMysticCastleTab : LJDtConfigTab
                 str += item.ToString();
                 str += "|";
             }
-            str = str.Substring(0, str.Length - 1);
+            str = str.TrimEnd('|');
             targetLine += str;
             targetLine += "\t";
             targetLine += var.Value.Boss3RecommendText;
@@ -613,7 +614,7 @@ public class LJDtMysticCastleTab : LJDtConfigTab
                 str += item.ToString();
                 str += "|";
             }
-            str = str.Substring(0, str.Length - 1);
+            str = str.TrimEnd('|');
             targetLine += str;
             targetLine += "\t";
 
@@ -625,7 +626,7 @@ public class LJDtMysticCastleTab : LJDtConfigTab
                 str += item.ToString();
                 str += "|";
             }
-            str = str.Substring(0, str.Length - 1);
+            str = str.TrimEnd('|');
             targetLine += str;
             targetLine += "\t";
             targetLine += var.Value.Boss4RecommendText;
@@ -636,7 +637,7 @@ public class LJDtMysticCastleTab : LJDtConfigTab
                 str += item.ToString();
                 str += "|";
             }
-            str = str.Substring(0, str.Length - 1);
+            str = str.TrimEnd('|');
             targetLine += str;
             targetLine += "\t";
 
@@ -648,7 +649,7 @@ public class LJDtMysticCastleTab : LJDtConfigTab
                 str += item.ToString();
                 str += "|";
             }
-            str = str.Substring(0, str.Length - 1);
+            str = str.TrimEnd('|');
             targetLine += str;
             targetLine += "\t";
             targetLine += var.Value.Boss5RecommendText;
@@ -659,7 +660,7 @@ public class LJDtMysticCastleTab : LJDtConfigTab
                 str += item.ToString();
                 str += "|";
             }
-            str = str.Substring(0, str.Length - 1);
+            str = str.TrimEnd('|');
             targetLine += str;
             // A tab follows the last field, so each saved row ends with an empty extra column
             // before the line break.
