@@ -345,10 +345,14 @@ namespace Cymevel.Mercenary2.Data.ProtectedData
 
 				data.RandomSeed = randomSeek;
 
+				// A negative value from the server wraps to a large uint when cast.
+				data.Gold = (uint)gold;
+				data.HeroExp = (uint)heroExp;
+				data.CharExp = (uint)charExp;
+
 				data.dropGoods = new List<LJPDtDropGood>();
 				// dropGoods is reset before this check, so a reply with no drops leaves an empty
-				// list. That return also skips the Gold and exp assignments below, which keep
-				// their values from the last battle.
+				// list.
 				if(null == dropItems || dropItems.Count < 1)
 				{
 					// 无结果
@@ -362,11 +366,6 @@ namespace Cymevel.Mercenary2.Data.ProtectedData
 				// goods are still being added.
 				for(int i=0,m=data.dropGoods.Count; i<m; ++i)
 					data.dropGoods[i].Prepare(dropItems[i], OnDropGoodPrepared);
-
-				// A negative value from the server wraps to a large uint when cast.
-				data.Gold = (uint)gold;
-				data.HeroExp = (uint)heroExp;
-				data.CharExp = (uint)charExp;
 				
 				// This notifies right after the Prepare calls start, before every good may be
 				// prepared. OnDropGoodPrepared then notifies again once all of them are.
@@ -638,9 +637,10 @@ namespace Cymevel.Mercenary2.Data.ProtectedData
 					}
 
 					data.WarResult = res.Res.WarResult;
-					// The activity end reply carries a rank, not a star count. StarCount takes the
-					// raw enum value, so a 3-star win reads back as 12 here, not as 3.
-					data.StarCount = (byte)(int)res.Res.WarRank;
+					// The activity end reply carries a rank, not a star count. The rank is mapped
+					// back to stars with the inverse of the encoding used in the request.
+					int rank = (int)res.Res.WarRank;
+					data.StarCount = (byte)(res.Res.WarRank == LJWarRankEnum.Timeout || rank < 10 ? 0 : rank - 10 + 1);
 				
 					// 数据就绪，通知接收者
 					OnSetQueryResult();
