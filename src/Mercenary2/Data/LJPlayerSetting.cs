@@ -77,25 +77,25 @@ namespace Cymevel.Mercenary2.Data {
 				this._serverId = serverInfo.Id;
 			}
 
-			// Each call wraps the key again, so a second login in the same session gives keys like
-			// "s2+c2+s1+c1+ToggleSkillHint" and the earlier values are no longer found.
-			_keyToggleGetStren1Hint = string.Format("{0}+{1}+{2}", this._serverId, _charId, _keyToggleGetStren1Hint);
-            _keyToggleGetStren2Hint = string.Format("{0}+{1}+{2}", this._serverId, _charId, _keyToggleGetStren2Hint);
-            _keyToggleGetShop1Hint = string.Format("{0}+{1}+{2}", this._serverId, _charId, _keyToggleGetShop1Hint);
-            _keyToggleGetShop2Hint = string.Format("{0}+{1}+{2}", this._serverId, _charId, _keyToggleGetShop2Hint);
-            _keyToggleSkillHint = string.Format("{0}+{1}+{2}", this._serverId, _charId, _keyToggleSkillHint);
-            _keyToggleStrengthHint = string.Format("{0}+{1}+{2}", this._serverId, _charId, _keyToggleStrengthHint);
-            _keyTogglePanAnimationSkip = string.Format("{0}+{1}+{2}", this._serverId, _charId, _keyTogglePanAnimationSkip);
-            _keyArenaRecordNotice = string.Format ("{0}+{1}+{2}", this._serverId, _charId, _keyArenaRecordNotice);
-            _keyArenaRecordId = string.Format ("{0}+{1}+{2}", this._serverId, _charId, _keyArenaRecordId);
+			// Each call builds the key from its base name, so a second login in the same session
+			// gives keys like "s2+c2+ToggleSkillHint".
+			_keyToggleGetStren1Hint = string.Format("{0}+{1}+{2}", this._serverId, _charId, "ToggleGetStren1Hint");
+            _keyToggleGetStren2Hint = string.Format("{0}+{1}+{2}", this._serverId, _charId, "ToggleGetStren2Hint");
+            _keyToggleGetShop1Hint = string.Format("{0}+{1}+{2}", this._serverId, _charId, "ToggleGetShop1Hint");
+            _keyToggleGetShop2Hint = string.Format("{0}+{1}+{2}", this._serverId, _charId, "ToggleGetShop2Hint");
+            _keyToggleSkillHint = string.Format("{0}+{1}+{2}", this._serverId, _charId, "ToggleSkillHint");
+            _keyToggleStrengthHint = string.Format("{0}+{1}+{2}", this._serverId, _charId, "ToggleStrengthHint");
+            _keyTogglePanAnimationSkip = string.Format("{0}+{1}+{2}", this._serverId, _charId, "TogglePanAnimationSkip");
+            _keyArenaRecordNotice = string.Format ("{0}+{1}+{2}", this._serverId, _charId, "ArenaRecordNotice");
+            _keyArenaRecordId = string.Format ("{0}+{1}+{2}", this._serverId, _charId, "ArenaRecordId");
             // Line-up keys get the same prefix, and SaveFightHeroId appends a slot number, giving
             // for example "3+abc+PveFightHero1".
-            _keyPveFightHero = string.Format ("{0}+{1}+{2}", this._serverId, _charId, _keyPveFightHero);
-            _keyPvpFightHero = string.Format ("{0}+{1}+{2}", this._serverId, _charId, _keyPvpFightHero);
-            _keyActivityFightHero = string.Format ("{0}+{1}+{2}", this._serverId, _charId, _keyActivityFightHero);
-            _keyExpeditionFightHero = string.Format ("{0}+{1}+{2}", this._serverId, _charId, _keyExpeditionFightHero);
-            _keyMazeMainFightHero = string.Format ("{0}+{1}+{2}", this._serverId, _charId, _keyMazeMainFightHero);
-            _keyMazeSubFightHero = string.Format ("{0}+{1}+{2}", this._serverId, _charId, _keyMazeSubFightHero);
+            _keyPveFightHero = string.Format ("{0}+{1}+{2}", this._serverId, _charId, "PveFightHero");
+            _keyPvpFightHero = string.Format ("{0}+{1}+{2}", this._serverId, _charId, "PvpFightHero");
+            _keyActivityFightHero = string.Format ("{0}+{1}+{2}", this._serverId, _charId, "ActivityFightHero");
+            _keyExpeditionFightHero = string.Format ("{0}+{1}+{2}", this._serverId, _charId, "ExpeditionFightHero");
+            _keyMazeMainFightHero = string.Format ("{0}+{1}+{2}", this._serverId, _charId, "MazeMainFightHero");
+            _keyMazeSubFightHero = string.Format ("{0}+{1}+{2}", this._serverId, _charId, "MazeSubFightHero");
 
         }
 
