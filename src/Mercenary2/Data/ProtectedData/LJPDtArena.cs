@@ -686,12 +686,12 @@ namespace Cymevel.Mercenary2.Data.ProtectedData
 
                         pData.ArenFightInfo.ChallengerHeroInfo = LJParsePlayerTools.ParsePlayer(recordInfo.ChallengerWarCharInfo);
                         pData.ArenFightInfo.DefendHeroInfo = LJParsePlayerTools.ParsePlayer(recordInfo.DefenderWarCharInfo);
-                        // Clear runs on the old lists before they are replaced. The new lists may
-                        // be null, and then no fight starts.
-                        pData.ArenFightInfo.ChallengerHeros.Clear();
+                        // Clear runs on the old lists, when present, before they are replaced. The
+                        // new lists may be null, and then no fight starts.
+                        if (pData.ArenFightInfo.ChallengerHeros != null) pData.ArenFightInfo.ChallengerHeros.Clear();
                         pData.ArenFightInfo.ChallengerHeros = pData.ConvertRecordHero(pData.ArenFightInfo.ChallengerHeroInfo);
 
-                        pData.ArenFightInfo.DefendHeros.Clear();
+                        if (pData.ArenFightInfo.DefendHeros != null) pData.ArenFightInfo.DefendHeros.Clear();
                         pData.ArenFightInfo.DefendHeros = pData.ConvertRecordHero(pData.ArenFightInfo.DefendHeroInfo);
 
                         if (pData.ArenFightInfo.ChallengerHeros == null || pData.ArenFightInfo.DefendHeros == null)
@@ -763,10 +763,10 @@ namespace Cymevel.Mercenary2.Data.ProtectedData
 
                     pData.ArenFightInfo.ChallengerHeroInfo = LJParsePlayerTools.ParsePlayer(recordInfo.ChallengerWarCharInfo);
                     pData.ArenFightInfo.DefendHeroInfo = LJParsePlayerTools.ParsePlayer(recordInfo.DefenderWarCharInfo);
-                    pData.ArenFightInfo.ChallengerHeros.Clear();
+                    if (pData.ArenFightInfo.ChallengerHeros != null) pData.ArenFightInfo.ChallengerHeros.Clear();
                     pData.ArenFightInfo.ChallengerHeros = pData.ConvertRecordHero(pData.ArenFightInfo.ChallengerHeroInfo);
 
-                    pData.ArenFightInfo.DefendHeros.Clear();
+                    if (pData.ArenFightInfo.DefendHeros != null) pData.ArenFightInfo.DefendHeros.Clear();
                     pData.ArenFightInfo.DefendHeros = pData.ConvertRecordHero(pData.ArenFightInfo.DefendHeroInfo);
 
                     // The same guard as the record replay: no fight starts unless both teams
