@@ -124,10 +124,12 @@ namespace Cymevel.Mercenary2.Data.ProtectedData
 
                     // The lists are cleared before being replaced, so any other holder of the old
                     // list references sees them empty.
-                    tempArena.ArenFightInfo.ChallengerHeros.Clear();
+                    if ( tempArena.ArenFightInfo.ChallengerHeros != null )
+                        tempArena.ArenFightInfo.ChallengerHeros.Clear();
                     tempArena.ArenFightInfo.ChallengerHeros = tempArena.ConvertRecordHero( tempArena.ArenFightInfo.ChallengerHeroInfo );
 
-                    tempArena.ArenFightInfo.DefendHeros.Clear();
+                    if ( tempArena.ArenFightInfo.DefendHeros != null )
+                        tempArena.ArenFightInfo.DefendHeros.Clear();
                     tempArena.ArenFightInfo.DefendHeros = tempArena.ConvertRecordHero( tempArena.ArenFightInfo.DefendHeroInfo );
                     // If either lineup fails to convert, the record is not stored and the part
                     // stays Querying, so waiting handlers are not called.
