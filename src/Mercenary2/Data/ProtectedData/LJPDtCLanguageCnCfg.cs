@@ -15,13 +15,11 @@ namespace Cymevel.Mercenary2.Data.ProtectedData
 		/// </summary>
 		private bool isDataOk = false;
 		/// <summary>
-		/// Only one pending query is kept: a later early call overwrites the cached parameters and
-		/// handler.
+		/// Every early query is kept and replayed in order.
 		/// </summary>
 		private bool isDelayQuery = false;
+		private List<KeyValuePair<List<LJDtQueryParam>, DataQueryHandler>> delayQueries = new List<KeyValuePair<List<LJDtQueryParam>, DataQueryHandler>>();
 		LJDtGameMasterCfg gCfg = null;
-		List<LJDtQueryParam> cacheQueryParams;
-		DataQueryHandler cacheQueryHandler;	
 		List<int> languageCfgId;
 	
 		public LJPDtCLanguageCnCfg()
@@ -100,8 +98,14 @@ namespace Cymevel.Mercenary2.Data.ProtectedData
 			
 			if(isDelayQuery)
 			{
-                // Replays the pending query now that resId is final.
-                Query(cacheQueryParams, cacheQueryHandler);
+                // Replays the pending queries now that resId is final.
+                isDelayQuery = false;
+                KeyValuePair<List<LJDtQueryParam>, DataQueryHandler>[] pending = delayQueries.ToArray();
+                delayQueries.Clear();
+                foreach (KeyValuePair<List<LJDtQueryParam>, DataQueryHandler> q in pending)
+                {
+                    Query(q.Key, q.Value);
+                }
 			}
 		}
 		
@@ -122,8 +126,7 @@ namespace Cymevel.Mercenary2.Data.ProtectedData
             }
             else
             {
-				cacheQueryParams = queryParams;
-				cacheQueryHandler = queryHandler;
+				delayQueries.Add(new KeyValuePair<List<LJDtQueryParam>, DataQueryHandler>(queryParams, queryHandler));
                 isDelayQuery = true;
             }
 			
