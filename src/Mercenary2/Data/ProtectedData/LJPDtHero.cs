@@ -682,7 +682,7 @@ namespace Cymevel.Mercenary2.Data.ProtectedData
 				else if ((byte)Star > i)
 				{
 					List<float> addInfo = null;
-					for(int j = 0; j < numRes.Count; j++)
+					for(int j = 0; numRes != null && j < numRes.Count; j++)
 					{
 						numRes.TryGetValue((byte)(j + 1), out addInfo);
 						
