@@ -132,7 +132,8 @@ namespace Cymevel.Mercenary2.Data.ProtectedData
                     if (panData.Randoms == null)
                         panData.Randoms = new List<int>();
 
-                    panData.Randoms.AddRange(panResult.Randoms);
+                    if (panResult.Randoms != null)
+                        panData.Randoms.AddRange(panResult.Randoms);
                     if (panResult.Randoms == null || panResult.Randoms.Count == 0)
                         panData.StartType = LJEGStartType.UnStart;
 
