@@ -248,13 +248,13 @@ namespace Cymevel.Mercenary2.Data.ProtectedData
 					// ChallengerHeroInfo was just parsed; this reads its Player without checking
 					// it for null.
 					LJUIDataExclusiveEquip.Instance.CharId=plunder.PlunderMyInfo.ChallengerHeroInfo.Player.CharId;
-                    plunder.PlunderMyInfo.ChallengerHeros.Clear();
+                    if (plunder.PlunderMyInfo.ChallengerHeros != null) plunder.PlunderMyInfo.ChallengerHeros.Clear();
                     // Clear runs on the old list before it is replaced, so other holders of that
                     // list see it emptied. The new value may be null when ConvertRecordHero
                     // rejects the input.
                     plunder.PlunderMyInfo.ChallengerHeros = plunder.ConvertRecordHero(plunder.PlunderMyInfo.ChallengerHeroInfo);
                     
-                    plunder.PlunderMyInfo.DefendHeros.Clear();
+                    if (plunder.PlunderMyInfo.DefendHeros != null) plunder.PlunderMyInfo.DefendHeros.Clear();
                     plunder.PlunderMyInfo.DefendHeros = plunder.ConvertRecordHero(plunder.PlunderMyInfo.DefendHeroInfo);
 
                     plunder.IsRobSuccess = opRes.Res.IsRobSuccess; 
