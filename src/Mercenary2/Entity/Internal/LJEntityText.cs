@@ -53,7 +53,8 @@ namespace Cymevel.Mercenary2.Entity.Internal
         /// </summary>
         protected override void DestroyRes()
         {
-            // Only bytes is cleared, so GetText can still return the string after release.
+            // Both forms are cleared, so neither survives a release.
+            str = null;
             bytes = null;
         }
         #endregion
