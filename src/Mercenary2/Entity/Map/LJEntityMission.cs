@@ -301,9 +301,10 @@ namespace Cymevel.Mercenary2.Entity.Map
             //停止指针动画
             if (zhizhenTran != null)
             {
-                // Detaching the pointer keeps it from being destroyed with the hero model unloaded
-                // below.
-                zhizhenTran.parent = null;
+                // Moving the pointer back under the mission keeps it from being destroyed with the
+                // hero model unloaded below.
+                zhizhenTran.parent = this.transform;
+                zhizhenTran.gameObject.SetActive(false);
             }
 
             //重置动作播放状态
