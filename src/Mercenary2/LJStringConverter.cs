@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace Cymevel.Mercenary2
 {
@@ -152,13 +153,13 @@ namespace Cymevel.Mercenary2
                             // aligned; "1||3" gives [1,0,3].
                             if (!string.IsNullOrEmpty(subItem))
                             {
-                                subList.Add((T)Convert.ChangeType(subItem, typeof(T)));
+                                subList.Add((T)Convert.ChangeType(subItem, typeof(T), CultureInfo.InvariantCulture));
                             }
                             else
                             {
                                 // For List<List<string>> the filler is the text "0", not an empty
-                                // string.
-                                subList.Add((T)Convert.ChangeType("0", typeof(T)));
+                                // string; for bool, which does not take "0", it is false.
+                                subList.Add((T)Convert.ChangeType(typeof(T) == typeof(bool) ? "false" : "0", typeof(T)));
                             }
                         }
                         list.Add(subList);
