@@ -70,8 +70,8 @@ namespace Cymevel.Mercenary2
         /// </summary>
         void CheckPhysical()
         {
-            // Nothing accrues while strength is full; the anchor then stays put, and time spent at
-            // full counts once strength drops.
+            // Nothing accrues while strength is full; the anchor keeps moving then, so time spent
+            // at full does not count once strength drops.
             if (playerMe.CurStrength < playerMe.MaxStrength)
             {
                 int tempStrength = playerMe.CurStrength;
@@ -104,6 +104,10 @@ namespace Cymevel.Mercenary2
                         MsgTarget.Data, new LJMsgDtOpSetChangeResult(LJDataGlobal.IdDtPlayerMe,
                             new LJDtOperationParam[] { opChange }));
                 }
+            }
+            else
+            {
+                CheckLastRecTime();
             }
         }
 
@@ -163,10 +167,10 @@ namespace Cymevel.Mercenary2
             }
             //重制最近一次涨体力时间
             lastRecTime = LJTime.ServerTime;
-            // This divides by the interval, so it throws DivideByZeroException if the table leaves
-            // the interval at zero. With an interval of 6 at 10:17, mod is 5 and the anchor
-            // becomes 10:12:00.
-            int mod = lastRecTime.Minute % LJUIDataMain.Instance.physicalRecoverTime;
+            // If the table leaves the interval at zero, the anchor stays at the current minute.
+            // With an interval of 6 at 10:17, mod is 5 and the anchor becomes 10:12:00.
+            int mod = LJUIDataMain.Instance.physicalRecoverTime != 0
+                ? lastRecTime.Minute % LJUIDataMain.Instance.physicalRecoverTime : 0;
             lastRecTime = new DateTime(LJTime.ServerTime.Year, LJTime.ServerTime.Month, LJTime.ServerTime.Day,
                 LJTime.ServerTime.Hour, LJTime.ServerTime.Minute, 0).AddMinutes(-mod);
         }
