@@ -198,11 +198,11 @@ namespace Cymevel.Mercenary2.Load
                 LJUILabel nameLabel = scrollList.FindWidget<LJUILabel>(itemName, "LJUILabelHeroName1");
                 var grade = LJUIDataHero.Instance.GetGradeByQuality(hero.Quality);
                 // Grade 0 shows the plain name; otherwise " +grade" is appended, e.g. " +2".
-                if (grade == 0)
+                if (grade == 0 && hero.Tab != null)
                 {
                     nameLabel.SetTextByKeyWord(hero.Tab.Name, string.Empty, LJUIUtils.Instance.GetQualityColorByQuality(hero.Quality));
                 }
-                else
+                else if (hero.Tab != null)
                 {
                     nameLabel.SetTextByKeyWord(hero.Tab.Name, " +" + grade.ToString(), LJUIUtils.Instance.GetQualityColorByQuality(hero.Quality));
                 }
@@ -213,19 +213,19 @@ namespace Cymevel.Mercenary2.Load
                 LJUIImage streImage = scrollList.FindWidget<LJUIImage>(itemName, "LJUIImageStrength1");
                 LJUIImage quickImage = scrollList.FindWidget<LJUIImage>(itemName, "LJUIImageQuick1");
                 // Profession numbers map 3 to intelligence, 1 to strength and 2 to agility icons.
-                if (hero.Tab.Profession == 3)
+                if (hero.Tab != null && hero.Tab.Profession == 3)
                 {
                     brainImage.SetVisible(true);
                     streImage.SetVisible(false);
                     quickImage.SetVisible(false);
                 }
-                else if (hero.Tab.Profession == 1)
+                else if (hero.Tab != null && hero.Tab.Profession == 1)
                 {
                     brainImage.SetVisible(false);
                     streImage.SetVisible(true);
                     quickImage.SetVisible(false);
                 }
-                else if (hero.Tab.Profession == 2)
+                else if (hero.Tab != null && hero.Tab.Profession == 2)
                 {
                     brainImage.SetVisible(false);
                     streImage.SetVisible(false);
