@@ -274,8 +274,7 @@ namespace Cymevel.Mercenary2.Logic.Battle
             }
 
             // This check runs after every answer, whichever table it carried. The battle item
-            // table is not part of the condition, so OnLoadTabData can run before that table
-            // arrives, and GetBattleItemTab returns null until it does.
+            // table is part of the condition, so OnLoadTabData runs once, after all ten tables arrive.
             if (missionLoad &&
                 monsterTeamLoad &&
                 monsterLoad &&
@@ -284,6 +283,7 @@ namespace Cymevel.Mercenary2.Logic.Battle
                 buffLoad &&
                 actionLoad &&
                 heroTabLoad &&
+                battleItemLoad &&
                 heroLoad)
             {
                 OnLoadTabData();
