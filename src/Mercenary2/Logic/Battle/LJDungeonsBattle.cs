@@ -2544,7 +2544,7 @@ namespace Cymevel.Mercenary2.Logic.Battle
             {
                 if (point.CellType == LJMazeCellType.Item)
                 {
-                    if (boxes.ContainsKey(point.CellID))
+                    if (boxes.ContainsKey(point.CellID) && this.boxes[point.CellID] != null)
                     {
                         this.boxes[point.CellID].gameObject.SetActive(true);
                     }
