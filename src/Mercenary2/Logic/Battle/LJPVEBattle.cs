@@ -114,7 +114,7 @@ namespace Cymevel.Mercenary2.Logic.Battle
             else if (LJUIHelperFight.Instance.FightType == LJFightType.AllianceFight)
             {
                 // Replays fetch the recorded fight instead of starting a new one.
-                if (!isRecordBattle)
+                if (!LJUIHelperFight.Instance.IsAllianceRecord)
                 {
                     LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(202, OnAllianceBattleDataQurey, new LJDtAllianceTuitu.QPAllianceTuituFightBegin()));
                 }
@@ -1381,9 +1381,9 @@ namespace Cymevel.Mercenary2.Logic.Battle
                 teams[0].Fighters[i].OnFightEnd();
             }
             // The round counter was already advanced before this call.
-            for (int i = 0; i < teams[CurBattleRound - 1].Fighters.Count; i++)
+            for (int i = 0; i < teams[CurBattleRound].Fighters.Count; i++)
             {
-                teams[CurBattleRound - 1].Fighters[i].OnFightEnd();
+                teams[CurBattleRound].Fighters[i].OnFightEnd();
             }
             playerSkillInput.Add(single.PlayerInput);
             autoBattleInput.Add(single.AutoBattle);
