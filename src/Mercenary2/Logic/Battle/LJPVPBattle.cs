@@ -372,11 +372,15 @@ namespace Cymevel.Mercenary2.Logic.Battle
                 }
 
                 //计算跑动时间
+                if (Instance.players.Count == 0)
+                {
+                    return;
+                }
                 Vector3 playerPoint = Instance.playerBattlePoint[Instance.players[0].PositionId - 1];
                 // One run time is used for every fighter. It is taken from the first player's
                 // distance at speed 5, so with a distance of 10 the run lasts 2 seconds. Fighters
                 // whose path is longer or shorter are snapped into place when the time runs out.
-                // This needs at least one player.
+                // With no players the default run time is kept.
                 readyTime = (playerPoint - Instance.playerBornPoint[0]).magnitude / readySpeed;
             }
 
@@ -521,14 +525,14 @@ namespace Cymevel.Mercenary2.Logic.Battle
                     // The logic battle is told it has ended as soon as the result is known, before
                     // the end actions play out.
                     singleBattle.Battle.OnBattleEnd();
-                    return true;
+                    return false;
                 }
                 else if (result != default(BattleResult))
                 {
                     isEnd = true;
                     isWin = false;
                     singleBattle.Battle.OnBattleEnd();
-                    return true;
+                    return false;
                 }
                 return false;
             }
