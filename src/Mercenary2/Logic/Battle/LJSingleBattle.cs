@@ -211,12 +211,11 @@ namespace Cymevel.Mercenary2.Logic.Battle
 			if (frameTime >= LogicBattle.BattleTool.FrameTime)
 			{
 				frameTime -= LogicBattle.BattleTool.FrameTime;
-				// Replay can only switch auto battle on: any recorded frame sets
-				// curAutoBattleInput to true, and SetAutoBattle is called only when that differs
-				// from the previous tick's value.
+				// Each recorded frame toggles auto battle relative to the previous tick's value,
+				// and SetAutoBattle is called only when that differs from the previous tick's value.
 				if (AutoBattle != null && AutoBattle.Count > 0 && AutoBattle.IndexOf(frameCount) >= 0)
 				{
-					curAutoBattleInput = true;
+					curAutoBattleInput = !lastAutoBattleInput;
 					if (lastAutoBattleInput != curAutoBattleInput)
 					{
 						Battle.SetAutoBattle(curAutoBattleInput);
