@@ -447,13 +447,13 @@ namespace Cymevel.Mercenary2.Logic.Battle
                 {
                     isEnd = true;
                     isWin = true;
-                    return true;
+                    return false;
                 }
                 else if (battleResult != LogicBattleTool.BattleResult.NONE)
                 {
                     isEnd = true;
                     isWin = false;
-                    return true;
+                    return false;
                 }
                 
                 return false;
@@ -950,7 +950,7 @@ namespace Cymevel.Mercenary2.Logic.Battle
         private bool IsAllFighterLoadOver()
         {
             bool isFight1Loaded = true;
-            for (int i = 0; i < players.Count; i++)
+            for (int i = 0; i < teams[0].Fighters.Count; i++)
             {
                 // Any missing fighter, entity or game object means loading is still in progress.
                 if (teams[0].Fighters[i] == null || teams[0].Fighters[i].entity == null || teams[0].Fighters[i].entity.GameObj == null)
