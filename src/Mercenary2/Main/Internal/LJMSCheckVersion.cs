@@ -39,6 +39,8 @@ namespace Cymevel.Mercenary2.Main.Internal
 
 		private LJDtGameInfo mLJDtGameInfo;
 		protected List<int> NeedUpdateRes = new List<int>();
+		private int mPendingDownloads;
+		private bool mDownloadFailed;
 
 		static string mURL = "http://config.example/Mercenary2/ios/GameConfig.txt";
 		static string mRes = "/CResource.txt";
@@ -198,6 +200,7 @@ namespace Cymevel.Mercenary2.Main.Internal
 				{
 					LJPacketTab pktTab = mLocalPacketInfo.GetPacketTab(mServerResInfo.GetResTabs()[elem].PacketId);
 					string resName = ((byte)pktTab.Type).ToString() + "/" + pktTab.Name + "/" + elem + LJResPktEditor.GetResFileExtension(pktTab.Type);
+					mPendingDownloads++;
 					LJCoroutiner.StartCoroutine(DownLoadFromServer(resName));
 				}
 			}
@@ -209,13 +212,21 @@ namespace Cymevel.Mercenary2.Main.Internal
 		private void SaveServerConfig()
 		{
 			//发送消息到主状态	
+			if (mPendingDownloads == 0 && !mDownloadFailed)
+			{
+				WriteServerConfig();
+			}
+			LJGame.Instance.SendMessage(this, Message.MsgTarget.Main
+				, new Message.LJMsgMainChangeState(){NextState = (MainStateEnum.CheckResource)});
+		}
+		
+		private void WriteServerConfig()
+		{
 			string cresName = Application.persistentDataPath + mRes;
 			StreamWriter sww = new StreamWriter(cresName);
 			sww.Write(mServerRes);
 			sww.Flush();
 			sww.Close();
-			LJGame.Instance.SendMessage(this, Message.MsgTarget.Main
-				, new Message.LJMsgMainChangeState(){NextState = (MainStateEnum.CheckResource)});
 		}
 		
 		private void GetRealFileName(string filename)
@@ -240,6 +251,13 @@ namespace Cymevel.Mercenary2.Main.Internal
 				yield return null;
 			}
 			
+			if (!string.IsNullOrEmpty(www.error))
+			{
+				mDownloadFailed = true;
+				mPendingDownloads--;
+				yield break;
+			}
+			
 			string savePath = UnityEngine.Application.persistentDataPath + "/" +resPath + ".assetbundle";
 			string paths = Path.GetDirectoryName(resPath);
 			string dicPath = UnityEngine.Application.persistentDataPath + "/" + paths;
@@ -249,6 +267,11 @@ namespace Cymevel.Mercenary2.Main.Internal
 			}
 			
 			File.WriteAllBytes(savePath, www.bytes);
+			mPendingDownloads--;
+			if (mPendingDownloads == 0 && !mDownloadFailed)
+			{
+				WriteServerConfig();
+			}
 		}
 		
 		/// <summary>
