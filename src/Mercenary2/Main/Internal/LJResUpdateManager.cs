@@ -818,7 +818,8 @@ namespace Cymevel.Mercenary2.Main.Internal
                         use_local = true;
                     }
                 }
-                w_local.assetBundle.Unload(false);
+                if (w_local.assetBundle != null)
+                    w_local.assetBundle.Unload(false);
             }
             if (!use_local)
             {
@@ -1477,6 +1478,15 @@ namespace Cymevel.Mercenary2.Main.Internal
                     }
 
                     bool decodeOk = DecompressFile(raw, file_path);
+                    if (!decodeOk)
+                    {
+                        lock (mDataLocker)
+                        {
+                            mFailedFiles[info.index] = info.ver;
+                            SaveFailedFile();
+                        }
+                        throw new InvalidOperationException("Could not decode resource file: " + res_path);
+                    }
                     lock (mDataLocker)
                     {
                         mDownloadedFiles[info.index] = info.ver;
