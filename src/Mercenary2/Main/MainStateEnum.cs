@@ -30,7 +30,7 @@ namespace Cymevel.Mercenary2.Main
 		// 迷宫探险战斗
 		DungeonsBattle = 11,
         //掠夺
-        PlunderBattle = 14,
+        PlunderBattle = 15,
 
 		// 跳转场景，加载极速加载config
 		StartLoading = 12,
