@@ -1442,7 +1442,7 @@ protected class PartHero : LJData.Part
 				LJPDtHero orgHero = null;
 	
 	            if (pdt.heros.TryGetValue((ushort)info.HeroId, out orgHero))
-	                return;
+	                continue;
 	
 				UpsightSDK.Instance.HeroSummons(info.HeroId, (int)info.Star, pdt.Level);	
 				
@@ -1533,7 +1533,7 @@ protected class PartHero : LJData.Part
                 EquipPosEnum posEnum1 = (EquipPosEnum)pos;
                 LJDtEquipment oldEquip = null;
                 if (!oldHero.Eqipments.TryGetValue(posEnum1, out oldEquip))
-                    return;
+                    continue;
 
                 // Only slots whose state is neither zero nor NoEquip receive the shortcut item.
                 // Other positions keep the equipment they had.
