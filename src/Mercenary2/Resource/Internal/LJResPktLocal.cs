@@ -297,8 +297,8 @@ namespace Cymevel.Mercenary2.Resource.Internal
         	_IsIconPkt = true;
         }
         /// <summary>
-        /// Opens a fresh bundle on every call and unloads it right after the load. Unlike the
-        /// synchronous path, it keeps nothing and returns no placeholders.
+        /// Reuses the kept bundle when one is open, else opens a fresh one and unloads it right
+        /// after the load. Unlike the synchronous path, it keeps nothing and returns no placeholders.
         /// </summary>
         protected override IEnumerator CreateResObjectAsync(string asset, ResTypeEnum type,
             LJResPacket.FinishLoadResDelegate fishHandler,  ResLoadedHandler Reshandler)
@@ -315,13 +315,14 @@ namespace Cymevel.Mercenary2.Resource.Internal
             {
                 // With no try here, an exception ends the coroutine, and the handler is never
                 // called.
-                ab = AssetBundle.CreateFromFile(bundle_path);
+                ab = null == mSavedAB ? AssetBundle.CreateFromFile(bundle_path) : mSavedAB;
                 if (ab != null)
                 {
                     if (type != ResTypeEnum.Scene)
                     {
                         final_obj = ab.Load(asset);
-                        ab.Unload(false);
+                        if (ab != mSavedAB)
+                            ab.Unload(false);
 
                     }
                 }
