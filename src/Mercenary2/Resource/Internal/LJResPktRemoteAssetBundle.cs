@@ -27,7 +27,11 @@ namespace Cymevel.Mercenary2.Resource.Internal
 
         protected override void DestroyPacketImp()
         {
-            // Drops the reference only; the bundle itself is not unloaded here.
+            // Unloads the bundle, keeping objects already loaded from it, then drops the reference.
+            if (assetBundle != null)
+            {
+                assetBundle.Unload(false);
+            }
             assetBundle = null;
         }
 
@@ -146,17 +150,15 @@ namespace Cymevel.Mercenary2.Resource.Internal
         }
 
         /// <summary>
-        /// Same type mapping as the synchronous path, except that fonts are also loaded through
-        /// LoadAssetAtPath.
+        /// Same type mapping as the synchronous path.
         /// </summary>
         protected override IEnumerator CreateResObjectAsync(string asset, ResTypeEnum type,
             LJResPacket.FinishLoadResDelegate fishHandler, ResLoadedHandler Reshandler)
         {
             if (!assetBundle.Contains(asset))
             {
-                // This yield does not stop the coroutine, so loading continues even when the
-                // bundle lacks the asset.
-                yield return null;
+                // Stops the coroutine when the bundle lacks the asset.
+                yield break;
             }
 
             LJResObject resObj = null;
@@ -238,7 +240,7 @@ namespace Cymevel.Mercenary2.Resource.Internal
             }
             else if (type == ResTypeEnum.Fonts)
             {
-                Font font = Resources.LoadAssetAtPath<Font>(asset);
+                Font font = assetBundle.Load(asset) as Font;
                 if (font != null)
                 {
                     resObj = new LJResObjFont(font);
