@@ -117,8 +117,11 @@ namespace Cymevel.Mercenary2.Resource.Manager
             if (packet == null)
                 return;
 
-            // Unload uses RawName as the key, while non-editor loads use the id string.
-            packet.UnloadObject(tab.RawName);
+            // Unload uses the same key as the load: RawName in the editor, the id string otherwise.
+            if (packet is LJResPktEditor)
+                packet.UnloadObject(tab.RawName);
+            else
+                packet.UnloadObject(tab.Id.ToString());
             if (packet.LoadedObjCount < 1)
                 pktMgr.RemovePacket(tab.PacketId);
         }
