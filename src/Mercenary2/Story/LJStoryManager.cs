@@ -38,6 +38,7 @@ namespace Cymevel.Mercenary2.Story
         private bool isStoryClear = false;
         private bool storySwitch = false;
         private GameObject panelFightFieldObj;
+        private string panelFightFieldRoot;
 
         public static LJStoryManager Instance
         {
@@ -480,11 +481,12 @@ namespace Cymevel.Mercenary2.Story
             // The path is built from resource ids, not display names, and overrides the name-based
             // path above.
             root = LJGame.Instance.ResMgr().GetResIdByName("UIRoot") +"/" + LJGame.Instance.ResMgr().GetResIdByName(name);
-            // The object found first is cached and reused, so a later switch between normal and
-            // guide fields keeps toggling the first one.
-            if (panelFightFieldObj == null)
+            // The object found is cached per path, so it can still be shown again after being
+            // hidden, and a switch between normal and guide fields looks up the new one.
+            if (panelFightFieldObj == null || panelFightFieldRoot != root)
             {
                 panelFightFieldObj = GameObject.Find(root);
+                panelFightFieldRoot = root;
             }
 
             if (panelFightFieldObj != null)
