@@ -21,6 +21,8 @@ namespace Cymevel.Mercenary2.Timer
 
         private bool isClearAllTimer = false;
 
+        private int clearAllCount = 0;
+
         /// <summary>
         /// 定时器的列表.
         /// </summary>
@@ -78,8 +80,9 @@ namespace Cymevel.Mercenary2.Timer
 
             // 检查定时器是否触发，并且只触发已经在列表中的定时器
             var enumerator = timerList.GetEnumerator();
-            // Rechecking the flag stops the loop if a listener clears all timers mid-frame.
-            while (!isClearAllTimer && enumerator.MoveNext())
+            int clearAllCountAtStart = clearAllCount;
+            // Rechecking the flag and the clear count stops the loop if a listener clears all timers mid-frame.
+            while (!isClearAllTimer && clearAllCount == clearAllCountAtStart && enumerator.MoveNext())
             {
                 var timer = enumerator.Current.Value;
 
@@ -138,6 +141,7 @@ namespace Cymevel.Mercenary2.Timer
         {
             // The flag also makes the rest of an Update loop in progress stop firing.
             this.isClearAllTimer = true;
+            clearAllCount++;
 
             addTimerList.Clear();
             delTimerList.Clear();
