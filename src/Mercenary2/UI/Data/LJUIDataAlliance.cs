@@ -61,10 +61,11 @@ namespace Cymevel.Mercenary2.UI.Data
             int maxPrd = Instance.IconList.Count;
 
             Instance.IconListShow.Clear();
+            int distinctCount = new HashSet<int>(Instance.IconList).Count;
 
-            // This loop never ends if IconNum is larger than the number of distinct ids in
-            // IconList; with an empty IconList, indexing throws.
-            while (IconListShow.Count < IconNum)
+            // The target is capped at the number of distinct ids in IconList, so the loop ends
+            // and an empty IconList is never indexed.
+            while (IconListShow.Count < Math.Min(IconNum, distinctCount))
             {
                 // Random.Range with int arguments excludes the maximum, so the index stays within
                 // IconList.
