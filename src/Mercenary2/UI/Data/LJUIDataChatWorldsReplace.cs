@@ -83,6 +83,9 @@ namespace Cymevel.Mercenary2.UI.Data
 							continue;
 						default:
 							Char.ConvertToUtf32(value, i);
+							if (Char.IsHighSurrogate(prev)) {
+								i++;
+							}
 							continue;
 						}
 					}catch (Exception e) {
