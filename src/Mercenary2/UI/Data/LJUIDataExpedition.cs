@@ -120,9 +120,9 @@ namespace Cymevel.Mercenary2.UI.Data
             {
                 get
                 {
-                    // Any health other than exactly 1 counts as dead. Hp appears to be a fraction
-                    // where 1 means full health, so a wounded hero also reports IsDead.
-                    return this.Hp != 1f;
+                    // Health at or below zero counts as dead. Hp appears to be a fraction
+                    // where 1 means full health, so a wounded hero is still alive.
+                    return this.Hp <= 0f;
                 }
             }
 
