@@ -810,7 +810,7 @@ public partial class LJUIGuideManager : IMsgHandler
 		case GuideActiveType.HeroMaxLevel:
 			return true;
 		case GuideActiveType.FunctionNoOpen:
-			return LJHelperCheckOpen.Instance.CheckIsOpen((LJFunTypeEnum)(val), true);
+			return !LJHelperCheckOpen.Instance.CheckIsOpen((LJFunTypeEnum)(val), true);
 		case GuideActiveType.HasTask:
 			return checkHasTask(val);
 		case GuideActiveType.BattleMission:
