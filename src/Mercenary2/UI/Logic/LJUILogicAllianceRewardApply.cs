@@ -146,9 +146,9 @@ namespace Cymevel.Mercenary2.UI.Logic
         private void FillAllTuituInfos()
         {
             int time = -1;
-            DateTime nextDate = pdt.NextAutoAssignTime;
+            DateTime nextDate = pdt.NextAssignTime;
 
-            // Seconds left until the next auto-assign, truncated; for example 90.7 seconds gives
+            // Seconds left until the next assign, truncated; for example 90.7 seconds gives
             // 90. The value is negative once that time has passed.
             time = (int)(nextDate - LJTime.ServerTime).TotalSeconds;
 
