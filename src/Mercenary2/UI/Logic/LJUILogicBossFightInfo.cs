@@ -180,6 +180,10 @@ namespace Cymevel.Mercenary2.UI.Logic
          var monsters = npcPlayer.Monsters;
          //怪物数据
          LJParseMonster monster = monsters.Count > 0 ? monsters[0] : null;
+         if (monster == null)
+         {
+            return;
+         }
 
          this.infoPanel.SetBossCurState(monster.CurHealth, pdt.CurPlayerInfo);
       }
