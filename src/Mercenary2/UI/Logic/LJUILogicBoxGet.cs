@@ -198,10 +198,11 @@ namespace Cymevel.Mercenary2.UI.Logic
                 else
                 {
                     LJUIUtils.Instance.ShowUIErrorInfo(3);
+                    return;
                 }  
             }
 
-            // This runs on every path, including the silver case where exchange is closed and only
+            // This runs on every path except the silver case where exchange is closed and only
             // an error is shown. The Ok callbacks leave the panel hidden, while the cancel
             // branches set IsHide back to false.
             LJUIDataBoxHide.Instance.IsHide = true;
