@@ -205,8 +205,12 @@ namespace Cymevel.Mercenary2.UI.Logic
             dataChat.BlackList = playerMe.BlackList;
 
             dataChat.worldChatUseNum = this.playerMe.WorldChatTimes;
-            // VipLevelChatNum is set in QuryPlayerme, so if the VIP table was not loaded yet this
-            // uses the earlier value.
+            // VipLevelChatNum is read here from the VIP table, which is loaded by this point.
+            LJDtVipTab vipTab = vipCfg.GetTab((int)playerMe.VipLevel) as LJDtVipTab;
+            if (vipTab != null)
+            {
+                dataChat.VipLevelChatNum = vipTab.WorldChatFreeNum;
+            }
             dataChat.worldChatFreeNum = dataChat.VipLevelChatNum - dataChat.worldChatUseNum;
 
             dataChat.userId = playerMe.CharId;
