@@ -222,8 +222,8 @@ namespace Cymevel.Mercenary2.UI.Logic
                 && this.playerMe != null
                 && this.vipCfg != null)
             {
-                // The reset time is copied only when the player data has one. OnGetCharInfo reads
-                // refreshTime.Value unconditionally, so it must already be set by this point.
+                // The reset time is copied only when the player data has one. OnGetCharInfo skips
+                // its reset checks while refreshTime is still unset.
                 if (this.playerMe.RefreshTime.HasValue)
                 {
                     LJUIDataExchangeGold.Instance.refreshTime = playerMe.RefreshTime;
@@ -287,7 +287,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                         // The remaining trades at this price are capped by whichever comes first:
                         // the VIP daily limit or the start of the next tier. Example: limit 20, 5
                         // done, next tier at 11 gives 11-5-1 = 5.
-                        if (exData.tabNum[currentIndex] > exData.nowVipExchangeTime)
+                        if (currentIndex >= exData.tabNum.Count || exData.tabNum[currentIndex] > exData.nowVipExchangeTime)
                         {
                             exData.nowDiaLeftExcTime = exData.nowVipExchangeTime - exData.buyGoldTime;
                         }
@@ -311,10 +311,10 @@ namespace Cymevel.Mercenary2.UI.Logic
         {
             LJUIDataExchangeGold exData = LJUIDataExchangeGold.Instance;
             long currentTicks = LJTime.ServerTime.Ticks;
-            if (currentTicks - exData.refreshTime.Value.Ticks > 0)
+            if (exData.refreshTime.HasValue && currentTicks - exData.refreshTime.Value.Ticks > 0)
             {
-                // This advances LJUIDataSign's refresh time by one day, not exData's.
-                LJUIDataSign.Instance.refreshTime = LJUIDataSign.Instance.refreshTime + new TimeSpan(24, 0, 0);
+                // This advances exData's refresh time by one day.
+                exData.refreshTime = exData.refreshTime + new TimeSpan(24, 0, 0);
             }
 
             exData.exchangeItems = playerMe.exchangeItems;
@@ -333,7 +333,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                     exData.buyGoldTime = item.ExchangeTimes;
                     // If the last trade was more than 24 hours (in ticks) before the refresh time,
                     // the server count is stale and is treated as zero trades today.
-                    if ((exData.refreshTime.Value - item.LastExchangeTime).Ticks > 24 * 60 * 60 * 1000 * 10000L)
+                    if (exData.refreshTime.HasValue && (exData.refreshTime.Value - item.LastExchangeTime).Ticks > 24 * 60 * 60 * 1000 * 10000L)
                     {
                         exData.buyGoldTime = 0;
                     }
@@ -390,7 +390,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                         currentIndex++;
                     }
 
-                    if ((exData.refreshTime - item.LastExchangeTime).Value.Ticks > 24 * 60 * 60 * 1000 * 10000L)
+                    if (exData.refreshTime.HasValue && (exData.refreshTime - item.LastExchangeTime).Value.Ticks > 24 * 60 * 60 * 1000 * 10000L)
                     {
                         exData.buyGoldTime = 0;
                     }
