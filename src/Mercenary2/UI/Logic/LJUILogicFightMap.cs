@@ -263,6 +263,7 @@ namespace Cymevel.Mercenary2.UI.Logic
         {
             if (data is LJDtPlayerMe)
             {
+                _teamLevel = (data as LJDtPlayerMe).Level;
                 for (int i = 0; i < changeParams.Count; i++)
                 {
                     LJDtOperationParam opItem = changeParams[i];
