@@ -135,6 +135,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                     {
                         // Fog and cameras are restored and the other panels shown again even when
                         // UpdateUI never ran, for example on a hide before the data arrived.
+                        IsDelayShow = false;
                         RestoreSceneSetting();
                         LJUIManager.SetAllPanelsVisible(true);
                     }
