@@ -235,7 +235,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                 case LJHeroGainDropType.DROPTYPE_ACTIVITYGAIN:      return ActivityGainText;
                 case LJHeroGainDropType.DROPTYPE_CASEBUY:           return CaseBuyText;
                 case LJHeroGainDropType.DROPTYPE_EXPEDITIONGAIN:    return ExpeditionGainText;
-                case LJHeroGainDropType.DROPTYPE_PASSCASEAWARD:     return PassCaseAward;
+                case LJHeroGainDropType.DROPTYPE_PASSCASEAWARD:     return PassCaseAwardText;
                 case LJHeroGainDropType.DROPTYPE_SPECIALSHOPGAIN:   return SpecialShopGainText;
                 case LJHeroGainDropType.DROPTYPE_PVEGAIN:           return PveGainText;
                 case LJHeroGainDropType.DROPTYPE_MASTERTASKGAIN:    return MasterTaskGainText;
