@@ -103,8 +103,10 @@ namespace Cymevel.Mercenary2.UI.Logic
 		{
 			ClickItemInfo itemInfo = LJUIDataBag.Instance.curClickItem;
 
-			// Reads curClickItem before the null check below, so a null clicked item fails here
-			// rather than being skipped.
+			// Skips the lookup when no item is clicked.
+			if(itemInfo == null){
+				return;
+			}
 			if(cacheItemId == itemInfo.curClickItem.ItemId){
 				return;
 			}
