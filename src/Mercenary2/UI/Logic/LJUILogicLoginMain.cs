@@ -327,6 +327,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                     {
                         LJUIUtils.Instance.ShowUIDialog(LJUIUtils.Instance.GetString("PasswordCannotNull"),
                             string.Empty, string.Empty, DialogStyle.OK, null);
+                        loginPanel.EnalbeStartButton(true);
                         return;
                     }
 

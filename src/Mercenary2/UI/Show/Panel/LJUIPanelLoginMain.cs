@@ -113,7 +113,8 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 
         /// <summary>
         /// Hiding the start button also disables UI input and shows the connect tip. Each call
-        /// restarts the 8-second timeout, so repeated calls never stack timers.
+        /// restarts the 8-second timeout, so repeated calls never stack timers; showing it again
+        /// clears the timeout.
         /// </summary>
         public void EnalbeStartButton(bool bStart)
         {
@@ -121,6 +122,8 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             if (bStart)
             {
                 LJUIUtils.Instance.EnableUI();
+                CancelTimer(appTimer);
+                appTimer = -1;
             }
             else
             {
