@@ -59,8 +59,9 @@ namespace Cymevel.Mercenary2.UI.Logic
 		{
 			if(message == LJUIDefine.PanelBaseMessage.PanelShow)
 			{
-				// The callback is attached on every show and removed only on destroy; the list
-				// panel uses it to refresh this panel in place.
+				// The callback is attached only once however often the panel is shown, and removed
+				// on destroy; the list panel uses it to refresh this panel in place.
+				LJUIDataMail.Instance.UpdataCb -= new LJUIData.UICallBack(UpdateInfo);
 				LJUIDataMail.Instance.UpdataCb += new LJUIData.UICallBack(UpdateInfo);
 				mailPanel.SetData(LJUIDataMail.Instance);
 				
