@@ -90,7 +90,8 @@ namespace Cymevel.Mercenary2.UI.Logic
 		{
 			if(message == LJUIDefine.PanelBaseMessage.PanelShow)
 			{
-				// Attached on each show and removed only on destroy, like the info panel.
+				// Attached only once however often shown and removed on destroy, like the info panel.
+				LJUIDataMail.Instance.UpdataCb -= new LJUIData.UICallBack(UpdateInfo);
 				LJUIDataMail.Instance.UpdataCb += new LJUIData.UICallBack(UpdateInfo);
 				mailPanel.SetData(LJUIDataMail.Instance);
 				
