@@ -284,8 +284,8 @@ namespace Cymevel.Mercenary2.UI.Logic
 			{
 				if (this.isDataOk)
 				{
+					this.isDelayShow = true;
 					this.UpdateInfo();
-					this.isDelayShow = false;
 				}
 				else
 				{
