@@ -229,9 +229,9 @@ namespace Cymevel.Mercenary2.UI.Logic
             //如果有下一段剧情，发下一段
             if ( nextStoryId > 0 )
             {
-                // The singleton is read again here instead of the captured value, so it may
-                // already reflect a scene that was switched during SendStoryFinish.
-                SendStoryTrigger( StoryTriggerType.NextStory, LJUIDataStory.Instance.nextStoryId );
+                // The captured value is used, since the singleton may already reflect a scene
+                // that was switched during SendStoryFinish.
+                SendStoryTrigger( StoryTriggerType.NextStory, nextStoryId );
             }
 
             //客户端特殊处理十杀VS2
