@@ -315,9 +315,11 @@ namespace Cymevel.Mercenary2.UI.Logic
 			}
 			else if(data is LJDtPlayerMe)
 			{
-				// Rebuilds the whole screen from playerMe, which relies on both configs already
-				// being loaded.
-				initData();
+				// Rebuilds the whole screen from playerMe once it and both configs are loaded.
+				if(vipPayCfg != null && playerMe != null && vipCfg != null)
+				{
+					initData();
+				}
 			}
 		}
         #endregion
