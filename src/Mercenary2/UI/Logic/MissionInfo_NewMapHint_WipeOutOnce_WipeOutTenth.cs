@@ -99,6 +99,7 @@ namespace Cymevel.Mercenary2.UI.Logic
             switch (message)
             {
                 case LJUIDefine.PanelBaseMessage.PanelShow:
+                    canClickWipeOutBtn = true;
                     // Player data is requeried on show and on returning to the top, so the
                     // stamina, VIP level and bag checks use fresh values.
                     LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(LJDataGlobal.IdDtPlayerMe, OnDataQuery, new LJDtQueryParam[] { new LJDtPlayer.QPBase() }));
@@ -211,8 +212,8 @@ namespace Cymevel.Mercenary2.UI.Logic
 
         /// <summary>
         /// Locks the sweep buttons and blocks the result popups from auto-hiding until the server
-        /// replies. OnGetItems unlocks the buttons only when the result holds at least one sweep
-        /// entry.
+        /// replies. OnGetItems unlocks the buttons whenever a sweep result arrives; a refused sweep
+        /// sends none, so showing the panel again unlocks them too.
         /// </summary>
         void WipeOut(LJSweepType type)
         {
@@ -396,6 +397,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                     if (changeParam is LJDtPlayerMe.OPWipeOutRes)
                     {
                         LJDtPlayerMe.OPWipeOutRes opWipeOutRes = changeParam as LJDtPlayerMe.OPWipeOutRes;
+                        canClickWipeOutBtn = true;
                         LJUIDataMap.Instance.sweepResults = opWipeOutRes.Res.SweepResults;
                         LJUIDataMap.Instance.addItems = opWipeOutRes.Res.AddItemd;
                         if (LJUIDataMap.Instance.sweepResults != null && LJUIDataMap.Instance.sweepResults.Count > 0)
