@@ -409,16 +409,16 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                     throw new Exception("Error ", ex);
                 }
             }
-            // Replay order matters: queued data first, then the delayed Show, then depth and
-            // position. The panel therefore already has its data when it becomes visible.
-            if (datas.Count > 0)
-            {
-                DelaySetData();
-            }
-
+            // Replay order matters: the delayed Show first, then queued data, then depth and
+            // position. SetData accepts data only once the panel is shown.
             if (isDelayShow)
             {
                 Show(showArg);
+            }
+
+            if (datas.Count > 0)
+            {
+                DelaySetData();
             }
 
             if (depth != -1)
@@ -537,7 +537,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
         public virtual bool Show(LJMsgUIShow.MsgArg arg)
         {
             // Calling Show again while already shown does nothing and returns true. Before the
-            // load, it only marks a delayed show and returns false.
+            // load, it only marks a delayed show, keeps a non-null argument and returns false.
             if (isShow)
             {
                 return true;
@@ -545,6 +545,10 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             if (!isResourceLoadCompleted)
             {
                 isDelayShow = true;
+                if (arg != null)
+                {
+                    showArg = arg;
+                }
                 return false;
             }
             isDelayShow = false;
@@ -931,12 +935,16 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 UIUtils.AddFullScreenCollider(cachedTransform);
                 if (backStyle == BackStyle.SideBlack)
                 {
-                    // The atlas loads asynchronously. AddSideBackImage runs on completion, and
-                    // only the first time, while the shared atlas is still null.
+                    // The atlas loads asynchronously. AddSideBackImage runs on completion when the
+                    // shared atlas is first loaded, and directly when it already exists.
                     if (uiAtlas == null)
                     {
                         uiAtlas = new LJEntityUIAtlas();
                         uiAtlas.Load(180075, AddSideBackImage, false);
+                    }
+                    else
+                    {
+                        AddSideBackImage();
                     }
                 }
                 else
@@ -1047,29 +1055,29 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                         // Example: with 6 and 18, hours 0-6 and 18-23 are night.
                         if (((LJTime.ServerTime.Hour >= EScreen)) || LJTime.ServerTime.Hour <= SScreen)
                         {
-                            BlurBg.Load(159992, null, false);
+                            BlurBg.Load(159992, OnBlurBgLoaded, false);
                         }
                         else
                         {
-                            BlurBg.Load(159991, null, false);
+                            BlurBg.Load(159991, OnBlurBgLoaded, false);
                         }
 
                     }
                     else if (parserScreen == 1)
                     {
                         //必须是白天组
-                        BlurBg.Load(159991, null, false);
+                        BlurBg.Load(159991, OnBlurBgLoaded, false);
                     }
                     else
                     {
                         //必须是夜晚组
-                        BlurBg.Load(159992, null, false);
+                        BlurBg.Load(159992, OnBlurBgLoaded, false);
                     }
                 }
                 if (IsShowBlurBg)
                 {
-                    // Uses the texture of the loaded blur icon. The load is started just above
-                    // with a null callback, so this may still be empty when first shown.
+                    // Uses the texture of the loaded blur icon. If the load started above has not
+                    // finished yet, OnBlurBgLoaded applies the texture when it does.
                     fullBack.mainTexture = BlurBg.texture;
                     fullBack.MakePixelPerfect();
                     backStyle = BackStyle.BlurBack;
@@ -1096,6 +1104,18 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 // The plain dark background is drawn at 0.82 alpha every time; the blurred one
                 // keeps its own alpha.
                 fullBack.alpha = 0.82f;
+            }
+        }
+        /// <summary>
+        /// 模糊背景加载完成
+        /// </summary>
+        private void OnBlurBgLoaded()
+        {
+            if (fullBack != null && BlurBg != null && backStyle == BackStyle.BlurBack)
+            {
+                fullBack.mainTexture = BlurBg.texture;
+                fullBack.MakePixelPerfect();
+                UIUtils.MakeFullBackImage(fullBack);
             }
         }
         /// <summary>
