@@ -504,6 +504,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 			{
 				go.SetActive(true);
 				btnJoin.SetEnable(true);
+				btnJoin.Visible = true;
 				if(iconId != 0)
 				{
 					imgAllianceIcon.SetIcon(iconId);
@@ -537,8 +538,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 					labelAllianceDesc.SetText(allianceDesc);
 				}
 				// A full alliance, or one that accepts no members, hides the join button. The
-				// button is enabled again at the start of the next fill but is not made visible
-				// again here.
+				// button is enabled and made visible again at the start of the next fill.
 				if(allianceMemberNum >= maxNum || type == LJAllianceSettingType.No)
 				{
 					btnJoin.Visible = false;
@@ -653,6 +653,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 			{
 				AllianceId = allianceId;
 				btnAllianceInfo.Visible = true;
+				btnJoin.Visible = true;
 				if(iconId != 0)
 				{
 					imgAllianceIcon.SetIcon(iconId);
