@@ -217,8 +217,8 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 		                    var tab = curDropBox[i].Tab as LJDtEquipTab;
 		                    drop.Icon.SetIcon(tab.IconResId);
                             drop.Side.SetSpriteByName(LJUIUtils.Instance.GetItemBIconByQuality(LJItemTypeEnum.Equip, tab.Quality));
-		                    // The fragment marker is reset for equipment only; an item that is not
-		                    // a fragment leaves it as it was.
+		                    // The fragment marker is hidden for equipment; other items show it only
+		                    // when they are fragments.
 		                    drop.Frag.SetVisible(false);
 		                }
 		                else if (curDropBox[i].Tab is LJDtPItemTab)
@@ -231,6 +231,10 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                             if (tab.Type == (int)LJItemTypeEnum.Frag || tab.Type == (int)LJItemTypeEnum.HeroFrag)
                             {
                                 drop.Frag.SetVisible(true);
+                            }
+                            else
+                            {
+                                drop.Frag.SetVisible(false);
                             }
 		                }
 		                drop.SetVisible(true);
