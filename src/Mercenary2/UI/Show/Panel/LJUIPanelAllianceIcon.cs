@@ -132,6 +132,10 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             {
                 this.wrappers[i].FillData(LJUIDataAlliance.Instance.IconListShow[i]);
             }
+            for (int i = LJUIDataAlliance.Instance.IconListShow.Count; i < this.wrappers.Count; i++)
+            {
+                this.wrappers[i].btnIcon.Visible = false;
+            }
             UIUtils.LayoutChild(iconsTran, false);
             scrollist.RefreshLayout();
         }
@@ -140,9 +144,8 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
         {
             LJUIButton btn = (LJUIButton)obj;
             int index = int.Parse(btn.userData);
-            // Rejects negative indices; every button's index comes from the creation loop and is
-            // therefore at most IconNum - 1.
-            if(index < 0 || index > LJUIDataAlliance.Instance.IconNum)
+            // Rejects indices outside the shown list; buttons past it are hidden by ShowIcons.
+            if(index < 0 || index >= LJUIDataAlliance.Instance.IconListShow.Count)
             {
                 return;
             }
