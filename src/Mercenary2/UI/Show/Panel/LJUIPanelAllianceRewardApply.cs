@@ -209,6 +209,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 
             if (rank != -1)
             {
+                _labelItemRank.SetVisible(true);
                 _labelItemRank.SetTextByKeyWord("NowRanking",rank.ToString(),string.Empty);
             }else
             {
@@ -221,6 +222,8 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             }
             else
             {
+                _itemWait.SetVisible(true);
+                _labelItemRemainTime.SetVisible(true);
                 ShowAssignTime(remainTime);
             }
             _labelItemNum.SetText(count.ToString());
