@@ -126,10 +126,9 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 				// "3/5".
 				leftTimesLabel.SetText(tuituInfo.MaxChallTimes - tuituInfo.ChallengeTimes + "/" + tuituInfo.MaxChallTimes);
 				// Time left until seven days after OpenTime; e.g. opened 2 days 5 hours ago gives
-				// Days 4, Hours 19. Once past the deadline Days is zero or negative and still
-				// passes the check.
+				// Days 4, Hours 19. Once past the deadline the countdown is hidden.
 				TimeSpan offsetTime = tuituInfo.OpenTime.AddDays(7) - LJTime.ServerTime;
-				if (offsetTime.Days <= 7)
+				if (offsetTime > TimeSpan.Zero && offsetTime.Days <= 7)
 				{
 					string str = string.Format(LJUIUtils.Instance.GetString("LimitTime"), offsetTime.Days, offsetTime.Hours);
 					leftRewardLabel.SetVisible(true);
