@@ -143,9 +143,9 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                         smallProgressImage.SetVisible(false);
 
 						// Same seven-day window from OpenTime as the stage screen; past the
-						// deadline Days is at most zero, so the label is still set.
+						// deadline the remaining-time label is not set.
 						TimeSpan offsetTime = val.Value.OpenTime.AddDays(7) - LJTime.ServerTime;
-						if(offsetTime.Days <= 7)
+						if(offsetTime > TimeSpan.Zero)
 						{
 							string days = string.Format(LJUIUtils.Instance.GetString("AllianceTimeOpen"), offsetTime.Days, offsetTime.Hours);
 							labeTime.SetText(days);
