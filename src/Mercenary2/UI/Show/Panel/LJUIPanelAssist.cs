@@ -326,6 +326,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
         //某个活动的红点状态被通知更改
         private void OnActivityChanged(object obj)
         {
+            if (pdtData == null) return;
             CheckActivityRedDotState();
         }
 
