@@ -541,6 +541,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 
                     //清空原装备吃的材料
                     ClearAttachEquips();
+                    totalEnergy = equipItems[pos - 1].TotalExpUnderStar;
 
                     //自动强灌之后
                     canAdd = !equipItems[pos - 1].IsMax;
@@ -1627,13 +1628,19 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
         }
 
         /// <summary>
-        /// Stars are hidden on every show; they return when the hero data redraws the slots.
+        /// Stars are hidden on every show and drawn again from the gear each slot already holds;
+        /// they are also redrawn when the hero data redraws the slots.
         /// </summary>
         public override bool Show(LJMsgUIShow.MsgArg arg)
         {
             for (int i = 0; i < equipItems.Length; i++)
             {
                 equipItems[i].HideAllStar();
+                var slotEquip = equipItems[i].CurEquip;
+                if (slotEquip != null && slotEquip.EquipState == EquipStateEnum.Equiped)
+                {
+                    equipItems[i].SetStar(slotEquip.Tab.Quality, slotEquip.CurMagicExp);
+                }
             }
             return base.Show(arg);
         }
