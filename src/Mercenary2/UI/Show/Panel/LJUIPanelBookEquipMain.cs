@@ -223,13 +223,13 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
         private void OnDataQuery(LJData data)
         {
             // The callback may deliver other data types. Pages are rebuilt whenever a config is
-            // held, including one stored by an earlier callback.
+            // held, including one stored by an earlier callback, until the panel is destroyed.
             if (data is LJDtEquipCfg)
             {
                 _cfgEquip = data as LJDtEquipCfg;
                 LJUIDataBook.Instance.InitEquipData(_cfgEquip);
             }
-            if (_cfgEquip != null)
+            if (_cfgEquip != null && _showEquips != null)
             {
                 PrepareData();
                 FillData();
