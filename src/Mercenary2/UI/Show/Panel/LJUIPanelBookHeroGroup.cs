@@ -467,9 +467,9 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
         {
             // This runs only after a click, which needs _isInit, and that in turn needs _cfgSkill.
             // _cfgBattleSkill and _cfgSkillAction can still be null if their queries have not
-            // answered yet.
+            // answered yet; the tap is then ignored.
             LJDtSkillTab tabSkill = _cfgSkill.GetTab(skillid) as LJDtSkillTab;
-            if (tabSkill == null)
+            if (tabSkill == null || _cfgBattleSkill == null || _cfgSkillAction == null)
             {
                 return;
             }
@@ -638,6 +638,12 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                     LJUIDataHero.Instance.skillTipsPanelShow = true;
                     int skillId = _heroSkillWrapper.GetSkillId(index);
                     LJDtSkillTab tabSkill = _cfgSkill.GetTab(skillId) as LJDtSkillTab;
+                    if (tabSkill == null)
+                    {
+                        LJUIDataHero.Instance.skillTipsPanelShow = false;
+                        holdBtn = false;
+                        return;
+                    }
 
                     HeroSkill heroSkill = new HeroSkill();
                     heroSkill.skillDesc = tabSkill.Desc;
