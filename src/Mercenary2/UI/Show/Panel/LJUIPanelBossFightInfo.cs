@@ -357,6 +357,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 _BossHpBar.SetValue(curHp / totalHp);
 
                 _BossHpBar.cachedTransform.gameObject.SetActive(true);
+                _BossHpBar.Visible = true;
             }
             // This runs even when totalHp is still unknown, so a curHp of 0 shows the dead marker
             // and hides the next button regardless.
@@ -370,6 +371,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             else
             {
                 _bossDead.Visible = false;
+                _btnNext.Visible = true;
             }
         }
 
@@ -415,6 +417,12 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
         /// </summary>
         private void FilSkillData(LJDtMissionTab missionTab, LJDtSkillCfg _skillCfg)
         {
+            _labelBossSkill1Name.SetVisible(false);
+            _labelBossSkill1Desc.SetVisible(false);
+            _labelBossSkill2Name.SetVisible(false);
+            _labelBossSkill2Desc.SetVisible(false);
+            _labelBossSkill3Name.SetVisible(false);
+            _labelBossSkill3Desc.SetVisible(false);
             for (int i = 0; i < missionTab.BossSkills.Count; i++)
             {
                 int skillId = missionTab.BossSkills[i];
