@@ -367,6 +367,10 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                             timerId = SetTimer(0.2f, OpenNextBox);
                         }
                     }
+                    else
+                    {
+                        openQueue.Clear();
+                    }
                 }
                 else if (data is LJUIDataBoxHide)
                 {
@@ -558,6 +562,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             againTenBtn.Visible = false;
             okBtn.Visible = false;
             openCount = 0;
+            openQueue.Clear();
             // The "open all" mode is cleared, so taps go back to per-box pick-up requests.
             LJUIDataBoxUI.Instance.IsPickedAll = false;
             if (LJUIDataBox.Instance.CurDrawBox == LJDtBox.LJBoxTypeEnum.BoxGold)
