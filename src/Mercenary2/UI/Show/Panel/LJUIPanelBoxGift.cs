@@ -457,6 +457,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 else
                 {
                     bool visible = LJUIDataMap.Instance.IsCanGetGift(giftIndex);
+                    this.ImgGeted.Visible = false;
                     this.BtnGet.Visible = visible;
                     NGUITools.SetActive(this.GoGray, !visible);
                 }
