@@ -381,9 +381,12 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                     
                 sMoneyIcon2.SetVisible(true);
 
-                // The timer is started without cancelling the previous one. If SetData runs again
-                // while a countdown is active, the old timer id is overwritten and the old timer
-                // is no longer tracked.
+                // Any countdown still running is cancelled before a new timer is started, so only
+                // one timer is tracked in sTimerId.
+                if (sTimerId != -1)
+                {
+                    CancelTimer(sTimerId);
+                }
                 sTimerId = SetTimer(1f,OnSTimerUpdate, false);
 
                 UIUtils.SetActive(silverFreeTran.gameObject, true);
@@ -493,8 +496,12 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 gMoneyIcon.SetVisible(true);
                 gMoneyIcon2.SetVisible(true);
 
-                // Like the silver box, this starts a new timer without cancelling one already
-                // running in gTimerId.
+                // Like the silver box, any timer already running in gTimerId is cancelled before
+                // a new one is started.
+                if (gTimerId != -1)
+                {
+                    CancelTimer(gTimerId);
+                }
                 gTimerId = SetTimer(1f, OnGTimerUpdate, false);
             }
             else
@@ -546,6 +553,14 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 gLeftTimeLabel.SetVisible(false);
                 gLeftTimeLabel2.SetVisible(false);
                 gFreeLabel.SetVisible(true);
+                gCostLabel.SetVisible(false);
+                gCostValLabel.SetVisible(false);
+                gCostLabel2.SetVisible(false);
+                gCostValLabel2.SetVisible(false);
+                gMoneyIcon.SetVisible(false);
+                gMoneyIcon2.SetVisible(false);
+                gFreeLabel2.SetTextByKeyWord("FreeNow");
+                gFreeLabel2.SetVisible(true);
 
                 LJUIDataBox.Instance.GBoxFree = true;
             }
