@@ -97,6 +97,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 		{
 			this.ConnectTipsTran.gameObject.SetActive(true);
 			this.DisConectTipsTran.gameObject.SetActive(false);
+			this.CancelTimer(this.appTimer);
 			this.appTimer = this.SetTimer(5f, this.OnTimeReConnect, true);
 			SendMessage(OkBtnEvent);
 		}
