@@ -697,6 +697,10 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
         }
         private void FillEnemyHeroWrapper()
         {
+            for (int i = 0; i < _enemyHeroWrapperList.Count; ++i)
+            {
+                _enemyHeroWrapperList[i].Clear();
+            }
             // With no enemy team, the enemy panel keeps its cleared state.
             if (_dtExpedition.EnemyFighter._player.Heroes == null)
             {
