@@ -124,6 +124,10 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             // current drop list, which is read again here.
             int index = int.Parse(btn.userData);
             List<DropInfo> items = LJUIDataAllianceTuituData.Instance.CurBattleDrops_alliance;
+            if (index < 0 || index >= items.Count)
+            {
+                return;
+            }
             LJUIDataSign.Instance.itemKey = items[index].Tab.Key.ToString();
             LJUIDataSign.Instance.TipsPosition = uiItems[index].equipBtn.cachedTransform.position;
             // The tooltip needs the icon's position and size so it can be placed next to the
