@@ -223,8 +223,9 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 				isStorySend = true;
 			}
 
-            // These handlers are added on every Show. Each Show adds another subscription unless
-            // they are removed elsewhere.
+            // These handlers are added on every Show. Earlier subscriptions are removed first, so
+            // each handler is added only once.
+            UnsubscribeFightEvents();
             LJUIDataFight.Instance.OnFightTimeChange += OnFightTimeChange;
             LJUIDataFight.Instance.OnHeroHpChange += OnHeroHpChange;
             LJUIDataFight.Instance.OnHeroMpChange += OnHeroMpChange;
@@ -247,6 +248,28 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 
             LJUIUtils.Instance.EnableUI();
             return true;
+        }
+
+        private void UnsubscribeFightEvents()
+        {
+            LJUIDataFight.Instance.OnFightTimeChange -= OnFightTimeChange;
+            LJUIDataFight.Instance.OnHeroHpChange -= OnHeroHpChange;
+            LJUIDataFight.Instance.OnHeroMpChange -= OnHeroMpChange;
+            LJUIDataFight.Instance.OnSkillStateChange -= OnSkillStateChange;
+            LJUIDataFight.Instance.OnSkillRelease -= OnSkillRelease;
+            LJUIDataFight.Instance.OnItemStateChange -= OnPropsStateChange;
+            LJUIDataFight.Instance.OnItemRelease -= OnPropsRelease;
+            LJUIDataFight.Instance.OnItemInit -= OnPropsInit;
+            LJUIDataFight.Instance.OnGetPropsPosition -= OnGetPropsPostion;
+            LJUIDataFight.Instance.OnItemQuickUse -= OnPropsQuickUse;
+            LJUIDataFight.Instance.OnProgressChange -= OnProgressChange;
+            LJUIDataFight.Instance.OnMoneyChange -= OnMoneyChange;
+            LJUIDataFight.Instance.OnGetMagicBox -= OnGetMagicBox;
+            LJUIDataFight.Instance.OnHeroDead -= OnHeroDead;
+            LJUIDataFight.Instance.OnFightEnd -= OnFightEnd;
+            LJUIDataFight.Instance.OnFightStart -= OnFightStart;
+            LJUIDataFight.Instance.OnFightOver -= OnFightOver;
+            LJUIDataFight.Instance.OnEliteBossHpChange -= OnEliteBossHpChange;
         }
 
         public override void OnUpdate()
@@ -297,6 +320,8 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 this.delayDestroy = true;
                 return;
             }
+
+            UnsubscribeFightEvents();
 
             _copyObject = null;
             _goMoneyBox = null;
@@ -442,13 +467,15 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 || LJUIHelperFight.Instance.FightType == LJFightType.AllianceFight)
             {
                 // PVE and activity fights rely on _pveFight, and alliance fights on _alliancePdt.
-                // Either one completes the set.
-                if (_battleSkillCfg != null && _monsterCfg != null && _monsterTeamCfg != null
+                // Each fight type waits only for its own data.
+                if (LJUIHelperFight.Instance.FightType != LJFightType.AllianceFight
+                    && _battleSkillCfg != null && _monsterCfg != null && _monsterTeamCfg != null
                     && _playerMe != null && _pveFight != null)
                 {
                     FillData();
                 }
-                else if (_battleSkillCfg != null && _monsterCfg != null && _monsterTeamCfg != null
+                else if (LJUIHelperFight.Instance.FightType == LJFightType.AllianceFight
+                         && _battleSkillCfg != null && _monsterCfg != null && _monsterTeamCfg != null
                          && _playerMe != null && _alliancePdt != null)
                 {
                     FillData();
