@@ -554,16 +554,15 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
         }
 
         /// <summary>
-        /// The button index is 1-based. The tooltip key is read from DropGoods at that index, but
-        /// the slots were filled with some drops skipped, so the two indices match only when no
-        /// drop before it was skipped.
+        /// The button index is 1-based. The tooltip key is read from the id stored in the slot at
+        /// that index, so it matches the drop shown in that slot.
         /// </summary>
         private void OnClickEquip(object obj)
         {
             LJUIButton btn = (LJUIButton)obj;
             int index = int.Parse(btn.userData);
 
-            LJUIDataSign.Instance.itemKey = _pveFight.DropGoods[index - 1].TabId.ToString();
+            LJUIDataSign.Instance.itemKey = _dropEquipWrapperList[index - 1].EquipId.ToString();
             LJUIDataSign.Instance.TipsPosition = _dropEquipWrapperList[index-1].TrsIcon.position;
             LJUIDataSign.Instance.IconSize = NGUIMath.CalculateRelativeWidgetBounds(_dropEquipWrapperList[index - 1].Go.transform).size;
             LJUIDataSign.Instance.IconScreenPosition = UIUtils.ConvertLocationToScreen(cachedTransform, LJUIDataSign.Instance.TipsPosition, false);
@@ -620,6 +619,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             public void FillData(int heroId, int heroIconId, int heroQuality, int starCount, int increaseExp, LJHeroExp heroExp)
             {
                 HeroId = heroId;
+                _state = State.Prepare;
                 _increaseExp = increaseExp;
                 _curLevel = heroExp.HeroLevel;
                 _curExp = heroExp.HeroExp;
