@@ -192,11 +192,19 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                         if (index == 0)
                         {
                             NGUITools.SetActiveSelf(_friend1.Go, true);
+                            if (_friend1.CharId != charId)
+                            {
+                                _friend1.BtnAsk.SetEnable(true);
+                            }
                             _friend1.FillData(charId, name, iconId, level, isVip);
                         }
                         if (index == 1)
                         {
                             NGUITools.SetActiveSelf(_friend2.Go, true);
+                            if (_friend2.CharId != charId)
+                            {
+                                _friend2.BtnAsk.SetEnable(true);
+                            }
                             _friend2.FillData(charId, name, iconId, level, isVip);
                         }
                         index++;
