@@ -259,6 +259,10 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                     starsImage[i].SetVisible(false);
                 }
             }
+            for (int i = 0; i < starsGo.Length; i++)
+            {
+                starsGo[i].SetActive(false);
+            }
             // For InitStar 1 to 3, the matching win_N object is turned on; for example, 2
             // activates win_2. Higher star counts activate none.
             if (LJUIDataGainNewHero.Instance.HeroTab.InitStar <= 3)
