@@ -72,6 +72,10 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
         {
             LJBhvCityController.IsEnableControl = true;
             LJGlobal.isScreen = false;
+            if (_webView != null)
+            {
+                _webView.Hide();
+            }
             base.Hide();
         }
 
@@ -101,8 +105,8 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 url = url + "&sid=" + LJGlobal.SaveServerId;
             }
 
-            // The web view is created only once per panel. Later calls keep the existing view and
-            // page.
+            // The web view is created only once per panel. Later calls show the existing view again
+            // and reload the page.
             if (goWebView == null && !string.IsNullOrEmpty(url))
             {
                 goWebView = new GameObject("UniWebView");
@@ -127,6 +131,12 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                     _webView.url = url;
                     _webView.Load();
                 }
+            }
+            else if (_webView != null)
+            {
+                _webView.Show();
+                _webView.url = url;
+                _webView.Load();
             }
         }
 
