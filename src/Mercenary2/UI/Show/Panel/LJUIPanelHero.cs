@@ -2156,6 +2156,11 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 entry.Value.Unload();
             }
             modelsCache.Clear();
+            if (currentModelEntity != null)
+            {
+                currentModelEntity.Unload();
+                currentModelEntity = null;
+            }
             propertyLineParent = null;
             trsLine = null;
             LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtDelChangeHandler(184, OnDataChange));
