@@ -137,7 +137,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                     // Unpassed missions show the not-finished text in place of the counts.
                     var mapName = new Color(0.67058825f, 0.09019608f, 0.3372549f);
                     _missionNameLabel.SetColor(mapName);
-                    _infoLabel.SetTextByKeyWord(missionNoPassText); //"未完成";
+                    _infoLabel.SetText(missionNoPassText); //"未完成";
                 }
 
                 _chapterLabel.SetTextByKeyWord(pItem.chaptersName);
