@@ -61,6 +61,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             {
                 // A cached entry may still have no GameObj while its load is pending; it then
                 // stays hidden until OnModelOk runs.
+                currentModelEntity = modelsCache[modelId];
                 if (modelsCache[modelId].GameObj != null)
                 {
                     NGUITools.SetActive(modelsCache[modelId].GameObj, true);
@@ -75,20 +76,20 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 // OnModelOk reads currentModelEntity, so this must be set before Load, which may
                 // call back at once.
                 currentModelEntity = entity;
-                entity.Load(modelId, OnModelOk);
+                entity.Load(modelId, () => OnModelOk(entity));
             }
         }
 
 
         /// <summary>
         /// Load callback: attaches the model under "BindPoint", strips its colliders so it does not
-        /// take UI input, and shows it.
+        /// take UI input, and shows it only if it is still the chosen model.
         /// </summary>
-        private void OnModelOk()
+        private void OnModelOk(LJUICharacter entity)
         {
-            AddChild("BindPoint", currentModelEntity.GameObj.transform);
-            UIUtils.ClearTranformCollider(currentModelEntity.GameObj.transform, false);
-            NGUITools.SetActive(currentModelEntity.GameObj, true);
+            AddChild("BindPoint", entity.GameObj.transform);
+            UIUtils.ClearTranformCollider(entity.GameObj.transform, false);
+            NGUITools.SetActive(entity.GameObj, entity == currentModelEntity);
         }
 
         private void ClearModel()
