@@ -187,6 +187,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 addDesc = tab.Desc;
                 costStr = UIUtils.SpliteStr(tab.SellMoneys, '|', 1);
                 dbDesc = tab.DescStory;
+                dbLabel.SetVisible(true);
             }
             nameLabel.SetTextByKeyWord(name);
             numLabel.SetText(cost.ToString ());
