@@ -133,7 +133,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             }
 
             _labelKeepCount.SetText(_openChance.ToString());
-            _labelOpenCount.SetText(_openCount.ToString());
+            UpdateInfo();
             LJDtPItemTab itemTab = LJUIUtils.Instance.GetItemTab(21002);
             if (itemTab != null)
             {
