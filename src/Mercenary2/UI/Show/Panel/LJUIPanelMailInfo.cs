@@ -76,7 +76,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 			{
 				string content = mail.mailInfo.content;
 				// Only the first "#Price...#" token is replaced, and the whole token is swapped
-				// for a fixed text. For "Buy #Price|5# now", tmpKey is "#Price|5#" and cost is
+				// for its cost shown as a price. For "Buy #Price|5# now", tmpKey is "#Price|5#" and cost is
 				// "5".
 				if(content.Contains("#Price"))
 				{
@@ -85,7 +85,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 					string tmpKey = content.Substring(firstIndex,secondIndex - firstIndex +1);
 					int splitIndex = tmpKey.IndexOf('|');
 					string cost = tmpKey.Substring(splitIndex+1,tmpKey.Length - 2 - splitIndex);
-					content = content.Replace(tmpKey,"$0.99");
+					content = content.Replace(tmpKey,"$" + cost);
 				}
 				contentLabel.SetText(content);
 			}
