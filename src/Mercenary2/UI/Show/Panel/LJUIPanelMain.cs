@@ -414,13 +414,13 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 
 				if(LJUIDataMainOPMenuBack.Instance.IsFullBack)
 				{
-					// The backdrop texture is made once and reused on later opens. The colour uses
-					// a 0 to 255 style alpha of 190 on black.
+					// The backdrop texture is made once and reused on later opens. The colour is
+					// black with an alpha of 190 out of 255.
 					if (rightMenuBack != null && backTexture == null) 
 					{
 						backTexture = new Texture2D (10, 10, TextureFormat.ARGB32, false);
 						rightMenuBack.SetTexture (backTexture);
-						rightMenuBack.SetColor (new Color(0,0,0,190));
+						rightMenuBack.SetColor (new Color(0,0,0,190f / 255f));
 					}
 
 					rightMenuBack.SetFullScreen();
