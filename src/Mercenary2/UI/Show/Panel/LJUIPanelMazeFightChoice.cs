@@ -194,10 +194,9 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             LJGame.Instance.SendMessage(this, MsgTarget.Data, msgFriendsInfo);
 
             // 不是镜像战斗时，刷新援助英雄
-            if (LJUIHelperFight.Instance.FightType != LJFightType.VirtualFight)
             {
                 LJDtMazeLogic.QPMazeAssist assistQp = new LJDtMazeLogic.QPMazeAssist();
-                assistQp.Refresh = true;
+                assistQp.Refresh = LJUIHelperFight.Instance.FightType != LJFightType.VirtualFight;
                 LJMsgDtQuery msgAssistInfo = new LJMsgDtQuery(
                     LJDataGlobal.IdDtMazeLogic,
                     OnDataQuery,
@@ -1023,9 +1022,8 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             }
 
             // An own hero can be added only while fewer than 8 own heroes are seated across both
-            // teams. A seated hero reaches this check as well, so the limit also applies when
-            // removing.
-            if (!isAssist && GetMyFightHeroNum() >= 8)
+            // teams. A seated hero skips this check, so removing is always allowed.
+            if (!isAssist && heroWrapper.SeatIndex < 0 && GetMyFightHeroNum() >= 8)
             {
                 LJUIUtils.Instance.ShowUIErrorInfo((int)LJUIErrorID.MazeFightMainHeroMax, string.Empty);
                 return;
