@@ -193,7 +193,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             // two entries, unlike CheckOpenTime, which tests the count first.
             labelCountDownTime.SetText(LJUIUtils.Instance.GetString("AbsoluteRest", LJUIUtils.Instance.GetGameMasterTab().ProtectedTime[0].ToString(), LJUIUtils.Instance.GetGameMasterTab().ProtectedTime[1].ToString()));
 
-            if (playerMe.DefendEndTime >= DateTime.Now)
+            if (playerMe.DefendEndTime >= LJTime.ServerTime)
             {
                 labelDefense.Visible = true;
                 labelDefenseCountdown.Visible = true;
@@ -363,7 +363,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 
                 // The countdown is only updated while its label is already visible. It was made
                 // visible by FillData while protection was active.
-                if (playerMe.DefendEndTime >= DateTime.Now && (labelDefenseCountdown != null && labelDefenseCountdown.Visible))
+                if (playerMe.DefendEndTime >= LJTime.ServerTime && (labelDefenseCountdown != null && labelDefenseCountdown.Visible))
                 {
                     if (labelDefense != null && !labelDefense.Visible)
                     {
@@ -381,7 +381,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                         labelDefenseCountdown.SetText(LJUIUtils.Instance.GetCountDownTimeWithoutSeconds(timeSpan));
                     }
                 }
-                else if (scrollist != null && !scrollist.Visible)
+                else
                 {
                     if (labelDefense != null && labelDefense.Visible)
                     {
@@ -481,7 +481,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             // null entries, so the two can differ.
             LJUIDataExclusiveEquip.Instance.Index = int.Parse(buttonItem.userData);
             //在掠夺保护状态点击需要弹框
-            if (playerMe.DefendEndTime >= DateTime.Now)
+            if (playerMe.DefendEndTime >= LJTime.ServerTime)
             {
                 LJUIDataExclusiveEquip.PlunderRobable plunderRobable = null;
                 if (LJUIDataExclusiveEquip.Instance.RobableInfos.ContainsKey(LJUIDataExclusiveEquip.Instance.clickMaterialFragmentId))
