@@ -27,6 +27,8 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 
         private OnAllResDownloaded mResHandle;
 
+        private bool mOKHandlerAdded;
+
 		public int LoadState;
 		
         public LJUIPanelResUpdate(int id)
@@ -42,6 +44,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             mProgress = FindWidget<LJUIProgressBar>("LJUIProgressHeroNoGain0");
             mProgressLabel = FindWidget<LJUILabel>("LJUILabelNumber0");
             mOKButton = FindWidget<LJUIButton>("LJUIButtonOk");
+            mOKHandlerAdded = false;
             mUpdatingLabel = FindWidget<LJUILabel>("LJUILabelResourceIng");
         }
 
@@ -104,9 +107,8 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 // label is hidden until space is found.
                 this.mCurStateLabel.SetText(LJUIUtils.Instance.GetString("DiscSpaceLack"));
                 this.mOKButton.Visible = true;
-                // The handler is added again on each tick while space is lacking, so it may be
-                // registered more than once.
-                this.mOKButton.AddMsgHandler(OnOKButtonPressed);
+                // The handler is registered only once, however many ticks space is lacking.
+                AddOKHandlerOnce();
                 this.mProgressLabel.Visible = false;
                 return;
             }
@@ -154,7 +156,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 this.mUpdatingLabel.Visible = false;
 
                 this.mOKButton.Visible = true;
-                this.mOKButton.AddMsgHandler(OnOKButtonPressed);
+                AddOKHandlerOnce();
 
                 this.mCurStateLabel.SetText(LJUIUtils.Instance.GetString("DownloadSucceed"));
 
@@ -162,6 +164,14 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 // branch.
                 CancelTimer(mTimerID);
             }
+        }
+
+        private void AddOKHandlerOnce()
+        {
+            if (mOKHandlerAdded)
+                return;
+            mOKHandlerAdded = true;
+            this.mOKButton.AddMsgHandler(OnOKButtonPressed);
         }
 
         private void OnOKButtonPressed(System.Object o)
