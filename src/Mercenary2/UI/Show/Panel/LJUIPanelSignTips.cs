@@ -90,7 +90,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             trsBg = FindChild("LJUITips", cachedTransform);
 
             // The five config tables arrive asynchronously through OnDataQuery; UpdateSignGain
-            // retries until most of them are loaded.
+            // retries until all of them are loaded.
             LJGame.Instance.SendMessage(this, MsgTarget.Data, new Message.LJMsgDtQuery(LJDataGlobal.IdDtCfgItem, OnDataQuery,
                 new[] { new LJData.QPAll() }));
 
@@ -338,9 +338,8 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 
         private void UpdateSignGain()
         {
-            // Retries every second until the item, equip, monster and model tables are loaded. The
-            // hero table is not waited for, although ShowItem uses it.
-            if (itemCfg == null || equipCfg == null || monsterCfg == null || modelCfg == null)
+            // Retries every second until the item, equip, monster, model and hero tables are loaded.
+            if (itemCfg == null || equipCfg == null || monsterCfg == null || modelCfg == null || heroCfg == null)
             {
                 LJBhvDelaySystem.Instance.DelayTime(UpdateSignGain, 1f);
                 UnityEngine.Debug.Log("hehe");
