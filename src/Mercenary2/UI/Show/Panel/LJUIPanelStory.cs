@@ -265,15 +265,13 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 //先刷新数据
                 initRightData( data );
             }
-            // The model loads asynchronously, so currentHeadType and the transform vectors must
-            // already be set before OnModelOk reads them.
-            SetHeroModel( data.modelId );
+            isPlaying = false;
             clipName = data.animationName;
             if ( string.IsNullOrEmpty( clipName ) )
                 clipName = STANDANIMATION;
-            // The animation node is searched across the whole panel and is not tied to the model
-            // just requested, so it may be found before that model has loaded.
-            initAnimation( clipName );
+            // The model loads asynchronously, so currentHeadType, clipName and the transform
+            // vectors must already be set before OnModelOk reads them.
+            SetHeroModel( data.modelId );
         }
 
         /// <summary>
@@ -358,6 +356,8 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             // Colliders are stripped so the model does not block clicks on the panel's OK button.
             UIUtils.ClearTranformCollider( currentModelEntity.GameObj.transform );
             NGUITools.SetActive( currentModelEntity.GameObj, true );
+            // The animation node is looked up only once the new model is attached to the panel.
+            initAnimation( clipName );
         }
 
         /// <summary>
