@@ -427,23 +427,21 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 
                 wrapper.BtnTask = _scrollList.FindWidget<LJUIButton>(itemName, ItemName + i);
                 wrapper.BtnGo = _scrollList.FindWidget<LJUIButton>(itemName, "LJUIButtonGo");
-                // The row index is stored as a string and read back with Convert.ToInt32 on click.
-                // It is an index into _taskWrappers, not a task id.
-                wrapper.BtnTask.userData = i.ToString();
                 wrapper.BtnGo.userData = i.ToString();
-                wrapper.BtnTask.AddMsgHandler(OnClickTaskBtn);
                 wrapper.BtnGo.AddMsgHandler(OnClickGoBtn);
 
                 int taskId = tasks[i].TaskId;
                 LJDtTaskMainTab taskTab = _cfgTask.GetTab(taskId) as LJDtTaskMainTab;
-                // A task with no config row still gets a scroll item and a button whose userData
-                // is i, but no wrapper is added. OnClickTaskBtn indexes _taskWrappers by that
-                // userData, so button index and wrapper index match only while every listed task
-                // has a config row.
+                // A task with no config row still gets a scroll item, but no wrapper is added and
+                // its task button gets no click handler.
                 if (taskTab == null)
                 {
                     continue;
                 }
+                // The wrapper's index in _taskWrappers is stored as a string and read back with
+                // Convert.ToInt32 on click. It is not a task id.
+                wrapper.BtnTask.userData = _taskWrappers.Count.ToString();
+                wrapper.BtnTask.AddMsgHandler(OnClickTaskBtn);
                 int dropId = taskTab.AwardId;
                 bool isComplete = tasks[i].IsComplete;
                 bool isAward = tasks[i].IsAward;
