@@ -289,6 +289,8 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             // reveal timer started.
             if (data.sweepResults == null || data.sweepResults.Count == 0)
             {
+                LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIDisable());
+                LJUIDataMap.Instance.canHide = true;
                 return;
             }
             //一次扫荡代码逻辑
