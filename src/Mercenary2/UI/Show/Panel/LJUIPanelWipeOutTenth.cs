@@ -297,7 +297,8 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             {
                 if (appTimer != -1)
                 {
-                    CancelTimer(appTimer);
+                    CancelTimer();
+                    nowPanelHight = 0f; moveOffset = 0f;
                 }
                 dataMap.canHide = false;
                 boxCllider.SetActive(true);
