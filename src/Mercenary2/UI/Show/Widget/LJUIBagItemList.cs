@@ -130,6 +130,10 @@ namespace Cymevel.Mercenary2.UI.Show.Widget
                 return null;
             }
 
+            while (index == -1 && cpObjs.Exists(o => o != null && o.name == copyItem.name + createIndex))
+            {
+                createIndex++;
+            }
             GameObject itemObj = UIUtils.CopyObject(copyItem.gameObject);
             itemObj.name = copyItem.name + createIndex;
             itemObj.transform.localPosition = pos;
@@ -153,6 +157,7 @@ namespace Cymevel.Mercenary2.UI.Show.Widget
             }
             else
             {
+                cpItems.Remove(cpObjs[index].name);
                 GameObject.DestroyImmediate(cpObjs[index]);
                 cpObjs.RemoveAt(index);
             }
@@ -346,7 +351,10 @@ namespace Cymevel.Mercenary2.UI.Show.Widget
             {
                 foreach (var kvpWidget in kvp.Value)
                 {
-                    kvpWidget.Value.Destroy();
+                    if (kvpWidget.Value != null)
+                    {
+                        kvpWidget.Value.Destroy();
+                    }
                 }
             }
             cpItems.Clear();
