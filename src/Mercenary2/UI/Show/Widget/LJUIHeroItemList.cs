@@ -131,11 +131,13 @@ namespace Cymevel.Mercenary2.UI.Show.Widget
         {
             if (index == -1)
             {
+                cpItems.Remove(cpObjs[0].name);
                 GameObject.DestroyImmediate(cpObjs[0]);
                 cpObjs.RemoveAt(0);
             }
             else
             {
+                cpItems.Remove(cpObjs[index].name);
                 GameObject.DestroyImmediate(cpObjs[index]);
                 cpObjs.RemoveAt(index);
             }
@@ -151,6 +153,7 @@ namespace Cymevel.Mercenary2.UI.Show.Widget
             {
                 if (obj == cpObjs[i])
                 {
+                    cpItems.Remove(cpObjs[i].name);
                     GameObject.DestroyImmediate(cpObjs[i]);
                     cpObjs.RemoveAt(i);
                     useCount = cpObjs.Count;
@@ -317,7 +320,10 @@ namespace Cymevel.Mercenary2.UI.Show.Widget
             {
                 foreach (var kvpWidget in kvp.Value)
                 {
-                    kvpWidget.Value.Destroy();
+                    if (kvpWidget.Value != null)
+                    {
+                        kvpWidget.Value.Destroy();
+                    }
                 }
             }
             cpItems.Clear();
