@@ -152,6 +152,10 @@ namespace Cymevel.Mercenary2.UI.Show.Widget
                 nguiTexture.material = new Material(nguiTexture.material);
 
                 //加载并设置新资源
+                if (icon != null)
+                {
+                    icon.Unload();
+                }
                 icon = new LJEntityIcon();
                 // The mask icon is loaded only after the main icon finishes, so OnMaskIconOk
                 // always sees icon already set.
@@ -219,6 +223,10 @@ namespace Cymevel.Mercenary2.UI.Show.Widget
         /// <param name="maskIconId">遮罩图片id</param>
         private void OnLoadIconOK(int maskIconId)
         {
+            if (maskIcon != null)
+            {
+                maskIcon.Unload();
+            }
             maskIcon = new LJEntityIcon();
             maskIcon.Load(maskIconId, OnMaskIconOk);
         }
