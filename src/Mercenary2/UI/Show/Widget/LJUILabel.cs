@@ -53,9 +53,8 @@ namespace Cymevel.Mercenary2.UI.Show.Widget
             }
 
             // Once the text is set, a label taller than maxHeight is switched to ClampContent and
-            // cut to that height; 0 means no limit. The nguiLabel null check above does not cover
-            // this line.
-            if (maxHeight != 0 && nguiLabel.height > maxHeight)
+            // cut to that height; 0 means no limit. A missing nguiLabel is skipped here as well.
+            if (maxHeight != 0 && nguiLabel != null && nguiLabel.height > maxHeight)
             {
                 nguiLabel.overflowMethod = UILabel.Overflow.ClampContent;
                 nguiLabel.height = maxHeight;
@@ -103,8 +102,8 @@ namespace Cymevel.Mercenary2.UI.Show.Widget
         /// <param name="alignment">文本框的左中右</param>
         public void SetAlignment(NGUIText.Alignment alignment)
         {
-            // Reads nguiLabel without a null check and only assigns when the alignment changes.
-            if (alignment != nguiLabel.alignment)
+            // Skips a missing nguiLabel and only assigns when the alignment changes.
+            if (nguiLabel != null && alignment != nguiLabel.alignment)
             {
                 nguiLabel.alignment = alignment;
             }
