@@ -168,8 +168,8 @@ namespace Cymevel.Mercenary2.UI.Show.Widget
         /// <returns>新建的条目,失败返回null</returns>
         public GameObject AppendItem(string itemName, Vector3 pos, int index = -1)
         {
-            // With the default index the new row gets the next position number; an explicit index
-            // only changes the name, and the row is still added at the end.
+            // With the default index the new row gets the next position number not already used by
+            // a row; an explicit index only changes the name, and the row is still added at the end.
             int cpIndex = (index == -1) ? cpObjs.Count : index;
             GetCpItem(itemName);
 
@@ -178,6 +178,10 @@ namespace Cymevel.Mercenary2.UI.Show.Widget
                 return null;
             }
 
+            while (index == -1 && cpObjs.Any(o => o != null && o.name == copyItem.name + cpIndex))
+            {
+                cpIndex++;
+            }
             GameObject obj = UIUtils.CopyObject(copyItem.gameObject);
             obj.name = copyItem.name + cpIndex;
             obj.transform.localPosition = pos;
@@ -201,11 +205,13 @@ namespace Cymevel.Mercenary2.UI.Show.Widget
             // throws.
             if (index == -1)
             {
+                cpItems.Remove(cpObjs[0].name);
                 GameObject.DestroyImmediate(cpObjs[0]);
                 cpObjs.RemoveAt(0);
             }
             else
             {
+                cpItems.Remove(cpObjs[index].name);
                 GameObject.DestroyImmediate(cpObjs[index]);
                 cpObjs.RemoveAt(index);
             }
@@ -392,9 +398,9 @@ namespace Cymevel.Mercenary2.UI.Show.Widget
 
             if (cpObjs[itemIndex] != null)
             {
-                // A missing child makes FindChild return null, and reading .gameObject then throws
-                // instead of returning null.
-                return FindChild(childName, cpObjs[itemIndex].transform, false).gameObject;
+                // A missing child makes FindChild return null, and null is then returned.
+                Transform child = FindChild(childName, cpObjs[itemIndex].transform, false);
+                return child != null ? child.gameObject : null;
             }
             else
             {
