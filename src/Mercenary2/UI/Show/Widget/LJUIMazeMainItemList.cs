@@ -230,6 +230,7 @@ namespace Cymevel.Mercenary2.UI.Show.Widget
         {
             if( obj == cpObjs[i] )
             {
+                cpItems.Remove( cpObjs[i].name );
                 GameObject.DestroyImmediate( cpObjs[i] );
                 cpObjs.RemoveAt( i );
                 
@@ -491,7 +492,8 @@ namespace Cymevel.Mercenary2.UI.Show.Widget
             foreach( KeyValuePair<string, LJUIWidget> it2 in it.Value )
             {
                 // Releases every cached child widget before the container itself is destroyed.
-                it2.Value.Destroy();
+                if( it2.Value != null )
+                    it2.Value.Destroy();
             }
         }
         cpItems.Clear();
