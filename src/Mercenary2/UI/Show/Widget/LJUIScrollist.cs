@@ -129,6 +129,12 @@ namespace Cymevel.Mercenary2.UI.Show.Widget
         if( copyItem == null )
             return null;
         
+        if( index == -1 )
+        {
+            while( cpObjs.Exists( o => o != null && o.name == copyItem.name + current ) )
+                ++current;
+        }
+
         GameObject go = UIUtils.CopyObject( copyItem.gameObject );
         go.name = copyItem.name + current;
         cpObjs.Add( go );
@@ -449,7 +455,8 @@ namespace Cymevel.Mercenary2.UI.Show.Widget
         {
             foreach(KeyValuePair<string, LJUIWidget> it2 in it.Value)
             {
-                it2.Value.Destroy();
+                if( it2.Value != null )
+                    it2.Value.Destroy();
             }
         }
 
