@@ -112,6 +112,12 @@ namespace Cymevel.Mercenary2.UI.Show.Widget
             {
                 nguiSlot.Clear();
             }
+            if (icon != null)
+            {
+                icon.Unload();
+            }
+            icon = null;
+            cacheId = -1;
         }
         
         /// <summary>
@@ -163,8 +169,8 @@ namespace Cymevel.Mercenary2.UI.Show.Widget
             string ret = string.Empty;
             if ( nguiSlot != null )
             {               
-                // Throws when the slot has no source slot, because the result is dereferenced.
-                ret=nguiSlot.GetSourceSlot().userData;
+                // Returns the empty default when the slot has no source slot.
+                ret = nguiSlot.GetSourceSlot() != null ? nguiSlot.GetSourceSlot().userData : ret;
             }    
             return ret;
         }
@@ -196,7 +202,7 @@ namespace Cymevel.Mercenary2.UI.Show.Widget
             string ret = string.Empty;
             if ( nguiSlot != null )
             {               
-                ret=nguiSlot.GetSourceSlot().key;
+                ret = nguiSlot.GetSourceSlot() != null ? nguiSlot.GetSourceSlot().key : ret;
             }    
             return ret;
         }
