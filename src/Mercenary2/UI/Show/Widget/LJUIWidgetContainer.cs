@@ -125,6 +125,16 @@ namespace Cymevel.Mercenary2.UI.Show.Widget
             Transform tran = FindChild(rootName, cachedTransform, false);
             if (tran != null)
             {
+                if (cache)
+                {
+                    string key = rootName + "/" + name;
+                    if (widgets.ContainsKey(key))
+                        return (T)widgets[key];
+                    T found = FindWidget<T>(name, tran, false);
+                    if (found != null)
+                        widgets.Add(key, found);
+                    return found;
+                }
                 return FindWidget<T>(name, tran,cache);
             }
             return null;
@@ -233,7 +243,7 @@ namespace Cymevel.Mercenary2.UI.Show.Widget
                 tran = FindChild(name, cachedTransform, false);
             }
 
-            bool lastState = tran != null && tran.gameObject.activeInHierarchy;  
+            bool lastState = tran != null && tran.gameObject.activeSelf;  
             // SetActive is called only when the state actually changes.
             if (tran != null && lastState != isVisible)
             {
