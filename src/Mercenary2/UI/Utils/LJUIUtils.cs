@@ -1736,8 +1736,8 @@ namespace Cymevel.Mercenary2.UI.Utils
         /// <returns></returns>
         public float GetAttachMagicStar(byte quality, int curExp)
         {
-            // Counts full stars reached, then subtracts half a star when curExp sits inside the
-            // next star's range. Rows 100, 200 with curExp 150 give 1 - 0.5 = 0.5; curExp 300
+            // Counts full stars reached, then adds half a star when curExp sits inside the
+            // next star's range. Rows 100, 200 with curExp 150 give 1 + 0.5 = 1.5; curExp 300
             // gives 2.
             float curStar = 0f;
             EquipMagicInfo tabInfo = null;
@@ -1758,7 +1758,7 @@ namespace Cymevel.Mercenary2.UI.Utils
                         //判断计算半星
                         if (tmpData - item.TotalExp < curExp)
                         {
-                            curStar -= 0.5f;
+                            curStar += 0.5f;
                         }
                         break;
                     }
