@@ -237,7 +237,7 @@ public class UIChoiceSlide : MonoBehaviour {
             return -1;
         }
 
-        return 1;
+        return 0;
     }
 
     //点击事件
