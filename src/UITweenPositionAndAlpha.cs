@@ -25,7 +25,7 @@ public class UITweenPositionAndAlpha : UIWidgetContainer
 				}
 				set {
 						//默认带组件了
-						ap = this.gameObject.GetComponent<TweenAlpha> ();
+						ap = value ? this.gameObject.GetComponent<TweenAlpha> () : null;
 						isAlphaTween = value;
 						if (isAlphaTween && ap == null) {
 								ap = this.gameObject.AddComponent<TweenAlpha> ();
