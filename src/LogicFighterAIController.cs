@@ -805,11 +805,12 @@ public class LogicFighterAIController
 		{
 			finalSkill = baseFinalSkill;
 		}
+		int num = skillList.Count - baseSkillList.Count;
 		for (int i = 0; i < baseSkillList.Count; i++)
 		{
 			if (baseSkillList[i] != null && baseSkillList[i].Id == skill1)
 			{
-				skillList[i] = baseSkillList[i];
+				skillList[i + num] = baseSkillList[i];
 			}
 		}
 		ReFindSkill();
