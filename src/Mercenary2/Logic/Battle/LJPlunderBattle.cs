@@ -83,8 +83,12 @@ namespace Cymevel.Mercenary2.Logic.Battle
                 }
 
                 // The march duration is taken from the first player's path only and shared by
-                // every fighter on both sides; players[0] must exist or this throws. At speed 5, a
-                // 10-unit path gives readyTime 2 seconds.
+                // every fighter on both sides; with no players the default time is kept. At speed
+                // 5, a 10-unit path gives readyTime 2 seconds.
+                if (Instance.players.Count == 0)
+                {
+                    return;
+                }
                 Vector3 battlepoint = Instance.playerBattlePoint[Instance.players[0].PositionId - 1];
                 readyTime = (battlepoint - Instance.playerBornPoint[0]).magnitude / readySpeed;
             }
@@ -244,14 +248,14 @@ namespace Cymevel.Mercenary2.Logic.Battle
                     isEnd = true;
                     isWin = true;
                     singleBattle.Battle.OnBattleEnd();
-                    return true;
+                    return false;
                 }
                 else if (result != default(LogicBattleTool.BattleResult))
                 {
                     isEnd = true;
                     isWin = false;
                     singleBattle.Battle.OnBattleEnd();
-                    return true;
+                    return false;
                 }
 
                 return false;
