@@ -127,6 +127,26 @@ namespace Game.Tests
 		}
 
 		/// <summary>
+		/// Energy spent after hours at full is not given back at once for the hours at full.
+		/// </summary>
+		[Fact]
+		public void EnergySpentAfterHoursAtFullIsNotRefilledAtOnce()
+		{
+			InTheCampaign(() =>
+			{
+				LJDtPlayerMe me = (LJDtPlayerMe)FlowTests.DataManager().GetData(LJDataGlobal.IdDtPlayerMe);
+				Assert.Equal(me.MaxStrength, me.CurStrength);
+				LJTime.SetServerTime(LJTime.ServerTime.AddHours(10));
+				GameRun.Frames(200);
+				WinFromTheMap("Mission901", true);
+				Assert.Equal(57, me.CurStrength);
+				LJTime.SetServerTime(LJTime.ServerTime.AddMinutes(1));
+				GameRun.Frames(200);
+				Assert.Equal(57, me.CurStrength);
+			});
+		}
+
+		/// <summary>
 		/// A mission won with three stars is swept once, then ten times: each sweep takes its 3
 		/// energy and a ticket and gives its drops. Ten more sweeps want 30 energy of the 24 left:
 		/// the low-energy dialog shows and nothing is sent.
