@@ -144,6 +144,10 @@ namespace Cymevel.Mercenary2
                             new LJDtOperationParam[] { opChange }));
                 }
             }
+            else
+            {
+                CheckLastStaminaRecTime();
+            }
         }
 
         /// <summary>
