@@ -222,9 +222,9 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 LJUIDataExclusiveEquip.Instance.PlunderMyInfo.DefendHeroInfo = infoVictim;
                 // The old hero lists are cleared before being replaced by fresh conversions of
                 // each side's stored war info.
-                LJUIDataExclusiveEquip.Instance.PlunderMyInfo.ChallengerHeros.Clear();
+                if (LJUIDataExclusiveEquip.Instance.PlunderMyInfo.ChallengerHeros != null) LJUIDataExclusiveEquip.Instance.PlunderMyInfo.ChallengerHeros.Clear();
                 LJUIDataExclusiveEquip.Instance.PlunderMyInfo.ChallengerHeros = plunder.ConvertRecordHero(infoPlayer);
-                LJUIDataExclusiveEquip.Instance.PlunderMyInfo.DefendHeros.Clear();
+                if (LJUIDataExclusiveEquip.Instance.PlunderMyInfo.DefendHeros != null) LJUIDataExclusiveEquip.Instance.PlunderMyInfo.DefendHeros.Clear();
                 LJUIDataExclusiveEquip.Instance.PlunderMyInfo.DefendHeros = plunder.ConvertRecordHero(infoVictim);
                 LJUIHelperFight.Instance.GoToFight(LJFightType.PlunderAutoFight);
             }
