@@ -41,9 +41,9 @@ namespace Cymevel.Mercenary2
             }
             else if (t.IsValueType)
             {
-                // Value types go through Convert.ChangeType with the current culture, so "1" does
-                // not parse as bool here, unlike the generic overload.
-                return Convert.ChangeType(str, t);
+                // Value types go through Convert.ChangeType with the invariant culture, so "1"
+                // does not parse as bool here, unlike the generic overload.
+                return Convert.ChangeType(str, t, CultureInfo.InvariantCulture);
             }
 
             return typeFuncs[t].Invoke(str);
@@ -88,7 +88,7 @@ namespace Cymevel.Mercenary2
                 else if (str == "1") { str = "true"; }
             }
 
-            return (T)Convert.ChangeType(str, typeof(T));
+            return (T)Convert.ChangeType(str, typeof(T), CultureInfo.InvariantCulture);
         }
 
         public static List<T> StringToList<T>(string str)
@@ -104,7 +104,7 @@ namespace Cymevel.Mercenary2
                 {
                     if (!string.IsNullOrEmpty(item))
                     {
-                        list.Add((T)Convert.ChangeType(item, typeof(T)));
+                        list.Add((T)Convert.ChangeType(item, typeof(T), CultureInfo.InvariantCulture));
                     }
                 }
             }
@@ -124,7 +124,7 @@ namespace Cymevel.Mercenary2
 				{
 					if (!string.IsNullOrEmpty(item))
 					{
-						list.Add((T)Convert.ChangeType(item, typeof(T)));
+						list.Add((T)Convert.ChangeType(item, typeof(T), CultureInfo.InvariantCulture));
 					}
 				}
 			}
