@@ -1338,9 +1338,10 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             if (timerList.Count > 0 && isShow)
             {
                 var it = timerList.GetEnumerator();
-                // Rechecks the flag so a listener calling ClearAllTimer stops the loop. A listener
-                // that clears the dictionary after that can break the enumeration.
-                while (!isClearAllTimer && it.MoveNext())
+                int clearAllCountAtStart = clearAllCount;
+                // Rechecks the flag and the clear count so a listener calling ClearAllTimer stops
+                // the loop, also when it sets a new timer after that.
+                while (!isClearAllTimer && clearAllCount == clearAllCountAtStart && it.MoveNext())
                 {
                     UITimer timer = it.Current.Value;
                     if (!timer.IsRun)
@@ -1424,12 +1425,15 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
         /// </summary>
         private bool isClearAllTimer = false;
 
+        private int clearAllCount = 0;
+
         /// <summary>
         /// 清除所有定时器
         /// </summary>
         protected void ClearAllTimer()
         {
             isClearAllTimer = true;
+            clearAllCount++;
             addTimerList.Clear();
             delTimerList.Clear();
             timerList.Clear();
