@@ -340,6 +340,7 @@ namespace Cymevel.Mercenary2.UI.Logic
                     {
                         LJUIUtils.Instance.ShowUIDialog(LJUIUtils.Instance.GetString("accountCannotNull"), string.Empty,
                            string.Empty, DialogStyle.OK, null);
+                        loginPanel.EnalbeStartButton(true);
                         return;
                     }
                     LJStateStorage.SaveData("serverindex",
