@@ -117,6 +117,37 @@ namespace Game.Tests
 		}
 
 		/// <summary>
+		/// A search that finds Bob's closed alliance hides its join button; once he opens it, the
+		/// next search shows the button again.
+		/// </summary>
+		[Fact]
+		public void ASearchShowsTheJoinButtonAgainOnceTheAllianceOpens()
+		{
+			Run("alice", "Alice", port =>
+			{
+				using (RawClient bob = new RawClient(port, "bob", "Bob"))
+				{
+					int id = BobCreates(bob);
+					bob.Send(LJProtocolCode.LJAllianceSettingCmd, new LJAllianceSettingProtocol { LogoId = 150001, SettingType = LJAllianceSettingType.No, MinLevelLimit = 1 });
+					bob.Receive<LJAllianceSettingResultProtocol>(LJProtocolCode.LJAllianceSettingResultCmd);
+					OpenBegin();
+					Tap(Begin, "Tab2");
+					UICamera.Notify(Under(Begin, "LJUIFind", "LJUIInputAllianceID"), "OnInput", id + "\n");
+					Tap(Begin, "LJUIButtonFindControl");
+					Assert.True(NetRun.FramesUntil(() => Under(Begin, "LJUIFind", "LJUIButtonAlliance").activeSelf), "not found");
+					Assert.False(Under(Begin, "LJUIFind", "LJUIButtonAlliance/LJUIButtonJoin").activeSelf);
+
+					bob.Send(LJProtocolCode.LJAllianceSettingCmd, new LJAllianceSettingProtocol { LogoId = 150001, SettingType = LJAllianceSettingType.All, MinLevelLimit = 1 });
+					bob.Receive<LJAllianceSettingResultProtocol>(LJProtocolCode.LJAllianceSettingResultCmd);
+					UICamera.Notify(Under(Begin, "LJUIFind", "LJUIInputAllianceID"), "OnInput", id + "\n");
+					Tap(Begin, "LJUIButtonFindControl");
+					Assert.True(NetRun.FramesUntil(() => Under(Begin, "LJUIFind", "LJUIButtonAlliance/LJUIButtonJoin").activeSelf), "no join button");
+					Assert.Equal("Join", Under(Begin, "LJUIFind", "LJUIButtonAlliance/LJUIButtonJoin/LJUILabelJoinControl").GetComponent<UILabel>().text);
+				}
+			});
+		}
+
+		/// <summary>
 		/// The server's refusal reaches the player: the city's alliance building opens the begin
 		/// screen, whose search for a number no alliance has is refused with its reason's id, and
 		/// the tip shows that id's text.
