@@ -209,6 +209,31 @@ namespace Game.Tests
 		}
 
 		/// <summary>
+		/// When the gold box's wait runs out on the open box screen, its price goes and it shows free.
+		/// </summary>
+		[Fact]
+		public void AGoldBoxsWaitRunningOutOnTheScreenShowsItFree()
+		{
+			using (GameServerProcess server = new GameServerProcess())
+			{
+				try
+				{
+					FlowTests.NewAccountToCity(server.Port, "waiter", "Waiter");
+					OpenBoxes();
+					Assert.True(FlowTests.Widget(BoxMain, "LJUILabelGoldSpendValue2").activeSelf);
+					LJTime.SetServerTime(System.DateTime.Now.AddDays(1).AddMinutes(1));
+					Assert.True(NetRun.FramesUntil(() => FlowTests.Widget(BoxMain, "LJUILabelGoldFreeTrue2").activeSelf), "not free");
+					Assert.False(FlowTests.Widget(BoxMain, "LJUILabelGoldSpendValue2").activeSelf);
+				}
+				finally
+				{
+					LJTime.SetServerTime(System.DateTime.Now);
+					LJGame.Instance.ReLogin();
+				}
+			}
+		}
+
+		/// <summary>
 		/// The assist panel's sign button opens the month's days; the first signs in, gains its
 		/// diamonds (Sign row 1 of the month) and shows them on the gain screen; signed days show
 		/// their tips instead.
