@@ -760,13 +760,12 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 new LJDtQueryParam[] { new LJDtFriends.QPFriends() });
             LJGame.Instance.SendMessage(this, MsgTarget.Data, msgFriends);
             
-            // Only in Normal fight we query delegate
-            if (LJUIHelperFight.Instance.FightType != LJFightType.VirtualFight)
+            // Only in Normal fight we refresh delegate
             {
                 LJDtMazeLogic.QPMazeAssist refresh = new LJDtMazeLogic.QPMazeAssist();
-                refresh.Refresh = true;
-                // The assist list is requested with Refresh set, so each showing asks for fresh
-                // assist data.
+                refresh.Refresh = LJUIHelperFight.Instance.FightType != LJFightType.VirtualFight;
+                // In a normal fight the assist list is requested with Refresh set, so each showing
+                // asks for fresh assist data; a mirror fight takes the data already loaded.
                 LJMsgDtQuery msgDtMaze = new LJMsgDtQuery(LJDataGlobal.IdDtMazeLogic, OnDataQuery,
                     new LJDtQueryParam[] { refresh });
                 LJGame.Instance.SendMessage(this, MsgTarget.Data, msgDtMaze);
