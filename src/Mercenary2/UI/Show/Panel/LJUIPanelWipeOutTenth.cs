@@ -311,10 +311,11 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
         private void UpdateWipeTenthPanel()
         {
             tabIndex = 0;
-            // With no results the timer is never started, so neither the extra card nor the input
-            // unblock ever happens.
+            // With no results the timer is never started and no card is shown, so input is
+            // unblocked at once.
             if (dataMap.sweepResults == null  || dataMap.sweepResults.Count == 0)
             {
+                DelayPerFrem();
                 return;
             }
             // The first card is shown at once, and later cards arrive every waitTime seconds.
