@@ -152,6 +152,7 @@ namespace Cymevel.Mercenary2.UI.Show.Widget
             {
                 // DestroyImmediate removes the row at once, so OnMove never sees a destroyed
                 // object in cpObjs.
+                cpItems.Remove(cpObjs[0].name);
                 GameObject.DestroyImmediate(cpObjs[0]);
                 cpObjs.RemoveAt(0);
             }
@@ -174,6 +175,7 @@ namespace Cymevel.Mercenary2.UI.Show.Widget
             {
                 if (obj == cpObjs[i])
                 {
+                    cpItems.Remove(cpObjs[i].name);
                     GameObject.DestroyImmediate(cpObjs[i]);
                     cpObjs.RemoveAt(i);
                     useCount = cpObjs.Count;

@@ -226,6 +226,7 @@ namespace Cymevel.Mercenary2.UI.Show.Widget
             {
                 if (obj == cpObjs[i])
                 {
+                    cpItems.Remove(cpObjs[i].name);
                     GameObject.DestroyImmediate(cpObjs[i]);
                     cpObjs.RemoveAt(i);
                     useCount = cpObjs.Count;

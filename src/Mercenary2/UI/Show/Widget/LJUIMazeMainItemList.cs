@@ -204,11 +204,13 @@ namespace Cymevel.Mercenary2.UI.Show.Widget
         // throws.
         if( index == -1 )
         {
+            cpItems.Remove( cpObjs[0].name );
             GameObject.DestroyImmediate( cpObjs[0] );
             cpObjs.RemoveAt(0);
         }
         else
         {
+            cpItems.Remove( cpObjs[index].name );
             GameObject.DestroyImmediate( cpObjs[index] );
             cpObjs.RemoveAt( index );
         }

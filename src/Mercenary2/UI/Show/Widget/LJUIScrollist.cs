@@ -164,11 +164,13 @@ namespace Cymevel.Mercenary2.UI.Show.Widget
         // throws.
         if( index == -1 )
         {
+            cpItems.Remove( cpObjs[0].name );
             GameObject.DestroyImmediate( cpObjs[0] );
             cpObjs.RemoveAt(0);
         }
         else
         {
+            cpItems.Remove( cpObjs[index].name );
             GameObject.DestroyImmediate( cpObjs[index] );
             cpObjs.RemoveAt( index );
         }
@@ -194,6 +196,7 @@ namespace Cymevel.Mercenary2.UI.Show.Widget
         {
             if( obj == cpObjs[i] )
             {
+                cpItems.Remove( cpObjs[i].name );
                 GameObject.DestroyImmediate( cpObjs[i] );
                 cpObjs.RemoveAt( i );
                
