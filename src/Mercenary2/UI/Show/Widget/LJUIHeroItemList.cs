@@ -116,6 +116,10 @@ namespace Cymevel.Mercenary2.UI.Show.Widget
                 return null;
             }
 
+            while (index == -1 && cpObjs.Exists(o => o != null && o.name == copyItem.name + createIndex))
+            {
+                createIndex++;
+            }
             GameObject obj = UIUtils.CopyObject(copyItem.gameObject);
             obj.name = copyItem.name + createIndex;
             obj.transform.localPosition = pos;

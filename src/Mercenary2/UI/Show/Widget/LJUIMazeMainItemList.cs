@@ -174,6 +174,12 @@ namespace Cymevel.Mercenary2.UI.Show.Widget
         if( copyItem == null )
             return null;
 
+        if( index == -1 )
+        {
+            while( cpObjs.Exists( o => o != null && o.name == copyItem.name + current ) )
+                ++current;
+        }
+
         GameObject go = UIUtils.CopyObject( copyItem.gameObject );
         go.name = copyItem.name + current;
 
