@@ -298,8 +298,7 @@ namespace Cymevel.Mercenary2.UI.Show.Widget
             UIUtils.SetActive(cachedTransform.gameObject, true);
         }
         /// <summary>
-        /// An in-range row must contain childName, since the result of FindChild is dereferenced
-        /// directly.
+        /// An out-of-range row or a row without childName gives null.
         /// </summary>
         public GameObject GetChild(int itemIndex, string childName)
         {
@@ -313,7 +312,8 @@ namespace Cymevel.Mercenary2.UI.Show.Widget
             }
             if (cpObjs[itemIndex] != null)
             {
-                return FindChild(childName, cpObjs[itemIndex].transform).gameObject;
+                Transform child = FindChild(childName, cpObjs[itemIndex].transform);
+                return child != null ? child.gameObject : null;
             }
             return null;
         }

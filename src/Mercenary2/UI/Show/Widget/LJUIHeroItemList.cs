@@ -272,8 +272,7 @@ namespace Cymevel.Mercenary2.UI.Show.Widget
             UIUtils.SetActive(cachedTransform.gameObject, true);
         }
         /// <summary>
-        /// The child must exist in an in-range row, since the result of FindChild is dereferenced
-        /// without a check.
+        /// An out-of-range row or a row without childName gives null.
         /// </summary>
         public GameObject GetChild(int itemIndex, string childName)
         {
@@ -287,7 +286,8 @@ namespace Cymevel.Mercenary2.UI.Show.Widget
             }
             if (cpObjs[itemIndex] != null)
             {
-                return FindChild(childName, cpObjs[itemIndex].transform).gameObject;
+                Transform child = FindChild(childName, cpObjs[itemIndex].transform);
+                return child != null ? child.gameObject : null;
             }
             return null;
         }

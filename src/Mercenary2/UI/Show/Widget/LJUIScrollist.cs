@@ -402,8 +402,9 @@ namespace Cymevel.Mercenary2.UI.Show.Widget
 
         if( cpObjs[itemIndex] != null )
         {
-            // Throws NullReferenceException when the clone has no child with that name.
-            return FindChild( childName, cpObjs[itemIndex].transform).gameObject;
+            // A clone with no child of that name gives null.
+            Transform child = FindChild( childName, cpObjs[itemIndex].transform);
+            return child != null ? child.gameObject : null;
 
         }
 
