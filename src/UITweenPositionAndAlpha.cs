@@ -38,7 +38,7 @@ public class UITweenPositionAndAlpha : UIWidgetContainer
 						return isScaleTween;
 				}
 				set {
-						sp = this.gameObject.GetComponent<TweenScale> ();
+						sp = value ? this.gameObject.GetComponent<TweenScale> () : null;
 						isScaleTween = value;
 						if (isScaleTween && sp == null) {
 								sp = this.gameObject.AddComponent<TweenScale> ();
