@@ -524,13 +524,13 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 					// parsing it back cannot fail for values that come from FillData.
 					if(teamLevel < int.Parse(allianceJoinLimitLevel))
 					{
-						labelJoinLimitLevel.SetColor(new Color(204, 0, 0));
-						labelJoinLimit.SetColor(new Color(204, 0, 0));
+						labelJoinLimitLevel.SetColor(new Color(204f / 255f, 0, 0));
+						labelJoinLimit.SetColor(new Color(204f / 255f, 0, 0));
 					}
 					else
 					{
-						labelJoinLimitLevel.SetColor(new Color(0, 153, 0));
-						labelJoinLimit.SetColor(new Color(0, 153, 0));
+						labelJoinLimitLevel.SetColor(new Color(0, 153f / 255f, 0));
+						labelJoinLimit.SetColor(new Color(0, 153f / 255f, 0));
 					}
 				}
 				if(allianceDesc != null)

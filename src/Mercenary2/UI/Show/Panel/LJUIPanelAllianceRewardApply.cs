@@ -75,7 +75,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 {
                     // Highlights the row of the member whose id matches the charId passed to
                     // FillData.
-                    ItemBg.SetColor(new Color(0, 88, 212));
+                    ItemBg.SetColor(new Color(0, 88f / 255f, 212f / 255f));
                 }else
                 {
                     ItemBg.SetColor(Color.white);
