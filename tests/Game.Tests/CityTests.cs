@@ -335,6 +335,37 @@ namespace Game.Tests
 		}
 
 		/// <summary>
+		/// A push hint turned off in the game settings is kept for the character: after logging out
+		/// and in again it is still off.
+		/// </summary>
+		[Fact]
+		public void APushHintTurnedOffStaysOffAfterLoggingInAgain()
+		{
+			using (GameServerProcess server = new GameServerProcess())
+			{
+				try
+				{
+					FlowTests.NewAccountToCity(server.Port, "reminded", "Reminded");
+					Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Hud)), "no head bar");
+					Open(Hud, "LJUIButtonHeadInfo", Setting);
+					Open(Setting, "LJUIButtonSystemSetting", GameSetting);
+					Assert.True(LJPlayerSetting.Instance.ToggleGetStren1Hint);
+					FlowTests.Click(GameSetting, "LJUIToggleGetStrength1");
+					Assert.False(LJPlayerSetting.Instance.ToggleGetStren1Hint);
+
+					LJGame.Instance.ReLogin();
+					LogInAgain("reminded");
+					Assert.True(NetRun.FramesUntil(() => GameRun.State is Cymevel.Mercenary2.Main.Internal.LJMSCity, 30), "no city");
+					Assert.False(LJPlayerSetting.Instance.ToggleGetStren1Hint);
+				}
+				finally
+				{
+					LJGame.Instance.ReLogin();
+				}
+			}
+		}
+
+		/// <summary>
 		/// A first login sends the language the game took from the system (here English, 1) and the
 		/// server keeps it; a later login with another local language offers to switch back, and
 		/// its yes sets the server's language and logs in again.
