@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace Cymevel.Mercenary2
 {
@@ -40,9 +41,9 @@ namespace Cymevel.Mercenary2
             }
             else if (t.IsValueType)
             {
-                // Value types go through Convert.ChangeType with the current culture, so "1" does
-                // not parse as bool here, unlike the generic overload.
-                return Convert.ChangeType(str, t);
+                // Value types go through Convert.ChangeType with the invariant culture, so "1"
+                // does not parse as bool here, unlike the generic overload.
+                return Convert.ChangeType(str, t, CultureInfo.InvariantCulture);
             }
 
             return typeFuncs[t].Invoke(str);
@@ -87,7 +88,7 @@ namespace Cymevel.Mercenary2
                 else if (str == "1") { str = "true"; }
             }
 
-            return (T)Convert.ChangeType(str, typeof(T));
+            return (T)Convert.ChangeType(str, typeof(T), CultureInfo.InvariantCulture);
         }
 
         public static List<T> StringToList<T>(string str)
@@ -103,7 +104,7 @@ namespace Cymevel.Mercenary2
                 {
                     if (!string.IsNullOrEmpty(item))
                     {
-                        list.Add((T)Convert.ChangeType(item, typeof(T)));
+                        list.Add((T)Convert.ChangeType(item, typeof(T), CultureInfo.InvariantCulture));
                     }
                 }
             }
@@ -123,7 +124,7 @@ namespace Cymevel.Mercenary2
 				{
 					if (!string.IsNullOrEmpty(item))
 					{
-						list.Add((T)Convert.ChangeType(item, typeof(T)));
+						list.Add((T)Convert.ChangeType(item, typeof(T), CultureInfo.InvariantCulture));
 					}
 				}
 			}
@@ -152,13 +153,13 @@ namespace Cymevel.Mercenary2
                             // aligned; "1||3" gives [1,0,3].
                             if (!string.IsNullOrEmpty(subItem))
                             {
-                                subList.Add((T)Convert.ChangeType(subItem, typeof(T)));
+                                subList.Add((T)Convert.ChangeType(subItem, typeof(T), CultureInfo.InvariantCulture));
                             }
                             else
                             {
                                 // For List<List<string>> the filler is the text "0", not an empty
-                                // string.
-                                subList.Add((T)Convert.ChangeType("0", typeof(T)));
+                                // string; for bool, which does not take "0", it is false.
+                                subList.Add((T)Convert.ChangeType(typeof(T) == typeof(bool) ? "false" : "0", typeof(T)));
                             }
                         }
                         list.Add(subList);

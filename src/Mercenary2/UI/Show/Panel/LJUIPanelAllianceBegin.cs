@@ -504,6 +504,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 			{
 				go.SetActive(true);
 				btnJoin.SetEnable(true);
+				btnJoin.Visible = true;
 				if(iconId != 0)
 				{
 					imgAllianceIcon.SetIcon(iconId);
@@ -523,13 +524,13 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 					// parsing it back cannot fail for values that come from FillData.
 					if(teamLevel < int.Parse(allianceJoinLimitLevel))
 					{
-						labelJoinLimitLevel.SetColor(new Color(204, 0, 0));
-						labelJoinLimit.SetColor(new Color(204, 0, 0));
+						labelJoinLimitLevel.SetColor(new Color(204f / 255f, 0, 0));
+						labelJoinLimit.SetColor(new Color(204f / 255f, 0, 0));
 					}
 					else
 					{
-						labelJoinLimitLevel.SetColor(new Color(0, 153, 0));
-						labelJoinLimit.SetColor(new Color(0, 153, 0));
+						labelJoinLimitLevel.SetColor(new Color(0, 153f / 255f, 0));
+						labelJoinLimit.SetColor(new Color(0, 153f / 255f, 0));
 					}
 				}
 				if(allianceDesc != null)
@@ -537,8 +538,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 					labelAllianceDesc.SetText(allianceDesc);
 				}
 				// A full alliance, or one that accepts no members, hides the join button. The
-				// button is enabled again at the start of the next fill but is not made visible
-				// again here.
+				// button is enabled and made visible again at the start of the next fill.
 				if(allianceMemberNum >= maxNum || type == LJAllianceSettingType.No)
 				{
 					btnJoin.Visible = false;
@@ -653,6 +653,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 			{
 				AllianceId = allianceId;
 				btnAllianceInfo.Visible = true;
+				btnJoin.Visible = true;
 				if(iconId != 0)
 				{
 					imgAllianceIcon.SetIcon(iconId);

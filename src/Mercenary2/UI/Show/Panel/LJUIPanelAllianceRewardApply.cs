@@ -75,7 +75,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 {
                     // Highlights the row of the member whose id matches the charId passed to
                     // FillData.
-                    ItemBg.SetColor(new Color(0, 88, 212));
+                    ItemBg.SetColor(new Color(0, 88f / 255f, 212f / 255f));
                 }else
                 {
                     ItemBg.SetColor(Color.white);
@@ -209,6 +209,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 
             if (rank != -1)
             {
+                _labelItemRank.SetVisible(true);
                 _labelItemRank.SetTextByKeyWord("NowRanking",rank.ToString(),string.Empty);
             }else
             {
@@ -221,6 +222,8 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             }
             else
             {
+                _itemWait.SetVisible(true);
+                _labelItemRemainTime.SetVisible(true);
                 ShowAssignTime(remainTime);
             }
             _labelItemNum.SetText(count.ToString());

@@ -130,6 +130,10 @@ namespace Cymevel.Mercenary2.UI.Show.Widget
                 return null;
             }
 
+            while (index == -1 && cpObjs.Exists(o => o != null && o.name == copyItem.name + createIndex))
+            {
+                createIndex++;
+            }
             GameObject itemObj = UIUtils.CopyObject(copyItem.gameObject);
             itemObj.name = copyItem.name + createIndex;
             itemObj.transform.localPosition = pos;
@@ -148,11 +152,13 @@ namespace Cymevel.Mercenary2.UI.Show.Widget
             {
                 // DestroyImmediate removes the row at once, so OnMove never sees a destroyed
                 // object in cpObjs.
+                cpItems.Remove(cpObjs[0].name);
                 GameObject.DestroyImmediate(cpObjs[0]);
                 cpObjs.RemoveAt(0);
             }
             else
             {
+                cpItems.Remove(cpObjs[index].name);
                 GameObject.DestroyImmediate(cpObjs[index]);
                 cpObjs.RemoveAt(index);
             }
@@ -169,6 +175,7 @@ namespace Cymevel.Mercenary2.UI.Show.Widget
             {
                 if (obj == cpObjs[i])
                 {
+                    cpItems.Remove(cpObjs[i].name);
                     GameObject.DestroyImmediate(cpObjs[i]);
                     cpObjs.RemoveAt(i);
                     useCount = cpObjs.Count;
@@ -291,8 +298,7 @@ namespace Cymevel.Mercenary2.UI.Show.Widget
             UIUtils.SetActive(cachedTransform.gameObject, true);
         }
         /// <summary>
-        /// An in-range row must contain childName, since the result of FindChild is dereferenced
-        /// directly.
+        /// An out-of-range row or a row without childName gives null.
         /// </summary>
         public GameObject GetChild(int itemIndex, string childName)
         {
@@ -306,7 +312,8 @@ namespace Cymevel.Mercenary2.UI.Show.Widget
             }
             if (cpObjs[itemIndex] != null)
             {
-                return FindChild(childName, cpObjs[itemIndex].transform).gameObject;
+                Transform child = FindChild(childName, cpObjs[itemIndex].transform);
+                return child != null ? child.gameObject : null;
             }
             return null;
         }
@@ -346,7 +353,10 @@ namespace Cymevel.Mercenary2.UI.Show.Widget
             {
                 foreach (var kvpWidget in kvp.Value)
                 {
-                    kvpWidget.Value.Destroy();
+                    if (kvpWidget.Value != null)
+                    {
+                        kvpWidget.Value.Destroy();
+                    }
                 }
             }
             cpItems.Clear();

@@ -116,6 +116,10 @@ namespace Cymevel.Mercenary2.UI.Show.Widget
                 return null;
             }
 
+            while (index == -1 && cpObjs.Exists(o => o != null && o.name == copyItem.name + createIndex))
+            {
+                createIndex++;
+            }
             GameObject obj = UIUtils.CopyObject(copyItem.gameObject);
             obj.name = copyItem.name + createIndex;
             obj.transform.localPosition = pos;
@@ -131,11 +135,13 @@ namespace Cymevel.Mercenary2.UI.Show.Widget
         {
             if (index == -1)
             {
+                cpItems.Remove(cpObjs[0].name);
                 GameObject.DestroyImmediate(cpObjs[0]);
                 cpObjs.RemoveAt(0);
             }
             else
             {
+                cpItems.Remove(cpObjs[index].name);
                 GameObject.DestroyImmediate(cpObjs[index]);
                 cpObjs.RemoveAt(index);
             }
@@ -151,6 +157,7 @@ namespace Cymevel.Mercenary2.UI.Show.Widget
             {
                 if (obj == cpObjs[i])
                 {
+                    cpItems.Remove(cpObjs[i].name);
                     GameObject.DestroyImmediate(cpObjs[i]);
                     cpObjs.RemoveAt(i);
                     useCount = cpObjs.Count;
@@ -265,8 +272,7 @@ namespace Cymevel.Mercenary2.UI.Show.Widget
             UIUtils.SetActive(cachedTransform.gameObject, true);
         }
         /// <summary>
-        /// The child must exist in an in-range row, since the result of FindChild is dereferenced
-        /// without a check.
+        /// An out-of-range row or a row without childName gives null.
         /// </summary>
         public GameObject GetChild(int itemIndex, string childName)
         {
@@ -280,7 +286,8 @@ namespace Cymevel.Mercenary2.UI.Show.Widget
             }
             if (cpObjs[itemIndex] != null)
             {
-                return FindChild(childName, cpObjs[itemIndex].transform).gameObject;
+                Transform child = FindChild(childName, cpObjs[itemIndex].transform);
+                return child != null ? child.gameObject : null;
             }
             return null;
         }
@@ -317,7 +324,10 @@ namespace Cymevel.Mercenary2.UI.Show.Widget
             {
                 foreach (var kvpWidget in kvp.Value)
                 {
-                    kvpWidget.Value.Destroy();
+                    if (kvpWidget.Value != null)
+                    {
+                        kvpWidget.Value.Destroy();
+                    }
                 }
             }
             cpItems.Clear();

@@ -174,6 +174,12 @@ namespace Cymevel.Mercenary2.UI.Show.Widget
         if( copyItem == null )
             return null;
 
+        if( index == -1 )
+        {
+            while( cpObjs.Exists( o => o != null && o.name == copyItem.name + current ) )
+                ++current;
+        }
+
         GameObject go = UIUtils.CopyObject( copyItem.gameObject );
         go.name = copyItem.name + current;
 
@@ -204,11 +210,13 @@ namespace Cymevel.Mercenary2.UI.Show.Widget
         // throws.
         if( index == -1 )
         {
+            cpItems.Remove( cpObjs[0].name );
             GameObject.DestroyImmediate( cpObjs[0] );
             cpObjs.RemoveAt(0);
         }
         else
         {
+            cpItems.Remove( cpObjs[index].name );
             GameObject.DestroyImmediate( cpObjs[index] );
             cpObjs.RemoveAt( index );
         }
@@ -230,6 +238,7 @@ namespace Cymevel.Mercenary2.UI.Show.Widget
         {
             if( obj == cpObjs[i] )
             {
+                cpItems.Remove( cpObjs[i].name );
                 GameObject.DestroyImmediate( cpObjs[i] );
                 cpObjs.RemoveAt( i );
                 
@@ -411,9 +420,9 @@ namespace Cymevel.Mercenary2.UI.Show.Widget
 
         if( cpObjs[itemIndex] != null )
         {
-            // Throws NullReferenceException when the clone has no child with that name, because
-            // FindChild's result is dereferenced.
-            return FindChild( childName, cpObjs[itemIndex].transform).gameObject;
+            // A clone with no child of that name gives null.
+            Transform child = FindChild( childName, cpObjs[itemIndex].transform);
+            return child != null ? child.gameObject : null;
         }
 
         return null;
@@ -491,7 +500,8 @@ namespace Cymevel.Mercenary2.UI.Show.Widget
             foreach( KeyValuePair<string, LJUIWidget> it2 in it.Value )
             {
                 // Releases every cached child widget before the container itself is destroyed.
-                it2.Value.Destroy();
+                if( it2.Value != null )
+                    it2.Value.Destroy();
             }
         }
         cpItems.Clear();

@@ -129,6 +129,12 @@ namespace Cymevel.Mercenary2.UI.Show.Widget
         if( copyItem == null )
             return null;
         
+        if( index == -1 )
+        {
+            while( cpObjs.Exists( o => o != null && o.name == copyItem.name + current ) )
+                ++current;
+        }
+
         GameObject go = UIUtils.CopyObject( copyItem.gameObject );
         go.name = copyItem.name + current;
         cpObjs.Add( go );
@@ -158,11 +164,13 @@ namespace Cymevel.Mercenary2.UI.Show.Widget
         // throws.
         if( index == -1 )
         {
+            cpItems.Remove( cpObjs[0].name );
             GameObject.DestroyImmediate( cpObjs[0] );
             cpObjs.RemoveAt(0);
         }
         else
         {
+            cpItems.Remove( cpObjs[index].name );
             GameObject.DestroyImmediate( cpObjs[index] );
             cpObjs.RemoveAt( index );
         }
@@ -188,6 +196,7 @@ namespace Cymevel.Mercenary2.UI.Show.Widget
         {
             if( obj == cpObjs[i] )
             {
+                cpItems.Remove( cpObjs[i].name );
                 GameObject.DestroyImmediate( cpObjs[i] );
                 cpObjs.RemoveAt( i );
                
@@ -393,8 +402,9 @@ namespace Cymevel.Mercenary2.UI.Show.Widget
 
         if( cpObjs[itemIndex] != null )
         {
-            // Throws NullReferenceException when the clone has no child with that name.
-            return FindChild( childName, cpObjs[itemIndex].transform).gameObject;
+            // A clone with no child of that name gives null.
+            Transform child = FindChild( childName, cpObjs[itemIndex].transform);
+            return child != null ? child.gameObject : null;
 
         }
 
@@ -449,7 +459,8 @@ namespace Cymevel.Mercenary2.UI.Show.Widget
         {
             foreach(KeyValuePair<string, LJUIWidget> it2 in it.Value)
             {
-                it2.Value.Destroy();
+                if( it2.Value != null )
+                    it2.Value.Destroy();
             }
         }
 
