@@ -2,7 +2,6 @@ using Cymevel.Mercenary2.UI.Utils;
 using Cymevel.MercenarySoldier2.Protocols;
 using System;
 using System.Collections.Generic;
-using LJWeight = Cymevel.Mercenary2.UI.Show.Widget.LJUIEventWidget;
 
 
 namespace Cymevel.Mercenary2.UI.Data
