@@ -489,7 +489,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             // must match the slot order.
             var tpos = (EquipPosEnum) (byte) pos;
             var hero = LJUIDataAttachMagic.Instance.CurHero;
-            // Only gear in the CanAttachMagic state can be focused; any other state, or an empty
+            // Only gear in the Equiped state can be focused; any other state, or an empty
             // slot, clears the focus.
             var equip = hero.Eqipments[tpos];
             //可以附魔

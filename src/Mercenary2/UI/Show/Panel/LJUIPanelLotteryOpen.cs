@@ -192,7 +192,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 maxCount = 10;
             }
             // If _openChance is 0 the upper bound is below 1; Mathf.Clamp checks the lower bound
-            // first, so the result is 1.
+            // first, so a count below 1 gives 1 and any other count gives 0.
             _openCount = Mathf.Clamp(_openCount, 1, maxCount);
             _labelOpenCount.SetText(_openCount.ToString());
         }
