@@ -30,17 +30,17 @@ public class LogicFighterAIController
 
 		public override bool OnUpdate(float deltaTime)
 		{
-			LogicBattleTool.Math.Vector2 vector;
+			LogicBattleTool.Math.Vector2 direction;
 			if (controller.fighter.IsBornLeft)
 			{
-				vector = new LogicBattleTool.Math.Vector2(1f, 0f);
+				direction = new LogicBattleTool.Math.Vector2(1f, 0f);
 			}
 			else
 			{
-				vector = new LogicBattleTool.Math.Vector2(-1f, 0f);
+				direction = new LogicBattleTool.Math.Vector2(-1f, 0f);
 			}
 			controller.fighter.LastPosition = controller.fighter.Position;
-			controller.fighter.Position = controller.fighter.Position + vector.NormalizedVector() * controller.fighter.MoveSpeed * deltaTime;
+			controller.fighter.Position = controller.fighter.Position + direction.NormalizedVector() * controller.fighter.MoveSpeed * deltaTime;
 			if (controller.curSkill == null)
 			{
 				return false;
@@ -52,7 +52,7 @@ public class LogicFighterAIController
 			}
 			// Values are rounded to 4 decimals and compared against 1E-05 so the same inputs give
 			// the same results on every run.
-			float num = LJMath.Round(controller.curSkill.StandRange + controller.MainTarget.bodyRadius, 4);
+			float standDistance = LJMath.Round(controller.curSkill.StandRange + controller.MainTarget.bodyRadius, 4);
 			if (controller.fighter.IsBornLeft && LJMath.Round(controller.fighter.Position.x - LogicBattle.BattleTool.PreMoveLength, 4) > 1E-05f)
 			{
 				return true;
@@ -64,7 +64,7 @@ public class LogicFighterAIController
 			// PreMove ends once the fighter has passed its PreMoveLength entry line (x measured
 			// from 0 on the left, from 21 on the right) or is within StandRange plus the target's
 			// body radius.
-			if (1E-05f < LJMath.Round(LJMath.Round(num * num, 4) - LJMath.Round((controller.MainTarget.Position - controller.fighter.Position).SqrLength(), 4), 4))
+			if (1E-05f < LJMath.Round(LJMath.Round(standDistance * standDistance, 4) - LJMath.Round((controller.MainTarget.Position - controller.fighter.Position).SqrLength(), 4), 4))
 			{
 				return true;
 			}
@@ -170,61 +170,61 @@ public class LogicFighterAIController
 				return false;
 			}
 			controller.UseSpecialSkill();
-			bool flag = false;
-			bool flag2 = false;
-			bool flag3 = false;
-			LogicBattleTool.Math.Vector2 a = controller.MainTarget.Position - controller.fighter.Position;
+			bool inRange = false;
+			bool atStandDistance = false;
+			bool waitOver = false;
+			LogicBattleTool.Math.Vector2 toTarget = controller.MainTarget.Position - controller.fighter.Position;
 			controller.fighter.LastPosition = controller.fighter.Position;
 			// Moving is allowed at once, but finishing waits until WaitTime * ActionSpeed has
 			// passed since entering the state.
 			if (LJMath.IsAGreatThanB(controller.fighter.ActionTime, waitStartTime + waitTime))
 			{
-				flag3 = true;
+				waitOver = true;
 			}
 			// Only on the first frame after the wait, being already inside plain Range also ends
 			// the state, even if the stand distance below is shorter.
-			if (flag3 && isFirse)
+			if (waitOver && isFirse)
 			{
 				isFirse = false;
-				float num = LJMath.Round(controller.curSkill.Range + controller.MainTarget.bodyRadius, 4);
-				if (LJMath.IsALessThanB(a.SqrLength(), num * num))
+				float rangeDistance = LJMath.Round(controller.curSkill.Range + controller.MainTarget.bodyRadius, 4);
+				if (LJMath.IsALessThanB(toTarget.SqrLength(), rangeDistance * rangeDistance))
 				{
-					flag = true;
+					inRange = true;
 				}
 			}
-			float num2 = controller.curSkill.Range;
+			float range = controller.curSkill.Range;
 			if (controller.fighter.BattleInstance.BattleType == BattleType.DUNGEON || controller.fighter.BattleInstance.BattleType == BattleType.BOSS || controller.fighter.BattleInstance.BattleType == BattleType.AllianceBoss)
 			{
-				num2 = controller.curSkill.StandRange;
+				range = controller.curSkill.StandRange;
 			}
-			float num3 = LJMath.Round(num2 + controller.MainTarget.bodyRadius, 4);
+			float standDistance = LJMath.Round(range + controller.MainTarget.bodyRadius, 4);
 			if (controller.fighter.fighterStandType == FighterStandType.Middle && controller.fighter.SummonMaster == null)
 			{
 				// Middle-stand fighters that are not summons stand 0.5 further per index above 2
 				// (closer below 2), never closer than 0.5. Index 4 with distance 3 gives 4; index
 				// 0 with distance 0.8 gives 0.5.
-				num3 += (float)(controller.fighter.Index - 2) * 0.5f;
-				if (LJMath.IsALessThanB(num3, 0.5f))
+				standDistance += (float)(controller.fighter.Index - 2) * 0.5f;
+				if (LJMath.IsALessThanB(standDistance, 0.5f))
 				{
-					num3 = 0.5f;
+					standDistance = 0.5f;
 				}
 			}
-			if (LJMath.IsAGreatThanB(a.SqrLength(), num3 * num3))
+			if (LJMath.IsAGreatThanB(toTarget.SqrLength(), standDistance * standDistance))
 			{
 				LogicFighter logicFighter = controller.fighter;
-				logicFighter.Position = logicFighter.Position + a.NormalizedVector() * LJMath.Round(controller.fighter.MoveSpeed * deltaTime, 4);
+				logicFighter.Position = logicFighter.Position + toTarget.NormalizedVector() * LJMath.Round(controller.fighter.MoveSpeed * deltaTime, 4);
 			}
 			else
 			{
-				flag2 = true;
+				atStandDistance = true;
 			}
-			return flag3 && (flag || flag2);
+			return waitOver && (inRange || atStandDistance);
 		}
 
 		public override AIStateBase OnEndState()
 		{
-			bool flag = false;
-			bool flag2 = false;
+			bool needSideStep = false;
+			bool moveUp = false;
 			if (controller.fighter.IsLeft)
 			{
 				for (int i = 0; i < controller.fighter.BattleInstance.LeftActiveFighters.Count; i++)
@@ -234,8 +234,8 @@ public class LogicFighterAIController
 					// sides step away from the ally.
 					if (!controller.fighter.BattleInstance.LeftActiveFighters[i].AiController.isAdjustMoving && controller.fighter.Index != controller.fighter.BattleInstance.LeftActiveFighters[i].Index && (controller.fighter.Position - controller.fighter.BattleInstance.LeftActiveFighters[i].Position).SqrLength() < LogicBattle.BattleTool.HeroRadiusSqr)
 					{
-						flag = true;
-						flag2 = controller.fighter.Position.y > controller.fighter.BattleInstance.LeftActiveFighters[i].Position.y;
+						needSideStep = true;
+						moveUp = controller.fighter.Position.y > controller.fighter.BattleInstance.LeftActiveFighters[i].Position.y;
 						break;
 					}
 				}
@@ -246,15 +246,15 @@ public class LogicFighterAIController
 				{
 					if (!controller.fighter.BattleInstance.RightActiveFighters[j].AiController.isAdjustMoving && controller.fighter.Index != controller.fighter.BattleInstance.RightActiveFighters[j].Index && (controller.fighter.Position - controller.fighter.BattleInstance.RightActiveFighters[j].Position).SqrLength() < LogicBattle.BattleTool.HeroRadiusSqr)
 					{
-						flag = true;
-						flag2 = controller.fighter.Position.y < controller.fighter.BattleInstance.RightActiveFighters[j].Position.y;
+						needSideStep = true;
+						moveUp = controller.fighter.Position.y < controller.fighter.BattleInstance.RightActiveFighters[j].Position.y;
 						break;
 					}
 				}
 			}
-			if (flag)
+			if (needSideStep)
 			{
-				return new AIStateAdjustMove(controller, flag2);
+				return new AIStateAdjustMove(controller, moveUp);
 			}
 			// UseSkill replaces curState when the skill can be used; if it cannot, curState is
 			// still this Move state and is returned unchanged, so the fighter keeps moving next
@@ -278,32 +278,32 @@ public class LogicFighterAIController
 
 		public override void OnBeginState()
 		{
-			LogicBattleTool.Math.Vector2 vector = controller.fighter.Position - controller.MainTarget.Position;
-			float num = vector.Length();
-			float num2 = num;
-			if (num2 < 1f)
+			LogicBattleTool.Math.Vector2 fromTarget = controller.fighter.Position - controller.MainTarget.Position;
+			float distance = fromTarget.Length();
+			float flooredDistance = distance;
+			if (flooredDistance < 1f)
 			{
-				num2 = 1f;
+				flooredDistance = 1f;
 			}
 			// The turn angle shrinks with distance, so the arc length is near AdjustMoveLenght;
 			// distance is floored at 1 to keep the angle bounded when very close.
-			float num3 = LogicBattle.BattleTool.AdjustMoveAngle * (LogicBattle.BattleTool.AdjustMoveLenght / num2);
+			float turnAngle = LogicBattle.BattleTool.AdjustMoveAngle * (LogicBattle.BattleTool.AdjustMoveLenght / flooredDistance);
 			// Rotates the offset around the target and keeps the same radius, so the fighter
 			// slides sideways without getting closer or farther.
-			targetPosition = vector.Rotation(isMoveUp ? (0f - num3) : num3) * num + controller.MainTarget.Position;
+			targetPosition = fromTarget.Rotation(isMoveUp ? (0f - turnAngle) : turnAngle) * distance + controller.MainTarget.Position;
 			controller.isAdjustMoving = true;
 		}
 
 		public override bool OnUpdate(float deltaTime)
 		{
-			LogicBattleTool.Math.Vector2 vector = targetPosition - controller.fighter.Position;
+			LogicBattleTool.Math.Vector2 remaining = targetPosition - controller.fighter.Position;
 			controller.fighter.LastPosition = controller.fighter.Position;
-			float num = controller.fighter.MoveSpeed * deltaTime;
+			float step = controller.fighter.MoveSpeed * deltaTime;
 			// Ends when the remaining distance fits in one frame's step; the last partial step is
 			// not taken.
-			if (LJMath.IsAGreatThanB(vector.SqrLength(), num * num))
+			if (LJMath.IsAGreatThanB(remaining.SqrLength(), step * step))
 			{
-				controller.fighter.Position = controller.fighter.Position + vector.NormalizedVector() * num;
+				controller.fighter.Position = controller.fighter.Position + remaining.NormalizedVector() * step;
 				return false;
 			}
 			return true;
@@ -323,29 +323,29 @@ public class LogicFighterAIController
 		public AIStateSkill(LogicFighterAIController c, ushort energy)
 		{
 			controller = c;
-			// num is the energy above one FinalSkillEnergy and num2 the energy above two, each
-			// clamped to 0..FinalSkillEnergy. With FinalSkillEnergy 100 and energy 250, num is 100
-			// and num2 is 50, so the bonus is Level * (EnergyPower2 * 1 + EnergyPower3 * 0.5).
-			int num = energy - LogicBattle.BattleTool.FinalSkillEnergy;
-			int num2 = energy - LogicBattle.BattleTool.FinalSkillEnergy * 2;
-			if (num < 0)
+			// energyOverOne is the energy above one FinalSkillEnergy and energyOverTwo the energy above two, each
+			// clamped to 0..FinalSkillEnergy. With FinalSkillEnergy 100 and energy 250, energyOverOne is 100
+			// and energyOverTwo is 50, so the bonus is Level * (EnergyPower2 * 1 + EnergyPower3 * 0.5).
+			int energyOverOne = energy - LogicBattle.BattleTool.FinalSkillEnergy;
+			int energyOverTwo = energy - LogicBattle.BattleTool.FinalSkillEnergy * 2;
+			if (energyOverOne < 0)
 			{
-				num = 0;
+				energyOverOne = 0;
 			}
-			if (num > LogicBattle.BattleTool.FinalSkillEnergy)
+			if (energyOverOne > LogicBattle.BattleTool.FinalSkillEnergy)
 			{
-				num = LogicBattle.BattleTool.FinalSkillEnergy;
+				energyOverOne = LogicBattle.BattleTool.FinalSkillEnergy;
 			}
-			if (num2 < 0)
+			if (energyOverTwo < 0)
 			{
-				num2 = 0;
+				energyOverTwo = 0;
 			}
-			if (num2 > LogicBattle.BattleTool.FinalSkillEnergy)
+			if (energyOverTwo > LogicBattle.BattleTool.FinalSkillEnergy)
 			{
-				num2 = LogicBattle.BattleTool.FinalSkillEnergy;
+				energyOverTwo = LogicBattle.BattleTool.FinalSkillEnergy;
 			}
 			LogicSkill logicSkill = controller.curSkill;
-			logicSkill.CostEnergyLevel = LJMath.Round((float)controller.curSkill.Level * (LogicBattle.BattleTool.EnergyPower2 * (float)num / (float)LogicBattle.BattleTool.FinalSkillEnergy + LogicBattle.BattleTool.EnergyPower3 * (float)num2 / (float)LogicBattle.BattleTool.FinalSkillEnergy), 4);
+			logicSkill.CostEnergyLevel = LJMath.Round((float)controller.curSkill.Level * (LogicBattle.BattleTool.EnergyPower2 * (float)energyOverOne / (float)LogicBattle.BattleTool.FinalSkillEnergy + LogicBattle.BattleTool.EnergyPower3 * (float)energyOverTwo / (float)LogicBattle.BattleTool.FinalSkillEnergy), 4);
 		}
 
 		public override void OnBeginState()
@@ -363,32 +363,32 @@ public class LogicFighterAIController
 				{
 					// With IsTargetSame, hits may share a target; each lookup after the first is
 					// relative to SkillTarget[0].
-					LogicFighter item = controller.fighter.BattleInstance.FindTarget(controller.fighter, controller.curSkill.DemageTarget[i], (controller.curSkill.SkillTarget.Count <= 0) ? controller.MainTarget : controller.curSkill.SkillTarget[0]);
-					controller.curSkill.SkillTarget.Add(item);
+					LogicFighter target = controller.fighter.BattleInstance.FindTarget(controller.fighter, controller.curSkill.DemageTarget[i], (controller.curSkill.SkillTarget.Count <= 0) ? controller.MainTarget : controller.curSkill.SkillTarget[0]);
+					controller.curSkill.SkillTarget.Add(target);
 					controller.curSkill.IsDemage.Add(false);
 				}
 			}
 			else
 			{
-				List<LogicFighter> list = new List<LogicFighter>();
-				List<LogicFighter> list2 = new List<LogicFighter>();
+				List<LogicFighter> leftCandidates = new List<LogicFighter>();
+				List<LogicFighter> rightCandidates = new List<LogicFighter>();
 				for (int j = 0; j < controller.fighter.BattleInstance.LeftActiveFighters.Count; j++)
 				{
-					list.Add(controller.fighter.BattleInstance.LeftActiveFighters[j]);
+					leftCandidates.Add(controller.fighter.BattleInstance.LeftActiveFighters[j]);
 				}
 				for (int k = 0; k < controller.fighter.BattleInstance.RightActiveFighters.Count; k++)
 				{
-					list2.Add(controller.fighter.BattleInstance.RightActiveFighters[k]);
+					rightCandidates.Add(controller.fighter.BattleInstance.RightActiveFighters[k]);
 				}
 				for (int l = 0; l < controller.curSkill.DemageTarget.Count; l++)
 				{
 					// Each chosen fighter is removed from both candidate lists so later hits pick
 					// distinct targets. After the first hit, later lookups are relative to the
 					// first chosen target instead of MainTarget.
-					LogicFighter logicFighter = controller.fighter.BattleInstance.FindTarget(controller.fighter, controller.curSkill.DemageTarget[l], (controller.curSkill.SkillTarget.Count <= 0) ? controller.MainTarget : controller.curSkill.SkillTarget[0], list, list2);
-					list.Remove(logicFighter);
-					list2.Remove(logicFighter);
-					controller.curSkill.SkillTarget.Add(logicFighter);
+					LogicFighter target = controller.fighter.BattleInstance.FindTarget(controller.fighter, controller.curSkill.DemageTarget[l], (controller.curSkill.SkillTarget.Count <= 0) ? controller.MainTarget : controller.curSkill.SkillTarget[0], leftCandidates, rightCandidates);
+					leftCandidates.Remove(target);
+					rightCandidates.Remove(target);
+					controller.curSkill.SkillTarget.Add(target);
 					controller.curSkill.IsDemage.Add(false);
 				}
 			}
@@ -410,34 +410,34 @@ public class LogicFighterAIController
 				{
 					if (controller.curSkill.Ep > 0)
 					{
-						float num = 1f;
+						float energyRatio = 1f;
 						if (controller.fighter.BattleInstance.BattleType == BattleType.NORMAL || controller.fighter.BattleInstance.BattleType == BattleType.EliteFuben)
 						{
-							num = LogicBattle.BattleTool.SkillEnergyRatioPve;
+							energyRatio = LogicBattle.BattleTool.SkillEnergyRatioPve;
 						}
 						else if (controller.fighter.BattleInstance.BattleType == BattleType.PVP)
 						{
-							num = LogicBattle.BattleTool.SkillEnergyRatioPvp;
+							energyRatio = LogicBattle.BattleTool.SkillEnergyRatioPvp;
 						}
 						else if (controller.fighter.BattleInstance.BattleType == BattleType.DUNGEON)
 						{
-							num = LogicBattle.BattleTool.SkillEnergyRatioDungeons;
+							energyRatio = LogicBattle.BattleTool.SkillEnergyRatioDungeons;
 						}
 						else if (controller.fighter.BattleInstance.BattleType == BattleType.VIRTURL)
 						{
-							num = LogicBattle.BattleTool.DemageEnergyRatioVirtual;
+							energyRatio = LogicBattle.BattleTool.DemageEnergyRatioVirtual;
 						}
 						else if (controller.fighter.BattleInstance.BattleType == BattleType.PLUNDER)
 						{
-							num = LogicBattle.BattleTool.SkillEnergyRatioPlunder;
+							energyRatio = LogicBattle.BattleTool.SkillEnergyRatioPlunder;
 						}
 						LogicFighter logicFighter = controller.fighter;
 						// Energy gain is the skill's Ep plus AttributeFinal[114], both scaled by
 						// the battle-type ratio (1 for types not listed), then capped at
 						// MaxEnergy.
-						logicFighter.Ep = logicFighter.Ep + LJMath.Round((float)controller.curSkill.Ep * num);
+						logicFighter.Ep = logicFighter.Ep + LJMath.Round((float)controller.curSkill.Ep * energyRatio);
 						LogicFighter logicFighter2 = controller.fighter;
-						logicFighter2.Ep = logicFighter2.Ep + LJMath.Round(controller.fighter.AttributeFinal[114] * num);
+						logicFighter2.Ep = logicFighter2.Ep + LJMath.Round(controller.fighter.AttributeFinal[114] * energyRatio);
 						if (controller.fighter.Ep > LogicBattle.BattleTool.MaxEnergy)
 						{
 							controller.fighter.Ep = LogicBattle.BattleTool.MaxEnergy;
@@ -512,11 +512,11 @@ public class LogicFighterAIController
 		LogicSkill logicSkill = null;
 		// Other skills are added in reverse order and the normal attack last; FindSkill takes the
 		// first ready one, so the order sets priority.
-		for (int num = fighter.OtherSkills.Count - 1; num >= 0; num--)
+		for (int i = fighter.OtherSkills.Count - 1; i >= 0; i--)
 		{
-			if (fighter.OtherSkills[num].battleSkillId > 0)
+			if (fighter.OtherSkills[i].battleSkillId > 0)
 			{
-				logicSkill = LogicBattle.BattleTool.LoadSkill(fighter.OtherSkills[num].battleSkillId, fighter.OtherSkills[num].skillLevel, fighter.OtherSkills[num]);
+				logicSkill = LogicBattle.BattleTool.LoadSkill(fighter.OtherSkills[i].battleSkillId, fighter.OtherSkills[i].skillLevel, fighter.OtherSkills[i]);
 				baseSkillList.Add(logicSkill);
 				skillList.Add(logicSkill);
 			}
@@ -617,8 +617,8 @@ public class LogicFighterAIController
 	{
 		if (skill != null)
 		{
-			LogicFighter logicFighter = fighter.BattleInstance.FindTarget(fighter, skill.SkillMainTarget);
-			if (CanUseSkill(skill, logicFighter))
+			LogicFighter target = fighter.BattleInstance.FindTarget(fighter, skill.SkillMainTarget);
+			if (CanUseSkill(skill, target))
 			{
 				// energy stays 0 unless the skill costs energy (negative Ep); then all stored
 				// energy is spent, not only the cost, and passed to AIStateSkill to scale
@@ -630,7 +630,7 @@ public class LogicFighterAIController
 					fighter.Ep = 0;
 					fighter.FighterEnergyChange();
 				}
-				MainTarget = logicFighter;
+				MainTarget = target;
 				curSkill = skill;
 				curState = new AIStateSkill(this, energy);
 				curState.OnBeginState();
@@ -693,16 +693,16 @@ public class LogicFighterAIController
 		}
 		// Same per-index range offset as AIStateMove, so a Middle fighter is in range where it
 		// stops.
-		float f = LJMath.Round(skill.Range + target.bodyRadius, 4);
+		float reach = LJMath.Round(skill.Range + target.bodyRadius, 4);
 		if (fighter.fighterStandType == FighterStandType.Middle && fighter.SummonMaster == null)
 		{
-			f += (float)(fighter.Index - 2) * 0.5f;
-			if (LJMath.IsALessThanB(f, 0.5f))
+			reach += (float)(fighter.Index - 2) * 0.5f;
+			if (LJMath.IsALessThanB(reach, 0.5f))
 			{
-				f = 0.5f;
+				reach = 0.5f;
 			}
 		}
-		if (LJMath.IsAGreatThanB((target.Position - fighter.Position).SqrLength(), f * f))
+		if (LJMath.IsAGreatThanB((target.Position - fighter.Position).SqrLength(), reach * reach))
 		{
 			return false;
 		}
@@ -758,22 +758,22 @@ public class LogicFighterAIController
 
 	public void ChangeSkill(int skill1, int skill2, int index)
 	{
-		int num = 0;
+		int skillLevel = 0;
 		if (index >= 0 && index < fighter.fighterSkillLevels.Count)
 		{
-			num = fighter.fighterSkillLevels[index];
+			skillLevel = fighter.fighterSkillLevels[index];
 		}
 		StopSkill();
 		changeSkillCount++;
 		if (finalSkill != null && finalSkill.Id == skill1)
 		{
-			finalSkill = LogicBattle.BattleTool.LoadSkill(skill2, num, null);
+			finalSkill = LogicBattle.BattleTool.LoadSkill(skill2, skillLevel, null);
 		}
 		for (int i = 0; i < skillList.Count; i++)
 		{
 			if (skillList[i] != null && skillList[i].Id == skill1)
 			{
-				skillList[i] = LogicBattle.BattleTool.LoadSkill(skill2, num, null);
+				skillList[i] = LogicBattle.BattleTool.LoadSkill(skill2, skillLevel, null);
 			}
 		}
 		ReFindSkill();
@@ -789,10 +789,10 @@ public class LogicFighterAIController
 		finalSkill = baseFinalSkill;
 		// Restores by index, offset by the skills AddSkill inserted at the front, so the base
 		// skills are matched at the end of skillList.
-		int num = skillList.Count - baseSkillList.Count;
+		int insertedCount = skillList.Count - baseSkillList.Count;
 		for (int i = 0; i < baseSkillList.Count; i++)
 		{
-			skillList[i + num] = baseSkillList[i];
+			skillList[i + insertedCount] = baseSkillList[i];
 		}
 		ReFindSkill();
 	}
@@ -805,12 +805,12 @@ public class LogicFighterAIController
 		{
 			finalSkill = baseFinalSkill;
 		}
-		int num = skillList.Count - baseSkillList.Count;
+		int insertedCount = skillList.Count - baseSkillList.Count;
 		for (int i = 0; i < baseSkillList.Count; i++)
 		{
 			if (baseSkillList[i] != null && baseSkillList[i].Id == skill1)
 			{
-				skillList[i + num] = baseSkillList[i];
+				skillList[i + insertedCount] = baseSkillList[i];
 			}
 		}
 		ReFindSkill();
@@ -826,17 +826,17 @@ public class LogicFighterAIController
 
 	public void RemoveSkill(int id)
 	{
-		int num = -1;
+		int foundIndex = -1;
 		for (int i = 0; i < skillList.Count; i++)
 		{
 			if (skillList[i].Id == id)
 			{
-				num = i;
+				foundIndex = i;
 			}
 		}
-		if (num > -1)
+		if (foundIndex > -1)
 		{
-			skillList.RemoveAt(num);
+			skillList.RemoveAt(foundIndex);
 		}
 	}
 
