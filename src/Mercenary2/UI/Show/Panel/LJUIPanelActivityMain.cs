@@ -72,11 +72,11 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
         /// </summary>
         public void CollectReward(long id, int index)
         {
-            LJDtPlayerMe.OPActivityCollectRewards obj2 = new LJDtPlayerMe.OPActivityCollectRewards {
+            LJDtPlayerMe.OPActivityCollectRewards collectParam = new LJDtPlayerMe.OPActivityCollectRewards {
                 id = id,
                 index = index
             };
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(184, new LJDtOperationParam[] { obj2 }));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(184, new LJDtOperationParam[] { collectParam }));
         }
 
         private void DoAction()
@@ -170,33 +170,33 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 List<int> list = new List<int>();
                 // Subtracting list.Count changes nothing here, because the list is always empty.
                 this.activity_scrolList.CreateItems(this.pdtData.OperatingActivities.Count - list.Count, "LJUIButtonTask");
-                List<LJOperatingActivity> list2 = new List<LJOperatingActivity>();
+                List<LJOperatingActivity> activities = new List<LJOperatingActivity>();
                 int index = 0;
                 for (int i = 0; i < this.pdtData.OperatingActivities.Count; i++)
                 {
                     ActivityCtrl item = new ActivityCtrl();
-                    string str = "LJUIButtonTask" + index.ToString();
-                    item.m_Panel = this.activity_scrolList.cachedTransform.Find(str).gameObject;
-                    item.m_RedPointImage = this.activity_scrolList.FindWidget<LJUIImage>(str, "LJUIImageRedPoint");
-                    item.m_ActivityIcon = this.activity_scrolList.FindWidget<LJUIImage>(str, "LJUIImageTaskMap");
-                    item.m_ActivityLabel = this.activity_scrolList.FindWidget<LJUILabel>(str, "LJUILabelActivityTitle");
-                    item.m_ActivityEndTime = this.activity_scrolList.FindWidget<LJUILabel>(str, "LJUILabelOverTime");
-                    item.m_ActivityTimeLabel = this.activity_scrolList.FindWidget<LJUILabel>(str, "LJUILabelOver");
-                    item.m_NormalBG = this.activity_scrolList.FindWidget<LJUIImage>(str, "LJUIImageTopRankBg");
-                    item.m_HighlightBG = this.activity_scrolList.FindWidget<LJUIImage>(str, "LJUIImageTopRankBg1");
-                    this.activity_scrolList.FindWidget<LJUIButton>(str, str).ClearMessage();
-                    this.activity_scrolList.FindWidget<LJUIButton>(str, str).AddMsgHandler(new LJUIEventWidget.MessageListener(item.OnButtonClick));
+                    string rowName = "LJUIButtonTask" + index.ToString();
+                    item.m_Panel = this.activity_scrolList.cachedTransform.Find(rowName).gameObject;
+                    item.m_RedPointImage = this.activity_scrolList.FindWidget<LJUIImage>(rowName, "LJUIImageRedPoint");
+                    item.m_ActivityIcon = this.activity_scrolList.FindWidget<LJUIImage>(rowName, "LJUIImageTaskMap");
+                    item.m_ActivityLabel = this.activity_scrolList.FindWidget<LJUILabel>(rowName, "LJUILabelActivityTitle");
+                    item.m_ActivityEndTime = this.activity_scrolList.FindWidget<LJUILabel>(rowName, "LJUILabelOverTime");
+                    item.m_ActivityTimeLabel = this.activity_scrolList.FindWidget<LJUILabel>(rowName, "LJUILabelOver");
+                    item.m_NormalBG = this.activity_scrolList.FindWidget<LJUIImage>(rowName, "LJUIImageTopRankBg");
+                    item.m_HighlightBG = this.activity_scrolList.FindWidget<LJUIImage>(rowName, "LJUIImageTopRankBg1");
+                    this.activity_scrolList.FindWidget<LJUIButton>(rowName, rowName).ClearMessage();
+                    this.activity_scrolList.FindWidget<LJUIButton>(rowName, rowName).AddMsgHandler(new LJUIEventWidget.MessageListener(item.OnButtonClick));
                     item.m_MainPanel = this;
                     this.activityCtrls.Add(item);
-                    list2.Add(this.pdtData.OperatingActivities[i]);
+                    activities.Add(this.pdtData.OperatingActivities[i]);
                     index++;
                 }
                 // List<T>.Sort is not stable, so activities with equal OrderId may swap rows
                 // between rebuilds.
-                list2.Sort(new Comparison<LJOperatingActivity>(this.SortActivities));
-                for (int j = 0; j < list2.Count; j++)
+                activities.Sort(new Comparison<LJOperatingActivity>(this.SortActivities));
+                for (int j = 0; j < activities.Count; j++)
                 {
-                    this.activityCtrls[j].FillData(list2[j]);
+                    this.activityCtrls[j].FillData(activities[j]);
                 }
                 // The first row after sorting is selected by default, which shows its page and
                 // clears its red dot.
@@ -255,9 +255,9 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
         /// <summary>
         /// Only shows the fragment badge. Callers must hide it first, since this never hides it.
         /// </summary>
-        private void JudgeShowFragIcon(LJUIImage icon, LJDropDownEnum item, int id)
+        private void JudgeShowFragIcon(LJUIImage icon, LJDropDownEnum rewardType, int id)
         {
-            if (item == LJDropDownEnum.Item)
+            if (rewardType == LJDropDownEnum.Item)
             {
                 LJDtPItemTab itemTab = LJUIUtils.Instance.GetItemTab(id);
                 if (itemTab != null)
@@ -346,28 +346,28 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                         this.ShowActivity(result.id);
                         if ((result.GoodsInfo != null) && (result.GoodsInfo.Count > 0))
                         {
-                            List<LJGoodsInfo> list = new List<LJGoodsInfo>();
-                            bool flag = true;
+                            List<LJGoodsInfo> goods = new List<LJGoodsInfo>();
+                            bool noHero = true;
                             foreach (LJGoodsInfo info in result.GoodsInfo)
                             {
                                 if (info.TypeEnum != LJDropDownEnum.Hero)
                                 {
-                                    list.Add(info);
+                                    goods.Add(info);
                                 }
                                 else
                                 {
-                                    flag = false;
+                                    noHero = false;
                                 }
                             }
                             // The reward popup (panel 190) is shown only when no hero is among the
                             // rewards. One hero anywhere suppresses it for the whole claim.
-                            if ((list.Count > 0) && flag)
+                            if ((goods.Count > 0) && noHero)
                             {
                                 LJMsgUIShow.MsgArg arg = new LJMsgUIShow.MsgArg {
                                     IsModel = true,
                                     IsCloseAuto = false,
                                     IsShowBlurBg = false,
-                                    obj = list
+                                    obj = goods
                                 };
                                 LJGame.Instance.SendMessage(this, MsgTarget.UI, new LJMsgUIShow(190, arg));
                             }
@@ -420,11 +420,11 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             NGUITools.SetActive(this.m_HeroModel.GameObj, true);
             // ModelUIZoom holds scale, x and y in that order. The model keeps its own z so it
             // stays at the depth its prefab sets.
-            float x = this._CurHeroTab.ModelUIZoom[0];
-            float num2 = this._CurHeroTab.ModelUIZoom[1];
-            float num3 = this._CurHeroTab.ModelUIZoom[2];
-            this.m_HeroModel.GameObj.transform.localPosition = new Vector3(num2, num3, this.m_HeroModel.GameObj.transform.localPosition.z);
-            this.m_HeroModel.GameObj.transform.localScale = new Vector3(x, x, x);
+            float scale = this._CurHeroTab.ModelUIZoom[0];
+            float posX = this._CurHeroTab.ModelUIZoom[1];
+            float posY = this._CurHeroTab.ModelUIZoom[2];
+            this.m_HeroModel.GameObj.transform.localPosition = new Vector3(posX, posY, this.m_HeroModel.GameObj.transform.localPosition.z);
+            this.m_HeroModel.GameObj.transform.localScale = new Vector3(scale, scale, scale);
             // The controller lets the player drag the model. Its state change events toggle the
             // auto turn in OnHeroLoaded's timer.
             this.m_ModelController.SetControlObject(this.m_HeroModel.GameObj.transform);
@@ -511,7 +511,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
         /// </summary>
         private List<ActivityRewardItem> ParseReward(string reward)
         {
-            List<ActivityRewardItem> list = new List<ActivityRewardItem>();
+            List<ActivityRewardItem> rewards = new List<ActivityRewardItem>();
             string[] entries = reward.Split(new char[] { ',' });
             foreach (string entry in entries)
             {
@@ -524,14 +524,14 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                         item.TypeEnum = (LJDropDownEnum) int.Parse(parts[0]);
                         item.Id = int.Parse(parts[1]);
                         item.Num = int.Parse(parts[2]);
-                        list.Add(item);
+                        rewards.Add(item);
                     }
                     catch (Exception)
                     {
                     }
                 }
             }
-            return list;
+            return rewards;
         }
 
         private void RandomDoSkill()
@@ -546,17 +546,17 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 {
                     this._LastSkill = SkillTypeEnum.Active;
                 }
-                ushort skillByType = heroTab.GetSkillByType((byte) this._LastSkill, 1);
-                LJDtSkillTab heroSkillTab = LJUIUtils.Instance.GetHeroSkillTab(skillByType);
+                ushort skillId = heroTab.GetSkillByType((byte) this._LastSkill, 1);
+                LJDtSkillTab heroSkillTab = LJUIUtils.Instance.GetHeroSkillTab(skillId);
                 if (heroSkillTab != null)
                 {
                     // This needs the battle-skill and skill-action configs from the queries sent
                     // in IntialValues. A null config here means the query answer has not arrived.
-                    LJDtBattleSkillTab tab3 = this._cfgBattleSkill.GetTab(heroSkillTab.BattleSkillId) as LJDtBattleSkillTab;
-                    if (tab3 != null)
+                    LJDtBattleSkillTab battleSkillTab = this._cfgBattleSkill.GetTab(heroSkillTab.BattleSkillId) as LJDtBattleSkillTab;
+                    if (battleSkillTab != null)
                     {
-                        LJDtSkillActionTab tab4 = this._cfgSkillAction.GetTab(tab3.ActionId) as LJDtSkillActionTab;
-                        if (tab4 != null)
+                        LJDtSkillActionTab skillActionTab = this._cfgSkillAction.GetTab(battleSkillTab.ActionId) as LJDtSkillActionTab;
+                        if (skillActionTab != null)
                         {
                         }
                     }
@@ -702,19 +702,19 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             base.FindWidget<LJUILabel>("LJUILabelActivityContent", this.m_ChargePage.transform, true).SetText(LJUIUtils.Instance.ConvertSpecialChar(recharge.Content), 0);
             this.goodsid = recharge.GoodId;
             this.USD = recharge.USD;
-            List<ActivityRewardItem> list = this.ParseReward(recharge.Rewards);
-            if (list.Count == 0)
+            List<ActivityRewardItem> rewards = this.ParseReward(recharge.Rewards);
+            if (rewards.Count == 0)
             {
                 return;
             }
-            bool flag = false;
-            ActivityRewardItem item = null;
-            foreach (ActivityRewardItem item2 in list)
+            bool hasHero = false;
+            ActivityRewardItem heroReward = null;
+            foreach (ActivityRewardItem reward in rewards)
             {
-                if (item2.TypeEnum == LJDropDownEnum.Hero)
+                if (reward.TypeEnum == LJDropDownEnum.Hero)
                 {
-                    flag = true;
-                    item = item2;
+                    hasHero = true;
+                    heroReward = reward;
                     break;
                 }
             }
@@ -727,13 +727,13 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             }
             // When the reward includes a hero, the page shows the rotating model instead of the
             // reward list. Only the non-hero rewards are shown as a count in the diamond group.
-            if (flag)
+            if (hasHero)
             {
                 this.m_ChargePage.transform.Find("LJUIGroupMoney").gameObject.SetActive(false);
                 this.m_ChargePage.transform.Find("LJUIImageHeroShow").gameObject.SetActive(true);
                 this.m_ModelController = this.m_ChargePage.transform.Find("LJUIImageHeroShow/3DTexture/ModelScene").gameObject.GetComponent<LJBhvModelController>();
                 this.m_ModelController.ControlChangeEvent += new LJBhvModelController.OnControlStateChange(this.OnModelControlChange);
-                LJDtHeroTab tab = LJUIUtils.Instance.GetHeroTab(item.Id);
+                LJDtHeroTab tab = LJUIUtils.Instance.GetHeroTab(heroReward.Id);
                 if (tab != null)
                 {
                     this.m_ChargePage.transform.Find("LJUIImageHeroShow/LJUIModelShow/LJUISmallStar").gameObject.GetComponent<UITable>().columns = tab.InitStar;
@@ -752,30 +752,30 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                     }
                     base.FindWidget<LJUILabel>("LJUILabelActivityName", this.m_ChargePage.transform, true).SetText(LJUIUtils.Instance.GetString(tab.Name), 0);
                     this.m_HeroModel = new LJUICharacter();
-                    this._CurHeroID = item.Id;
+                    this._CurHeroID = heroReward.Id;
                     this._CurHeroResID = tab.ModelResId;
-                    int packetIdByResId = LJGame.Instance.ResMgr().GetPacketIdByResId(tab.ModelResId);
-                    this._CurHeroPacketID = packetIdByResId;
+                    int packetId = LJGame.Instance.ResMgr().GetPacketIdByResId(tab.ModelResId);
+                    this._CurHeroPacketID = packetId;
                     this._CurHeroTab = tab;
                     // If the model's resource packet is already on disk it loads at once.
                     // Otherwise the download is prioritised, and OnHeroResLoaded loads the model
                     // when the packet arrives while a loading label is shown meanwhile.
-                    if (LJGame.Instance.ResUpdateManager.IsPacketDownloaded(packetIdByResId))
+                    if (LJGame.Instance.ResUpdateManager.IsPacketDownloaded(packetId))
                     {
                         this.m_HeroModel.Load(tab.ModelResId, new CharacterLoadedHandler(this.OnHeroLoaded));
                         base.FindWidget<LJUILabel>("LJUILabelModelLoading", (UnityEngine.Transform)null, true).SetVisible(false);
                     }
                     else
                     {
-                        LJGame.Instance.ResUpdateManager.PriDownloadRes(packetIdByResId);
-                        LJGame.Instance.ResUpdateManager.RegDownloadedEvent(packetIdByResId, new OnResDownloaded(this.OnHeroResLoaded));
+                        LJGame.Instance.ResUpdateManager.PriDownloadRes(packetId);
+                        LJGame.Instance.ResUpdateManager.RegDownloadedEvent(packetId, new OnResDownloaded(this.OnHeroResLoaded));
                         base.FindWidget<LJUILabel>("LJUILabelModelLoading", (UnityEngine.Transform)null, true).SetVisible(true);
                     }
                 }
                 this.m_ChargePage.transform.Find("LJUIDiamondGroup").gameObject.SetActive(false);
                 // If several non-hero rewards exist, each loop pass overwrites the label, so the
                 // last one's count is what stays visible.
-                foreach (ActivityRewardItem current in list)
+                foreach (ActivityRewardItem current in rewards)
                 {
                     if (current.TypeEnum != LJDropDownEnum.Hero)
                     {
@@ -789,42 +789,42 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 this.m_ChargePage.transform.Find("LJUIGroupMoney").gameObject.SetActive(true);
                 this.m_ChargePage.transform.Find("LJUIModelShow").gameObject.SetActive(false);
                 this.m_ChargePage.transform.Find("3DTexture").gameObject.SetActive(false);
-                LJUIScrollist list2 = base.FindWidget<LJUIScrollist>("LJUIScrollPanel", this.m_ChargePage.transform, true);
-                list2.ClearItem();
-                list2.CreateItems(list.Count, "LJUIProp");
-                this.m_SavedRewardItems = list;
-                for (int j = 0; j < list.Count; j++)
+                LJUIScrollist rewardList = base.FindWidget<LJUIScrollist>("LJUIScrollPanel", this.m_ChargePage.transform, true);
+                rewardList.ClearItem();
+                rewardList.CreateItems(rewards.Count, "LJUIProp");
+                this.m_SavedRewardItems = rewards;
+                for (int j = 0; j < rewards.Count; j++)
                 {
                     string key = "LJUIProp" + j.ToString();
-                    if (this.IsSpriteImage(list[j].TypeEnum))
+                    if (this.IsSpriteImage(rewards[j].TypeEnum))
                     {
-                        list2.FindWidget<LJUIImage>(key, "LJUIImageMoney").SetVisible(true);
-                        list2.FindWidget<LJUIImage>(key, "LJUIImageMoneyNew").SetVisible(false);
-                        this.SetIcon(list2.FindWidget<LJUIImage>(key, "LJUIImageMoney"), list[j].TypeEnum, list[j].Id);
+                        rewardList.FindWidget<LJUIImage>(key, "LJUIImageMoney").SetVisible(true);
+                        rewardList.FindWidget<LJUIImage>(key, "LJUIImageMoneyNew").SetVisible(false);
+                        this.SetIcon(rewardList.FindWidget<LJUIImage>(key, "LJUIImageMoney"), rewards[j].TypeEnum, rewards[j].Id);
                     }
                     else
                     {
-                        list2.FindWidget<LJUIImage>(key, "LJUIImageMoney").SetVisible(false);
-                        list2.FindWidget<LJUIImage>(key, "LJUIImageMoneyNew").SetVisible(true);
-                        this.SetIcon(list2.FindWidget<LJUIImage>(key, "LJUIImageMoneyNew"), list[j].TypeEnum, list[j].Id);
+                        rewardList.FindWidget<LJUIImage>(key, "LJUIImageMoney").SetVisible(false);
+                        rewardList.FindWidget<LJUIImage>(key, "LJUIImageMoneyNew").SetVisible(true);
+                        this.SetIcon(rewardList.FindWidget<LJUIImage>(key, "LJUIImageMoneyNew"), rewards[j].TypeEnum, rewards[j].Id);
                     }
-                    list2.FindWidget<LJUILabel>(key, "LJUILabelMoneyQuantity").SetText(list[j].Num.ToString(), 0);
-                    list2.FindWidget<LJUIButton>(key, "LJUIButtonMoney").ClearMessage();
-                    list2.FindWidget<LJUIButton>(key, "LJUIButtonMoney").AddMsgHandler(new LJUIEventWidget.MessageListener(list[j].OnClicked));
-                    list[j].Parent = this;
-                    list[j].ButtonGO = list2.FindWidget<LJUIButton>(key, "LJUIButtonMoney");
+                    rewardList.FindWidget<LJUILabel>(key, "LJUILabelMoneyQuantity").SetText(rewards[j].Num.ToString(), 0);
+                    rewardList.FindWidget<LJUIButton>(key, "LJUIButtonMoney").ClearMessage();
+                    rewardList.FindWidget<LJUIButton>(key, "LJUIButtonMoney").AddMsgHandler(new LJUIEventWidget.MessageListener(rewards[j].OnClicked));
+                    rewards[j].Parent = this;
+                    rewards[j].ButtonGO = rewardList.FindWidget<LJUIButton>(key, "LJUIButtonMoney");
                 }
             }
             bool flag2 = false;
-            LJUILabel label2 = base.FindWidget<LJUILabel>("LJUILabelPurchaseMoney", this.m_ChargePage.transform, true);
-            if (label2 != null)
+            LJUILabel priceLabel = base.FindWidget<LJUILabel>("LJUILabelPurchaseMoney", this.m_ChargePage.transform, true);
+            if (priceLabel != null)
             {
                 // Recharge State 3 means the purchase is done and the reward is claimable, so the
                 // price label is blanked and the button collects. State 2 means the item can still
                 // be bought.
                 if (recharge.State == 3)
                 {
-                    label2.SetText(string.Empty, 0);
+                    priceLabel.SetText(string.Empty, 0);
                     base.FindWidget<LJUILabel>("LJUILabelPurchase", this.m_ChargePage.transform, true).SetText(LJUIUtils.Instance.GetString("GainAward"), 0);
                 }
                 else if (recharge.State == 2)
@@ -849,7 +849,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 {
                     // USD is stored in hundredths, so 499 displays as 4.99 after dividing by 100
                     // and rounding to 2 places.
-                    label2.SetText(string.Format("{0} {1}", LJUIUtils.Instance.GetString("RMB"), LJMath.Round(this.USD / 100f, 2)), 0);
+                    priceLabel.SetText(string.Format("{0} {1}", LJUIUtils.Instance.GetString("RMB"), LJMath.Round(this.USD / 100f, 2)), 0);
                 }
                 base.FindWidget<LJUIButton>("LJUIButtonPurchase", this.m_ChargePage.transform, true).AddMsgHandler(new LJUIEventWidget.MessageListener(this.OnChargePageBuy));
             }
@@ -937,28 +937,28 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 // shown.
                 for (int m = 0; m < Mathf.Min(4, this.m_SavedRewardItems.Count); m++)
                 {
-                    string str2 = (m + 1).ToString();
-                    base.FindWidget<LJUIButton>("LJUIButtonAwardEquip" + str2, this.m_HeroPowerPage.transform, true).Visible = true;
+                    string slot = (m + 1).ToString();
+                    base.FindWidget<LJUIButton>("LJUIButtonAwardEquip" + slot, this.m_HeroPowerPage.transform, true).Visible = true;
                     if (this.IsSpriteImage(this.m_SavedRewardItems[m].TypeEnum))
                     {
-                        base.FindWidget<LJUIImage>("LJUIImageAwardIconEquip" + str2, this.m_HeroPowerPage.transform, true).SetVisible(false);
-                        base.FindWidget<LJUIImage>("LJUIImageAwardIconEquipNew" + str2, this.m_HeroPowerPage.transform, true).SetVisible(true);
-                        this.SetIcon(base.FindWidget<LJUIImage>("LJUIImageAwardIconEquipNew" + str2, this.m_HeroPowerPage.transform, true), this.m_SavedRewardItems[m].TypeEnum, this.m_SavedRewardItems[m].Id);
-                        this.SetQuality(base.FindWidget<LJUIImage>("LJUIImageAwardSideEquip" + str2, this.m_HeroPowerPage.transform, true), this.m_SavedRewardItems[m].Id);
+                        base.FindWidget<LJUIImage>("LJUIImageAwardIconEquip" + slot, this.m_HeroPowerPage.transform, true).SetVisible(false);
+                        base.FindWidget<LJUIImage>("LJUIImageAwardIconEquipNew" + slot, this.m_HeroPowerPage.transform, true).SetVisible(true);
+                        this.SetIcon(base.FindWidget<LJUIImage>("LJUIImageAwardIconEquipNew" + slot, this.m_HeroPowerPage.transform, true), this.m_SavedRewardItems[m].TypeEnum, this.m_SavedRewardItems[m].Id);
+                        this.SetQuality(base.FindWidget<LJUIImage>("LJUIImageAwardSideEquip" + slot, this.m_HeroPowerPage.transform, true), this.m_SavedRewardItems[m].Id);
                     }
                     else
                     {
-                        base.FindWidget<LJUIImage>("LJUIImageAwardIconEquip" + str2, this.m_HeroPowerPage.transform, true).SetVisible(true);
-                        base.FindWidget<LJUIImage>("LJUIImageAwardIconEquipNew" + str2, this.m_HeroPowerPage.transform, true).SetVisible(false);
-                        this.SetIcon(base.FindWidget<LJUIImage>("LJUIImageAwardIconEquip" + str2, this.m_HeroPowerPage.transform, true), this.m_SavedRewardItems[m].TypeEnum, this.m_SavedRewardItems[m].Id);
-                        this.SetQuality(base.FindWidget<LJUIImage>("LJUIImageAwardSideEquip" + str2, this.m_HeroPowerPage.transform, true), this.m_SavedRewardItems[m].Id);
+                        base.FindWidget<LJUIImage>("LJUIImageAwardIconEquip" + slot, this.m_HeroPowerPage.transform, true).SetVisible(true);
+                        base.FindWidget<LJUIImage>("LJUIImageAwardIconEquipNew" + slot, this.m_HeroPowerPage.transform, true).SetVisible(false);
+                        this.SetIcon(base.FindWidget<LJUIImage>("LJUIImageAwardIconEquip" + slot, this.m_HeroPowerPage.transform, true), this.m_SavedRewardItems[m].TypeEnum, this.m_SavedRewardItems[m].Id);
+                        this.SetQuality(base.FindWidget<LJUIImage>("LJUIImageAwardSideEquip" + slot, this.m_HeroPowerPage.transform, true), this.m_SavedRewardItems[m].Id);
                     }
-                    base.FindWidget<LJUIImage>("LJUIImageChipIcon" + str2, this.m_HeroPowerPage.transform, true).SetVisible(false);
-                    this.JudgeShowFragIcon(base.FindWidget<LJUIImage>("LJUIImageChipIcon" + str2, this.m_HeroPowerPage.transform, true), this.m_SavedRewardItems[m].TypeEnum, this.m_SavedRewardItems[m].Id);
-                    base.FindWidget<LJUILabel>("LJUILabelAwardNumEquip" + str2, this.m_HeroPowerPage.transform, true).SetText(this.m_SavedRewardItems[m].Num.ToString(), 0);
-                    base.FindWidget<LJUIButton>("LJUIButtonAwardEquip" + str2, this.m_HeroPowerPage.transform, true).ClearMessage();
-                    base.FindWidget<LJUIButton>("LJUIButtonAwardEquip" + str2, this.m_HeroPowerPage.transform, true).AddMsgHandler(new LJUIEventWidget.MessageListener(this.m_SavedRewardItems[m].OnClicked));
-                    this.m_SavedRewardItems[m].ButtonGO = base.FindWidget<LJUIButton>("LJUIButtonAwardEquip" + str2, this.m_HeroPowerPage.transform, true);
+                    base.FindWidget<LJUIImage>("LJUIImageChipIcon" + slot, this.m_HeroPowerPage.transform, true).SetVisible(false);
+                    this.JudgeShowFragIcon(base.FindWidget<LJUIImage>("LJUIImageChipIcon" + slot, this.m_HeroPowerPage.transform, true), this.m_SavedRewardItems[m].TypeEnum, this.m_SavedRewardItems[m].Id);
+                    base.FindWidget<LJUILabel>("LJUILabelAwardNumEquip" + slot, this.m_HeroPowerPage.transform, true).SetText(this.m_SavedRewardItems[m].Num.ToString(), 0);
+                    base.FindWidget<LJUIButton>("LJUIButtonAwardEquip" + slot, this.m_HeroPowerPage.transform, true).ClearMessage();
+                    base.FindWidget<LJUIButton>("LJUIButtonAwardEquip" + slot, this.m_HeroPowerPage.transform, true).AddMsgHandler(new LJUIEventWidget.MessageListener(this.m_SavedRewardItems[m].OnClicked));
+                    this.m_SavedRewardItems[m].ButtonGO = base.FindWidget<LJUIButton>("LJUIButtonAwardEquip" + slot, this.m_HeroPowerPage.transform, true);
                     this.m_SavedRewardItems[m].Parent = this;
                 }
                 // State 3 is claimable. The claim uses index 0 because this activity has a single
@@ -1011,22 +1011,22 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 {
                     item = spends.Items[spends.Items.Count - 1];
                 }
-                LJUIScrollist list = base.FindWidget<LJUIScrollist>("LJUIScrollPanelAwardDraw", (UnityEngine.Transform)null, true);
-                list.ClearItem();
-                list.CreateItems(item.Values.Count, "LJUIAwardDraw");
+                LJUIScrollist valueList = base.FindWidget<LJUIScrollist>("LJUIScrollPanelAwardDraw", (UnityEngine.Transform)null, true);
+                valueList.ClearItem();
+                valueList.CreateItems(item.Values.Count, "LJUIAwardDraw");
                 for (int k = 0; k < item.Values.Count; k++)
                 {
                     LJMoneyTypeEnum moneyType = item.Values[k].MoneyType;
                     string key = "LJUIAwardDraw" + k.ToString();
                     // spends.Cur is keyed by the money type's numeric value as a string. A type
                     // with no entry makes the lookup throw, since Cur is indexed directly.
-                    list.FindWidget<LJUILabel>(key, "LJUILabelNumberDiamond").SetText(string.Format("{0}/{1}", spends.Cur[((int) moneyType).ToString()], item.Values[k].Total), 0);
-                    list.FindWidget<LJUIImage>(key, "LJUIImageDiamondAwardDiamond").SetSpriteByName(LJUIUtils.Instance.GetMoneySpriteName(moneyType));
+                    valueList.FindWidget<LJUILabel>(key, "LJUILabelNumberDiamond").SetText(string.Format("{0}/{1}", spends.Cur[((int) moneyType).ToString()], item.Values[k].Total), 0);
+                    valueList.FindWidget<LJUIImage>(key, "LJUIImageDiamondAwardDiamond").SetSpriteByName(LJUIUtils.Instance.GetMoneySpriteName(moneyType));
                     // The progress is the current amount over the tier total, for example 300 of
                     // 1000 gives 0.3. A Total of 0 yields an infinite or NaN float rather than an
                     // exception.
-                    list.FindWidget<LJUIProgressBar>(key, "LJUIProgresssDiamond").SetValue(((float) spends.Cur[((int) item.Values[k].MoneyType).ToString()]) / ((float) item.Values[k].Total));
-                    LJUILabel label = list.FindWidget<LJUILabel>(key, "LJUILabelDiamondStateDiamond");
+                    valueList.FindWidget<LJUIProgressBar>(key, "LJUIProgresssDiamond").SetValue(((float) spends.Cur[((int) item.Values[k].MoneyType).ToString()]) / ((float) item.Values[k].Total));
+                    LJUILabel label = valueList.FindWidget<LJUILabel>(key, "LJUILabelDiamondStateDiamond");
                     switch (item.Values[k].MoneyType)
                     {
                         case LJMoneyTypeEnum.Diamond:
@@ -1034,14 +1034,14 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                         case LJMoneyTypeEnum.Diamond2:
                         case LJMoneyTypeEnum.DiamondTotal:
                             label.SetText(LJUIUtils.Instance.GetString("Diamonds"), 0);
-                            list.FindWidget<LJUIImage>(key, "LJUIImageForegroundDiamond").SetSpriteByName("UINewIconActivityDiamond");
-                            list.FindWidget<LJUILabel>(key, "LJUILabelDiamondStateDiamond").SetText(LJUIUtils.Instance.GetString("DiamondExplain"), 0);
+                            valueList.FindWidget<LJUIImage>(key, "LJUIImageForegroundDiamond").SetSpriteByName("UINewIconActivityDiamond");
+                            valueList.FindWidget<LJUILabel>(key, "LJUILabelDiamondStateDiamond").SetText(LJUIUtils.Instance.GetString("DiamondExplain"), 0);
                             break;
 
                         case LJMoneyTypeEnum.Gold:
                             label.SetText(LJUIUtils.Instance.GetString("Gold"), 0);
-                            list.FindWidget<LJUIImage>(key, "LJUIImageForegroundDiamond").SetSpriteByName("UINewIconActivityMoney");
-                            list.FindWidget<LJUILabel>(key, "LJUILabelDiamondStateDiamond").SetText(LJUIUtils.Instance.GetString("MoneyExplain"), 0);
+                            valueList.FindWidget<LJUIImage>(key, "LJUIImageForegroundDiamond").SetSpriteByName("UINewIconActivityMoney");
+                            valueList.FindWidget<LJUILabel>(key, "LJUILabelDiamondStateDiamond").SetText(LJUIUtils.Instance.GetString("MoneyExplain"), 0);
                             break;
 
                         default:
@@ -1053,33 +1053,33 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 {
                     base.FindWidget<LJUIButton>("LJUIButtonAward" + m.ToString(), this.m_SpendPage.transform, true).Visible = false;
                 }
-                List<ActivityRewardItem> list3 = this.ParseReward(item.Rewards);
-                this.m_SavedRewardItems = list3;
-                for (int n = 0; n < Mathf.Min(4, list3.Count); n++)
+                List<ActivityRewardItem> rewards = this.ParseReward(item.Rewards);
+                this.m_SavedRewardItems = rewards;
+                for (int n = 0; n < Mathf.Min(4, rewards.Count); n++)
                 {
-                    string str2 = (n + 1).ToString();
-                    base.FindWidget<LJUIButton>("LJUIButtonAward" + str2, this.m_SpendPage.transform, true).Visible = true;
-                    if (this.IsSpriteImage(list3[n].TypeEnum))
+                    string slot = (n + 1).ToString();
+                    base.FindWidget<LJUIButton>("LJUIButtonAward" + slot, this.m_SpendPage.transform, true).Visible = true;
+                    if (this.IsSpriteImage(rewards[n].TypeEnum))
                     {
-                        base.FindWidget<LJUIImage>("LJUIImageAwardIconAward" + str2, this.m_SpendPage.transform, true).SetVisible(false);
-                        base.FindWidget<LJUIImage>("LJUIImageAwardIconAwardNew" + str2, this.m_SpendPage.transform, true).SetVisible(true);
-                        this.SetIcon(base.FindWidget<LJUIImage>("LJUIImageAwardIconAwardNew" + str2, this.m_SpendPage.transform, true), list3[n].TypeEnum, list3[n].Id);
-                        this.SetQuality(base.FindWidget<LJUIImage>("LJUIImageAwardSideAward" + str2, this.m_SpendPage.transform, true), list3[n].Id);
+                        base.FindWidget<LJUIImage>("LJUIImageAwardIconAward" + slot, this.m_SpendPage.transform, true).SetVisible(false);
+                        base.FindWidget<LJUIImage>("LJUIImageAwardIconAwardNew" + slot, this.m_SpendPage.transform, true).SetVisible(true);
+                        this.SetIcon(base.FindWidget<LJUIImage>("LJUIImageAwardIconAwardNew" + slot, this.m_SpendPage.transform, true), rewards[n].TypeEnum, rewards[n].Id);
+                        this.SetQuality(base.FindWidget<LJUIImage>("LJUIImageAwardSideAward" + slot, this.m_SpendPage.transform, true), rewards[n].Id);
                     }
                     else
                     {
-                        base.FindWidget<LJUIImage>("LJUIImageAwardIconAward" + str2, this.m_SpendPage.transform, true).SetVisible(true);
-                        base.FindWidget<LJUIImage>("LJUIImageAwardIconAwardNew" + str2, this.m_SpendPage.transform, true).SetVisible(false);
-                        this.SetIcon(base.FindWidget<LJUIImage>("LJUIImageAwardIconAward" + str2, this.m_SpendPage.transform, true), list3[n].TypeEnum, list3[n].Id);
-                        this.SetQuality(base.FindWidget<LJUIImage>("LJUIImageAwardSideAward" + str2, this.m_SpendPage.transform, true), list3[n].Id);
+                        base.FindWidget<LJUIImage>("LJUIImageAwardIconAward" + slot, this.m_SpendPage.transform, true).SetVisible(true);
+                        base.FindWidget<LJUIImage>("LJUIImageAwardIconAwardNew" + slot, this.m_SpendPage.transform, true).SetVisible(false);
+                        this.SetIcon(base.FindWidget<LJUIImage>("LJUIImageAwardIconAward" + slot, this.m_SpendPage.transform, true), rewards[n].TypeEnum, rewards[n].Id);
+                        this.SetQuality(base.FindWidget<LJUIImage>("LJUIImageAwardSideAward" + slot, this.m_SpendPage.transform, true), rewards[n].Id);
                     }
-                    base.FindWidget<LJUIImage>("LJUIImageChipIconItem" + str2, this.m_SpendPage.transform, true).SetVisible(false);
-                    this.JudgeShowFragIcon(base.FindWidget<LJUIImage>("LJUIImageChipIconItem" + str2, this.m_SpendPage.transform, true), list3[n].TypeEnum, list3[n].Id);
-                    base.FindWidget<LJUILabel>("LJUILabelAwardNumAward" + str2, this.m_SpendPage.transform, true).SetText(list3[n].Num.ToString(), 0);
-                    base.FindWidget<LJUIButton>("LJUIButtonAward" + str2, this.m_SpendPage.transform, true).ClearMessage();
-                    base.FindWidget<LJUIButton>("LJUIButtonAward" + str2, this.m_SpendPage.transform, true).AddMsgHandler(new LJUIEventWidget.MessageListener(list3[n].OnClicked));
-                    list3[n].Parent = this;
-                    list3[n].ButtonGO = base.FindWidget<LJUIButton>("LJUIButtonAward" + str2, this.m_SpendPage.transform, true);
+                    base.FindWidget<LJUIImage>("LJUIImageChipIconItem" + slot, this.m_SpendPage.transform, true).SetVisible(false);
+                    this.JudgeShowFragIcon(base.FindWidget<LJUIImage>("LJUIImageChipIconItem" + slot, this.m_SpendPage.transform, true), rewards[n].TypeEnum, rewards[n].Id);
+                    base.FindWidget<LJUILabel>("LJUILabelAwardNumAward" + slot, this.m_SpendPage.transform, true).SetText(rewards[n].Num.ToString(), 0);
+                    base.FindWidget<LJUIButton>("LJUIButtonAward" + slot, this.m_SpendPage.transform, true).ClearMessage();
+                    base.FindWidget<LJUIButton>("LJUIButtonAward" + slot, this.m_SpendPage.transform, true).AddMsgHandler(new LJUIEventWidget.MessageListener(rewards[n].OnClicked));
+                    rewards[n].Parent = this;
+                    rewards[n].ButtonGO = base.FindWidget<LJUIButton>("LJUIButtonAward" + slot, this.m_SpendPage.transform, true);
                 }
                 LJUIButton button = base.FindWidget<LJUIButton>("LJUIButtonAwardOpen", (UnityEngine.Transform)null, true);
                 if (item.State == 3)
@@ -1101,9 +1101,9 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
         {
             this.m_VipTeamPage.SetActive(true);
             JsonReader reader = new JsonReader(act.Content);
-            LJOperatingActivitySingleList list = reader.Deserialize(typeof(LJOperatingActivitySingleList)) as LJOperatingActivitySingleList;
-            List<int> list2 = new List<int>();
-            int item = 0;
+            LJOperatingActivitySingleList tierList = reader.Deserialize(typeof(LJOperatingActivitySingleList)) as LJOperatingActivitySingleList;
+            List<int> hiddenTiers = new List<int>();
+            int tierIndex = 0;
             // Only in the claim window (after EndTime, before ExpireTime) are tiers that are not
             // claimable (State != 3) hidden. Outside that window, or when either time is missing,
             // every tier is listed.
@@ -1111,103 +1111,103 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             {
                 if ((LJTime.ServerTime > act.EndTime.Value) && (LJTime.ServerTime < act.ExpireTime.Value))
                 {
-                    for (item = 0; item < list.Items.Count; item++)
+                    for (tierIndex = 0; tierIndex < tierList.Items.Count; tierIndex++)
                     {
-                        if (list.Items[item].State != 3)
+                        if (tierList.Items[tierIndex].State != 3)
                         {
-                            list2.Add(item);
+                            hiddenTiers.Add(tierIndex);
                         }
                     }
                 }
             }
-            LJUIScrollist list3 = base.FindWidget<LJUIScrollist>("LJUIScrollPanelDarw", this.m_VipTeamPage.transform, true);
-            list3.ClearItem();
+            LJUIScrollist rowList = base.FindWidget<LJUIScrollist>("LJUIScrollPanelDarw", this.m_VipTeamPage.transform, true);
+            rowList.ClearItem();
             // The row count has to equal the tiers that survive the filter, because rows are named
             // by outIndex ("LJUIImageAward0", "1", ...), not by the tier's position in Items.
-            list3.CreateItems(list.Items.Count - list2.Count, "LJUIImageAward");
+            rowList.CreateItems(tierList.Items.Count - hiddenTiers.Count, "LJUIImageAward");
             int outIndex = 0;
-            for (int i = 0; i < list.Items.Count; i++)
+            for (int i = 0; i < tierList.Items.Count; i++)
             {
                 // i indexes Items while outIndex indexes rows, so skipped tiers leave no gaps in
                 // the row names.
-                if (!list2.Contains(i))
+                if (!hiddenTiers.Contains(i))
                 {
-                    string str = "LJUIImageAward" + outIndex.ToString();
+                    string rowName = "LJUIImageAward" + outIndex.ToString();
                     VipTeamCtrl ctrl = new VipTeamCtrl {
                         m_MainPanel = this,
                         ActivityID = act.Id,
-                        Index = list.Items[i].Index,
-                        m_Rewards = this.ParseReward(list.Items[i].Rewards)
+                        Index = tierList.Items[i].Index,
+                        m_Rewards = this.ParseReward(tierList.Items[i].Rewards)
                     };
                     for (int j = 1; j <= 3; j++)
                     {
-                        list3.FindWidget<LJUIButton>(str, "LJUIButtonEquip" + j.ToString()).Visible = false;
+                        rowList.FindWidget<LJUIButton>(rowName, "LJUIButtonEquip" + j.ToString()).Visible = false;
                     }
                     for (int k = 0; k < Mathf.Min(ctrl.m_Rewards.Count, 3); k++)
                     {
-                        int num4 = k + 1;
-                        string str2 = num4.ToString();
-                        list3.FindWidget<LJUIButton>(str, "LJUIButtonEquip" + str2).Visible = true;
-                        list3.FindWidget<LJUILabel>(str, "LJUILabelAwardNum" + str2).SetText(ctrl.m_Rewards[k].Num.ToString(), 0);
+                        int slotNumber = k + 1;
+                        string slot = slotNumber.ToString();
+                        rowList.FindWidget<LJUIButton>(rowName, "LJUIButtonEquip" + slot).Visible = true;
+                        rowList.FindWidget<LJUILabel>(rowName, "LJUILabelAwardNum" + slot).SetText(ctrl.m_Rewards[k].Num.ToString(), 0);
                         if (this.IsSpriteImage(ctrl.m_Rewards[k].TypeEnum))
                         {
-                            list3.FindWidget<LJUIImage>(str, "LJUIImageEquipIconNew" + str2).SetVisible(true);
-                            list3.FindWidget<LJUIImage>(str, "LJUIImageEquipIcon" + str2).SetVisible(false);
-                            this.SetIcon(list3.FindWidget<LJUIImage>(str, "LJUIImageEquipIconNew" + str2), ctrl.m_Rewards[k].TypeEnum, ctrl.m_Rewards[k].Id);
-                            this.SetQuality(list3.FindWidget<LJUIImage>(str, "LJUIImageEquip" + str2), ctrl.m_Rewards[k].Id);
+                            rowList.FindWidget<LJUIImage>(rowName, "LJUIImageEquipIconNew" + slot).SetVisible(true);
+                            rowList.FindWidget<LJUIImage>(rowName, "LJUIImageEquipIcon" + slot).SetVisible(false);
+                            this.SetIcon(rowList.FindWidget<LJUIImage>(rowName, "LJUIImageEquipIconNew" + slot), ctrl.m_Rewards[k].TypeEnum, ctrl.m_Rewards[k].Id);
+                            this.SetQuality(rowList.FindWidget<LJUIImage>(rowName, "LJUIImageEquip" + slot), ctrl.m_Rewards[k].Id);
                         }
                         else
                         {
-                            list3.FindWidget<LJUIImage>(str, "LJUIImageEquipIconNew" + str2).SetVisible(false);
-                            list3.FindWidget<LJUIImage>(str, "LJUIImageEquipIcon" + str2).SetVisible(true);
-                            this.SetIcon(list3.FindWidget<LJUIImage>(str, "LJUIImageEquipIcon" + str2), ctrl.m_Rewards[k].TypeEnum, ctrl.m_Rewards[k].Id);
-                            this.SetQuality(list3.FindWidget<LJUIImage>(str, "LJUIImageEquip" + str2), ctrl.m_Rewards[k].Id);
+                            rowList.FindWidget<LJUIImage>(rowName, "LJUIImageEquipIconNew" + slot).SetVisible(false);
+                            rowList.FindWidget<LJUIImage>(rowName, "LJUIImageEquipIcon" + slot).SetVisible(true);
+                            this.SetIcon(rowList.FindWidget<LJUIImage>(rowName, "LJUIImageEquipIcon" + slot), ctrl.m_Rewards[k].TypeEnum, ctrl.m_Rewards[k].Id);
+                            this.SetQuality(rowList.FindWidget<LJUIImage>(rowName, "LJUIImageEquip" + slot), ctrl.m_Rewards[k].Id);
                         }
-                        list3.FindWidget<LJUIImage>(str, "LJUIImageChipIconVip" + str2).SetVisible(false);
-                        this.JudgeShowFragIcon(list3.FindWidget<LJUIImage>(str, "LJUIImageChipIconVip" + str2), ctrl.m_Rewards[k].TypeEnum, ctrl.m_Rewards[k].Id);
-                        list3.FindWidget<LJUIButton>(str, "LJUIButtonEquip" + str2).ClearMessage();
-                        list3.FindWidget<LJUIButton>(str, "LJUIButtonEquip" + str2).AddMsgHandler(new LJUIEventWidget.MessageListener(ctrl.m_Rewards[k].OnClicked));
-                        ctrl.m_Rewards[k].ButtonGO = list3.FindWidget<LJUIButton>(str, "LJUIButtonEquip" + str2);
+                        rowList.FindWidget<LJUIImage>(rowName, "LJUIImageChipIconVip" + slot).SetVisible(false);
+                        this.JudgeShowFragIcon(rowList.FindWidget<LJUIImage>(rowName, "LJUIImageChipIconVip" + slot), ctrl.m_Rewards[k].TypeEnum, ctrl.m_Rewards[k].Id);
+                        rowList.FindWidget<LJUIButton>(rowName, "LJUIButtonEquip" + slot).ClearMessage();
+                        rowList.FindWidget<LJUIButton>(rowName, "LJUIButtonEquip" + slot).AddMsgHandler(new LJUIEventWidget.MessageListener(ctrl.m_Rewards[k].OnClicked));
+                        ctrl.m_Rewards[k].ButtonGO = rowList.FindWidget<LJUIButton>(rowName, "LJUIButtonEquip" + slot);
                         ctrl.m_Rewards[k].Parent = this;
                     }
-                    list3.FindWidget<LJUIButton>(str, "LJUIButtonGet").Visible = false;
-                    list3.FindWidget<LJUIButton>(str, "LJUIButtonPromote").Visible = false;
-                    list3.FindWidget<LJUILabel>(str, "LJUIILabelYetPromote").Visible = false;
+                    rowList.FindWidget<LJUIButton>(rowName, "LJUIButtonGet").Visible = false;
+                    rowList.FindWidget<LJUIButton>(rowName, "LJUIButtonPromote").Visible = false;
+                    rowList.FindWidget<LJUILabel>(rowName, "LJUIILabelYetPromote").Visible = false;
                     // State 1 shows the "already promoted" label, state 2 a button that opens
                     // panel 50, and state 3 the collect button. Any other state leaves all three
                     // hidden.
-                    switch (list.Items[i].State)
+                    switch (tierList.Items[i].State)
                     {
                         case 1:
-                            list3.FindWidget<LJUILabel>(str, "LJUIILabelYetPromote").Visible = true;
+                            rowList.FindWidget<LJUILabel>(rowName, "LJUIILabelYetPromote").Visible = true;
                             break;
 
                         case 2:
-                            list3.FindWidget<LJUIButton>(str, "LJUIButtonPromote").Visible = true;
-                            list3.FindWidget<LJUIButton>(str, "LJUIButtonPromote").AddMsgHandler(new LJUIEventWidget.MessageListener(ctrl.OnClickPromote));
+                            rowList.FindWidget<LJUIButton>(rowName, "LJUIButtonPromote").Visible = true;
+                            rowList.FindWidget<LJUIButton>(rowName, "LJUIButtonPromote").AddMsgHandler(new LJUIEventWidget.MessageListener(ctrl.OnClickPromote));
                             break;
 
                         case 3:
-                            list3.FindWidget<LJUIButton>(str, "LJUIButtonGet").Visible = true;
-                            list3.FindWidget<LJUIButton>(str, "LJUIButtonGet").AddMsgHandler(new LJUIEventWidget.MessageListener(ctrl.OnClickCollectRewards));
+                            rowList.FindWidget<LJUIButton>(rowName, "LJUIButtonGet").Visible = true;
+                            rowList.FindWidget<LJUIButton>(rowName, "LJUIButtonGet").AddMsgHandler(new LJUIEventWidget.MessageListener(ctrl.OnClickCollectRewards));
                             break;
                     }
                     // A tier Value of 0 means the tier applies to all players. Otherwise it is
                     // shown as a minimum level, for example Value 5 shows "VIP5+" or "TEAM5+".
-                    int num6 = list.Items[i].Value;
-                    if (num6 == 0)
+                    int minLevel = tierList.Items[i].Value;
+                    if (minLevel == 0)
                     {
-                        list3.FindWidget<LJUILabel>(str, "LJUILabelVIPLevel").SetText(LJUIUtils.Instance.GetString("Allplayer"), 0);
+                        rowList.FindWidget<LJUILabel>(rowName, "LJUILabelVIPLevel").SetText(LJUIUtils.Instance.GetString("Allplayer"), 0);
                     }
                     else
                     {
                         if (act.TypeEnum == LJOperatingActivityTypeEnum.Vip)
                         {
-                            list3.FindWidget<LJUILabel>(str, "LJUILabelVIPLevel").SetText("VIP" + list.Items[i].Value + "+", 0);
+                            rowList.FindWidget<LJUILabel>(rowName, "LJUILabelVIPLevel").SetText("VIP" + tierList.Items[i].Value + "+", 0);
                         }
                         if (act.TypeEnum == LJOperatingActivityTypeEnum.Team)
                         {
-                            list3.FindWidget<LJUILabel>(str, "LJUILabelVIPLevel").SetText("TEAM" + list.Items[i].Value + "+", 0);
+                            rowList.FindWidget<LJUILabel>(rowName, "LJUILabelVIPLevel").SetText("TEAM" + tierList.Items[i].Value + "+", 0);
                         }
                     }
                     this.vipCtrls.Add(ctrl);
@@ -1235,10 +1235,10 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 // leaves the image's previous sprite in place.
                 default:
                 {
-                    int num = LJUIUtils.Instance.GetIconIDByItemID(id);
-                    if (num != -1)
+                    int iconId = LJUIUtils.Instance.GetIconIDByItemID(id);
+                    if (iconId != -1)
                     {
-                        image.SetIcon(num);
+                        image.SetIcon(iconId);
                     }
                     break;
                 }
@@ -1255,16 +1255,16 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 LJDtPItemTab tab = this.itemCfg.GetTab(id) as LJDtPItemTab;
                 if (tab != null)
                 {
-                    string itemBIconByQuality = LJUIUtils.Instance.GetItemBIconByQuality(LJItemTypeEnum.Equip, tab.Quality);
-                    image.SetSpriteByName(itemBIconByQuality);
+                    string itemFrame = LJUIUtils.Instance.GetItemBIconByQuality(LJItemTypeEnum.Equip, tab.Quality);
+                    image.SetSpriteByName(itemFrame);
                 }
                 else
                 {
-                    LJDtEquipTab tab2 = this.equipCfg.GetTab(id) as LJDtEquipTab;
-                    if (tab2 != null)
+                    LJDtEquipTab equipTab = this.equipCfg.GetTab(id) as LJDtEquipTab;
+                    if (equipTab != null)
                     {
-                        string str2 = LJUIUtils.Instance.GetItemBIconByQuality(LJItemTypeEnum.Equip, tab2.Quality);
-                        image.SetSpriteByName(str2);
+                        string equipFrame = LJUIUtils.Instance.GetItemBIconByQuality(LJItemTypeEnum.Equip, equipTab.Quality);
+                        image.SetSpriteByName(equipFrame);
                     }
                 }
             }
@@ -1435,27 +1435,27 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 }
                 else if (act.EndTime.HasValue)
                 {
-                    TimeSpan span2;
+                    TimeSpan remaining;
                     // Between EndTime and ExpireTime the activity has ended but rewards can still
                     // be claimed. The countdown then runs to ExpireTime under the "GetTime"
                     // caption instead of to EndTime.
                     if (act.ExpireTime.HasValue && ((act.EndTime.HasValue && (LJTime.ServerTime > act.EndTime.Value))))
                     {
                         this.m_ActivityTimeLabel.SetText(LJUIUtils.Instance.GetString("GetTime"), 0);
-                        span2 = (TimeSpan) (act.ExpireTime.Value - LJTime.ServerTime);
+                        remaining = (TimeSpan) (act.ExpireTime.Value - LJTime.ServerTime);
                     }
                     else
                     {
                         this.m_ActivityTimeLabel.SetText(LJUIUtils.Instance.GetString("overTime"), 0);
-                        span2 = (TimeSpan) (act.EndTime.Value - LJTime.ServerTime);
+                        remaining = (TimeSpan) (act.EndTime.Value - LJTime.ServerTime);
                     }
-                    if (span2.Days > 0)
+                    if (remaining.Days > 0)
                     {
-                        this.m_ActivityEndTime.SetText(string.Format("{0}d {1}h", span2.Days, span2.Hours), 0);
+                        this.m_ActivityEndTime.SetText(string.Format("{0}d {1}h", remaining.Days, remaining.Hours), 0);
                     }
                     else
                     {
-                        this.m_ActivityEndTime.SetText(string.Format("{0}h {1}m", span2.Hours, span2.Minutes), 0);
+                        this.m_ActivityEndTime.SetText(string.Format("{0}h {1}m", remaining.Hours, remaining.Minutes), 0);
                     }
                 }
                 else
@@ -1490,33 +1490,33 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                     // reading it once it is running.
                     if (this.m_Activity.BeginTime > LJTime.ServerTime)
                     {
-                        string str = string.Empty;
+                        string preReadIds = string.Empty;
                         // The read list is kept in PlayerPrefs as one pipe-separated string of
                         // activity ids. Each first read of an activity appends "|id". The very
                         // first write stores "id|" with a trailing separator, so a reader of this
                         // key has to tolerate empty entries.
                         if (PlayerPrefs.HasKey("PreActivityRead"))
                         {
-                            str = PlayerPrefs.GetString("PreActivityRead") + "|" + this.m_Activity.Id;
+                            preReadIds = PlayerPrefs.GetString("PreActivityRead") + "|" + this.m_Activity.Id;
                         }
                         else
                         {
-                            str = this.m_Activity.Id + "|";
+                            preReadIds = this.m_Activity.Id + "|";
                         }
-                        PlayerPrefs.SetString("PreActivityRead", str);
+                        PlayerPrefs.SetString("PreActivityRead", preReadIds);
                     }
                     else
                     {
-                        string str2 = string.Empty;
+                        string readIds = string.Empty;
                         if (PlayerPrefs.HasKey("ActivityRead"))
                         {
-                            str2 = PlayerPrefs.GetString("ActivityRead") + "|" + this.m_Activity.Id;
+                            readIds = PlayerPrefs.GetString("ActivityRead") + "|" + this.m_Activity.Id;
                         }
                         else
                         {
-                            str2 = this.m_Activity.Id + "|";
+                            readIds = this.m_Activity.Id + "|";
                         }
-                        PlayerPrefs.SetString("ActivityRead", str2);
+                        PlayerPrefs.SetString("ActivityRead", readIds);
                     }
                 }
                 this.m_MainPanel.ShowActivity(this.m_Activity);
