@@ -154,45 +154,45 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             if (missionTab != null)
             {
                 // No bounds check is made here. A round beyond the mission's group list throws.
-                int num2 = missionTab.MonsterGroupID[round];
-                monsterTeamTab = LJUIUtils.Instance.GetMonsterTeamTab(num2);
+                int monsterTeamId = missionTab.MonsterGroupID[round];
+                monsterTeamTab = LJUIUtils.Instance.GetMonsterTeamTab(monsterTeamId);
             }
             if (monsterTeamTab != null)
             {
                 this.monsterPairs = new List<MonsterPair>();
                 this.cfgMonster = new List<MonsterPair>();
-                int num3 = -1;
-                int num4 = -1;
-                int num5 = -1;
-                int num6 = -1;
-                int num7 = -1;
+                int monster1 = -1;
+                int monster2 = -1;
+                int monster3 = -1;
+                int monster4 = -1;
+                int monster5 = -1;
                 if (monsterTeamTab.Monster1 > 0)
                 {
-                    num3 = monsterTeamTab.Monster1;
+                    monster1 = monsterTeamTab.Monster1;
                 }
                 if (monsterTeamTab.Monster2 > 0)
                 {
-                    num4 = monsterTeamTab.Monster2;
+                    monster2 = monsterTeamTab.Monster2;
                 }
                 if (monsterTeamTab.Monster3 > 0)
                 {
-                    num5 = monsterTeamTab.Monster3;
+                    monster3 = monsterTeamTab.Monster3;
                 }
                 if (monsterTeamTab.Monster4 > 0)
                 {
-                    num6 = monsterTeamTab.Monster4;
+                    monster4 = monsterTeamTab.Monster4;
                 }
                 if (monsterTeamTab.Monster5 > 0)
                 {
-                    num7 = monsterTeamTab.Monster5;
+                    monster5 = monsterTeamTab.Monster5;
                 }
                 int cfgIndex = 0;
-                if (num3 > 0)
+                if (monster1 > 0)
                 {
-                    LJDtMonsterTab tab = LJUIUtils.Instance.GetMonsterTab(num3);
-                    if (tab != null)
+                    LJDtMonsterTab monsterTab = LJUIUtils.Instance.GetMonsterTab(monster1);
+                    if (monsterTab != null)
                     {
-                        MonsterPair pair = new MonsterPair(tab.Boss, tab.MonsterType, tab.Id, tab.IconResId, tab.Quality, tab.Level, tab.Star, tab.Health);
+                        MonsterPair pair = new MonsterPair(monsterTab.Boss, monsterTab.MonsterType, monsterTab.Id, monsterTab.IconResId, monsterTab.Quality, monsterTab.Level, monsterTab.Star, monsterTab.Health);
                         this.monsterPairs.Add(pair);
                         // CfgIndex records the position in table order before sorting.
                         // UpdateAllianceStyle uses it to match a server monster back to its sorted
@@ -202,52 +202,52 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                         this.cfgMonster.Add(pair);
                     }
                 }
-                if (num4 > 0)
+                if (monster2 > 0)
                 {
-                    LJDtMonsterTab tab2 = LJUIUtils.Instance.GetMonsterTab(num4);
-                    if (tab2 != null)
+                    LJDtMonsterTab monsterTab = LJUIUtils.Instance.GetMonsterTab(monster2);
+                    if (monsterTab != null)
                     {
-                        MonsterPair pair2 = new MonsterPair(tab2.Boss, tab2.MonsterType, tab2.Id, tab2.IconResId, tab2.Quality, tab2.Level, tab2.Star, tab2.Health);
-                        this.monsterPairs.Add(pair2);
-                        pair2.CfgIndex = cfgIndex;
+                        MonsterPair pair = new MonsterPair(monsterTab.Boss, monsterTab.MonsterType, monsterTab.Id, monsterTab.IconResId, monsterTab.Quality, monsterTab.Level, monsterTab.Star, monsterTab.Health);
+                        this.monsterPairs.Add(pair);
+                        pair.CfgIndex = cfgIndex;
                         cfgIndex++;
-                        this.cfgMonster.Add(pair2);
+                        this.cfgMonster.Add(pair);
                     }
                 }
-                if (num5 > 0)
+                if (monster3 > 0)
                 {
-                    LJDtMonsterTab tab3 = LJUIUtils.Instance.GetMonsterTab(num5);
-                    if (tab3 != null)
+                    LJDtMonsterTab monsterTab = LJUIUtils.Instance.GetMonsterTab(monster3);
+                    if (monsterTab != null)
                     {
-                        MonsterPair pair3 = new MonsterPair(tab3.Boss, tab3.MonsterType, tab3.Id, tab3.IconResId, tab3.Quality, tab3.Level, tab3.Star, tab3.Health);
-                        this.monsterPairs.Add(pair3);
-                        pair3.CfgIndex = cfgIndex;
+                        MonsterPair pair = new MonsterPair(monsterTab.Boss, monsterTab.MonsterType, monsterTab.Id, monsterTab.IconResId, monsterTab.Quality, monsterTab.Level, monsterTab.Star, monsterTab.Health);
+                        this.monsterPairs.Add(pair);
+                        pair.CfgIndex = cfgIndex;
                         cfgIndex++;
-                        this.cfgMonster.Add(pair3);
+                        this.cfgMonster.Add(pair);
                     }
                 }
-                if (num6 > 0)
+                if (monster4 > 0)
                 {
-                    LJDtMonsterTab tab4 = LJUIUtils.Instance.GetMonsterTab(num6);
-                    if (tab4 != null)
+                    LJDtMonsterTab monsterTab = LJUIUtils.Instance.GetMonsterTab(monster4);
+                    if (monsterTab != null)
                     {
-                        MonsterPair pair4 = new MonsterPair(tab4.Boss, tab4.MonsterType, tab4.Id, tab4.IconResId, tab4.Quality, tab4.Level, tab4.Star, tab4.Health);
-                        this.monsterPairs.Add(pair4);
-                        pair4.CfgIndex = cfgIndex;
+                        MonsterPair pair = new MonsterPair(monsterTab.Boss, monsterTab.MonsterType, monsterTab.Id, monsterTab.IconResId, monsterTab.Quality, monsterTab.Level, monsterTab.Star, monsterTab.Health);
+                        this.monsterPairs.Add(pair);
+                        pair.CfgIndex = cfgIndex;
                         cfgIndex++;
-                        this.cfgMonster.Add(pair4);
+                        this.cfgMonster.Add(pair);
                     }
                 }
-                if (num7 > 0)
+                if (monster5 > 0)
                 {
-                    LJDtMonsterTab tab5 = LJUIUtils.Instance.GetMonsterTab(num7);
-                    if (tab5 != null)
+                    LJDtMonsterTab monsterTab = LJUIUtils.Instance.GetMonsterTab(monster5);
+                    if (monsterTab != null)
                     {
-                        MonsterPair pair5 = new MonsterPair(tab5.Boss, tab5.MonsterType, tab5.Id, tab5.IconResId, tab5.Quality, tab5.Level, tab5.Star, tab5.Health);
-                        this.monsterPairs.Add(pair5);
-                        pair5.CfgIndex = cfgIndex;
+                        MonsterPair pair = new MonsterPair(monsterTab.Boss, monsterTab.MonsterType, monsterTab.Id, monsterTab.IconResId, monsterTab.Quality, monsterTab.Level, monsterTab.Star, monsterTab.Health);
+                        this.monsterPairs.Add(pair);
+                        pair.CfgIndex = cfgIndex;
                         cfgIndex++;
-                        this.cfgMonster.Add(pair5);
+                        this.cfgMonster.Add(pair);
                     }
                 }
             }
@@ -263,16 +263,16 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 int index = (this._monsterList.Count - i) - 1;
                 if (i < this.monsterPairs.Count)
                 {
-                    MonsterPair pair6 = this.monsterPairs[i];
-                    if (pair6.IsBoss)
+                    MonsterPair monster = this.monsterPairs[i];
+                    if (monster.IsBoss)
                     {
                         // The "i" passed here is the sorted order, not the slot index.
                         // OnIconBtnClick uses it to find the slot's position.
-                        this._monsterList[index].FillData(this, pair6.MonsterId, pair6.MonsterIconId, pair6.MonsterQuality, pair6.MonsterLevel, pair6.StarCount, "boss", i);
+                        this._monsterList[index].FillData(this, monster.MonsterId, monster.MonsterIconId, monster.MonsterQuality, monster.MonsterLevel, monster.StarCount, "boss", i);
                     }
                     else
                     {
-                        this._monsterList[index].FillData(this, pair6.MonsterId, pair6.MonsterIconId, pair6.MonsterQuality, pair6.MonsterLevel, pair6.StarCount, "other", i);
+                        this._monsterList[index].FillData(this, monster.MonsterId, monster.MonsterIconId, monster.MonsterQuality, monster.MonsterLevel, monster.StarCount, "other", i);
                     }
                 }
                 else
@@ -337,8 +337,8 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             {
                 // Shown cost is entry plus win cost. For example, 6 + 2 displays 8, and the player
                 // needs at least 8 stamina to start.
-                int num3 = missionTab.Cost + missionTab.CostWin;
-                this._isHasStrength = this._playerMe.CurStrength >= num3;
+                int cost = missionTab.Cost + missionTab.CostWin;
+                this._isHasStrength = this._playerMe.CurStrength >= cost;
                 this._labelFightTitle.SetTextByKeyWord(missionTab.MissionName, string.Empty, string.Empty);
                 this._labelFightInfo.SetTextByKeyWord(missionTab.MissionInfo, string.Empty, string.Empty);
                 if (LJUIHelperFight.Instance.FightType == LJFightType.ActivityFgiht)
@@ -349,7 +349,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 {
                     this._labelFightInfo.Visible = false;
                 }
-                this._labelSpendInfo.SetText(num3.ToString(), 0);
+                this._labelSpendInfo.SetText(cost.ToString(), 0);
                 if (LJUIHelperFight.Instance.FightType == LJFightType.ActivityFgiht)
                 {
                     this._labelFightInfo.Visible = true;
@@ -394,29 +394,29 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 int equipId = 0;
                 int equipIconId = 0;
                 int equipQuality = 0;
-                int num5 = missionTab.ShowItem[j];
-                LJItemTypeEnum none = LJItemTypeEnum.None;
-                LJDtEquipTab tab = this._equipCfg.GetTab(num5) as LJDtEquipTab;
-                if (tab != null)
+                int itemId = missionTab.ShowItem[j];
+                LJItemTypeEnum itemType = LJItemTypeEnum.None;
+                LJDtEquipTab equipTab = this._equipCfg.GetTab(itemId) as LJDtEquipTab;
+                if (equipTab != null)
                 {
-                    equipId = tab.Id;
-                    equipIconId = tab.IconResId;
-                    equipQuality = tab.Quality;
-                    none = LJItemTypeEnum.Equip;
+                    equipId = equipTab.Id;
+                    equipIconId = equipTab.IconResId;
+                    equipQuality = equipTab.Quality;
+                    itemType = LJItemTypeEnum.Equip;
                 }
                 // An id present in both configs is shown as the item, because this lookup runs
                 // second and overwrites the equip values.
-                LJDtPItemTab tab2 = this._itemCfg.GetTab(num5) as LJDtPItemTab;
-                if (tab2 != null)
+                LJDtPItemTab itemTab = this._itemCfg.GetTab(itemId) as LJDtPItemTab;
+                if (itemTab != null)
                 {
-                    equipId = tab2.Id;
-                    equipIconId = tab2.IconResId;
-                    equipQuality = tab2.Quality;
-                    none = (LJItemTypeEnum) tab2.Type;
+                    equipId = itemTab.Id;
+                    equipIconId = itemTab.IconResId;
+                    equipQuality = itemTab.Quality;
+                    itemType = (LJItemTypeEnum) itemTab.Type;
                 }
-                if ((tab != null) || (tab2 != null))
+                if ((equipTab != null) || (itemTab != null))
                 {
-                    this._equipList[j].FillData(this, equipId, equipIconId, equipQuality, none);
+                    this._equipList[j].FillData(this, equipId, equipIconId, equipQuality, itemType);
                 }
             }
         }
@@ -436,58 +436,58 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             {
                 mosterTeamId = missionTab.MonsterGroupID[missionTab.MonsterGroupID.Count - 1];
             }
-            LJDtMonsterTeamTab tab = this._monsterTeamCfg.GetTab(mosterTeamId) as LJDtMonsterTeamTab;
-            if (tab != null)
+            LJDtMonsterTeamTab teamTab = this._monsterTeamCfg.GetTab(mosterTeamId) as LJDtMonsterTeamTab;
+            if (teamTab != null)
             {
-                ushort monster1 = tab.Monster1;
-                ushort monster2 = tab.Monster2;
-                ushort monster3 = tab.Monster3;
-                ushort monster4 = tab.Monster4;
-                ushort num5 = tab.Monster5;
+                ushort monster1 = teamTab.Monster1;
+                ushort monster2 = teamTab.Monster2;
+                ushort monster3 = teamTab.Monster3;
+                ushort monster4 = teamTab.Monster4;
+                ushort monster5 = teamTab.Monster5;
                 this.monsterPairs = new List<MonsterPair>();
                 if (monster1 != 0)
                 {
-                    LJDtMonsterTab tab2 = this._monsterCfg.GetTab(monster1) as LJDtMonsterTab;
-                    if (tab2 != null)
+                    LJDtMonsterTab monsterTab = this._monsterCfg.GetTab(monster1) as LJDtMonsterTab;
+                    if (monsterTab != null)
                     {
-                        MonsterPair pair = new MonsterPair(tab2.Boss, tab2.MonsterType, tab2.Id, tab2.IconResId, tab2.Quality, tab2.Level, tab2.Star, tab2.Health);
+                        MonsterPair pair = new MonsterPair(monsterTab.Boss, monsterTab.MonsterType, monsterTab.Id, monsterTab.IconResId, monsterTab.Quality, monsterTab.Level, monsterTab.Star, monsterTab.Health);
                         this.monsterPairs.Add(pair);
                     }
                 }
                 if (monster2 != 0)
                 {
-                    LJDtMonsterTab tab3 = this._monsterCfg.GetTab(monster2) as LJDtMonsterTab;
-                    if (tab3 != null)
+                    LJDtMonsterTab monsterTab = this._monsterCfg.GetTab(monster2) as LJDtMonsterTab;
+                    if (monsterTab != null)
                     {
-                        MonsterPair pair2 = new MonsterPair(tab3.Boss, tab3.MonsterType, tab3.Id, tab3.IconResId, tab3.Quality, tab3.Level, tab3.Star, tab3.Health);
-                        this.monsterPairs.Add(pair2);
+                        MonsterPair pair = new MonsterPair(monsterTab.Boss, monsterTab.MonsterType, monsterTab.Id, monsterTab.IconResId, monsterTab.Quality, monsterTab.Level, monsterTab.Star, monsterTab.Health);
+                        this.monsterPairs.Add(pair);
                     }
                 }
                 if (monster3 != 0)
                 {
-                    LJDtMonsterTab tab4 = this._monsterCfg.GetTab(monster3) as LJDtMonsterTab;
-                    if (tab4 != null)
+                    LJDtMonsterTab monsterTab = this._monsterCfg.GetTab(monster3) as LJDtMonsterTab;
+                    if (monsterTab != null)
                     {
-                        MonsterPair pair3 = new MonsterPair(tab4.Boss, tab4.MonsterType, tab4.Id, tab4.IconResId, tab4.Quality, tab4.Level, tab4.Star, tab4.Health);
-                        this.monsterPairs.Add(pair3);
+                        MonsterPair pair = new MonsterPair(monsterTab.Boss, monsterTab.MonsterType, monsterTab.Id, monsterTab.IconResId, monsterTab.Quality, monsterTab.Level, monsterTab.Star, monsterTab.Health);
+                        this.monsterPairs.Add(pair);
                     }
                 }
                 if (monster4 != 0)
                 {
-                    LJDtMonsterTab tab5 = this._monsterCfg.GetTab(monster4) as LJDtMonsterTab;
-                    if (tab5 != null)
+                    LJDtMonsterTab monsterTab = this._monsterCfg.GetTab(monster4) as LJDtMonsterTab;
+                    if (monsterTab != null)
                     {
-                        MonsterPair pair4 = new MonsterPair(tab5.Boss, tab5.MonsterType, tab5.Id, tab5.IconResId, tab5.Quality, tab5.Level, tab5.Star, tab5.Health);
-                        this.monsterPairs.Add(pair4);
+                        MonsterPair pair = new MonsterPair(monsterTab.Boss, monsterTab.MonsterType, monsterTab.Id, monsterTab.IconResId, monsterTab.Quality, monsterTab.Level, monsterTab.Star, monsterTab.Health);
+                        this.monsterPairs.Add(pair);
                     }
                 }
-                if (num5 != 0)
+                if (monster5 != 0)
                 {
-                    LJDtMonsterTab tab6 = this._monsterCfg.GetTab(num5) as LJDtMonsterTab;
-                    if (tab6 != null)
+                    LJDtMonsterTab monsterTab = this._monsterCfg.GetTab(monster5) as LJDtMonsterTab;
+                    if (monsterTab != null)
                     {
-                        MonsterPair pair5 = new MonsterPair(tab6.Boss, tab6.MonsterType, tab6.Id, tab6.IconResId, tab6.Quality, tab6.Level, tab6.Star, tab6.Health);
-                        this.monsterPairs.Add(pair5);
+                        MonsterPair pair = new MonsterPair(monsterTab.Boss, monsterTab.MonsterType, monsterTab.Id, monsterTab.IconResId, monsterTab.Quality, monsterTab.Level, monsterTab.Star, monsterTab.Health);
+                        this.monsterPairs.Add(pair);
                     }
                 }
                 // Descending sort puts bosses first, and slots are filled from the left. This is
@@ -498,14 +498,14 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 // Assumes at most 5 monsters, one per slot built in FindMonsterWeight.
                 for (int i = 0; i < this.monsterPairs.Count; i++)
                 {
-                    MonsterPair pair6 = this.monsterPairs[i];
-                    if (pair6.IsBoss)
+                    MonsterPair monster = this.monsterPairs[i];
+                    if (monster.IsBoss)
                     {
-                        this._monsterList[i].FillData(this, pair6.MonsterId, pair6.MonsterIconId, pair6.MonsterQuality, pair6.MonsterLevel, pair6.StarCount, "boss", i);
+                        this._monsterList[i].FillData(this, monster.MonsterId, monster.MonsterIconId, monster.MonsterQuality, monster.MonsterLevel, monster.StarCount, "boss", i);
                     }
                     else
                     {
-                        this._monsterList[i].FillData(this, pair6.MonsterId, pair6.MonsterIconId, pair6.MonsterQuality, pair6.MonsterLevel, pair6.StarCount, "other", i);
+                        this._monsterList[i].FillData(this, monster.MonsterId, monster.MonsterIconId, monster.MonsterQuality, monster.MonsterLevel, monster.StarCount, "other", i);
                     }
                 }
             }
@@ -569,30 +569,30 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 // resetNumber.
                 int missionDayFightWinCount = this.GetMissionDayFightWinCount((ushort) curMapId, (ushort) curMissionId);
                 LJUIDataMap.Instance.missionDayFightCount = missionDayFightWinCount;
-                int num2 = missionTab.FightLimitTimesEveryDay;
+                int dailyLimit = missionTab.FightLimitTimesEveryDay;
                 // For example, a limit of 3 with 1 reset and 4 wins gives 3 * 2 - 4 = 2 attempts
                 // left.
-                int num3 = (num2 * (LJUIDataMap.Instance.resetNumber + 1)) - missionDayFightWinCount;
+                int remaining = (dailyLimit * (LJUIDataMap.Instance.resetNumber + 1)) - missionDayFightWinCount;
                 // The flag is taken before clamping, so 0 or fewer remaining both block Start and
                 // show Reset.
-                this._isHasChance = num3 > 0;
-                if (num3 < 0)
+                this._isHasChance = remaining > 0;
+                if (remaining < 0)
                 {
-                    num3 = 0;
+                    remaining = 0;
                 }
-                this._btnClearMissionTenTime.SetText("WipeNum", num2.ToString(), string.Empty);
+                this._btnClearMissionTenTime.SetText("WipeNum", dailyLimit.ToString(), string.Empty);
                 // The byte cast assumes the remaining count stays below 256.
-                LJUIDataMap.Instance.wipeOutTime = (byte) num3;
+                LJUIDataMap.Instance.wipeOutTime = (byte) remaining;
                 this._labelSurplus.SetVisible(true);
                 this._labelSurplusInfo.SetVisible(true);
                 if (!this._isHasChance)
                 {
                     this._btnReset.Visible = true;
                 }
-                this._labelSurplusInfo.SetText(string.Format("{0} / {1}", num3, num2), 0);
+                this._labelSurplusInfo.SetText(string.Format("{0} / {1}", remaining, dailyLimit), 0);
                 // This overwrites the limit text set above, so the multi-sweep button shows the
                 // remaining count.
-                this._btnClearMissionTenTime.SetText("WipeNum", num3.ToString(), string.Empty);
+                this._btnClearMissionTenTime.SetText("WipeNum", remaining.ToString(), string.Empty);
             }
             else
             {
@@ -632,13 +632,13 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 item.IconPhoto = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIImage>(name, (UnityEngine.Transform)null, true);
                 item.IconBtn = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIButton>("LJUIButtonHeroIcon" + i, (UnityEngine.Transform)null, true);
                 item.IconBtn.AddMsgHandler(new Cymevel.Mercenary2.UI.Show.Widget.LJUIEventWidget.MessageListener(this.OnIconBtnClick));
-                string str2 = "LJUIImageSide" + i;
-                item.IconQuality = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIImage>(str2, (UnityEngine.Transform)null, true);
+                string sideName = "LJUIImageSide" + i;
+                item.IconQuality = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIImage>(sideName, (UnityEngine.Transform)null, true);
                 for (int j = 1; j <= 5; j++)
                 {
                     // Star widget names put the star number first and the enemy number last.
-                    string str3 = j + "LJUIImageEnemyStar" + i;
-                    item.IconStar[j - 1] = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIImage>(str3, (UnityEngine.Transform)null, true);
+                    string starName = j + "LJUIImageEnemyStar" + i;
+                    item.IconStar[j - 1] = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIImage>(starName, (UnityEngine.Transform)null, true);
                 }
                 item.TableName = "LJUISmallStar" + i;
                 this._monsterList.Add(item);
@@ -722,26 +722,26 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             this.allianceTuitu3 = FindChild("LJUIGameObjectName", this.cachedTransform, false);
             // The health bars and dead labels are looked up under the strip object. Their list
             // order (1 to 5) is the slot index used in UpdateAllianceStyle.
-            Cymevel.Mercenary2.UI.Show.Widget.LJUIProgressBar item = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIProgressBar>("LJUIProgressHeroHp1", this.allianceTuitu2, true);
-            Cymevel.Mercenary2.UI.Show.Widget.LJUIProgressBar bar2 = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIProgressBar>("LJUIProgressHeroHp2", this.allianceTuitu2, true);
-            Cymevel.Mercenary2.UI.Show.Widget.LJUIProgressBar bar3 = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIProgressBar>("LJUIProgressHeroHp3", this.allianceTuitu2, true);
-            Cymevel.Mercenary2.UI.Show.Widget.LJUIProgressBar bar4 = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIProgressBar>("LJUIProgressHeroHp4", this.allianceTuitu2, true);
-            Cymevel.Mercenary2.UI.Show.Widget.LJUIProgressBar bar5 = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIProgressBar>("LJUIProgressHeroHp5", this.allianceTuitu2, true);
-            Cymevel.Mercenary2.UI.Show.Widget.LJUILabel label = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUILabel>("LJUILabelDied1", this.allianceTuitu2, true);
-            Cymevel.Mercenary2.UI.Show.Widget.LJUILabel label2 = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUILabel>("LJUILabelDied2", this.allianceTuitu2, true);
-            Cymevel.Mercenary2.UI.Show.Widget.LJUILabel label3 = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUILabel>("LJUILabelDied3", this.allianceTuitu2, true);
-            Cymevel.Mercenary2.UI.Show.Widget.LJUILabel label4 = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUILabel>("LJUILabelDied4", this.allianceTuitu2, true);
-            Cymevel.Mercenary2.UI.Show.Widget.LJUILabel label5 = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUILabel>("LJUILabelDied5", this.allianceTuitu2, true);
-            this.monHp.Add(item);
-            this.monHp.Add(bar2);
-            this.monHp.Add(bar3);
-            this.monHp.Add(bar4);
-            this.monHp.Add(bar5);
-            this.deadLabel.Add(label);
-            this.deadLabel.Add(label2);
-            this.deadLabel.Add(label3);
-            this.deadLabel.Add(label4);
-            this.deadLabel.Add(label5);
+            Cymevel.Mercenary2.UI.Show.Widget.LJUIProgressBar hpBar1 = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIProgressBar>("LJUIProgressHeroHp1", this.allianceTuitu2, true);
+            Cymevel.Mercenary2.UI.Show.Widget.LJUIProgressBar hpBar2 = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIProgressBar>("LJUIProgressHeroHp2", this.allianceTuitu2, true);
+            Cymevel.Mercenary2.UI.Show.Widget.LJUIProgressBar hpBar3 = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIProgressBar>("LJUIProgressHeroHp3", this.allianceTuitu2, true);
+            Cymevel.Mercenary2.UI.Show.Widget.LJUIProgressBar hpBar4 = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIProgressBar>("LJUIProgressHeroHp4", this.allianceTuitu2, true);
+            Cymevel.Mercenary2.UI.Show.Widget.LJUIProgressBar hpBar5 = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUIProgressBar>("LJUIProgressHeroHp5", this.allianceTuitu2, true);
+            Cymevel.Mercenary2.UI.Show.Widget.LJUILabel diedLabel1 = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUILabel>("LJUILabelDied1", this.allianceTuitu2, true);
+            Cymevel.Mercenary2.UI.Show.Widget.LJUILabel diedLabel2 = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUILabel>("LJUILabelDied2", this.allianceTuitu2, true);
+            Cymevel.Mercenary2.UI.Show.Widget.LJUILabel diedLabel3 = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUILabel>("LJUILabelDied3", this.allianceTuitu2, true);
+            Cymevel.Mercenary2.UI.Show.Widget.LJUILabel diedLabel4 = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUILabel>("LJUILabelDied4", this.allianceTuitu2, true);
+            Cymevel.Mercenary2.UI.Show.Widget.LJUILabel diedLabel5 = base.FindWidget<Cymevel.Mercenary2.UI.Show.Widget.LJUILabel>("LJUILabelDied5", this.allianceTuitu2, true);
+            this.monHp.Add(hpBar1);
+            this.monHp.Add(hpBar2);
+            this.monHp.Add(hpBar3);
+            this.monHp.Add(hpBar4);
+            this.monHp.Add(hpBar5);
+            this.deadLabel.Add(diedLabel1);
+            this.deadLabel.Add(diedLabel2);
+            this.deadLabel.Add(diedLabel3);
+            this.deadLabel.Add(diedLabel4);
+            this.deadLabel.Add(diedLabel5);
             this.FindMonsterWeight();
             this.FindEquipWeight();
             // The sweep ticket icon is read once here. A missing item table entry throws during
@@ -813,8 +813,8 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                             LJDtPlayerMe.OPWipeOutRes res = param as LJDtPlayerMe.OPWipeOutRes;
                             // Each sweep result counts as one fight, recorded locally before the
                             // map data is re-queried.
-                            ushort num3 = (ushort) res.Res.SweepResults.Count;
-                            me.OnMissionWipe(mapId, missionId, num3);
+                            ushort sweepCount = (ushort) res.Res.SweepResults.Count;
+                            me.OnMissionWipe(mapId, missionId, sweepCount);
                             LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtQuery(0xb8, this.OnDataQuery, new LJDtQueryParam[] { new LJDtPlayerMe.QPPVEMap() }));
                         }
                         if (param is LJDtPlayerMe.OPBagChangeNotice)
@@ -919,11 +919,11 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             {
                 // userData is "id|quality|level|type|index", built in MonsterWrapper.FillData.
                 // Part 4 is used as an index into _monsterList.
-                string[] strArray = button.userData.Split(new char[] { '|' });
-                if (strArray.Length == 5)
+                string[] parts = button.userData.Split(new char[] { '|' });
+                if (parts.Length == 5)
                 {
-                    LJUIDataSign.Instance.TipsPosition = this._monsterList[int.Parse(strArray[4])].Go.transform.position;
-                    LJUIDataSign.Instance.IconSize = NGUIMath.CalculateRelativeWidgetBounds(this._monsterList[int.Parse(strArray[4])].Go.transform).size;
+                    LJUIDataSign.Instance.TipsPosition = this._monsterList[int.Parse(parts[4])].Go.transform.position;
+                    LJUIDataSign.Instance.IconSize = NGUIMath.CalculateRelativeWidgetBounds(this._monsterList[int.Parse(parts[4])].Go.transform).size;
                     LJUIDataSign.Instance.IconScreenPosition = UIUtils.ConvertLocationToScreen(this.cachedTransform, LJUIDataSign.Instance.TipsPosition, false);
                 }
                 else
@@ -1084,13 +1084,13 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 // health values.
                 LJParseNpcPlayer player = LJStringConvertPlayer.Parse(pdt.Accepter) as LJParseNpcPlayer;
                 List<LJParseMonster> monsters = player.Monsters;
-                int num2 = 0;
+                int round = 0;
                 LJAllianceWarInfo warInfo = pdt.AllianceWarInfos.Find(delegate (LJAllianceWarInfo war) {
                     return war.ChapterId == LJUIDataAllianceTuituData.Instance.SelChapterId;
                 });
                 if (warInfo != null)
                 {
-                    num2 = warInfo.CurFrag;
+                    round = warInfo.CurFrag;
                 }
                 int curMissionId = LJMapManager.Instance.GetCurMissionId();
                 if (curMissionId != warInfo.CurMissionId)
@@ -1099,7 +1099,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 }
                 else
                 {
-                    this.FillAlliacneMonsterData(num2);
+                    this.FillAlliacneMonsterData(round);
                     for (int i = 0; i < this.monHp.Count; i++)
                     {
                         if (i < monsters.Count)
@@ -1111,17 +1111,17 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                                 return mon.CfgIndex == cfgIndex;
                             });
                             this.monHp[index].Visible = true;
-                            float num6 = 1f;
+                            float totalHp = 1f;
                             MonsterPair pair = this.cfgMonster[cfgIndex];
                             if (pair != null)
                             {
-                                num6 = pair.TotalHp;
+                                totalHp = pair.TotalHp;
                             }
                             // Health ratio example: 250 current out of 1000 gives 0.25, shown as
                             // "25%". TotalHp falls back to 1 only when the pair is null.
-                            float num7 = ((float) monsters[i].CurHealth) / num6;
-                            this.monHp[index].SetValue(num7);
-                            this.monHp[index].SetText(((int) (num7 * 100f)) + "%");
+                            float hpRatio = ((float) monsters[i].CurHealth) / totalHp;
+                            this.monHp[index].SetValue(hpRatio);
+                            this.monHp[index].SetText(((int) (hpRatio * 100f)) + "%");
                             if (monsters[i].CurHealth <= 0)
                             {
                                 this.deadLabel[index].Visible = true;
