@@ -126,21 +126,21 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             LJUIDataMap.StarGiftTab starGiftTab2 = LJUIDataMap.Instance.StarGiftTab2;
             if (starGiftTab2 != null)
             {
-                int num3 = starGiftTab2.GiftStar;
-                this._imagePoint12.SetVisible(num3 == 12);
-                this._imagePoint14.SetVisible(num3 == 14);
-                int num4 = starGiftTab2.GiftDropId;
-                this._giftWrapper2.FillData(2, num3, num4);
+                int giftStar2 = starGiftTab2.GiftStar;
+                this._imagePoint12.SetVisible(giftStar2 == 12);
+                this._imagePoint14.SetVisible(giftStar2 == 14);
+                int giftDropId2 = starGiftTab2.GiftDropId;
+                this._giftWrapper2.FillData(2, giftStar2, giftDropId2);
             }
             LJUIDataMap.StarGiftTab starGiftTab3 = LJUIDataMap.Instance.StarGiftTab3;
             if (starGiftTab3 != null)
             {
-                int num5 = starGiftTab3.GiftStar;
+                int giftStar3 = starGiftTab3.GiftStar;
                 // 0x12 is 18 and 0x15 is 21, the two thresholds the third chest has markers for.
-                this._imagePoint18.SetVisible(num5 == 0x12);
-                this._imagePoint21.SetVisible(num5 == 0x15);
-                int num6 = starGiftTab3.GiftDropId;
-                this._giftWrapper3.FillData(3, num5, num6);
+                this._imagePoint18.SetVisible(giftStar3 == 0x12);
+                this._imagePoint21.SetVisible(giftStar3 == 0x15);
+                int giftDropId3 = starGiftTab3.GiftDropId;
+                this._giftWrapper3.FillData(3, giftStar3, giftDropId3);
             }
             // Claim answers are handled only after the first fill, because SetReward needs the
             // slots and buttons found in IntialValues.
@@ -149,11 +149,11 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 
         public override void IntialValues()
         {
-            // num is the running award slot number shared by all three loops. It goes 1..3 for
+            // slotNumber is the running award slot number shared by all three loops. It goes 1..3 for
             // chest 1, 4..6 for chest 2 and 7..9 for chest 3, so the loop order must follow the
             // chest order.
-            int num = 0;
-            int num2 = 3;
+            int slotNumber = 0;
+            int slotsPerChest = 3;
             this._go = base.FindChild("LJUIAward", base.cachedTransform, false).gameObject;
             NGUITools.SetActive(this._go, false);
             this._giftWrapper1.GoGray = base.FindChild("LJUIGray1", base.cachedTransform, false).gameObject;
@@ -167,21 +167,21 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             // userData holds the chest index that OnClickGetBtn sends as GiftIndex. It must stay
             // "1", "2" or "3" to match the checks in OnDataChange.
             this._giftWrapper1.BtnGet.userData = "1";
-            for (int i = 0; i < num2; i++)
+            for (int i = 0; i < slotsPerChest; i++)
             {
-                num++;
-                DropItem item2 = new DropItem {
-                    Go = base.FindChild("LJUIButtonAward" + num, base.cachedTransform, false).gameObject,
-                    IconPhoto = base.FindWidget<LJUIImage>("LJUIImageAwardIcon" + num, (UnityEngine.Transform)null, true),
-                    IconQuality = base.FindWidget<LJUIImage>("LJUIImageAwardSide" + num, (UnityEngine.Transform)null, true),
-                    IconFrag = base.FindWidget<LJUIImage>("LJUIImageChipIcon" + num, (UnityEngine.Transform)null, true),
-                    LabelDropCount = base.FindWidget<LJUILabel>("LJUILabelAwardNum" + num, (UnityEngine.Transform)null, true),
-                    BtnIcon = base.FindWidget<LJUIButton>("LJUIButtonAward" + num, (UnityEngine.Transform)null, true)
+                slotNumber++;
+                DropItem dropItem = new DropItem {
+                    Go = base.FindChild("LJUIButtonAward" + slotNumber, base.cachedTransform, false).gameObject,
+                    IconPhoto = base.FindWidget<LJUIImage>("LJUIImageAwardIcon" + slotNumber, (UnityEngine.Transform)null, true),
+                    IconQuality = base.FindWidget<LJUIImage>("LJUIImageAwardSide" + slotNumber, (UnityEngine.Transform)null, true),
+                    IconFrag = base.FindWidget<LJUIImage>("LJUIImageChipIcon" + slotNumber, (UnityEngine.Transform)null, true),
+                    LabelDropCount = base.FindWidget<LJUILabel>("LJUILabelAwardNum" + slotNumber, (UnityEngine.Transform)null, true),
+                    BtnIcon = base.FindWidget<LJUIButton>("LJUIButtonAward" + slotNumber, (UnityEngine.Transform)null, true)
                 };
                 // Both click and hold reach OnIconClick, and only hold opens a tip there.
-                item2.BtnIcon.SetOPType(LJUIButton.OperateType.BothClick_Hold);
-                item2.BtnIcon.AddMsgHandler(new LJUIEventWidget.MessageListener(this.OnIconClick));
-                this._giftWrapper1.Items.Add(item2);
+                dropItem.BtnIcon.SetOPType(LJUIButton.OperateType.BothClick_Hold);
+                dropItem.BtnIcon.AddMsgHandler(new LJUIEventWidget.MessageListener(this.OnIconClick));
+                this._giftWrapper1.Items.Add(dropItem);
             }
             this._giftWrapper2.GoGray = base.FindChild("LJUIGray2", base.cachedTransform, false).gameObject;
             this._imagePoint12 = base.FindWidget<LJUIImage>("LJUIPanePoint2", (UnityEngine.Transform)null, true);
@@ -190,20 +190,20 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             this._giftWrapper2.BtnGet = base.FindWidget<LJUIButton>("LJUIButtonGet2", (UnityEngine.Transform)null, true);
             this._giftWrapper2.BtnGet.AddMsgHandler(new LJUIEventWidget.MessageListener(this.OnClickGetBtn));
             this._giftWrapper2.BtnGet.userData = "2";
-            for (int j = 0; j < num2; j++)
+            for (int j = 0; j < slotsPerChest; j++)
             {
-                num++;
-                DropItem item3 = new DropItem {
-                    Go = base.FindChild("LJUIButtonAward" + num, base.cachedTransform, false).gameObject,
-                    IconPhoto = base.FindWidget<LJUIImage>("LJUIImageAwardIcon" + num, (UnityEngine.Transform)null, true),
-                    IconQuality = base.FindWidget<LJUIImage>("LJUIImageAwardSide" + num, (UnityEngine.Transform)null, true),
-                    IconFrag = base.FindWidget<LJUIImage>("LJUIImageChipIcon" + num, (UnityEngine.Transform)null, true),
-                    LabelDropCount = base.FindWidget<LJUILabel>("LJUILabelAwardNum" + num, (UnityEngine.Transform)null, true),
-                    BtnIcon = base.FindWidget<LJUIButton>("LJUIButtonAward" + num, (UnityEngine.Transform)null, true)
+                slotNumber++;
+                DropItem dropItem = new DropItem {
+                    Go = base.FindChild("LJUIButtonAward" + slotNumber, base.cachedTransform, false).gameObject,
+                    IconPhoto = base.FindWidget<LJUIImage>("LJUIImageAwardIcon" + slotNumber, (UnityEngine.Transform)null, true),
+                    IconQuality = base.FindWidget<LJUIImage>("LJUIImageAwardSide" + slotNumber, (UnityEngine.Transform)null, true),
+                    IconFrag = base.FindWidget<LJUIImage>("LJUIImageChipIcon" + slotNumber, (UnityEngine.Transform)null, true),
+                    LabelDropCount = base.FindWidget<LJUILabel>("LJUILabelAwardNum" + slotNumber, (UnityEngine.Transform)null, true),
+                    BtnIcon = base.FindWidget<LJUIButton>("LJUIButtonAward" + slotNumber, (UnityEngine.Transform)null, true)
                 };
-                item3.BtnIcon.SetOPType(LJUIButton.OperateType.BothClick_Hold);
-                item3.BtnIcon.AddMsgHandler(new LJUIEventWidget.MessageListener(this.OnIconClick));
-                this._giftWrapper2.Items.Add(item3);
+                dropItem.BtnIcon.SetOPType(LJUIButton.OperateType.BothClick_Hold);
+                dropItem.BtnIcon.AddMsgHandler(new LJUIEventWidget.MessageListener(this.OnIconClick));
+                this._giftWrapper2.Items.Add(dropItem);
             }
             this._giftWrapper3.GoGray = base.FindChild("LJUIGray3", base.cachedTransform, false).gameObject;
             // The third chest's markers are swapped against their numbers. LJUIPanePoint4 is the
@@ -214,20 +214,20 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             this._giftWrapper3.BtnGet = base.FindWidget<LJUIButton>("LJUIButtonGet3", (UnityEngine.Transform)null, true);
             this._giftWrapper3.BtnGet.AddMsgHandler(new LJUIEventWidget.MessageListener(this.OnClickGetBtn));
             this._giftWrapper3.BtnGet.userData = "3";
-            for (int k = 0; k < num2; k++)
+            for (int k = 0; k < slotsPerChest; k++)
             {
-                num++;
-                DropItem item4 = new DropItem {
-                    Go = base.FindChild("LJUIButtonAward" + num, base.cachedTransform, false).gameObject,
-                    IconPhoto = base.FindWidget<LJUIImage>("LJUIImageAwardIcon" + num, (UnityEngine.Transform)null, true),
-                    IconQuality = base.FindWidget<LJUIImage>("LJUIImageAwardSide" + num, (UnityEngine.Transform)null, true),
-                    IconFrag = base.FindWidget<LJUIImage>("LJUIImageChipIcon" + num, (UnityEngine.Transform)null, true),
-                    LabelDropCount = base.FindWidget<LJUILabel>("LJUILabelAwardNum" + num, (UnityEngine.Transform)null, true),
-                    BtnIcon = base.FindWidget<LJUIButton>("LJUIButtonAward" + num, (UnityEngine.Transform)null, true)
+                slotNumber++;
+                DropItem dropItem = new DropItem {
+                    Go = base.FindChild("LJUIButtonAward" + slotNumber, base.cachedTransform, false).gameObject,
+                    IconPhoto = base.FindWidget<LJUIImage>("LJUIImageAwardIcon" + slotNumber, (UnityEngine.Transform)null, true),
+                    IconQuality = base.FindWidget<LJUIImage>("LJUIImageAwardSide" + slotNumber, (UnityEngine.Transform)null, true),
+                    IconFrag = base.FindWidget<LJUIImage>("LJUIImageChipIcon" + slotNumber, (UnityEngine.Transform)null, true),
+                    LabelDropCount = base.FindWidget<LJUILabel>("LJUILabelAwardNum" + slotNumber, (UnityEngine.Transform)null, true),
+                    BtnIcon = base.FindWidget<LJUIButton>("LJUIButtonAward" + slotNumber, (UnityEngine.Transform)null, true)
                 };
-                item4.BtnIcon.SetOPType(LJUIButton.OperateType.BothClick_Hold);
-                item4.BtnIcon.AddMsgHandler(new LJUIEventWidget.MessageListener(this.OnIconClick));
-                this._giftWrapper3.Items.Add(item4);
+                dropItem.BtnIcon.SetOPType(LJUIButton.OperateType.BothClick_Hold);
+                dropItem.BtnIcon.AddMsgHandler(new LJUIEventWidget.MessageListener(this.OnIconClick));
+                this._giftWrapper3.Items.Add(dropItem);
             }
             // Registered once per panel life and removed in Destroy with the same id.
             LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtAddChangeHandler(0xb8, new DataChangeHandler(this.OnDataChange)));
@@ -259,12 +259,12 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
         private void OnClickGetBtn(object data)
         {
             LJUIButton button = data as LJUIButton;
-            int num = Convert.ToInt32(button.userData);
-            LJDtPlayerMe.OPStarGiftGet item = new LJDtPlayerMe.OPStarGiftGet {
+            int giftIndex = Convert.ToInt32(button.userData);
+            LJDtPlayerMe.OPStarGiftGet request = new LJDtPlayerMe.OPStarGiftGet {
                 MapId = LJMapManager.Instance.GetCurMapId(),
-                GiftIndex = num
+                GiftIndex = giftIndex
             };
-            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(0xb8, new LJDtOperationParam[] { item }));
+            LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(0xb8, new LJDtOperationParam[] { request }));
         }
 
         /// <summary>
@@ -309,8 +309,8 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
         private void OnIconClick(object obj)
         {
             LJUIButton button = obj as LJUIButton;
-            int num = int.Parse(button.userData);
-            if (num != 0)
+            int itemId = int.Parse(button.userData);
+            if (itemId != 0)
             {
                 if (button.GetButtonState() == LJUIButton.OperateType.Hold)
                 {
@@ -365,8 +365,8 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 this.IconQuality.Visible = true;
                 this.IconPhoto.SetIcon(dropItem.itemIcon);
                 this.IconQuality.SetSpriteByName(dropItem.itemQualityName);
-                string str = string.Format("x{0}", dropItem.itemNum);
-                this.LabelDropCount.SetText(str, 0);
+                string countText = string.Format("x{0}", dropItem.itemNum);
+                this.LabelDropCount.SetText(countText, 0);
                 // The fragment mark is set only for item drops whose table entry is found. For
                 // other drops it keeps whatever state it had before.
                 if (dropItem.DropType == LJDropDownEnum.Item)
