@@ -50,28 +50,28 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
         /// </summary>
         private bool CheckEnoughMoney(int costType, int costValue)
         {
-            bool flag = false;
+            bool hasEnough = false;
             if (costType == 1)
             {
-                flag = this._playerMe.Diamond >= costValue;
+                hasEnough = this._playerMe.Diamond >= costValue;
             }
             if (costType == 10)
             {
-                flag = this._playerMe.Gold >= costValue;
+                hasEnough = this._playerMe.Gold >= costValue;
             }
             if (costType == 13)
             {
-                flag = this._playerMe.DragonMoney >= costValue;
+                hasEnough = this._playerMe.DragonMoney >= costValue;
             }
             if (costType == 14)
             {
-                flag = this._playerMe.RacePoint >= costValue;
+                hasEnough = this._playerMe.RacePoint >= costValue;
             }
             if (costType == 15)
             {
-                flag = this._playerMe.MazeMoney >= costValue;
+                hasEnough = this._playerMe.MazeMoney >= costValue;
             }
-            return flag;
+            return hasEnough;
         }
 
         /// <summary>
@@ -83,7 +83,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             canBuyCount = 0;
             if (this._shop.Mall.BoxItemNums.ContainsKey(LJUIDataMall.Instance.BuyGoodsId))
             {
-                int key = this._shop.Mall.BoxItemNums[LJUIDataMall.Instance.BuyGoodsId];
+                int boughtCount = this._shop.Mall.BoxItemNums[LJUIDataMall.Instance.BuyGoodsId];
                 LJDtShopSpecialTab tab = this._shopSpecialCfg.GetTab(LJUIDataMall.Instance.BuyGoodsId) as LJDtShopSpecialTab;
                 if ((tab != null) && (tab.BuyLimit != null))
                 {
@@ -92,17 +92,17 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                         return true;
                     }
                     // Only the first value of the last BuyLimit entry is used as the cap.
-                    int tmp = tab.BuyLimit[tab.BuyLimit.Count - 1][0];
+                    int buyCap = tab.BuyLimit[tab.BuyLimit.Count - 1][0];
                     // Already-bought count plus the current selection; reaching the cap blocks any
                     // further increase.
-                    int num2 = key + buyNum;
-                    if (num2 >= tmp)
+                    int countWithSelection = boughtCount + buyNum;
+                    if (countWithSelection >= buyCap)
                     {
                         return false;
                     }
                     // Headroom after the current selection, e.g. cap 20, bought 5, selected 8
                     // gives 7.
-                    canBuyCount = tmp - num2;
+                    canBuyCount = buyCap - countWithSelection;
                 }
                 return true;
             }
@@ -196,8 +196,8 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             this._labelItemPrice.SetText(costVal.ToString(), 0);
             LJItemTypeEnum itemType = (LJItemTypeEnum) LJUIDataMall.Instance.ItemType;
             this._imgEquipIcon.SetIcon(LJUIDataMall.Instance.BuyIconId);
-            string name = LJUIUtils.Instance.GetItemBIconByQuality(itemType, (byte) LJUIDataMall.Instance.BuyQuality);
-            this._imgEquipQuality.SetSpriteByName(name);
+            string qualitySpriteName = LJUIUtils.Instance.GetItemBIconByQuality(itemType, (byte) LJUIDataMall.Instance.BuyQuality);
+            this._imgEquipQuality.SetSpriteByName(qualitySpriteName);
             string moneySpriteName = LJUIUtils.Instance.GetMoneySpriteName((LJMoneyTypeEnum) LJUIDataMall.Instance.BuyCostType);
             this._imgCostType1.SetSpriteByName(moneySpriteName);
             this._imgCostType2.SetSpriteByName(moneySpriteName);
@@ -255,13 +255,13 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 
         private void OnClickBuyBtn(object data)
         {
-            int num = LJUIDataMall.Instance.BuyCostType;
+            int costType = LJUIDataMall.Instance.BuyCostType;
             // The check uses _totalPrice, so it reflects the whole chosen quantity including
             // escalation.
-            if (!this.CheckEnoughMoney(num, this._totalPrice))
+            if (!this.CheckEnoughMoney(costType, this._totalPrice))
             {
                 // Each currency has its own shortage response; diamonds offer a top-up screen.
-                if (num == 1)
+                if (costType == 1)
                 {
                     LJUIUtils.Instance.ShowUIDialog(LJUIUtils.Instance.GetString("DiamondLack"), LJUIUtils.Instance.GetString("Yes"), LJUIUtils.Instance.GetString("No"), Cymevel.Mercenary2.UI.Data.DialogStyle.OK_CLOSE, obj =>
                     {
@@ -272,7 +272,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                         return;
                     }, false);
                 }
-                if (num == 10)
+                if (costType == 10)
                 {
                     // The gold exchange screen is offered only when that feature is open;
                     // otherwise an error is shown.
@@ -292,11 +292,11 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                         LJUIUtils.Instance.ShowUIErrorInfo(3, string.Empty);
                     }
                 }
-                if (num == 13)
+                if (costType == 13)
                 {
                     LJUIUtils.Instance.ShowUIErrorInfo(7, string.Empty);
                 }
-                if (num == 14)
+                if (costType == 14)
                 {
                     LJUIUtils.Instance.ShowUIErrorInfo(6, string.Empty);
                 }
@@ -312,11 +312,11 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(0xbb, new LJDtOperationParam[] { buy }));
                 // Recorded so the result handler can tell how many units this purchase covered.
                 LJUIDataMall.Instance.SucceedBuyNum = this._buyNum;
-                LJMoneyTypeEnum localizeMoney = (LJMoneyTypeEnum) num;
-                string str = LJUIUtils.Instance.GetString(LJUIDataMall.Instance.BuyName);
+                LJMoneyTypeEnum localizeMoney = (LJMoneyTypeEnum) costType;
+                string itemName = LJUIUtils.Instance.GetString(LJUIDataMall.Instance.BuyName);
                 // Analytics logs the base BuyCostValue as the unit price, not the escalated total.
-                LJTalkingDataShareSdkScript.Instance.OnPurchase(localizeMoney.ToString() + "-购买" + str, this._buyNum, LJUIDataMall.Instance.BuyCostValue);
-                UpsightSDK.Instance.lastDiaChangeType = "- bazaar item " + str;
+                LJTalkingDataShareSdkScript.Instance.OnPurchase(localizeMoney.ToString() + "-购买" + itemName, this._buyNum, LJUIDataMall.Instance.BuyCostValue);
+                UpsightSDK.Instance.lastDiaChangeType = "- bazaar item " + itemName;
                 // Notifies listeners of this panel that a purchase was submitted.
                 base.SendMessage("BuyBtnEvent");
             }
@@ -341,9 +341,9 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 
         private void OnClickUpBtn(object data)
         {
-            int num;
+            int canBuyCount;
             // Passes the current selection so the cap check counts units already chosen.
-            if (this.CheckItemCount(this._buyNum, out num, true))
+            if (this.CheckItemCount(this._buyNum, out canBuyCount, true))
             {
                 this._buyNum++;
                 this.UpdateInfo();
@@ -356,18 +356,18 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 
         private void OnClickUpDoubleBtn(object data)
         {
-            int num;
-            if (this.CheckItemCount(this._buyNum, out num, false))
+            int canBuyCount;
+            if (this.CheckItemCount(this._buyNum, out canBuyCount, false))
             {
                 // Adds a full step of 10 only when the headroom allows it, otherwise exactly the
                 // remaining headroom.
-                if (num >= 10)
+                if (canBuyCount >= 10)
                 {
                     this._buyNum += 10;
                 }
                 else
                 {
-                    this._buyNum += num;
+                    this._buyNum += canBuyCount;
                 }
                 this.UpdateInfo();
             }
@@ -425,18 +425,18 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             if (this.IsLimitBuy())
             {
                 this._totalPrice = 0;
-                int num = 0;
+                int unitPrice = 0;
                 // With escalating prices each unit is priced by its own purchase index, e.g.
                 // AlreadyBuyNum 3 and _buyNum 2 sums GetBuyPrice(4) + GetBuyPrice(5).
                 for (int i = 1; i <= this._buyNum; i++)
                 {
                     int buyNum = LJUIDataMall.Instance.AlreadyBuyNum + i;
-                    num = LJUIDataMall.Instance.GetBuyPrice(buyNum);
-                    this._totalPrice += num;
+                    unitPrice = LJUIDataMall.Instance.GetBuyPrice(buyNum);
+                    this._totalPrice += unitPrice;
                 }
                 // The unit-price label shows the price of the last unit in the batch, not the
                 // first.
-                this._labelItemPrice.SetText(num.ToString(), 0);
+                this._labelItemPrice.SetText(unitPrice.ToString(), 0);
             }
             else
             {
