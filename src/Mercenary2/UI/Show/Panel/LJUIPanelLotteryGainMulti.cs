@@ -75,32 +75,32 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                         this._scrollList.CreateItems(count, "LJUIButtonSelectHero");
                         for (int j = 0; j < count; j++)
                         {
-                            ItemWrapper item = new ItemWrapper();
-                            item.LabelName = this._scrollList.FindWidget<LJUILabel>("LJUIButtonSelectHero" + j, "LJUILabelName");
-                            item.LabelNum = this._scrollList.FindWidget<LJUILabel>("LJUIButtonSelectHero" + j, "LJUILabelQuantity");
-                            item.ImgIcon = this._scrollList.FindWidget<LJUIImage>("LJUIButtonSelectHero" + j, "LJUIImageGrayProp");
-                            item.ImgQuality = this._scrollList.FindWidget<LJUIImage>("LJUIButtonSelectHero" + j, "LJUIImageFrame");
-                            item.ImgFrag = this._scrollList.FindWidget<LJUIImage>("LJUIButtonSelectHero" + j, "LJUIImageChipIcon1");
-                            item.BtnItem = base.FindWidget<LJUIButton>("LJUIButtonSelectHero" + j, (UnityEngine.Transform)null, true);
-                            item.TrsItem = base.FindChild("LJUIButtonSelectHero" + j, base.cachedTransform, false).transform;
-                            item.BtnItem.SetOPType(LJUIButton.OperateType.BothClick_Hold);
+                            ItemWrapper wrapper = new ItemWrapper();
+                            wrapper.LabelName = this._scrollList.FindWidget<LJUILabel>("LJUIButtonSelectHero" + j, "LJUILabelName");
+                            wrapper.LabelNum = this._scrollList.FindWidget<LJUILabel>("LJUIButtonSelectHero" + j, "LJUILabelQuantity");
+                            wrapper.ImgIcon = this._scrollList.FindWidget<LJUIImage>("LJUIButtonSelectHero" + j, "LJUIImageGrayProp");
+                            wrapper.ImgQuality = this._scrollList.FindWidget<LJUIImage>("LJUIButtonSelectHero" + j, "LJUIImageFrame");
+                            wrapper.ImgFrag = this._scrollList.FindWidget<LJUIImage>("LJUIButtonSelectHero" + j, "LJUIImageChipIcon1");
+                            wrapper.BtnItem = base.FindWidget<LJUIButton>("LJUIButtonSelectHero" + j, (UnityEngine.Transform)null, true);
+                            wrapper.TrsItem = base.FindChild("LJUIButtonSelectHero" + j, base.cachedTransform, false).transform;
+                            wrapper.BtnItem.SetOPType(LJUIButton.OperateType.BothClick_Hold);
                             // The index is stored on the button so OnItemClick can map a press
                             // back to its reward and its wrapper.
-                            item.BtnItem.userData = j.ToString();
-                            item.BtnItem.AddMsgHandler(new LJUIEventWidget.MessageListener(this.OnItemClick));
-                            this._wrappers.Add(item);
+                            wrapper.BtnItem.userData = j.ToString();
+                            wrapper.BtnItem.AddMsgHandler(new LJUIEventWidget.MessageListener(this.OnItemClick));
+                            this._wrappers.Add(wrapper);
                         }
                         // Runs over the same list as the first loop, so wrapper i and reward i
                         // always describe the same item.
                         for (int i = 0; i < LJUIDataLottery.Instance.MallBoxRewardItems.Count; i++)
                         {
-                            int num3;
+                            int quality;
                             int num4;
-                            string tips;
+                            string rewardName;
                             LJGoodsInfo info = LJUIDataLottery.Instance.MallBoxRewardItems[i];
-                            int num = info.Num;
-                            int num2 = 0;
-                            LJItemTypeEnum none = LJItemTypeEnum.None;
+                            int rewardNum = info.Num;
+                            int iconId = 0;
+                            LJItemTypeEnum itemType = LJItemTypeEnum.None;
                             // A missing config row leaves icon 0, quality 0 and an empty name
                             // rather than failing.
                             if (info.TypeEnum == LJDropDownEnum.Equipment)
@@ -108,15 +108,15 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                                 LJDtEquipTab equipTab = LJUIUtils.Instance.GetEquipTab(info.ConfigId);
                                 if (equipTab != null)
                                 {
-                                    num2 = equipTab.IconResId;
-                                    num3 = equipTab.Quality;
-                                    tips = equipTab.Name;
-                                    none = LJItemTypeEnum.Equip;
+                                    iconId = equipTab.IconResId;
+                                    quality = equipTab.Quality;
+                                    rewardName = equipTab.Name;
+                                    itemType = LJItemTypeEnum.Equip;
                                 }
                                 else
                                 {
-                                    num3 = 0;
-                                    tips = string.Empty;
+                                    quality = 0;
+                                    rewardName = string.Empty;
                                 }
                             }
                             else if (((info.TypeEnum == LJDropDownEnum.Diamond) || (info.TypeEnum == LJDropDownEnum.DragonCoin)) || (((info.TypeEnum == LJDropDownEnum.Gold) || (info.TypeEnum == LJDropDownEnum.RacePoint)) || ((info.TypeEnum == LJDropDownEnum.XDL) || (info.TypeEnum == LJDropDownEnum.CharExp))) || ((info.TypeEnum == LJDropDownEnum.Diamond2) || (info.TypeEnum == LJDropDownEnum.VipExp)))
@@ -124,24 +124,24 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                                 // The shared downType is overwritten by each currency reward, so
                                 // after the loop it holds the last one in the list.
                                 LJUIDataSign.Instance.downType = info.TypeEnum;
-                                num2 = LJUIUtils.Instance.GetMoneyIconIDByType(info.TypeEnum);
-                                num3 = 0;
-                                tips = LJUIUtils.Instance.GetMoneyNameByType(info.TypeEnum);
+                                iconId = LJUIUtils.Instance.GetMoneyIconIDByType(info.TypeEnum);
+                                quality = 0;
+                                rewardName = LJUIUtils.Instance.GetMoneyNameByType(info.TypeEnum);
                             }
                             else if (info.TypeEnum == LJDropDownEnum.Item)
                             {
                                 LJDtPItemTab itemTab = LJUIUtils.Instance.GetItemTab(info.ConfigId);
                                 if (itemTab != null)
                                 {
-                                    num2 = itemTab.IconResId;
-                                    num3 = itemTab.Quality;
-                                    tips = itemTab.Name;
-                                    none = (LJItemTypeEnum) itemTab.Type;
+                                    iconId = itemTab.IconResId;
+                                    quality = itemTab.Quality;
+                                    rewardName = itemTab.Name;
+                                    itemType = (LJItemTypeEnum) itemTab.Type;
                                 }
                                 else
                                 {
-                                    num3 = 0;
-                                    tips = string.Empty;
+                                    quality = 0;
+                                    rewardName = string.Empty;
                                 }
                             }
                             else if (info.TypeEnum == LJDropDownEnum.Hero)
@@ -149,25 +149,25 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                                 LJDtHeroTab heroTab = LJUIUtils.Instance.GetHeroTab(info.ConfigId);
                                 if (heroTab != null)
                                 {
-                                    num2 = heroTab.IconResId;
+                                    iconId = heroTab.IconResId;
                                     // Heroes always use quality 0 and item type None, so they get
                                     // the default frame and no fragment mark.
-                                    num3 = 0;
-                                    tips = heroTab.Name;
-                                    none = LJItemTypeEnum.None;
+                                    quality = 0;
+                                    rewardName = heroTab.Name;
+                                    itemType = LJItemTypeEnum.None;
                                 }
                                 else
                                 {
-                                    num3 = 0;
-                                    tips = string.Empty;
+                                    quality = 0;
+                                    rewardName = string.Empty;
                                 }
                             }
                             else
                             {
-                                num3 = 0;
-                                tips = string.Empty;
+                                quality = 0;
+                                rewardName = string.Empty;
                             }
-                            this._wrappers[i].FillData(num2, num3, num, tips, none);
+                            this._wrappers[i].FillData(iconId, quality, rewardNum, rewardName, itemType);
                         }
                         // The scroll panel is only shown after all items are filled, so
                         // half-filled items are never visible.
@@ -181,8 +181,8 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
         {
             this._go = FindChild("ScrollPanel", base.cachedTransform, false).gameObject;
             this._scrollList = base.FindWidget<LJUIScrollist>("ScrollPanel", (UnityEngine.Transform)null, true);
-            LJUIButton local1 = base.FindWidget<LJUIButton>("LJUIButtonEnsure", (UnityEngine.Transform)null, true);
-            local1.AddMsgHandler(msg => this.OnClickBtnOK(msg));
+            LJUIButton okButton = base.FindWidget<LJUIButton>("LJUIButtonEnsure", (UnityEngine.Transform)null, true);
+            okButton.AddMsgHandler(msg => this.OnClickBtnOK(msg));
             // Hidden until FillData has items to show.
             NGUITools.SetActiveSelf(this._go, false);
         }
@@ -253,9 +253,9 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             public LJUILabel LabelNum;
             public Transform TrsItem;
 
-            public void FillData(int iconId, int quality, int num, string name, LJItemTypeEnum itemType)
+            public void FillData(int iconId, int quality, int count, string name, LJItemTypeEnum itemType)
             {
-                this.LabelNum.SetText(num.ToString(), 0);
+                this.LabelNum.SetText(count.ToString(), 0);
                 string defaultBIcon = string.Empty;
                 // Quality 0 (currencies, heroes, missing rows) uses the frame for type None with
                 // quality 1 instead.
