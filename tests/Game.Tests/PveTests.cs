@@ -2,11 +2,14 @@ using System;
 using System.Collections.Generic;
 using Cymevel.Mercenary2;
 using Cymevel.Mercenary2.Data;
+using Cymevel.Mercenary2.Data.ProtectedData;
+using Cymevel.Mercenary2.Logic.Battle;
 using Cymevel.Mercenary2.Main.Internal;
 using Cymevel.Mercenary2.UI;
 using Cymevel.Mercenary2.UI.Data;
 using Cymevel.Mercenary2.UI.Utils;
 using Cymevel.MercenarySoldier2.Protocols;
+using LogicBattleTool;
 using UnityEngine;
 using Xunit;
 
@@ -79,6 +82,19 @@ namespace Game.Tests
 		}
 
 		/// <summary>
+		/// The warrior with a splash of half its damage over a range of 3.
+		/// </summary>
+		private class SplashHero : LJPDtHero
+		{
+			public SplashHero()
+			{
+				Tab = LJBattle.Instance.GetHeroTab(1001);
+				attrs[(ushort)AttrEnum.SpurtRatioTotal] = 0.5f;
+				attrs[(ushort)AttrEnum.SpurtRangeTotal] = 3f;
+			}
+		}
+
+		/// <summary>
 		/// A won battle's result screen, whose quit button leaves for the city and the map.
 		/// </summary>
 		private static void WinFromTheMap(string mission, bool seatHero)
@@ -123,6 +139,21 @@ namespace Game.Tests
 				Assert.Equal(1100, me.Gold);
 				Assert.Equal(57, me.CurStrength);
 				Assert.Equal(10, me.GetBagItem(Ticket).Number);
+			});
+		}
+
+		/// <summary>
+		/// A hero's splash share and range reach its fighter in the battle, each in its own slot.
+		/// </summary>
+		[Fact]
+		public void AHerosSplashShareAndRangeReachItsFighter()
+		{
+			InTheCampaign(() =>
+			{
+				StartFromTheMap("Mission901", true);
+				LogicFighter fighter = LJBattle.Instance.LoadFighter(new SplashHero());
+				Assert.Equal(0.5f, fighter.AttributeBase[(int)FighterAttribute.SputteringRatio]);
+				Assert.Equal(3f, fighter.AttributeBase[(int)FighterAttribute.SputteringRange]);
 			});
 		}
 

@@ -484,10 +484,8 @@ namespace Cymevel.Mercenary2.Logic.Battle
             logicFighter.AttributeBase[(int)LogicBattleTool.FighterAttribute.CriticalDemage] = hero.CriticalDamageTotal;
             logicFighter.AttributeBase[(int)LogicBattleTool.FighterAttribute.CureEffect] = hero.HealEffectTotal;
 
-            logicFighter.AttributeBase[(int)LogicBattleTool.FighterAttribute.SputteringRatio] = hero.SputteringRangeTotal;
-            // The sputter ratio slot receives the range total and the range slot receives the
-            // ratio total. This is written exactly as shown; keep it in mind before reordering.
-            logicFighter.AttributeBase[(int)LogicBattleTool.FighterAttribute.SputteringRange] = hero.SputteringRatioTotal;
+            logicFighter.AttributeBase[(int)LogicBattleTool.FighterAttribute.SputteringRatio] = hero.SputteringRatioTotal;
+            logicFighter.AttributeBase[(int)LogicBattleTool.FighterAttribute.SputteringRange] = hero.SputteringRangeTotal;
             logicFighter.AttributeBase[(int)LogicBattleTool.FighterAttribute.MoveSpeed] = hero.MoveSpeedTotal;
             logicFighter.AttributeBase[(int)LogicBattleTool.FighterAttribute.EnergyExtra] = hero.EnergyExtraTotal;
 
