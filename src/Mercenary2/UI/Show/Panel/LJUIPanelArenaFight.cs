@@ -376,7 +376,8 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             QueryFightInfo();
 
             // The fight events index into _fightHeroWrapperList, which holds the five slots from
-            // IntialValues.
+            // IntialValues. Earlier subscriptions are removed first, so each is added only once.
+            UnsubscribeFightEvents();
             LJUIDataFight.Instance.OnFightTimeChange += OnFightTimeChange;
             LJUIDataFight.Instance.OnHeroHpChange += OnHeroHpChange;
             LJUIDataFight.Instance.OnHeroMpChange += OnHeroMpChange;
@@ -385,6 +386,16 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             LJUIDataFight.Instance.OnHeroDead += OnHeroDead;
 
             return true;
+        }
+
+        private void UnsubscribeFightEvents()
+        {
+            LJUIDataFight.Instance.OnFightTimeChange -= OnFightTimeChange;
+            LJUIDataFight.Instance.OnHeroHpChange -= OnHeroHpChange;
+            LJUIDataFight.Instance.OnHeroMpChange -= OnHeroMpChange;
+            LJUIDataFight.Instance.OnSkillStateChange -= OnSkillStateChange;
+            LJUIDataFight.Instance.OnSkillRelease -= OnSkillRelease;
+            LJUIDataFight.Instance.OnHeroDead -= OnHeroDead;
         }
 
         public override void OnUpdate()
@@ -410,6 +421,8 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 delayDestroy = true;
                 return;
             }
+
+            UnsubscribeFightEvents();
 
             _goFightPause1 = null;
             _goFightPause2 = null;
