@@ -716,8 +716,8 @@ namespace Cymevel.Mercenary2.Data.ProtectedData
                     LJParsePlayer pChallengerInfo = LJParsePlayerTools.ParsePlayer(recordInfo.ChallengerWarCharInfo);
                     LJParsePlayer pDefendInfo = LJParsePlayerTools.ParsePlayer(recordInfo.DefenderWarCharInfo);
                     string extraInfo = actParam.ReportInfo.Extra;
-                    // Missing extra data is parsed as an empty object, which makes the key lookups
-                    // below throw rather than the reader.
+                    // Missing extra data is parsed as an empty object, whose icons and VIP levels
+                    // then read as 0.
                     if (string.IsNullOrEmpty(extraInfo))
                     {
                         extraInfo = "{}";
@@ -728,12 +728,12 @@ namespace Cymevel.Mercenary2.Data.ProtectedData
                     {
                         return;
                     }
-                    // All four keys must be present and numeric. A missing key throws
-                    // KeyNotFoundException, and Convert throws on non-numeric text.
-                    string challengerIconId = dict["ChallengerIcon"];
-                    string challengerVipRank = dict["ChallengerVip"];
-                    string defenderIconId = dict["DefenderIcon"];
-                    string defenderVipRank = dict["DefenderVip"];
+                    // A missing key reads as 0, and Convert throws on non-numeric text.
+                    string challengerIconId, challengerVipRank, defenderIconId, defenderVipRank;
+                    dict.TryGetValue("ChallengerIcon", out challengerIconId);
+                    dict.TryGetValue("ChallengerVip", out challengerVipRank);
+                    dict.TryGetValue("DefenderIcon", out defenderIconId);
+                    dict.TryGetValue("DefenderVip", out defenderVipRank);
                     int ichallengerIconId = Convert.ToInt32(challengerIconId);
                     int ichallengerVipRank = Convert.ToInt32(challengerVipRank);
                     int idefenderIconId = Convert.ToInt32(defenderIconId);
