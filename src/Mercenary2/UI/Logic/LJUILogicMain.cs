@@ -127,12 +127,20 @@ namespace Cymevel.Mercenary2.UI.Logic
             else if (message == LJUIDefine.PanelBaseMessage.PanelDestory)
             {
                 // The callbacks are cleared on destroy so the shared data singletons no longer
-                // call into this controller. The PlayerMe change handler is removed for the same
-                // reason.
+                // call into this controller. The notice and PlayerMe change handlers are removed
+                // for the same reason.
                 LJUIDataMain.Instance.buyPhysicalCb = null;
                 LJUIDataMainOPMenu.Instance.OpMenu = null;
                 LJUIDataMainOPMenuBack.Instance.MenuBackCB = null;
                 LJUIDataMainOPMenu.Instance.ClosePanelCB = null;
+                LJUIDataMain.Instance.topMenuStateCallBack = null;
+                LJUIDataUITopMain.Instance.SetMoneyState = null;
+                LJUIDataMain.Instance.UnRegister(LJUIDataMain.NoticeType.HeroCanEquip, OnNoticeChange);
+                LJUIDataMain.Instance.UnRegister(LJUIDataMain.NoticeType.HeroCanUpSkill, OnNoticeChange);
+                LJUIDataMain.Instance.UnRegister(LJUIDataMain.NoticeType.HeroGetNewTask, OnNoticeChange);
+                LJUIDataMain.Instance.UnRegister(LJUIDataMain.NoticeType.SummonNewHero, OnNoticeChange);
+                LJUIDataMain.Instance.UnRegister(LJUIDataMain.NoticeType.HeroGetNewDaily, OnNoticeChange);
+                LJUIDataMain.Instance.UnRegister(LJUIDataMain.NoticeType.CanCallHero, OnNoticeChange);
                 LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtDelChangeHandler(LJDataGlobal.IdDtPlayerMe, OnDataChange));
             }
         }
