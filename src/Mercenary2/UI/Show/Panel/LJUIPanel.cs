@@ -47,10 +47,11 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 
         #region 修改为静态变量，防止每次都加载图集
         /// <summary>
-        /// Shared by every panel instance. The first panel to call Destroy unloads it for all of
-        /// them.
+        /// Shared by every panel instance. It is unloaded when no panel's side back uses it any
+        /// more (uiAtlasUsers counts those panels).
         /// </summary>
         static LJEntityUIAtlas uiAtlas = null;
+        static int uiAtlasUsers = 0;
         #endregion
         #endregion
 
@@ -495,9 +496,9 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             backTexture = null;
             cachedTransform = null;
             nguiPanel = null;
-            // The atlas is static, so this unloads the side-black atlas for every other panel too.
+            // The atlas is static, so it is unloaded only when no other panel's side back uses it.
             // The next SetModel with SideBlack reloads it.
-            if (uiAtlas != null)
+            if (uiAtlas != null && (back != null ? --uiAtlasUsers : uiAtlasUsers) == 0)
             {
                 uiAtlas.Unload();
                 uiAtlas = null;
@@ -1003,6 +1004,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                 back = obj.AddComponent<UISprite>();
                 back.spriteName = "UIBgNewSideBg";
                 back.atlas = uiAtlas.Atlas;
+                uiAtlasUsers++;
                 UIAnchor anchor = obj.AddComponent<UIAnchor>();
                 anchor.uiCamera = UICamera.currentCamera;
                 anchor.side = UIAnchor.Side.Center;
