@@ -359,6 +359,29 @@ namespace Game.Tests
 				Assert.True(NetRun.FramesUntil(() => Hero().Eqipments[EquipPosEnum.Pos3].EquipState == EquipStateEnum.CanEquip), "the slot cannot take them");
 			});
 		}
+
+		/// <summary>
+		/// The gloves' formula screen with its ore touched, twice: the ore's maps show, the path
+		/// ends at the ore once, and the compose button composes the gloves, not the ore.
+		/// </summary>
+		[Fact]
+		public void ComposingWithAnIngredientsMapsShownComposesTheEquipment()
+		{
+			Run("forger", () =>
+			{
+				OpenHero();
+				FlowTests.Click(HeroPanel, "LJUIButtonEquip3");
+				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Compose) && Text(Compose, "LJUILabelEquipName") == "Gloves"), "no gloves");
+				FlowTests.Click(Compose, "LJUIButtonCompose");
+				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(ComInfo) && Text(ComInfo, "LJUILabelBottomEquip1") == "2/2"), "no gloves formula");
+				FlowTests.Click(ComInfo, "LJUIButtonBottomEquip1");
+				FlowTests.Click(ComInfo, "LJUIButtonBottomEquip1");
+				Assert.Equal("Iron ore", Text(ComInfo, "LJUILabelEquipName"));
+				Assert.Equal(new[] { 19103, 19201 }, LJUIDataEquip.Instance.appEquips.ConvertAll(e => e.Id));
+				FlowTests.Click(ComInfo, "LJUIButtonCompose");
+				Assert.True(NetRun.FramesUntil(() => Count(19103) == 1 && Count(19201) == 0 && Me().Gold == 900), "not composed");
+			});
+		}
 	
 		/// <summary>
 		/// The main screen's book button opens the hero book, whose switch button opens the

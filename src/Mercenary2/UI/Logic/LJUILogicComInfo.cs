@@ -12,8 +12,8 @@ namespace Cymevel.Mercenary2.UI.Logic
 {
     /// <summary>
     /// Drives the crafting screen. appEquips is the breadcrumb path from the root equipment down to
-    /// the item in focus, and its last entry is always the item being crafted. curSubEquipData
-    /// holds the direct ingredients of that item.
+    /// the item being crafted, and then the ingredient without a recipe whose maps are shown, if
+    /// one was clicked. curSubEquipData holds the direct ingredients of the item being crafted.
     /// </summary>
     public class LJUILogicComInfo : LJUILogic
     {
@@ -348,8 +348,9 @@ namespace Cymevel.Mercenary2.UI.Logic
             if (CanCompose())
             {
                 LJDtPlayerMe.OPComposeEquip data = new LJDtPlayerMe.OPComposeEquip();
-                // The item crafted is the last entry on the path, which is the one in focus.
-                SubEquipUIData cur = LJUIDataEquip.Instance.appEquips[LJUIDataEquip.Instance.appEquips.Count - 1];
+                // The item crafted is the last entry on the path that has a recipe, not a clicked
+                // ingredient shown after it.
+                SubEquipUIData cur = LJUIDataEquip.Instance.appEquips.FindLast(e => !e.IsLeaf) ?? LJUIDataEquip.Instance.appEquips[LJUIDataEquip.Instance.appEquips.Count - 1];
                 data.EquipId = cur.Id;
                 LJGame.Instance.SendMessage(this, MsgTarget.Data, new LJMsgDtOperation(LJDataGlobal.IdDtPlayerMe, data));
                 LJUIDataEquipUI.Instance.PlayComSound = true;
@@ -365,8 +366,8 @@ namespace Cymevel.Mercenary2.UI.Logic
 
         /// <summary>
         /// First checks that every ingredient is held in enough quantity, then checks the gold cost
-        /// of the focused item. If the player data has not loaded yet, composing is refused without
-        /// a message.
+        /// of the item being crafted. If the player data has not loaded yet, composing is refused
+        /// without a message.
         /// </summary>
         private bool CanCompose()
         {
@@ -381,7 +382,7 @@ namespace Cymevel.Mercenary2.UI.Logic
             if (pdt != null)
             {
                 List<SubEquipUIData> appEquips = LJUIDataEquip.Instance.appEquips;
-                if (pdt.Gold < appEquips[appEquips.Count - 1].Cost)
+                if (pdt.Gold < (appEquips.FindLast(e => !e.IsLeaf) ?? appEquips[appEquips.Count - 1]).Cost)
                 {
                     // On confirmation, this dialog leads to the purchase screen through
                     // OnCallBackDialogLackGold.
@@ -414,8 +415,10 @@ namespace Cymevel.Mercenary2.UI.Logic
             {
                 SubEquipUIData subData = LJUIDataEquip.Instance.curSubEquipData[index];
                 LJUIDataEquip.Instance.clickTreeData = subData;
-                // An ingredient with its own recipe becomes the new focus. A leaf is pushed onto
-                // the path without clearing the ingredient list, so the map list shows beside it.
+                // A leaf shown before leaves the path. An ingredient with its own recipe becomes
+                // the new focus. A leaf is pushed onto the path without clearing the ingredient
+                // list, so the map list shows beside it.
+                LJUIDataEquip.Instance.appEquips.RemoveAll(e => e.IsLeaf);
                 if (!subData.IsLeaf)
                 {
                     LJUIDataEquip.Instance.curSubEquipData.Clear();
