@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using Cymevel.Mercenary2;
 using Cymevel.Mercenary2.Data;
 using Cymevel.Mercenary2.Message;
@@ -269,6 +270,31 @@ namespace Game.Tests
 					FlowTests.Click(FriendOpt, "LJUIButtonDelete");
 					Assert.True(NetRun.FramesUntil(() => Friends().Friends.Count == 0), "not deleted");
 					Assert.Empty(FriendsOf(other));
+				}
+			});
+		}
+
+		/// <summary>
+		/// A touch outside the request row's info screen closes that screen and leaves the friend
+		/// screen open.
+		/// </summary>
+		[Fact]
+		public void ATouchOutsideTheRequestInfoClosesIt()
+		{
+			FromTheCity("toucher", server =>
+			{
+				using (RawClient other = new RawClient(server.Port, "touched", "Touched"))
+				{
+					other.Send(LJProtocolCode.LJFriendRequestCmd, new LJFriendRequestProtocol { RequestId = Me().CharId, Message = "me" });
+					other.Receive<LJFriendRequestResultProtocol>(LJProtocolCode.LJFriendRequestResultCmd);
+					OpenFriends(0, 1, 3, "LJUIButtonCheck");
+					Click("LJUIButtonCheck");
+					Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(FriendApplyInfo)), "no request info");
+					// a touch outside the screen runs its back collider's close handler
+					UIPanelCloseCtrl outside = FlowTests.Widget(FriendApplyInfo, "backCollider").GetComponent<UIPanelCloseCtrl>();
+					((UIWidgetContainer.MessageListener)typeof(UIPanelCloseCtrl).GetField("closeHandler", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(outside))(outside);
+					Assert.True(NetRun.FramesUntil(() => !FlowTests.Shown(FriendApplyInfo)), "the request info stays");
+					Assert.True(FlowTests.Shown(Friend), "the friend screen closed");
 				}
 			});
 		}

@@ -50,7 +50,7 @@ namespace Cymevel.Mercenary2.UI.Logic
             switch (message)
             {
                 case LJUIDefine.PanelBaseMessage.PanelAutoHide:
-                    LJUIUtils.Instance.HidePanel(140);
+                    LJUIUtils.Instance.HidePanel(88);
                     break;
             }
         }
