@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using Cymevel.Mercenary2;
 using Cymevel.Mercenary2.Data;
 using Cymevel.Mercenary2.Data.Net;
@@ -6,6 +7,7 @@ using Cymevel.Mercenary2.Logic.Battle;
 using Cymevel.Mercenary2.Main.Internal;
 using Cymevel.Mercenary2.UI;
 using Cymevel.Mercenary2.UI.Data;
+using Cymevel.Mercenary2.UI.Utils;
 using Cymevel.MercenarySoldier2.Protocols;
 using UnityEngine;
 using Xunit;
@@ -31,6 +33,7 @@ namespace Game.Tests
 		private const byte Pause = (byte)LJUIDefine.PanelId.MazeWalkPause;
 		private const byte Choice = (byte)LJUIDefine.PanelId.MazeFightChoice;
 		private const byte Info = (byte)LJUIDefine.PanelId.MazeInfo;
+		private const byte Preview = (byte)LJUIDefine.PanelId.MazePreview;
 		private const byte Prepare = (byte)LJUIDefine.PanelId.MazeFightPrepare;
 		private const byte Fight = (byte)LJUIDefine.PanelId.MazeFightFiled;
 		private const byte Win = (byte)LJUIDefine.PanelId.MazeFightWin;
@@ -377,6 +380,25 @@ namespace Game.Tests
 				Press(Dialog, "LJUIButtonOk");
 				Assert.True(NetRun.FramesUntil(() => Maze().ConfigID == 0 && Label(MazeMain, "LJUILabelFiqure") == "(0/1)"), "not reset");
 				Assert.Equal(1, Maze().TodayResetNum);
+			});
+		}
+
+		/// <summary>
+		/// The preview screen, which nothing in the city opens, shown over the maze main screen to
+		/// close on a touch outside it: a touch there closes the preview and leaves the main screen.
+		/// </summary>
+		[Fact]
+		public void ATouchOutsideThePreviewClosesIt()
+		{
+			InTheMaze(() =>
+			{
+				LJUIUtils.Instance.ShowPanel(Preview, true, true);
+				Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Preview)), "no preview");
+				// a touch outside the screen runs its back collider's close handler
+				UIPanelCloseCtrl outside = FlowTests.Widget(Preview, "backCollider").GetComponent<UIPanelCloseCtrl>();
+				((UIWidgetContainer.MessageListener)typeof(UIPanelCloseCtrl).GetField("closeHandler", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(outside))(outside);
+				Assert.True(NetRun.FramesUntil(() => !FlowTests.Shown(Preview)), "the preview stays");
+				Assert.True(FlowTests.Shown(MazeMain), "the maze main screen closed");
 			});
 		}
 

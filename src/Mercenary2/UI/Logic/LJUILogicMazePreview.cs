@@ -75,12 +75,9 @@ namespace Cymevel.Mercenary2.UI.Logic
 			}
 		}
 		
-		/// <summary>
-		/// This hides the MazeInfo panel id, not a preview id.
-		/// </summary>
 		private void HidePanel()
 		{
-			LJGame.Instance.SendMessage(this,MsgTarget.UI, new LJMsgUIHide((byte)LJUIDefine.PanelId.MazeInfo));
+			LJGame.Instance.SendMessage(this,MsgTarget.UI, new LJMsgUIHide((byte)LJUIDefine.PanelId.MazePreview));
 		}
 		
 		/// <summary>
