@@ -217,6 +217,31 @@ namespace Game.Tests
 		}
 
 		/// <summary>
+		/// The mall's battle material (second row, left) has no BuyLimit tiers: its purchase screen
+		/// asks BuyMoney's price, 500 diamonds.
+		/// </summary>
+		[Fact]
+		public void TheMallSellsGoodsWithoutTiersAtTheirPrice()
+		{
+			using (GameServerProcess server = new GameServerProcess())
+			{
+				try
+				{
+					FlowTests.NewAccountToCity(server.Port, "flatbuyer", "FlatBuyer");
+					LJUIDataShop.Instance.GoToMall();
+					Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(Mall) && GameObject.Find("Item1") != null), "no goods");
+					UICamera.Notify(RowWidget(Mall, "Item1", "Grld1/LJUIImageButtonBuy1"), "OnClick", null);
+					Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(MallBuy)), "no purchase screen");
+					Assert.Equal("500", Text(FlowTests.Widget(MallBuy, "LJUILabelSumNumber")));
+				}
+				finally
+				{
+					Leave();
+				}
+			}
+		}
+
+		/// <summary>
 		/// The main screen's gold button opens the exchange; one exchange pays the first tier of the
 		/// number table (10 diamonds for 1000 gold), which the main screen and the exchange's list
 		/// show; the quick exchange's screen then confirms the day's last exchange of the VIP

@@ -253,9 +253,8 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                     var good = _shop.Mall.Goods[j];
                     int goodsId = good.GoodsId;
 
-                    // Only the left cell of a row takes its bought count from BoxItemNums; the
-                    // right cell always passes -1, which hides its remaining-times label and, in
-                    // the limit tiers, counts as zero bought.
+                    // The bought count is taken from BoxItemNums when it has the goods; both
+                    // cells of a row pass their goods' count on to CreateWrapper.
                     if (_shop.Mall.BoxItemNums.ContainsKey(goodsId))
                     {
                         good.AlreadyBuyNum = _shop.Mall.BoxItemNums[goodsId];
@@ -271,7 +270,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                     var good = _shop.Mall.Goods[j];
                     int goodsId2 = good.GoodsId;
 
-                    CreateWrapper(goodsId2, -1, i, j, 2);
+                    CreateWrapper(goodsId2, good.AlreadyBuyNum, i, j, 2);
                 }
                 else
                 {
@@ -354,8 +353,10 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             }
             else
             {
-                // Goods with no limit tiers are never sold out and keep the BuyMoney price.
+                // Goods with no limit tiers are never sold out and keep the BuyMoney price; -1
+                // hides the remaining-times label and marks the flat price for the purchase screen.
                 isSellOut = false;
+                num = -1;
             }
 
             LJOperate op = GetOnlineOperate();
