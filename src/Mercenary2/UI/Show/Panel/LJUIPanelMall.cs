@@ -315,10 +315,9 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
 
             wrapper.btnItem = _scrollList.FindWidget<LJUIButton>(scrollListName, "LJUIImageButtonBuy" + sign);
 
-            // The button carries the goods index as a string, and OnBuyButtonClick uses it to
-            // index _items; that matches only while every goods entry got a wrapper, since
-            // CreateWrapper returns early without adding one when the config tab is missing.
-            wrapper.btnItem.userData = itemIndex.ToString();
+            // The button carries, as a string, the index in _items that this wrapper takes when it
+            // is added below, which OnBuyButtonClick uses; goods without a config tab add none.
+            wrapper.btnItem.userData = _items.Count.ToString();
             wrapper.btnItem.AddMsgHandler(OnBuyButtonClick);
 
             // BuyMoney is read as "costType|costValue"; fewer than two fields throws on the index,
