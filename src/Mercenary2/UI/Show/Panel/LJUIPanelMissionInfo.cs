@@ -891,7 +891,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
         private void OnEquipTipsBtnClick(object obj)
         {
             ushort curMissionId = 0;
-            if (LJUIHelperFight.Instance.FightType == LJFightType.PveFight)
+            if ((LJUIHelperFight.Instance.FightType == LJFightType.PveFight) || (LJUIHelperFight.Instance.FightType == LJFightType.AllianceFight))
             {
                 curMissionId = (ushort) LJMapManager.Instance.GetCurMissionId();
             }
@@ -1093,7 +1093,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
                     round = warInfo.CurFrag;
                 }
                 int curMissionId = LJMapManager.Instance.GetCurMissionId();
-                if (curMissionId != warInfo.CurMissionId)
+                if ((warInfo != null) && (curMissionId != warInfo.CurMissionId))
                 {
                     this.FillPassAllianceTuituInfo();
                 }
