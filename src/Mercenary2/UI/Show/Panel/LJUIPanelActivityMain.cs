@@ -787,8 +787,7 @@ namespace Cymevel.Mercenary2.UI.Show.Panel
             else
             {
                 this.m_ChargePage.transform.Find("LJUIGroupMoney").gameObject.SetActive(true);
-                this.m_ChargePage.transform.Find("LJUIModelShow").gameObject.SetActive(false);
-                this.m_ChargePage.transform.Find("3DTexture").gameObject.SetActive(false);
+                this.m_ChargePage.transform.Find("LJUIImageHeroShow").gameObject.SetActive(false);
                 LJUIScrollist rewardList = base.FindWidget<LJUIScrollist>("LJUIScrollPanel", this.m_ChargePage.transform, true);
                 rewardList.ClearItem();
                 rewardList.CreateItems(rewards.Count, "LJUIProp");
