@@ -235,9 +235,10 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// A request answered on its own: the request row's info screen accepts it; the friend
-		/// row's screen gives the friend a remark name (the player's own, the friend's name stays
-		/// for others) and deletes it, on both sides.
+		/// A request answered on its own: the request row's info screen closes on a touch outside
+		/// it and, opened again, accepts the request; the friend row's screen gives the friend a
+		/// remark name (the player's own, the friend's name stays for others) and deletes it, on
+		/// both sides.
 		/// </summary>
 		[Fact]
 		public void AFriendIsAcceptedRenamedAndDeleted()
@@ -251,6 +252,14 @@ namespace Game.Tests
 					OpenFriends(0, 1, 3, "LJUIButtonCheck");
 					Click("LJUIButtonCheck");
 					Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(FriendApplyInfo) && FlowTests.Widget(FriendApplyInfo, "LJUILabelMessage").GetComponent<UILabel>().text == "me"), "no request info");
+					// a touch outside the screen runs its back collider's close handler: it closes
+					// that screen and leaves the friend screen
+					UIPanelCloseCtrl outside = FlowTests.Widget(FriendApplyInfo, "backCollider").GetComponent<UIPanelCloseCtrl>();
+					((UIWidgetContainer.MessageListener)typeof(UIPanelCloseCtrl).GetField("closeHandler", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(outside))(outside);
+					Assert.True(NetRun.FramesUntil(() => !FlowTests.Shown(FriendApplyInfo)), "the request info stays");
+					Assert.True(FlowTests.Shown(Friend), "the friend screen closed");
+					Click("LJUIButtonCheck");
+					Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(FriendApplyInfo)), "no request info");
 					FlowTests.Click(FriendApplyInfo, "LJUIButtonAccept");
 					Assert.True(NetRun.FramesUntil(() => !FlowTests.Shown(FriendApplyInfo) && Friends().Friends.Count == 1), "not accepted");
 
@@ -270,31 +279,6 @@ namespace Game.Tests
 					FlowTests.Click(FriendOpt, "LJUIButtonDelete");
 					Assert.True(NetRun.FramesUntil(() => Friends().Friends.Count == 0), "not deleted");
 					Assert.Empty(FriendsOf(other));
-				}
-			});
-		}
-
-		/// <summary>
-		/// A touch outside the request row's info screen closes that screen and leaves the friend
-		/// screen open.
-		/// </summary>
-		[Fact]
-		public void ATouchOutsideTheRequestInfoClosesIt()
-		{
-			FromTheCity("toucher", server =>
-			{
-				using (RawClient other = new RawClient(server.Port, "touched", "Touched"))
-				{
-					other.Send(LJProtocolCode.LJFriendRequestCmd, new LJFriendRequestProtocol { RequestId = Me().CharId, Message = "me" });
-					other.Receive<LJFriendRequestResultProtocol>(LJProtocolCode.LJFriendRequestResultCmd);
-					OpenFriends(0, 1, 3, "LJUIButtonCheck");
-					Click("LJUIButtonCheck");
-					Assert.True(NetRun.FramesUntil(() => FlowTests.Shown(FriendApplyInfo)), "no request info");
-					// a touch outside the screen runs its back collider's close handler
-					UIPanelCloseCtrl outside = FlowTests.Widget(FriendApplyInfo, "backCollider").GetComponent<UIPanelCloseCtrl>();
-					((UIWidgetContainer.MessageListener)typeof(UIPanelCloseCtrl).GetField("closeHandler", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(outside))(outside);
-					Assert.True(NetRun.FramesUntil(() => !FlowTests.Shown(FriendApplyInfo)), "the request info stays");
-					Assert.True(FlowTests.Shown(Friend), "the friend screen closed");
 				}
 			});
 		}
